@@ -1,0 +1,38 @@
+using UnityEngine;
+using GalsaNia.Animations.Config;
+using System.Collections.Generic;
+
+namespace GalsaNia.Animations
+{
+    /// <summary>
+    /// Component provider: clips are looked up by name against the config's Name.
+    /// </summary>
+    public class SimpleAnimationResourceProvider : MonoBehaviour, IAnimationResourceProvider
+    {
+        public List<AnimationClip> clips = new List<AnimationClip>();    
+
+        public bool HasAnimation(AutoAnimationAnimConfig animation)
+        {
+            return clips.Exists(clip => clip != null && clip.name == animation.Name);
+        }
+
+        public AnimationClip GetAnimation(AutoAnimationAnimConfig animation)
+        {
+           
+            // The first clip with that name wins; null entries are skipped. Returns null if none
+            // is found.
+            AnimationClip clip = clips.Find(anim => anim != null && anim.name == animation.Name);
+
+            return clip;
+        }
+
+        /// <summary>
+        /// Not asynchronous: the callback runs at once, possibly with null.
+        /// </summary>
+        public void LoadAnimationAsync(AutoAnimationAnimConfig animation, AnimationLoadedCallback onComplete)
+        {
+            AnimationClip clip = GetAnimation(animation);
+            onComplete(clip);
+        }
+    }
+}

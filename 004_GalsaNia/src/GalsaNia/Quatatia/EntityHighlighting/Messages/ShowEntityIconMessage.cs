@@ -1,0 +1,23 @@
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.EntityHighlighting.Messages
+{
+    /// <summary>
+    /// Carries an entity and the icon to show over it, with an optional base image that stays null
+    /// when not given.
+    /// </summary>
+    public class ShowEntityIconMessage : MessageBase
+    {
+        public ShowEntityIconMessage(object sender, GameEntity entity, string icon, string baseImage = null) : base(sender)
+        {
+            Entity = entity;
+            Icon = icon;
+            BaseImage = baseImage;
+        }
+
+        public GameEntity Entity { get; private set; }
+        public string Icon { get; private set; }
+        public string BaseImage { get; private set; }
+    }
+}

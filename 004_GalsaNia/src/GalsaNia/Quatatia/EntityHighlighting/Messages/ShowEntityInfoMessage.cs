@@ -1,0 +1,20 @@
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.EntityHighlighting.Messages
+{
+    /// <summary>
+    /// Carries an entity and the info text to show over it; both are fixed at construction.
+    /// </summary>
+    public class ShowEntityInfoMessage : MessageBase
+    {
+        public ShowEntityInfoMessage(object sender, GameEntity entity, string infoText) : base(sender)
+        {
+            Entity = entity;
+            InfoText = infoText;
+        }
+
+        public GameEntity Entity { get; private set; }
+        public string InfoText { get; private set; }
+    }
+}

@@ -1,0 +1,20 @@
+using SimpleJSON;
+using System;
+using System.Collections.Generic;
+using GalsaNia.Core.Config.DataTransfer;
+
+namespace GalsaNia.Quatatia.Modules.Achievements.DataTransfer
+{
+    /// <summary>
+    /// Server response holding the achievement templates.
+    /// </summary>
+    [Serializable]
+    public class GetAchievementsResponse
+    {
+        public GetAchievementsResponse()
+        {
+        }
+
+        public List<VOAchievement> Achievements { get; set; }
+    }
+}

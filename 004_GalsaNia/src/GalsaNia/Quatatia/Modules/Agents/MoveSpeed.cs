@@ -1,0 +1,11 @@
+namespace GalsaNia.Quatatia.Modules.Agents
+{
+	/// <summary>
+	/// Movement pace an agent uses.
+	/// </summary>
+	public enum MoveSpeed
+	{
+		Walk,
+		Run
+	}
+}

@@ -1,0 +1,23 @@
+using GalsaNia.Animations;
+using GalsaNia.Core.Messages;
+using UnityEngine;
+
+namespace GalsaNia.Quatatia.Modules.Attachment.Messages
+{
+	/// <summary>
+	/// Published after an asset is placed on a controller, carrying both the controller and the
+	/// instance.
+	/// </summary>
+	public class AttachMessage : MessageBase
+    {
+		public AttachMessage(object sender, AttachmentController attachmentController, GameObject attachedGameObject)
+			: base(sender)
+        {
+            AttachmentController = attachmentController;
+            AttachedGameObject = attachedGameObject;
+        }
+
+        public AttachmentController AttachmentController { get; private set; }
+        public GameObject AttachedGameObject { get; private set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalsaNia.Quatatia.Modules.Barricades
+{
+	/// <summary>
+	/// How a barricade is removed; repairing is the only option.
+	/// </summary>
+	public enum BarricadeUnlockType
+	{
+		Repair
+	}
+}

@@ -1,0 +1,10 @@
+namespace GalsaNia.Quatatia.Modules.Dialogues
+{
+    /// <summary>
+    /// Type of dialogue source.
+    /// </summary>
+    public enum DialogueProviderType
+    {
+        Villager
+    }
+}

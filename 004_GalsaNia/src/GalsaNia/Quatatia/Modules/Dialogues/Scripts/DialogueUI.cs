@@ -1,0 +1,34 @@
+using GalsaNia.Core.Service;
+using UnityEngine;
+
+namespace GalsaNia.Quatatia.Modules.Dialogues.Scripts
+{
+    using GalsaNia.Core.Messages;
+    using Messages;
+
+    /// <summary>
+    /// Spawns one bubble under this object for every dialogue player that starts.
+    /// </summary>
+    public class DialogueUI : MonoBehaviour
+    {
+        public DialogueViewModel BubblePrefab;
+        
+        public void Awake()
+        {
+            var bus = ServiceLocator.Instance.GetService<IMessageBus>();
+            bus.Subscribe<DialoguePlayerStartedMessage>(OnDialoguePlayerStarted);
+        }
+
+        private void OnDialoguePlayerStarted(DialoguePlayerStartedMessage msg)
+        {
+            // Without a prefab, started dialogues get no bubble from this component.
+            if(BubblePrefab != null)
+            {
+                var bubble = Instantiate(BubblePrefab);
+                // Passing false keeps the prefab's local layout instead of its world position.
+                bubble.transform.SetParent(transform, false);
+                bubble.Init(msg.Player);
+            }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using GalsaNia.Core.Utils;
+using GalsaNia.Quatatia.Modules.Effects.Interfaces;
+using UnityEngine;
+
+namespace GalsaNia.Quatatia.Modules.Effects
+{
+  /// <summary>
+  /// Base for effects that spawn a prefab from Resources.
+  /// </summary>
+  public abstract class AbstractPrefabVisualEffect : AbstractVisualEffect
+  {
+    protected virtual string _effectPath { get
+      {
+        // The {0} placeholder is filled with the prefab name; subclasses may override the folder.
+        return "Prefabs/Effects/{0}";
+      }
+    }
+
+    /// <summary>
+    /// Returns null and logs an error when the prefab is missing; callers must check before use.
+    /// </summary>
+    protected T Instantiate<T>(string name) where T : Object
+    {
+      T effect = Resources.Load<T>(string.Format(_effectPath, name));
+
+      if(effect != null)
+      {
+        T ret = Object.Instantiate(effect);
+        ret.name = name;
+        return ret;
+      }
+      else
+      {
+        Logger.Log(string.Format("Could not load effect prefab '{0}'!", name), LogLevel.LogError);
+        return default(T); // == null
+      }
+    }
+  }
+}

@@ -1,0 +1,29 @@
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.WebServices;
+
+namespace GalsaNia.Quatatia.Modules.Error
+{
+    /// <summary>
+    /// Requests game termination. The overload without a WebError leaves Error null, and ShowPopup
+    /// defaults to true.
+    /// </summary>
+    public class TerminateGameMessage : MessageBase
+    {
+        public TerminateGameMessage(object sender, TerminateError type, WebError error, bool showPopup=true) : base(sender)
+        {
+            ErrorType = type;
+            Error = error;
+            ShowPopup = showPopup;
+        }
+
+        public TerminateGameMessage(object sender, TerminateError type,bool showPopup = true) : base(sender)
+        {
+            ErrorType = type;
+            ShowPopup = showPopup;
+        }
+
+        public WebError Error { get; set; }
+        public TerminateError ErrorType { get; set; }
+        public bool ShowPopup { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using GalsaNia.Quatatia.User.Backend;
+
+namespace GalsaNia.Quatatia.Modules.Follower
+{
+	/// <summary>
+	/// Holds the player's followers and accepts new ones.
+	/// </summary>
+	public interface IFollowerManager
+	{
+		IEnumerable<VOFollower> Followers { get; }
+
+		void AddFollower(VOFollower follower);
+	}
+}

@@ -1,0 +1,55 @@
+using System;
+using GalsaNia.Quatatia.Modules.Localization;
+using GalsaNia.Quatatia.Modules.Player;
+using GalsaNia.Quatatia.Modules.Popup;
+using GalsaNia.Quatatia.Modules.Visiting;
+using GalsaNia.Quatatia.Network;
+using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.Views;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace GalsaNia.Quatatia.Modules.Friends
+{
+	public class FriendMessageViewModel : ViewModelBehavior
+	{
+		public Text Date;
+		public Text Name;
+		public Text Subject;
+		public Image Icon;
+		public Toggle DeleteBox;
+
+		private IFriendMessage _friendMessage;
+
+		public IFriendMessage FriendMessage
+		{
+			set
+			{
+				_friendMessage = value;
+				Refresh();
+			}
+			get
+			{
+				return _friendMessage;
+			}
+		}
+
+		/// <summary>
+		/// A null message hides the row. Setting a message shows the row and clears the delete
+		/// toggle.
+		/// </summary>
+		private void Refresh()
+		{
+			
+			if(FriendMessage == null)
+			{
+				gameObject.SetActive(false);
+				return;
+			}
+			gameObject.SetActive(true);
+			DeleteBox.isOn = false;
+
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using GalsaNia.Quatatia.Modules.Friends.Ignore;
+using GalsaNia.Quatatia.Scripts.User.Badges;
+
+namespace GalsaNia.Quatatia.Modules.Friends.Ignore
+{
+    /// <summary>
+    /// Reply to ignore-by-name. reason is shown to the player when success is false.
+    /// </summary>
+    public class IgnoreUserByNameResult
+    {
+        public IgnoreUserByNameResult() { }
+
+        public bool success { get; set; }
+
+        public string reason { get; set; }
+
+    }
+}

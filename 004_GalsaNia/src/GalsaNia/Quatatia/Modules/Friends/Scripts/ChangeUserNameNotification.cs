@@ -1,0 +1,43 @@
+using GalsaNia.Quatatia.Modules.Effects;
+using GalsaNia.Quatatia.Modules.Notifications.Scripts;
+using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
+using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.User;
+using UnityEngine;
+using UnityEngine.UI;
+
+using IFriendsManager = GalsaNia.Quatatia.Modules.Friends.Backend.IFriendsManager;
+
+namespace GalsaNia.Quatatia.Modules.Friends.Scripts
+{
+
+	/// <summary>
+	/// Popup with a text input, used for changing the user name.
+	/// </summary>
+	public class ChangeUserNameNotification : AbstractNotification<Quatatia.Modules.Notifications.StandardNotificationData>
+	{
+	    public Text Title;
+        public Text InputLabel;
+	    public Text Content;
+        public InputField Input;
+
+	    /// <summary>
+	    /// Sets the close callback before the input check runs.
+	    /// </summary>
+	    protected override void ProcessData(Quatatia.Modules.Notifications.StandardNotificationData data)
+	    {
+
+            this.Title.text = data.Title;
+            this.Content.text = data.Content;
+
+	        // The close handler comes from the data, so each popup shows its own callback.
+	        base._onClose = data.OnClose;
+	        OnInputChanged();
+        }
+
+        public void OnInputChanged()
+	    {
+            
+	    }
+	}
+}

@@ -1,0 +1,10 @@
+namespace GalsaNia.Quatatia.Modules.Items.Patterns
+{
+	public enum PatternCategory
+	{
+		pattern,
+		color,
+		gradient,
+		@event
+	}
+}

@@ -1,0 +1,11 @@
+namespace GalsaNia.Quatatia.Modules.Items.Production.Scripts
+{
+    /// <summary>
+    /// Views of the production window.
+    /// </summary>
+    public enum ProductionWindowState
+    {
+        SlotOverview,
+        ProductSelection
+    }
+}

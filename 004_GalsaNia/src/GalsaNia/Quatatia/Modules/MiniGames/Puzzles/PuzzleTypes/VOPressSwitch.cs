@@ -1,0 +1,10 @@
+namespace GalsaNia.Quatatia.Modules.MiniGames.Puzzles.PuzzleTypes
+{
+    /// <summary>
+    /// Uses the same data and binary layout as VOSwitch.
+    /// </summary>
+    public class VOPressSwitch : VOSwitch
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace GalsaNia.Quatatia.Modules.Notifications.DataTransfer
+{
+    /// <summary>
+    /// Deserialization target for the getNotifications array.
+    /// </summary>
+    public class GetNotificationsResponse : List<VOBackendNotification>
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.Modules.Notifications.Messages
+{
+    public class CloseCurrentPopupMessage : MessageBase
+    {
+        /// <summary>
+        /// With clearPopupQueue set, the popups still waiting are dropped as well.
+        /// </summary>
+        public CloseCurrentPopupMessage(object sender, bool clearPopupQueue = false) : base(sender)
+        {
+            ClearQueue = clearPopupQueue;
+        }
+
+        public bool ClearQueue
+        {
+            get;
+            private set;
+        }
+    }
+}

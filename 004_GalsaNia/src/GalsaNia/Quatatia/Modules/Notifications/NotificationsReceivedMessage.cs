@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using GalsaNia.Quatatia.Modules.Notifications.DataTransfer;
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.Modules.Notifications
+{
+    public class NotificationsReceivedMessage : MessageBase
+    {
+        public NotificationsReceivedMessage(object sender, IEnumerable<VOBackendNotification> data) : base(sender)
+        {
+            Notifications = data;
+        }
+
+        public IEnumerable<VOBackendNotification> Notifications
+        {
+            get;
+            private set;
+        }
+    }
+
+
+}

@@ -1,0 +1,32 @@
+using GalsaNia.Quatatia.Modules.Windows;
+
+namespace GalsaNia.Quatatia.Modules.Shop.Scripts
+{
+
+/// <summary>
+/// Opening parameters for ShopWindow: which seller's goods to list and the building upgrade stage
+/// that items are compared against.
+/// </summary>
+public class ShopWindowAction : BaseWindowAction
+{
+	public ShopWindowAction(string sellerId, int upgradeStage)
+	{
+		SellerId = sellerId;
+		UpgradeStage = upgradeStage;
+	}
+
+	public string SellerId 
+	{
+		get;
+		private set;
+	}
+
+	public int UpgradeStage
+	{
+		get;
+		private set;
+	}
+
+}
+
+}

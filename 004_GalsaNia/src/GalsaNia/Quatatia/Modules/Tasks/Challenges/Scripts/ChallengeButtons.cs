@@ -1,0 +1,140 @@
+using System;
+using System.Linq;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Player;
+using GalsaNia.Quatatia.Modules.Tasks;
+using GalsaNia.Quatatia.Modules.Tasks.Scripts;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Services;
+
+namespace GalsaNia.Quatatia.Modules.Tasks.Challenges.Scripts
+{
+    /// <summary>
+    /// Keeps one button per started challenge and rebuilds the list on each task message that can
+    /// change that set.
+    /// </summary>
+    public class ChallengeButtons : ViewModelBehavior
+    {
+        public ListConfig ButtonList;
+
+        private ITaskManager _taskManager;
+        private ListProvider<ITask, ChallengeButton> _buttonDataProvider;
+        private IPaymentManager _paymentManager;
+
+        public ChallengeButtons()
+        {
+        }
+
+        protected override void registerServices()
+        {
+            base.registerServices();
+
+            _taskManager = _serviceLocator.GetService<ITaskManager>();
+            _paymentManager = _serviceLocator.GetService<IPaymentManager>();
+        }
+
+        protected override void Init()
+        {
+            base.Init();
+
+            if (_buttonDataProvider == null) {
+                _buttonDataProvider = new ListProvider<ITask, ChallengeButton>(ButtonList) {
+                    UpdateDelegate = UpdateData
+                };
+            }
+
+            // Subscriptions are registered for cleanup so they are released along with this view.
+            AddSubscribtionForCleanup(_bus.Subscribe<TaskAcceptedMessage>(OnTaskAccepted));
+            AddSubscribtionForCleanup(_bus.Subscribe<TaskRedeemedMessage>(OnTaskRedeemed));
+            AddSubscribtionForCleanup(_bus.Subscribe<TaskFailedMessage>(OnTaskFailed));
+            AddSubscribtionForCleanup(_bus.Subscribe<TasksReceivedMessage>(OnTasksReceived));
+            RefreshList();
+        }
+
+        private void RefreshList()
+        {
+            // Only tasks that are both Started and of Challenge type get a button; redeemed,
+            // failed or other tasks drop out on the next refresh.
+            if (_taskManager!=null)
+                _buttonDataProvider.UpdateData(_taskManager.GetTasks().Where(t => t.State==TaskState.Started && t.TaskType==TaskType.Challenge));
+        }
+
+        public void OnShowChallenge(ITask task)
+        {
+            var data = new ChallengeNotificationData();
+            data.Task = task;
+            data.Title = Loca.Get("popup_challenge_title");
+
+            // The price is read when the popup opens, and the lambdas below capture that value, so
+            // the confirmation text and the charge match.
+            var price = (uint)Const.Get("challenge_extension_price");
+
+            var buttons = new NotificationButton[]
+                {
+                    new NotificationButton(Loca.Get("button_buy_time"), (not)=>
+                        {
+                            var request = new ExtendTimeRequest(new VOPrice(price, Currency.Premium), task);
+                            request.ShowConfirmationPopup(Loca.Get("popup_extend_challenge_time_title"), 
+                                                          Loca.Get("popup_extend_challenge_time_text", "amount", price+""),
+                                                          (pop) =>
+                                                          {
+                                                              // Checked again at confirmation time because the
+                                                              // challenge may expire while the popups are open;
+                                                              // buying time for an expired challenge is refused
+                                                              // with a message.
+                                                              if (task.ChallengeExpirationTime.GetRemainingSeconds()>0)
+                                                              {
+                                                                  _paymentManager.ExecuteRequest(request);
+                                                              }
+                                                              else
+                                                              {
+                                                                  _bus.Publish(new ShowTextMessage(this, Loca.Get("popup_challenge_already_expired_text"), Loca.Get("popup_challenge_already_expired_title")));
+                                                              }
+                                                          },
+                                                          "icon_clock",
+                                                          null,
+                                                          "alert_button_yes");
+                        }, NotificationButtonType.Blue),
+
+                    new NotificationButton(Loca.Get("button_can_do_it"), null, NotificationButtonType.Green)
+                };
+			
+            _bus.Publish(new ShowPopupMessage(this, new NotificationConfig(typeof(ChallengeNotification), buttons, data)));
+        }
+
+        private void UpdateData(ChallengeButton button, ITask data)
+        {
+            button.Task = data;
+        }
+
+        private void OnTasksReceived(TasksReceivedMessage msg)
+        {
+            RefreshList();
+        }
+
+        private void OnTaskAccepted(TaskAcceptedMessage msg)
+        {
+            // Non-challenge task events are ignored so ordinary tasks do not rebuild this list.
+            if (msg.Task.TaskType == TaskType.Challenge) {
+                RefreshList();
+            }
+        }
+
+        private void OnTaskRedeemed(TaskRedeemedMessage msg)
+        {
+            if (msg.Task.TaskType == TaskType.Challenge) {
+                RefreshList();
+            }
+        }
+
+        private void OnTaskFailed(TaskFailedMessage msg)
+        {
+            if (msg.Task.TaskType == TaskType.Challenge) {
+                RefreshList();
+            }
+        }
+    }
+}

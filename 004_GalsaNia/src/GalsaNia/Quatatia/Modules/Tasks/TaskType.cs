@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace GalsaNia.Quatatia.Modules.Tasks
+{
+    /// <summary>
+    /// Serialized by member name, so renaming a member breaks stored JSON.
+    /// </summary>
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum TaskType
+    {
+        Task,
+        Challenge,
+    }
+}

@@ -1,0 +1,11 @@
+namespace GalsaNia.Quatatia.Modules.Trader.Products
+{
+    /// <summary>
+    /// None is the first member, so it is the default value.
+    /// </summary>
+    public enum TraderTradeType
+    {
+        None,
+        Default
+    }
+}

@@ -1,0 +1,41 @@
+using GalsaNia.Core.Delegates;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Core;
+using GalsaNia.Quatatia.Interaction;
+using GalsaNia.Quatatia.Modules.Loots;
+using GalsaNia.Quatatia.Modules.Triggers.Actions.Generation;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.Services.Helper;
+using GalsaNia.Quatatia.UserEvents;
+using Newtonsoft.Json;
+using UnityEngine;
+
+
+namespace GalsaNia.Quatatia.Modules.Triggers.Actions
+{
+	/// <summary>
+	/// Declared as generatable into a GrantBalanceAction; the amount is meant to be picked between
+	/// MinAmount and MaxAmount in the given currency.
+	/// </summary>
+	[ActionGenerator(typeof(GrantBalanceAction))]
+	public class GrantSpecificBalanceAction : VOGeneratableAction
+	{
+		public GrantSpecificBalanceAction()
+		{
+		}
+		
+		/// <summary>
+		/// Field names must match the JSON keys shown, since the action is read from serialized
+		/// data.
+		/// </summary>
+		[JsonProperty("min_amount")]
+		public int MinAmount { get; set; }
+
+		[JsonProperty("max_amount")]
+		public int MaxAmount { get; set; }
+
+		[JsonProperty("currency")]
+		public Currency Currency { get; set; }
+	}
+}

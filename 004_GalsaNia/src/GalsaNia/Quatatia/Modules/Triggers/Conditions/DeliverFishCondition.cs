@@ -1,0 +1,9 @@
+namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
+{
+	/// <summary>
+	/// Delivery condition for fish, kept as its own type.
+	/// </summary>
+	public class DeliverFishCondition : DeliverCondition
+	{
+	}
+}

@@ -1,0 +1,37 @@
+using Newtonsoft.Json;
+using GalsaNia.Quatatia.Modules.Extension.Messages;
+
+namespace GalsaNia.Quatatia.Modules.Triggers.Conditions { 
+
+	public class PlayerInShadowCondition : VOCondition {
+		
+		public PlayerInShadowCondition() {
+		}
+
+		[JsonProperty("in_shadow")]
+		public bool InShadow { get; set; }
+
+		/// <summary>
+		/// Always 0, so progress starts unmet until the first shadow message arrives.
+		/// </summary>
+		protected override int CalcProgress() {
+			return 0;
+		}
+
+		protected override void Init() {
+			_bus.Subscribe<PlayerInShadowChangedMessage>(OnPlayerInShadowChanged);
+		}
+
+		/// <summary>
+		/// Progress mirrors the latest message only; the in_shadow setting is not consulted here.
+		/// </summary>
+		private void OnPlayerInShadowChanged(PlayerInShadowChangedMessage msg) {
+			if (msg.InShadow) {
+				Progress = 1;
+			} else {
+				Progress = 0;
+			}
+		}
+	}
+
+}

@@ -1,0 +1,10 @@
+namespace GalsaNia.Quatatia.Park.EntityModules
+{
+	/// <summary>
+	/// Called before the context menu buttons are built.
+	/// </summary>
+	internal interface IContextMenuButtonHandler
+	{
+		void OnContextMenuButtonsPrepare();
+	}
+}

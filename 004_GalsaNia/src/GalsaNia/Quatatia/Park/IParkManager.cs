@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Quatatia.ValueObjects;
+
+namespace GalsaNia.Quatatia.Park
+{
+    /// <summary>
+    /// Check IsInitialized before reading park data.
+    /// </summary>
+    public interface IParkManager
+    {
+        VOPark ParkData { get; }
+
+        /// <summary>
+        /// The callback is optional.
+        /// </summary>
+        void Load(Action callback = null);
+        void DeInitialize();
+
+        bool IsInitialized { get; }
+
+        IEntityManager EntityManager { get; }
+
+        IEnumerable<LevelInfo> Levels { get; }
+    }
+
+}

@@ -1,0 +1,7 @@
+namespace GalsaNia.Quatatia.Park.Simulation
+{
+	/// <summary>
+	/// Takes no arguments.
+	/// </summary>
+	public delegate void OnDataReceived();
+}

@@ -1,0 +1,18 @@
+using GalsaNia.Quatatia.Modules.ToolTips;
+using GalsaNia.Quatatia.Modules.Notifications.Scripts;
+using UnityEngine;
+
+namespace GalsaNia.Quatatia.Payment
+{
+    /// <summary>
+    /// Amount is unsigned and settable.
+    /// </summary>
+    public interface IBasePrice
+    {
+        PriceType Type { get; }
+        uint Amount { get; set; }
+
+        Sprite GetIcon();
+        IToolTipConfig GetToolTipConfig(PriceToolTipTrigger trigger);
+    }
+}

@@ -1,0 +1,18 @@
+using Newtonsoft.Json;
+using GalsaNia.Quatatia.Modules.MongoDB;
+using GalsaNia.Quatatia.Modules.Inventory.Managers;
+using UnityEngine;
+using GalsaNia.Quatatia.Modules.Mongo;
+
+namespace GalsaNia.Quatatia.Payment
+{
+    public class VOBuyOption
+    {
+        [JsonProperty("_id")]
+        public MongoId Id { get; set; }
+        /// <summary>
+        /// No JsonProperty, so the default name "Price" is the key used.
+        /// </summary>
+        public VOPrice Price { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using GalsaNia.Core.Service;
+
+namespace GalsaNia.Quatatia.Services
+{
+	public static class Const
+	{
+		private static IGameConstants _gameConstants;
+
+		/// <summary>
+		/// The service is fetched on first use and cached; a missing key throws.
+		/// </summary>
+		public static float Get(string key)
+		{
+			if (Const._gameConstants == null)
+			{
+				Const._gameConstants = ServiceLocator.Instance.GetService<IGameConstants>();
+			}
+			return Const._gameConstants.GetNumber(key);
+		}
+
+		public static bool Has(string key)
+		{
+			// Returns false until Get has run once, even if the constant exists.
+			return Const._gameConstants != null && Const._gameConstants.HasNumber(key);
+		}
+	}
+}

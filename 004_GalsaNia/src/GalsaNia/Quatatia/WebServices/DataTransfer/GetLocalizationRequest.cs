@@ -1,0 +1,18 @@
+using GalsaNia.Core.WebServices.Messages;
+
+namespace GalsaNia.Quatatia.WebServices.DataTransfer
+{
+	public class GetLocalizationRequest
+	{
+		
+		public GetLocalizationRequest ()
+		{
+		}
+		
+		public string hash
+		{
+			get;
+			set;
+		}
+	}
+}

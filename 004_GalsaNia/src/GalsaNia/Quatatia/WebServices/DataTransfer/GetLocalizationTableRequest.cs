@@ -1,0 +1,9 @@
+namespace GalsaNia.Quatatia.WebServices.DataTransfer
+{
+	public class GetLocalizationTableRequest
+	{
+		public GetLocalizationTableRequest ()
+		{
+		}
+	}
+}

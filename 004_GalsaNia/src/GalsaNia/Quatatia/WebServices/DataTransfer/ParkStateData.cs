@@ -1,0 +1,18 @@
+using GalsaNia.Core.WebServices.Messages;
+using GalsaNia.Quatatia.Modules.Follower.Park;
+using GalsaNia.Quatatia.Terrain;
+using GalsaNia.Quatatia.Modules.Animals.Park;
+using GalsaNia.Quatatia.Modules.Plants.Park;
+using GalsaNia.Quatatia.Modules.Buildings;
+using GalsaNia.Quatatia.Modules.Enclosures;
+
+namespace GalsaNia.Quatatia.WebServices.DataTransfer
+{
+	public class ParkStateData
+	{
+		public ParkStateData()
+		{
+		}
+        
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace GalsaNia.Scripts.UI
+{
+    public class CloseButton : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Text;
+
+namespace Newtonsoft.Json.Converters
+{
+  internal interface IXmlDeclaration : IXmlNode
+  {
+    /// <summary>
+    /// Version is read-only, while Encoding and Standalone can be rewritten.
+    /// </summary>
+    string Version { get; }
+
+    string Encoding { get; set; }
+
+    string Standalone { get; set; }
+  }
+}

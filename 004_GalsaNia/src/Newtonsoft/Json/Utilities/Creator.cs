@@ -1,0 +1,7 @@
+namespace Newtonsoft.Json.Utilities
+{
+  /// <summary>
+  /// Parameterless factory returning a T; no arguments are passed.
+  /// </summary>
+  internal delegate T Creator<T>();
+}

@@ -1,0 +1,14 @@
+using System;
+
+/// <summary>
+/// Bit flags combined with |. Default is 0, meaning no flag is set.
+/// </summary>
+[Flags]
+public enum PopupFlag
+{
+    Default = 0,
+    HideEveryWhere = 1,
+    ForeignPark = 2,
+    LoadingScreen = 4,
+    DontReEnque = 8
+}

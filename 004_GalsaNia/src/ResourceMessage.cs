@@ -1,0 +1,18 @@
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+
+/// <summary>
+/// SpriteName holds the key of any added resource, including prefab keys, not just sprites.
+/// </summary>
+public class ResourceMessage : MessageBase
+{
+    public ResourceMessage(object sender, string spriteName, GameEntity entity = null)
+        : base(sender)
+    {
+        SpriteName = spriteName;
+        Entity = entity;
+    }
+
+    public string SpriteName { get; set; }
+    public GameEntity Entity { get; set; }
+}
