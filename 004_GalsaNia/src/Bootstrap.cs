@@ -204,7 +204,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 
     private void getLastRecacheDate_OnError(WebError error)
     {
-        Logger.Log("Error on preload:" + error.message, LogLevel.Error);
+        Logger.Log("Error on preload:" + error.message, LogLevel.ERROR);
     }
 
     private void getLastRecacheDate_OnComplete(int response)

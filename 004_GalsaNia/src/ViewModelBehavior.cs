@@ -51,7 +51,7 @@ public class ViewModelBehavior : MonoBehaviour, IViewModel
 			StartCoroutine(TriggerLateInit());
 		else
 		{
-			Logger.Log("Tried to start Coroutine but gameobject is not active: " + this.gameObject.name, LogLevel.Warn);
+			Logger.Log("Tried to start Coroutine but gameobject is not active: " + this.gameObject.name, LogLevel.WARNING);
 			TriggerLateInit();
 		}
 

@@ -69,7 +69,7 @@ public class WWWResourceLoader : MonoBehaviour, IResourceLoader {
 
     public void Configure(IConfig config) {
         _baseUrl = config.GetValue("cdn/baseurl");
-        Logger.Log("[CDN:g]Baseurl set to " + _baseUrl, LogLevel.Debug);
+        Logger.Log("[CDN:g]Baseurl set to " + _baseUrl, LogLevel.DEBUG);
     }
 
     /// <summary>
@@ -113,7 +113,7 @@ public class WWWResourceLoader : MonoBehaviour, IResourceLoader {
         public string Display { get { return _resourceDefinition.name + " " + (_retryCount < 0 ? "ERROR" : Progress.ToString("F2")); } }
 
         public void Start() {
-            Logger.Log("[Loader:g]Starting " + _resourceDefinition.name, LogLevel.Debug);
+            Logger.Log("[Loader:g]Starting " + _resourceDefinition.name, LogLevel.DEBUG);
             _loader.StartCoroutine(Load());
         }
 

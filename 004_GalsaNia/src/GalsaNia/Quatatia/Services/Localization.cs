@@ -180,7 +180,7 @@ namespace GalsaNia.Quatatia.Services
                 // After initialization, a missing key is requested from the server and the key is
                 // returned this time. The value arrives in getLocalization_OnComplete and is only
                 // available on later calls.
-                Logger.Log("[Loca]Loca-key not cached, yet. Trying to receive it from server.", LogLevel.debug);
+                Logger.Log("[Loca]Loca-key not cached, yet. Trying to receive it from server.", LogLevel.DEBUG);
                 _utilService.GetLocalization(key);
                 return key;
             }
@@ -224,7 +224,7 @@ namespace GalsaNia.Quatatia.Services
             {
                 if (parameterTuples.Length % 2 != 0)
                 {
-                    Logger.Log("[Localization]Warning! Uneven number of parameters given! Skipped parameter replacement...", LogLevel.warn);
+                    Logger.Log("[Localization]Warning! Uneven number of parameters given! Skipped parameter replacement...", LogLevel.WARNING);
                     return result;
                 }
                 for (int i = 0; i < parameterTuples.Length; i += 2)
@@ -314,7 +314,7 @@ namespace GalsaNia.Quatatia.Services
                 // here.
                 _locaTable[response.hash] = response.value;
             }
-            Logger.Log("[Loca]Loca-key received from server: " + response.hash + ", " + response.value, LogLevel.debug);
+            Logger.Log("[Loca]Loca-key received from server: " + response.hash + ", " + response.value, LogLevel.DEBUG);
         }
 
         /// <summary>

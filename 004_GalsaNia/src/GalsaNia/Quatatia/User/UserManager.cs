@@ -272,17 +272,17 @@ namespace GalsaNia.Quatatia.User
 		{
 			if( response == SUCCESS )
 			{
-				Logger.Log( "Du bist jetzt eingeloggt!", Core.Utils.LogLevel.Debug );
+				Logger.Log( "Du bist jetzt eingeloggt!", Core.Utils.LogLevel.DEBUG );
 
 				_parkSimulator = Core.Service.ServiceLocator.Instance.GetService<ParkSimulator>();
 				_parkSimulator.RegisterSimulationListener( this );
 				_bus.Publish( new UserLoggedInMessage( this ) );
 
-				Logger.Log( "Login time: " + Time.realtimeSinceStartup, Core.Utils.LogLevel.Debug );
+				Logger.Log( "Login time: " + Time.realtimeSinceStartup, Core.Utils.LogLevel.DEBUG );
 			}
 			else
 			{
-				Logger.Log( getLoginMessage( response ), Core.Utils.LogLevel.Debug );
+				Logger.Log( getLoginMessage( response ), Core.Utils.LogLevel.DEBUG );
 			}
 		}
 

@@ -97,7 +97,7 @@ namespace GalsaNia.Quatatia.WebServices
                 Logger.Log(
                     "[Error]Error while trying to handle result (" + typeof(T) + "):" + e.Message + "\r\n" +
                     e.StackTrace + "\r\n",
-                    LogLevel.Error);
+                    LogLevel.ERROR);
             }
         }
 

@@ -305,10 +305,10 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
                     return node.Text;
                 }            
                 
-                Logger.Log("Tried to get unknown config value: " + p, LogLevel.Error);
+                Logger.Log("Tried to get unknown config value: " + p, LogLevel.ERROR);
                 return null;
             }
-            Logger.Log("_configData not loaded, yet! Trying to get Value: " + p, LogLevel.Warning);
+            Logger.Log("_configData not loaded, yet! Trying to get Value: " + p, LogLevel.WARNING);
             return null;
         }
 	}

@@ -124,7 +124,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 			}
 			else
 			{
-				GalsaNia.Core.Utils.Logger.Log("Unable to find/show context menu '" + contextMenu.Name + "'", LogLevel.Error);
+				GalsaNia.Core.Utils.Logger.Log("Unable to find/show context menu '" + contextMenu.Name + "'", LogLevel.ERROR);
 			}
 		}
 

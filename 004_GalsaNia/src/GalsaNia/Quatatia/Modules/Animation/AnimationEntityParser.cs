@@ -54,7 +54,7 @@ namespace GalsaNia.Quatatia.Modules.Animation
                 // clash of system names is logged and skipped.
                 if (entities.ContainsKey(entity.Id) && (entity.SystemName != entities[entity.Id].SystemName))
                 {
-                    Logger.Log("duplicate entity id found:" + entity.Id + " (" + entity.SystemName + " vs " + entities[entity.Id].SystemName + ")", LogLevel.Error);
+                    Logger.Log("duplicate entity id found:" + entity.Id + " (" + entity.SystemName + " vs " + entities[entity.Id].SystemName + ")", LogLevel.ERROR);
                     continue;
                 }
                 entities[entity.Id] = entity;

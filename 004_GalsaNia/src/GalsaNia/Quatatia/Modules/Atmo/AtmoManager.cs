@@ -127,7 +127,7 @@ namespace GalsaNia.Quatatia.Modules.Atmo
             var obj = _gameObjectPool.GetPrefabInstance(atmo.Id);
             if (obj == null)
             {
-                Logger.Log("no atmoObject found for id: " + atmo.Id, LogLevel.Warning);
+                Logger.Log("no atmoObject found for id: " + atmo.Id, LogLevel.WARNING);
                 return;
             }
             obj.transform.SetParent(transform);
@@ -172,7 +172,7 @@ namespace GalsaNia.Quatatia.Modules.Atmo
             var obj = _gameObjectPool.GetPrefabInstance(id);
             if (obj == null)
             {
-                Logger.Log("no atmoObject found for id: " + id, LogLevel.Warning);
+                Logger.Log("no atmoObject found for id: " + id, LogLevel.WARNING);
                 return;
             }
             obj.transform.SetParent(transform);

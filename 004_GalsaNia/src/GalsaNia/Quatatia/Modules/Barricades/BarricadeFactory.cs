@@ -38,7 +38,7 @@ namespace GalsaNia.Quatatia.Modules.Barricades
 			// Only logs; a null data keeps going and fails later inside the provider.
 			if (data == null)
 			{
-				Logger.Log("[Barricade] data cannot be null", LogLevel.Error);
+				Logger.Log("[Barricade] data cannot be null", LogLevel.ERROR);
 			}
 			// Base modules are added both before and after the barricade modules.
 			base.AddModules(entity, template, data, gameObjectDefinition);

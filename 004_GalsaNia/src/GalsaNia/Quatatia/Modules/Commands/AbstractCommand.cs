@@ -189,7 +189,7 @@ namespace GalsaNia.Quatatia.Modules.Commands {
 		}
 
 		public virtual void ActionFailed(ExecutionBatchResult result) {
-			GalsaNia.Core.Utils.Logger.Log("[Commands]Command '" + CommandName + "' failed", LogLevel.Warn);
+			GalsaNia.Core.Utils.Logger.Log("[Commands]Command '" + CommandName + "' failed", LogLevel.WARNING);
 		}
 
         /// <summary>

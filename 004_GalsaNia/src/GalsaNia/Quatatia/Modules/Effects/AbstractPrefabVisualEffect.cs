@@ -31,7 +31,7 @@ namespace GalsaNia.Quatatia.Modules.Effects
       }
       else
       {
-        Logger.Log(string.Format("Could not load effect prefab '{0}'!", name), LogLevel.LogError);
+        Logger.Log(string.Format("Could not load effect prefab '{0}'!", name), LogLevel.ERROR);
         return default(T); // == null
       }
     }

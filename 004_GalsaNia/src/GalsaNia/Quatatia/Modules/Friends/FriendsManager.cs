@@ -239,12 +239,12 @@ namespace GalsaNia.Quatatia.Modules.Friends
 
 		private void getFriends_OnError(WebError obj)
 		{
-			Logger.Log("[Friends]GetFriends failed: " + obj.message, LogLevel.Error);
+			Logger.Log("[Friends]GetFriends failed: " + obj.message, LogLevel.ERROR);
 		}
 
 		private void updateNote_OnError(WebError error)
 		{
-			Logger.Log("[Friends]Update friend note failed: " + error.message, LogLevel.Error);
+			Logger.Log("[Friends]Update friend note failed: " + error.message, LogLevel.ERROR);
 		}
 
 		private void updateNote_OnComplete(UpdateNoteResult response)

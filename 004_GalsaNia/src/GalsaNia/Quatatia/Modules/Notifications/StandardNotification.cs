@@ -57,7 +57,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications
       // A missing icon falls back to "success"; this writes into the data object itself.
       if (Icon != null && string.IsNullOrEmpty(data.Icon))
       {
-        Logger.Log("[Popup] No icon or card was set! Displaying default icon!", LogLevel.Warn);
+        Logger.Log("[Popup] No icon or card was set! Displaying default icon!", LogLevel.WARNING);
         data.Icon = "success";
       }
       if (Icon != null && !string.IsNullOrEmpty(data.Icon))

@@ -234,13 +234,13 @@ namespace GalsaNia.Quatatia.Modules.Settings
 		
 		private void changePassword_OnError (WebError error)
 		{
-			Logger.Log("[Settings]Change Password failed: " + error.message, LogLevel.Error);
+			Logger.Log("[Settings]Change Password failed: " + error.message, LogLevel.ERROR);
 			_bus.Publish (new ShowErrorMessage(this, _loca.GetString("popup_change_password_fail"), null));
 		}
 
 		private void deleteAccount_OnError (WebError error)
 		{
-			Logger.Log("[Settings]Delete account failed: " + error.message, LogLevel.Error);
+			Logger.Log("[Settings]Delete account failed: " + error.message, LogLevel.ERROR);
 			_bus.Publish (new ShowErrorMessage(this, _loca.GetString("popup_delete_account_fail"), null));
 		}
 		#endregion

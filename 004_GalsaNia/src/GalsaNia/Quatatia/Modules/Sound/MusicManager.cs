@@ -172,7 +172,7 @@ namespace GalsaNia.Quatatia.Modules.Sound
             {
                 if (_mixer == null)
                 {
-                    GalsaNia.Core.Utils.Logger.Log("Cannot get master volume: Master mix not set!", LogLevel.Error);
+                    GalsaNia.Core.Utils.Logger.Log("Cannot get master volume: Master mix not set!", LogLevel.ERROR);
                     return 0f;
                 }
 
@@ -186,7 +186,7 @@ namespace GalsaNia.Quatatia.Modules.Sound
             {
                 if (_mixer == null)
                 {
-                    GalsaNia.Core.Utils.Logger.Log("Cannot set master volume: Master mix not set!", LogLevel.Error);
+                    GalsaNia.Core.Utils.Logger.Log("Cannot set master volume: Master mix not set!", LogLevel.ERROR);
                     return;
                 }
 

@@ -70,7 +70,7 @@ namespace GalsaNia.Quatatia.Modules.Sound {
 		{
 			get {
 				if (_masterMixer == null) {
-					Logger.Log("Cannot get master volume: Master mix not set!", LogLevel.WARN);
+					Logger.Log("Cannot get master volume: Master mix not set!", LogLevel.WARNING);
 					return 0;
 				}
 
@@ -82,7 +82,7 @@ namespace GalsaNia.Quatatia.Modules.Sound {
 			set {
 				if (_masterMixer == null)
 				{
-					Logger.Log("Cannot set master volume: Master mix not set!", LogLevel.WARN);
+					Logger.Log("Cannot set master volume: Master mix not set!", LogLevel.WARNING);
 					return;
 				}
 
@@ -98,7 +98,7 @@ namespace GalsaNia.Quatatia.Modules.Sound {
 		{
 			get {
 				if (_masterMixer == null) {
-					Logger.Log("Cannot get sfx volume: SFX mixer not set!", LogLevel.WARN);
+					Logger.Log("Cannot get sfx volume: SFX mixer not set!", LogLevel.WARNING);
 					return 0;
 				}
 
@@ -110,7 +110,7 @@ namespace GalsaNia.Quatatia.Modules.Sound {
 			set {
 				if (_masterMixer == null)
 				{
-					Logger.Log("Cannot set sfx volume: SFX mixer not set!", LogLevel.WARN);
+					Logger.Log("Cannot set sfx volume: SFX mixer not set!", LogLevel.WARNING);
 					return;
 				}
 
@@ -227,7 +227,7 @@ namespace GalsaNia.Quatatia.Modules.Sound {
 				var request = _playQueue.Dequeue();
 
 				if (!_soundRepository.Contains(request.Name)) {
-					Logger.Log("[Sound] Audioclip not found - \"" + request.Name + '"', LogLevel.WARN);
+					Logger.Log("[Sound] Audioclip not found - \"" + request.Name + '"', LogLevel.WARNING);
 					return true;
 				}
 
@@ -235,13 +235,13 @@ namespace GalsaNia.Quatatia.Modules.Sound {
 
 				if (source == null)
 				{
-					Logger.Log("[Sound] Audiosource not found", LogLevel.WARN);
+					Logger.Log("[Sound] Audiosource not found", LogLevel.WARNING);
 					return true;
 				}
 
 				if (request.Source.IsPlaying && !request.IgnoreAlreadyPlaying)
 				{
-					Logger.Log("[Sound] Source is already playing", LogLevel.WARN);
+					Logger.Log("[Sound] Source is already playing", LogLevel.WARNING);
 					return true;
 				}
 

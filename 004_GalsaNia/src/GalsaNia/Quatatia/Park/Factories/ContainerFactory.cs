@@ -53,7 +53,7 @@ namespace GalsaNia.Quatatia.Park.Factories
             // A null data value is only logged; construction continues and the data provider is
             // given null.
             if (data == null)
-                Logger.Log("[Container] data cannot be null", LogLevel.Error);
+                Logger.Log("[Container] data cannot be null", LogLevel.ERROR);
 
             // Unlike the other factories, the container-specific modules are added before the base
             // modules.

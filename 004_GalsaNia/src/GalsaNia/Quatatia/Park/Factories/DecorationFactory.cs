@@ -51,7 +51,7 @@ namespace GalsaNia.Quatatia.Park.Factories
             // A null data value is only logged, not rejected, and the modules below are still
             // built with it.
             if (data == null)
-                Logger.Log("[Deco] data cannot be null", LogLevel.Error);
+                Logger.Log("[Deco] data cannot be null", LogLevel.ERROR);
 
             base.AddModules(entity, template, data, gameObjectDefinition);
             entity.AddModule(new DecorationPlacableModule(entity, _instanceManager, _terrain));

@@ -87,7 +87,7 @@ namespace GalsaNia.Quatatia.Park.Factories
             var template = _templates.GetTemplate(templateId.ToString());
             if (template == null)
             {
-                Logger.Log("Missing Template! : " + templateId, LogLevel.Error);
+                Logger.Log("Missing Template! : " + templateId, LogLevel.ERROR);
                 throw new KeyNotFoundException("No template found for template id " + templateId);
             }
 
@@ -112,7 +112,7 @@ namespace GalsaNia.Quatatia.Park.Factories
             // handle a null entity.
             if (!_gameObjectDefinitions.ContainsKey(template.Id))
             {
-                Logger.Log("No gameObject Definition found for " + template.Id, LogLevel.Error);
+                Logger.Log("No gameObject Definition found for " + template.Id, LogLevel.ERROR);
                 return null;
             }
 

@@ -101,7 +101,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Ignore
 
     private void onGetIgnoresFault(WebError error)
     {
-        Logger.Log("[Friends]Load ignored users failed: " + error.message, LogLevel.Critical);
+        Logger.Log("[Friends]Load ignored users failed: " + error.message, LogLevel.ERROR);
     }
     #endregion
 
@@ -131,7 +131,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Ignore
 
     private void onCreateIgnoreByUsernameFault(WebError error)
     {
-        Logger.Log("[Friends]Ignore user failed: " + error.message, LogLevel.Critical);
+        Logger.Log("[Friends]Ignore user failed: " + error.message, LogLevel.ERROR);
     }
     #endregion
 
@@ -166,7 +166,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Ignore
 
     private void onRemoveIgnoreFault(WebError error)
     {
-        Logger.Log("[Friends]Remove ignored user failed: " + error.message, LogLevel.Critical);
+        Logger.Log("[Friends]Remove ignored user failed: " + error.message, LogLevel.ERROR);
     }
     #endregion
 

@@ -373,12 +373,12 @@ namespace GalsaNia.Quatatia.Modules.Friends.ManagerHelper
 
         private void deleteInvite_OnError(Core.WebServices.WebError obj)
         {
-            Logger.Log("[Friends]Decline Invite failed: " + obj.message, LogLevel.Debug);
+            Logger.Log("[Friends]Decline Invite failed: " + obj.message, LogLevel.DEBUG);
         }
 
         private void acceptInvite_OnError(Core.WebServices.WebError obj)
         {
-            Logger.Log("[Friends]Accept invite failed: " + obj.message, LogLevel.Debug);
+            Logger.Log("[Friends]Accept invite failed: " + obj.message, LogLevel.DEBUG);
         }
 
         private void getFriendSuggestions_OnError(Core.WebServices.WebError error)

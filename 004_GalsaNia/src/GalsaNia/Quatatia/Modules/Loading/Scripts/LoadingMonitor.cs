@@ -212,7 +212,7 @@ namespace GalsaNia.Quatatia.Modules.Loading.Scripts
             // check, Dictionary.Add would throw.
             if (_currentLoadingQueue.Contains(obj.LoadingType))
             {
-                GalsaNia.Core.Utils.Logger.Log("Loading type started twice:" + obj.LoadingType, LogLevel.Warning);
+                GalsaNia.Core.Utils.Logger.Log("Loading type started twice:" + obj.LoadingType, LogLevel.WARNING);
                 return;
             }
             _currentLoadingQueue.Add(obj.LoadingType);
