@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Animations;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Assets;
 using GalsaNia.Core.Resources;
-using GalsaNia.Core.Resources.Loaders;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GalsaNia.Core.Resources;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.ValueObjects;
 
@@ -8,7 +9,7 @@ namespace GalsaNia.Quatatia.Park
     /// <summary>
     /// Check IsInitialized before reading park data.
     /// </summary>
-    public interface IParkManager
+    public interface IParkManager : IGraphLoader
     {
         VOPark ParkData { get; }
 

@@ -5,7 +5,7 @@ using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Park.Commands;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Park.Properties;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Utils;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.WebServices.Batches;

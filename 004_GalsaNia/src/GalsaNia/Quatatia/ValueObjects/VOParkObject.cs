@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using GalsaNia.Core.WebServices.Messages;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Helper.StaticImageData;
 using GalsaNia.Quatatia.WebServices;

@@ -1,4 +1,3 @@
-using GalsaNia.Core.WebServices.Messages;
 
 namespace GalsaNia.Quatatia.WebServices
 {

@@ -4,7 +4,6 @@ using GalsaNia.Core.Util;
 using GalsaNia.Core.Utils;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Core.WebServices.JsonRPC;
-using GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Services;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,3 @@
-using GalsaNia.Core.Service.Utility;
 using GalsaNia.Scripts.UI.Consumables;
 using UnityEngine;
 using UnityEngine.UI;

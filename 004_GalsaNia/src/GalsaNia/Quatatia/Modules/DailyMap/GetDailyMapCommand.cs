@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Loading;
 using GalsaNia.Quatatia.Modules.Loading.Scripts;

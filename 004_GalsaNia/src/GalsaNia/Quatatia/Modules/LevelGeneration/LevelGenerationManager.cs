@@ -11,7 +11,7 @@ namespace GalsaNia.Quatatia.Modules.LevelGeneration
     using GalsaNia.Core.Messages;
     using GalsaNia.Core.Service;
     using GalsaNia.Core.Util;
-    using GalsaNia.Core.WebServices.RemoteServices;
+    using static GalsaNia.Core.WebServices.RemoteServices;
     using GalsaNia.LevelGenerator;
     using GalsaNia.LevelGenerator.Solver;
     using GalsaNia.TerrainCreation.Source;

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using GalsaNia.Core.Resources;
 
 namespace GalsaNia.Quatatia.Modules.Settings
 {
     /// <summary>
     /// Holds the settings object plus volume and camera options, and the account calls.
     /// </summary>
-    public interface ISettingsManager
+    public interface ISettingsManager : IGraphLoader
     {
         ISettings Settings { get; set; }
         float MusicVolume { get; set; }

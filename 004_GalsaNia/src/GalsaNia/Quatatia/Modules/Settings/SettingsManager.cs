@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Loaders.Decoder;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.Service;
@@ -11,7 +10,6 @@ using GalsaNia.Quatatia.Modules.Settings.Commands;
 using GalsaNia.Quatatia.Modules.Settings.Messages;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Core.Resources.loaders;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Core.WebServices;

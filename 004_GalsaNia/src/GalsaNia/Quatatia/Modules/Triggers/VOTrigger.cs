@@ -1,7 +1,7 @@
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using Newtonsoft.Json;
 
 namespace GalsaNia.Quatatia.Modules.Triggers

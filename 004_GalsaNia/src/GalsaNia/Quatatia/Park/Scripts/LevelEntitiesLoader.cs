@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Park.MaterialSupplier;
 using GalsaNia.Quatatia.Park.MaterialSupplier.Scripts;
 using GalsaNia.Quatatia.Park.Messages;

@@ -12,7 +12,7 @@ using System;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using GalsaNia.Core.WebServices;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Modules.Commands.CommandDefines.Editable;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Payment.Premium;

@@ -12,7 +12,6 @@ using GalsaNia.Quatatia.Modules.Triggers.Actions ;
 using GalsaNia.Quatatia.Modules.Notifications.Messages ;
 using GalsaNia.Quatatia.User.Messages;
 using Alvario.Modules.Payment;
-using GalsaNia.Core.Utils.Logging ;
 
 namespace GalsaNia.Quatatia.Payment.SpecialOffers
 {

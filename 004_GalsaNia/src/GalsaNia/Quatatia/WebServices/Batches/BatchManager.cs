@@ -1,7 +1,5 @@
-using GalsaNia.Core.WebServices.Messages;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Messages.Filter;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Modules.Animals.Park;

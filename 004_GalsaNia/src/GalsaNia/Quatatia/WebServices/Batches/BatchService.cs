@@ -1,6 +1,4 @@
-using GalsaNia.Core.WebServices.Messages;
 using GalsaNia.Core.WebServices;
-using GalsaNia.Core.Messages.Filter;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using GalsaNia.Quatatia.Modules.Other;
 using GalsaNia.Quatatia.Modules.Agriculture.Park;

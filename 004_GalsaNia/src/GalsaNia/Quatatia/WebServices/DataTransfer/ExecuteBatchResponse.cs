@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Core.WebServices;
-using GalsaNia.Core.WebServices.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Utils;
 using GalsaNia.Core.Messages;

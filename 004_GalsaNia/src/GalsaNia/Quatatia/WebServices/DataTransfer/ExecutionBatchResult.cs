@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using GalsaNia.Core.WebServices.Messages;
 
 namespace GalsaNia.Quatatia.WebServices.DataTransfer
 {

@@ -1,4 +1,3 @@
-using GalsaNia.Core.WebServices.Messages;
 using GalsaNia.Quatatia.ValueObjects;
 
 namespace GalsaNia.Quatatia.WebServices.DataTransfer

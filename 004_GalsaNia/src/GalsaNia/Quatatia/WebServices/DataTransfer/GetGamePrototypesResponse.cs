@@ -1,4 +1,3 @@
-using GalsaNia.Core.WebServices.Messages;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Portals;
 using GalsaNia.Quatatia.Modules.Buildings.Park;

@@ -1,4 +1,3 @@
-using GalsaNia.Core.WebServices.Messages;
 using GalsaNia.Quatatia.Modules.Follower.Park;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Modules.Animals.Park;

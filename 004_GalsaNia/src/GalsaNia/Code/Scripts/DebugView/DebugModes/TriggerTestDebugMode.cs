@@ -8,7 +8,7 @@ using GalsaNia.Quatatia.Modules.Utilities.EntityProgress.Sleep;
 using GalsaNia.Quatatia.Park;
 using UnityEngine;
 using Alvario.AssemblyDefinitions.Core.Maintenance;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 
 namespace GalsaNia.Code.Scripts.DebugView.DebugModes
 {

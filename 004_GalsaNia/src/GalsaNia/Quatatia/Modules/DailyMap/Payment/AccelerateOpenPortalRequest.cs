@@ -3,7 +3,6 @@ using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;
 using UnityEngine;
-using GalsaNia.Core.WebServices.RemoteServices;
 
 namespace GalsaNia.Quatatia.Modules.DailyMap.Payment
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BestHTTP;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Commands;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Commands;

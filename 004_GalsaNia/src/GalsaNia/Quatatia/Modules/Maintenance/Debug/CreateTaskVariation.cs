@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using GalsaNia.Core.Service;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.WebServices.DataTransfer;

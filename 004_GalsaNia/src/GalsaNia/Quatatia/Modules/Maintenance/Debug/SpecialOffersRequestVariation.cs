@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Commands;

@@ -1,5 +1,6 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Dialogues;

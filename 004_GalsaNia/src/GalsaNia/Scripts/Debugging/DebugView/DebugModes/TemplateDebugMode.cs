@@ -14,7 +14,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Alvario.AssemblyDefinitions.Core.Maintenance;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Helper.Extensions;
 using GalsaNia.Quatatia.Modules.Tasks.VO;
 using Alvario.Modules.Core;

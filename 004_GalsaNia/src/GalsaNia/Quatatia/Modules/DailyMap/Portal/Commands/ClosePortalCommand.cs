@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal.Messages;
 using GalsaNia.Quatatia.Modules.DailyMap.Scripts;

@@ -1,5 +1,5 @@
 using GalsaNia.Core.Game;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Modules.Items.Park;
 using GalsaNia.Quatatia.Modules.Mongo;
 using Newtonsoft.Json;

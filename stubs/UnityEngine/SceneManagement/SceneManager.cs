@@ -1,0 +1,76 @@
+// Stands in for the Unity engine: SceneManager; the stand-in has no scene files, so a loaded scene is empty.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
+    /// <summary>A scene by name; one loaded by build index has no name.</summary>
+    public struct Scene
+    {
+        private static int _lastHandle;
+        private readonly int _handle;
+
+        internal Scene(string name, int buildIndex) : this() { this.name = name; this.buildIndex = buildIndex; _handle = ++_lastHandle; }
+
+        public string name { get; private set; }
+        public int buildIndex { get; private set; }
+        public bool isLoaded { get { return SceneManager.Loaded.Contains(this); } }
+    }
+
+    /// <summary>
+    /// Loading a scene adds an empty scene; a Single load first destroys the root objects not kept
+    /// by DontDestroyOnLoad. The player starts in the scene of build index 0.
+    /// </summary>
+    public static class SceneManager
+    {
+        internal static readonly List<Scene> Loaded = new List<Scene>();
+        private static Scene _active;
+
+        static SceneManager() { Reset(); }
+
+        public static void LoadScene(int sceneBuildIndex) { Load(new Scene(null, sceneBuildIndex), LoadSceneMode.Single); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            Load(new Scene(sceneName, -1), mode);
+            return new AsyncOperation();
+        }
+
+        private static void Load(Scene scene, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (var go in UnityHost.GameObjects().Where(g => g.transform.parent == null && !g._keptOnLoad)) Object.Destroy(go);
+                Loaded.Clear();
+                _active = scene;
+            }
+            if (!Loaded.Any(s => s.name == scene.name && s.buildIndex == scene.buildIndex)) Loaded.Add(scene);
+        }
+
+        public static bool UnloadScene(string sceneName) { return Loaded.RemoveAll(s => s.name == sceneName) > 0; }
+
+        public static Scene GetSceneByName(string name) { return Loaded.FirstOrDefault(s => s.name == name); }
+
+        public static Scene GetActiveScene() { return _active; }
+
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (!scene.isLoaded) return false;
+            _active = scene;
+            return true;
+        }
+
+        internal static void Reset()
+        {
+            _active = new Scene(null, 0);
+            Loaded.Clear();
+            Loaded.Add(_active);
+        }
+    }
+}
