@@ -4,9 +4,7 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Cards.Messages;
 using GalsaNia.Quatatia.Modules.Collision;
-using GalsaNia.Quatatia.Modules.Engine.Services;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
@@ -220,6 +218,17 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
   public INotificationData GetData()
   {
     return _data;
+  }
+
+  /// <summary>
+  /// The current data as this notification's own data type; null once the popup has closed.
+  /// </summary>
+  protected T Data
+  {
+    get
+    {
+      return (T)_data;
+    }
   }
 
   /// <summary>

@@ -8,7 +8,7 @@ public static class CellExtensions {
     /// <summary>
     /// Outlines the one-unit square from the cell's world corner; xed adds both diagonals.
     /// </summary>
-    public static void DrawGizmo(this Cell @this, Color color, bool xed) {
+    public static void DrawGizmo(this Cell @this, Color color, bool xed = false) {
         Gizmos.color = color;
         var c1 = @this.ToWorldPos();
         var c2 = c1 + Vector3.right;

@@ -5,7 +5,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Grounds.EntityModules;
-using GalsaNia.Quatatia.Modules.Radar;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Terrain;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Log;
+using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Animals.Park;

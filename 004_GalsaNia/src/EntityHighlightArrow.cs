@@ -1,7 +1,6 @@
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Building;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Inventory.Messages;
 using UnityEngine;
 
 /// <summary>

@@ -17,9 +17,7 @@ using GalsaNia.Quatatia.Modules.Items.Patterns.Scripts;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Messages;
-using GalsaNia.Quatatia.Park.Park;
 using GalsaNia.Quatatia.Resource;
-using GalsaNiaGames.Restore.Game;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.WebServices.Batches;
-using GalsaNia.Quatatia.Netcode.Models.Serialisation;
 using UnityEngine;
 
 /// <summary>

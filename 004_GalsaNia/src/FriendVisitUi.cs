@@ -3,14 +3,9 @@ using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Tips.Scripts;
-using GalsaNia.Quatatia.Modules.Tutorial;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.UI;
-using GalsaNia.Quatatia.Modules.Logging.Messages;
 using GalsaNia.Quatatia.Modules.Pins.Scripts;
-using GalsaNia.Quatatia.Modules.Starlogs;
-using GalsaNia.Quatatia.Modules.Starlogs.Scripts;
 using System;
 using UnityEngine;
 

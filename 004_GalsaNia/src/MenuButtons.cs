@@ -1,7 +1,6 @@
 using UnityEngine;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Windows.ViewModels;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Minimap.Scripts;

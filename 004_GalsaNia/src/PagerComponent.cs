@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Game;
 using UnityEngine;
 using UnityEngine.UI;
 

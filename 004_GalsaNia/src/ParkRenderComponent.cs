@@ -1,6 +1,5 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Scripts.Rendering;
-using GalsaNia.Quatatia.Helper.AssetBundleManagement;
 using GalsaNia.Quatatia.Modules.Animation;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Terrain;

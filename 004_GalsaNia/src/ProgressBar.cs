@@ -252,7 +252,7 @@ public class ProgressBar : MonoBehaviour
         // dividing.
         float scale = MaxAmount != 0.0 ? (_internalCurrentAmount - MinAmount) / (MaxAmount - MinAmount) : 0f;
         float num = MaxAmount != 0.0 ? (StaticAmount - MinAmount) / (MaxAmount - MinAmount) : 0f;
-        if (FillType == ProgressBarFillType.MASK)
+        if (FillType == ProgressBarFillType.Scale)
         {
             _barTrans.localScale = Horizontal ? new Vector3(scale, 1f, 1f) : new Vector3(1f, scale, 1f);
             if (_staticBarTrans != null)

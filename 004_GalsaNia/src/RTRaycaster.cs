@@ -32,7 +32,7 @@ class RTRaycaster : BaseRaycaster
     /// </summary>
     /// <param name="eventData">Event data</param>
     /// <param name="resultAppendList">Result list</param>
-    public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+    public override void Raycast(PointerEventData eventData, List<UnityEngine.EventSystems.RaycastResult> resultAppendList)
     {
         // The local rect is moved by the transform's position to match screen-space pointer
         // positions; rotation and scale are not taken into account.
@@ -42,7 +42,7 @@ class RTRaycaster : BaseRaycaster
         {
             // Any pointer inside the rectangle hits this object, with no check on graphics or
             // depth.
-            resultAppendList.Add(new RaycastResult { gameObject = this.gameObject, module = this });
+            resultAppendList.Add(new UnityEngine.EventSystems.RaycastResult { gameObject = this.gameObject, module = this });
         }
     }
 

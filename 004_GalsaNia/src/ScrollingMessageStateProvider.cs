@@ -1,5 +1,4 @@
 using GalsaNia.Core.Game;
-using GalsaNia.Quatatia.Modules.Maps.Models;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using GalsaNia.Quatatia.Modules.Maps.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Core.Service;

@@ -44,13 +44,13 @@ public class StaticInvalidCellsEditorComponent : MonoBehaviour
 				_inputManager.StartInputMode(mode);
 			}
 			else
-				_inputManager.StopInputMode(InputModeStop.Normal);
+				_inputManager.StopInputMode(InputModeStop.Cancel);
 		}
 	}
 
 	public void Save()
 	{
-		_inputManager.StopInputMode(InputModeStop.Forced);
+		_inputManager.StopInputMode(InputModeStop.Commit);
 		// Set directly so the Edit setter does not issue a second StopInputMode.
 		_edit = false;
 	}

@@ -1,4 +1,3 @@
-using DataStructures;
 using UnityEngine;
 
 [ExecuteInEditMode]

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using BitStrap;
-using BitStrap.Serialization;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GalsaNia.Backend.Assets;
 
 
 public static class TransformExtensions  {

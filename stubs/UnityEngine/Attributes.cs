@@ -3,8 +3,8 @@ using System;
 
 namespace UnityEngine
 {
-    /// <summary>Marks a non-public field that the engine saves and that Instantiate copies.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
+    /// <summary>Marks a non-public field that the engine saves and that Instantiate copies; on a property it does nothing.</summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -25,7 +25,8 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    /// <summary>Scripts also put it on methods, where the engine ignores it.</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
     public sealed class ExecuteInEditMode : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]

@@ -34,6 +34,7 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
+            set { this = Euler(value); }
         }
 
         private static float Wrap(float deg)

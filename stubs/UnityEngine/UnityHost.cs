@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Runs frames as the engine's player loop does: pending Start, WaitForFixedUpdate coroutines,
-    /// Update, Invoke, coroutines, LateUpdate, OnGUI, WaitForEndOfFrame coroutines, then queued destroys.
+    /// Update, animators, Invoke, coroutines, LateUpdate, UI layout rebuilds, OnGUI, WaitForEndOfFrame coroutines, then queued destroys.
     /// </summary>
     public static class UnityHost
     {
@@ -68,6 +68,7 @@ namespace UnityEngine
             }
             ResumeCoroutines(Coroutine.Phase.Fixed);
             CallAll("Update");
+            Animator.StepAll(Time.deltaTime);
             foreach (var inv in Invocations.ToList())
             {
                 if (inv.At > Time.time || !Invocations.Contains(inv)) continue;
@@ -82,6 +83,7 @@ namespace UnityEngine
             }
             ResumeCoroutines(Coroutine.Phase.Update);
             CallAll("LateUpdate");
+            UI.CanvasUpdateRegistry.PerformUpdate();
             CallAll("OnGUI");
             ResumeCoroutines(Coroutine.Phase.EndOfFrame);
             foreach (var entry in _destroyQueue.ToList())
@@ -136,6 +138,8 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Resources.Reset();
             SceneManagement.SceneManager.Reset();
+            UI.CanvasUpdateRegistry.Reset();
+            Animator.Reset();
             Random.InitState(Environment.TickCount);
         }
 

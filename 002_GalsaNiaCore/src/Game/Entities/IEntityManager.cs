@@ -8,10 +8,11 @@ namespace GalsaNia.Core.Game.Entities
     /// Entity registry queried by renderer layer, entity type and map cell. The ground entity is
     /// looked up singly per cell, while the other cell queries return sequences.
     /// </summary>
-    public interface IEntityManager
+    public interface IEntityManager : System.IDisposable
     {
         void AddEntity(GameEntity ent);
         void AddEntities(IEnumerable<GameEntity> entities, string layer);
+        void RemoveEntity(GameEntity entity);
         void RemoveEntities(IEnumerable<GameEntity> entities);
 
         void AddStaticEntity(GameEntity entity);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TypeReferences;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Payment;

@@ -14,6 +14,11 @@ namespace GalsaNia.Core.Game.Entities.Modules
         /// </summary>
         public string Layer { get; set; }
         
+        public bool HasState(string state)
+        {
+            return _states.Contains(state);
+        }
+
 
         #endregion
 

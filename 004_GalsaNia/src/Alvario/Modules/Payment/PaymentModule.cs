@@ -10,7 +10,6 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Networking;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using StringReader = System.IO.StringReader;
 
 namespace Alvario.Modules.Payment

@@ -7,51 +7,39 @@ using GalsaNia.Core;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
-using GalsaNia.Core.Game.Algorithms.Movement;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Utils;
 using GalsaNia.Scripts.Animations;
 using GalsaNia.Quatatia;
-using GalsaNia.Quatatia.Audio;
 using GalsaNia.Quatatia.Dude.Behaviours;
 using GalsaNia.Quatatia.Modules.Advisor;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Attachment;
 using GalsaNia.Quatatia.Modules.Dialogues;
-using GalsaNia.Quatatia.Modules.Equipment;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Extension.Messages;
 using GalsaNia.Quatatia.Modules.Follower;
 using GalsaNia.Quatatia.Modules.Interaction;
-using GalsaNia.Quatatia.Modules.Item.Equippable.Hookshot;
-using GalsaNia.Quatatia.Modules.Items.Equipment.Crutches;
 using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Equipment;
 using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Modules.Player.Messages;
-using GalsaNia.Quatatia.Modules.Rewards;
-using GalsaNia.Quatatia.Modules.Traits;
-using GalsaNia.Quatatia.Modules.Traits.Progression;
-using GalsaNia.Quatatia.Modules.Villager;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Terrain.Messages;
 using GalsaNia.Quatatia.Terrain.Navigation;
-using GalsaNia.Quatatia.Touch;
 using GalsaNia.Quatatia.User.Messages;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using UnityEngine;
-using Category = GalsaNia.Quatatia.Modules.Items.Products.Category;
 using EquippedMessage = GalsaNia.Quatatia.Modules.Items.Equipment.EquippedMessage;
 using EquippingAnimationFailedMessage = GalsaNia.Quatatia.Modules.Items.Equipment.EquippingAnimationFailedMessage;
 using EquippingFinishedMessage = GalsaNia.Quatatia.Modules.Items.Equipment.EquippingFinishedMessage;
 using RequestUnequipMessage = GalsaNia.Quatatia.Modules.Items.Equipment.RequestUnequipMessage;
 using UnequipAcceptedMessage = GalsaNia.Quatatia.Modules.Items.Equipment.UnequipAcceptedMessage;
 using Logger = GalsaNia.Core.Utils.Logger;
-using Pushable = GalsaNia.Quatatia.Modules.Rewards.Pushable;
 
 namespace GalsaNia.Quatatia.Dude
 {
@@ -1129,82 +1117,5 @@ namespace GalsaNia.Quatatia.Dude
             public bool ClearCurrentStates { get; set; }
         }
         #endregion
-        
-        /// <summary>
-        /// Follows a fixed node path; a node counts as reached once the character's current node
-        /// equals it.
-        /// </summary>
-        private class PointClickDudeMover : IDudeMover
-        {
-            protected readonly Dude _dude;
-
-            private readonly Action _onFinished;
-            private readonly Action _onCanceled;
-            // target next navNode
-            private readonly Queue<NavigationNode> _path;
-
-            public PointClickDudeMover(Dude dude, IEnumerable<NavigationNode> path, Action onFinished, Action onCanceled = null)
-            {
-                this._dude = dude;
-                this._onFinished = onFinished;
-                this._onCanceled = onCanceled;
-                this._path = new Queue<NavigationNode>(path);
-            }
-
-            public bool Active
-            {
-                get
-                {
-                    // Reading Active also drops the reached node, so the property changes state.
-                    RenewPath();
-                    return _path.Count > 0;
-                }
-            }
-
-            public Vector3 DeltaTransformed
-            {
-                get
-                {
-                    RenewPath();
-                    // Update reads this only after Active is true, so the path is not empty here.
-                    var delta = _path.Peek().Center - _dude.transform.position;
-                    // Horizontal direction only; height follows from CorrectGoto.
-                    return new Vector3(delta.x, 0, delta.z).normalized * _dude.PointClickSpeedNormalized;
-                }
-            }
-
-            private void RenewPath()
-            {
-                if (_path.Count > 0 && Equals(_dude._actualNavigationNode, _path.Peek()))
-                    _path.Dequeue();
-            }
-
-            public Action OnFinished { get { return _onFinished; } }
-            public Action OnCanceled { get { return _onCanceled; } }
-
-            public virtual bool TargetRotationReached { get { return true; } }
-
-            public virtual Quaternion TargetRotation { get { return Quaternion.identity; } }
-        }
-
-        private class PointClickDudeRotateMove : PointClickDudeMover
-        {
-            private Quaternion _targetRotation;
-
-            public PointClickDudeRotateMove(Dude dude, IEnumerable<NavigationNode> path, Action onFinished, Action onCanceled, Quaternion targetRotation) : 
-                base(dude, path, onFinished, onCanceled)
-            {
-                _targetRotation = targetRotation;
-            }
-
-            public override Quaternion TargetRotation { get { return _targetRotation; } }
-
-            /// <summary>
-            /// Counts as reached within 5 degrees of yaw either way.
-            /// </summary>
-            public override bool TargetRotationReached { get { return Math.Abs(DeltaRotationAngle) <= 5; } }
-            public float DeltaRotationAngle { get { return Mathf.DeltaAngle(0, DeltaRotation.eulerAngles.y); } }
-            public Quaternion DeltaRotation { get { return _targetRotation * Quaternion.Inverse(_dude.transform.rotation); } }
-        }
     }
 }

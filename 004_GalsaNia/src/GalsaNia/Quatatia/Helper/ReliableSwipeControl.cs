@@ -4,6 +4,8 @@ using UnityEngine;
 
 namespace GalsaNia.Quatatia.Helper
 {
+	using Input = UnityEngine.Input;
+
 	/// <summary>
 	/// Turns touch or mouse drags into drag callbacks and one swipe result along the axis chosen by
 	/// SwipeType.

@@ -33,7 +33,7 @@ namespace GalsaNia.Quatatia.Park
 
         private List<PinConfig> _waitingPins = new List<PinConfig>();
 
-        public AgentPinModule(AgentModule agent, IMessageBus messageBus, IInstanceManager instanceManager, PinPosition pinPosition = PinPosition.CENTER) : base(messageBus, instanceManager, pinPosition)
+        public AgentPinModule(AgentModule agent, IMessageBus messageBus, IInstanceManager instanceManager, PinPosition pinPosition = PinPosition.Default) : base(messageBus, instanceManager, pinPosition)
         {
             _agent = agent;
             _agent.CurrentJobChanged+= AgentChangedJob;

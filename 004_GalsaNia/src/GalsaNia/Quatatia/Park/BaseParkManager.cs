@@ -7,13 +7,11 @@ namespace GalsaNia.Quatatia.Park{
 	using GalsaNia.Core.Game;
 	using GalsaNia.Core.Messages;
 	using GalsaNia.Core.WebServices;
-	using GalsaNia.Quatatia.Core.Simulation;
 	using GalsaNia.Quatatia.Helper;
 	using GalsaNia.Quatatia.Modules.Extension;
 	using GalsaNia.Quatatia.Modules.Items.Production;
 	using GalsaNia.Quatatia.Modules.Loading;
 	using GalsaNia.Quatatia.Modules.Loading.Scripts;
-	using GalsaNia.Quatatia.Modules.User.Messages;
 	using GalsaNia.Quatatia.Park.Messages;
 	using GalsaNia.Quatatia.Terrain;
 	using GalsaNia.Quatatia.Terrain.Messages;
@@ -26,11 +24,8 @@ namespace GalsaNia.Quatatia.Park{
 	using GalsaNia.Core.Service;
 	using GalsaNia.Core.Util;
 	using GalsaNia.Core.Utils;
-	using GalsaNia.Quatatia.Core.StateMachines;
 	using GalsaNia.Quatatia.Modules.Combat.Skills;
-	using GalsaNia.Quatatia.Modules.Messaging;
 	using GalsaNia.Quatatia.Modules.Mongo;
-	using GalsaNia.Quatatia.Modules.Users;
 	using GalsaNia.Quatatia.Terrain.Navigation;
 	using UnityEngine;
 	using Logger = GalsaNia.Core.Utils.Logger;

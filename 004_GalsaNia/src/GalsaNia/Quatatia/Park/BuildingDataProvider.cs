@@ -11,7 +11,6 @@ using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Settings;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.WebServices.Batches;
 

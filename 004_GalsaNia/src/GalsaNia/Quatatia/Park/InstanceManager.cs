@@ -11,14 +11,9 @@ using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Modules.Loading.Scripts;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Modules.Loading;
-using GalsaNia.Quatatia.Modules.Core.GameRequests;
 using GalsaNia.Quatatia.WebServices;
-using GalsaNia.Quatatia.Modules.BuildInstruction;
-using GalsaNia.Quatatia.Modules.internalAnalytic;
-using GalsaNia.Quatatia.Modules.State;
 using System.Collections;
 using GalsaNia.Quatatia.Modules.Agents;
-using GalsaNia.Quatatia.Manager;
 using GalsaNia.Quatatia.Modules.LevelGeneration;
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Services;
@@ -286,7 +281,7 @@ namespace GalsaNia.Quatatia.Park
             UpdateUniques();
 
             UnityEngine.Resources.UnloadUnusedAssets();
-            _messageBus.Publish(new ParkSwitchedMessage(old, @new, this));
+            _messageBus.Publish(new ParkSwitchedMessage(old, @new, this, @new.IsOwn));
 
             _switching = false;
 

@@ -1,11 +1,8 @@
 namespace GalsaNia.Quatatia.Park{
 	
-	using Assets.Scripts.Park;
 	using GalsaNia.Core.Game.Entities;
-	using GalsaNia.Quatatia.Debug;
 	using GalsaNia.Quatatia.ValueObjects;
 	using GalsaNia.Quatatia.WebServices.Batches;
-	using GalsaNia.Quatatia.Core.StateMachines;
 
 	/// <summary>
 	/// ParkObjectDataProvider ties the new entity data with the owning GameEntity.

@@ -27,6 +27,13 @@ namespace GalsaNia.Quatatia.Sequencer
 			this.Tag = tag;
 		}
 
+		/// <summary>
+		/// An untagged sequence of the given states, run in the order given.
+		/// </summary>
+		public SequenceMachine(params AbstractSequencerState[] states) : this(states, string.Empty)
+		{
+		}
+
 		public void Run()
 		{
 			// Calling Run while a sequence is in progress does nothing.

@@ -4,7 +4,6 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Tools;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules;
 using GalsaNia.Quatatia.Modules.Effects;

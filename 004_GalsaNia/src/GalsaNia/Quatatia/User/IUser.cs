@@ -1,10 +1,8 @@
-using GalsaNia.Quatatia.Music;
 using GalsaNia.Quatatia.Modules.Advisor;
 using GalsaNia.Quatatia.Modules.Combat;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Loot;
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Modules.Communication;
 using GalsaNia.Quatatia.Modules.Mongo;
 
 namespace GalsaNia.Quatatia.User

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Core.WebServices;
-using GalsaNia.Quatatia.Helper.StaticImageData;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Mongo;

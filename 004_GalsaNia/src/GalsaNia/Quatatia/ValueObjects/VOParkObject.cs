@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using GalsaNia.Core.WebServices;
-using GalsaNia.Quatatia.Helper.StaticImageData;
 using GalsaNia.Quatatia.WebServices;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Buildings;

@@ -1,4 +1,3 @@
-using kime.Actors;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,6 +7,7 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Terrain.Messages;
 using GalsaNia.Quatatia.Terrain.Navigation;
 
 using UnityEngine;

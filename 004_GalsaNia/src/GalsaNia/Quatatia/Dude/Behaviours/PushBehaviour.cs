@@ -219,7 +219,7 @@ namespace GalsaNia.Quatatia.Dude.Behaviours {
                 Cell nextCell = _target.transform.position.FromWorldCell();
                 Owner.PlaySpecialAnimation("default_push", (AnimationResult result) => {
                     CompletePush(mover, nextCell);
-                }, overideMovementLock: true);
+                });
                 _target.Push(_direction, 0.88f);
             }
 

@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Terrain.Navigation;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using GalsaNia.Quatatia.Modules.MiniGames.Items;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Equipment;

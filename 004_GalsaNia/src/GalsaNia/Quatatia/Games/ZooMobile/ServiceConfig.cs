@@ -1,12 +1,12 @@
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Game.Input;
-using GalsaNia.Core.Game.Replay;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Utils;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Achievements;
 using GalsaNia.Quatatia.Modules.Animation;
 using GalsaNia.Quatatia.Modules.Combat;
@@ -18,6 +18,8 @@ using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Energy;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Fishing;
+using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Modules.Friends.Ignore;
 using GalsaNia.Quatatia.Modules.Follower;
 using GalsaNia.Quatatia.Modules.Inhabitants;
 using GalsaNia.Quatatia.Modules.Intro;
@@ -28,7 +30,6 @@ using GalsaNia.Quatatia.Modules.Items.Products.Shop;
 using GalsaNia.Quatatia.Modules.Items.Production;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling;
 using GalsaNia.Quatatia.Modules.MiniGames.Puzzles;
-using GalsaNia.Quatatia.Modules.MiniGames.Raffle;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.LevelGeneration;
 using GalsaNia.Quatatia.Modules.Loot;
@@ -67,11 +68,7 @@ using DailyMap = GalsaNia.Quatatia.Modules.DailyMap.DailyMapManager;
 using IDailyMap = GalsaNia.Quatatia.Modules.DailyMap.IDailyMapManager;
 
 using GalsaNia.Quatatia.Dude.Behaviours;
-using GalsaNia.Quatatia.Modules.MiniGames.EyeSpy;
-using GalsaNia.Quatatia.Modules.Combat.Monsters;
-using GalsaNia.Quatatia.Modules.Mailbox.Sections;
 using GalsaNia.Quatatia.Modules.Rating;
-using GalsaNia.Quatatia.Modules.Sound.Events;
 using GalsaNia.Quatatia.Modules.MiniGames;
 using GalsaNia.Quatatia.Modules.Tips;
 
@@ -244,6 +241,12 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 
             locator.RegisterSingleton<SocialService, SocialService>();
             locator.RegisterSingleton<FacebookIntegrationManager, FacebookIntegrationManager>();
+
+            //Friends
+            locator.RegisterSingleton<FriendsService, FriendsService>();
+            locator.RegisterSingleton<IFriendsManager, FriendsManager>();
+            locator.RegisterSingleton<IgnoreService, IgnoreService>();
+            locator.RegisterSingleton<IgnoreManager, IgnoreManager>();
 
             locator.RegisterSingleton<ICombatManager, CombatManager>();
             locator.RegisterSingleton<ISkillManager, SkillManager>();

@@ -1,21 +1,14 @@
 using UnityEngine.EventSystems;
 
-using GalsaNia.Core.Audio;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Game;
-using GalsaNia.Core.Game.Level;
-using GalsaNia.Quatatia.Game.Entities.Modules;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
-using GalsaNia.Quatatia.Modules.Metrics;
 using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Park.EntityModules;
-using GalsaNia.Quatatia.Scripts.Entities;
-using GalsaNia.Quatatia.Scripts.Game;
-using GalsaNia.Quatatia.Scripts.Game.Visitor;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Input.DragDrop

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using GalsaNia.Core.DataBinding;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;

@@ -1,19 +1,14 @@
 using System;
-using DG.Tweening;
 
 using GalsaNia.Core;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.UI;
 using GalsaNia.Core.Utils;
+using GalsaNia.Quatatia.Dude;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
-using GalsaNia.Quatatia.Modules.Audio;
-using GalsaNia.Quatatia.Modules.Helper;
 using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Quatatia.Scripts.UI;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Modules.Sound;
@@ -188,7 +183,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 
 		private void OnNavigate(Navigate navigate)
 		{
-			if (navigate.Action == Navigate.EAction.To && navigate.HideContextMenu)
+			if (navigate.Action == NavigateAction.Show && navigate.HideContextMenu)
 			{
 				Hide();
 			}

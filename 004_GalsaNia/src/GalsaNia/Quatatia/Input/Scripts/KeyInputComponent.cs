@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Linq;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Windows;
-using GalsaNia.Quatatia.Scripts.Notifications;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;

@@ -2,7 +2,6 @@ using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input; 
-using GalsaNia.Quatatia.Modules.Commands.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,13 +1,10 @@
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Input;
-using GalsaNia.Core.Game.Input.Messages;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Scripts.Openables;
 using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Modules.Buildings;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.Modules.MainMenu.Messages;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -62,7 +59,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 
         public void ConfirmInputMode()
         {
-            _input.StopInputMode(InputModeStop.Confirm);
+            _input.StopInputMode(InputModeStop.Commit);
         }
 
         public void Rotate()

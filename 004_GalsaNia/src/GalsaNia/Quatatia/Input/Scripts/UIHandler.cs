@@ -1,5 +1,3 @@
-using GalsaNia.Quatatia.Modules.Windows.Messages;
-using GalsaNia.Quatatia.Scripts;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Config;
 using GalsaNia.Core;
 using GalsaNia.Quatatia.Services;
 

@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Triggers.Conditions;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Quatatia.Modules.Analytics;
 using GalsaNia.Quatatia.Modules.Templates;
 using GalsaNia.Quatatia.Modules.Achievements.DataTransfer;
 using GalsaNia.Quatatia.Modules.Achievements.Commands;

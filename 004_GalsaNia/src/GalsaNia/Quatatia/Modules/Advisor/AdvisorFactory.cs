@@ -1,6 +1,5 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Terrain;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Agents.Behaviours;
 using GalsaNia.Quatatia.Modules.Player;
@@ -9,9 +8,7 @@ using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Terrain.Navigation;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input;
-using GalsaNia.Core.Input;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Modules.Quests;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Agents.Jobs;
 using GalsaNia.Quatatia.Modules.Dialogues;

@@ -2,7 +2,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Agents.Jobs;
-using GalsaNia.Quatatia.Modules.Quests;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Terrain.Navigation;
 using System.Collections.Generic;

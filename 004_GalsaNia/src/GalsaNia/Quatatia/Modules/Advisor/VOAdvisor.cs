@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Quests;
 using GalsaNia.Quatatia.Modules.Combat;
 
 namespace GalsaNia.Quatatia.Modules.Advisor

@@ -9,7 +9,6 @@ using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using UnityEngine;
-using GalsaNia.Core.Input;
 
 namespace GalsaNia.Quatatia.Modules.Agents
 {
@@ -46,6 +45,14 @@ namespace GalsaNia.Quatatia.Modules.Agents
 		{
 			_behaviours = new List<IAgentBehaviour>(behaviours);
             InstanceCount++;
+        }
+
+        /// <summary>
+        /// Takes the behaviours one by one, in the order they are consulted.
+        /// </summary>
+        public AgentModule(params IAgentBehaviour[] behaviours)
+            : this((IEnumerable<IAgentBehaviour>)behaviours)
+        {
         }
 
         public IEnumerable<IAgentBehaviour> Behaviours

@@ -4,16 +4,12 @@ using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Attachment;
 using GalsaNia.Quatatia.Modules.Combat;
 using GalsaNia.Quatatia.Park.Messages;
-using GalsaNia.Quatatia.Sound;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Scripts.Actors;
-using GalsaNia.Scripts.Helpers;
 using GalsaNia.Scripts.Rendering;
 using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Scripts.Rendering;
 using UnityEngine;
-using GalsaNia.Core.Utilities;
 
 namespace GalsaNia.Quatatia.Modules.Agents
 {
@@ -205,7 +201,7 @@ namespace GalsaNia.Quatatia.Modules.Agents
             AgentModule agent = entity.GetModule<AgentModule>();
 
             // Agents that are not in the active state keep their queued work but do not advance.
-            if (agent != null && entity.CurrentState == GameEntityState.active)
+            if (agent != null && entity.CurrentState == GameEntityState.Active)
             {
                 agent.Advance(dtime);
             }

@@ -1,10 +1,6 @@
-using GalsaNia.Core.Network;
-using GalsaNia.Quatatia.Character;
 using UnityEngine;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.MVC.Controller;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Collections;
 
 namespace GalsaNia.Quatatia.Modules.Agents
 {

@@ -3,7 +3,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Animations;
 using GalsaNia.Quatatia.Terrain.Navigation;
 using System;
-using GalsaNia.Animations.Vo;
 using GalsaNia.Animations.Config;
 using UnityEngine;
 

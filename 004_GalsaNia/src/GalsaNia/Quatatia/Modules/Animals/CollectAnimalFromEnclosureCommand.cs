@@ -3,7 +3,6 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Effects;
-using GalsaNia.Quatatia.Modules.Effects.Common;
 using GalsaNia.Quatatia.Modules.Effects.Interfaces;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Inventory;
@@ -21,7 +20,7 @@ namespace GalsaNia.Quatatia.Modules.Animals
 	{
 		private AnimalDataProvider _animal;
 
-		public CollectAnimalFromEnclosureCommand (AnimalDataProvider animal, IEnumerable<InventorySlotUpdateInfo> infos) : base (infos)
+		public CollectAnimalFromEnclosureCommand (AnimalDataProvider animal, IEnumerable<InventorySlotUpdateInfo> infos) : base (infos, false)
 		{
 			_animal = animal;
 		}

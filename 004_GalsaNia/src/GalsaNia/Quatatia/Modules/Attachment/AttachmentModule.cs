@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Facebook.Unity;
 using UnityEngine;
 using GalsaNia.Animations;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Attachment.Messages;
 using GalsaNia.Quatatia.Modules.Attachment.Scripts;
-using GalsaNia.Quatatia.Park.Classes;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Resource;
 using GalsaNia.Quatatia.ValueObjects;

@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Quatatia.Park.Levels;
-using ProtoBuf;
 using GalsaNia.Core.Game.Components;
 using GalsaNia.Quatatia.Modules.Quests;
 using GalsaNia.Quatatia.Modules.Editor.EditorModules.EditorEntity;

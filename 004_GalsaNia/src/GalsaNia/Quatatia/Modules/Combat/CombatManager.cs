@@ -5,7 +5,6 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Services;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Modules.Combat.CombatStates;
@@ -29,7 +28,6 @@ using GalsaNia.Quatatia.Terrain.Messages;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Sequencer;
 using GalsaNia.Quatatia.Sequencer.States;
-using UniRx;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Combat {

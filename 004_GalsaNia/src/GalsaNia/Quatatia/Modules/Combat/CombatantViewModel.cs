@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Core.Game.Components;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Combat.Equipment;
 using GalsaNia.Quatatia.Modules.Combat.Messages;
 using GalsaNia.Quatatia.Modules.Combat.Stats;
 using GalsaNia.Quatatia.Modules.Inventory;
-using GalsaNia.Quatatia.Modules.Items.ItemFX;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Services;

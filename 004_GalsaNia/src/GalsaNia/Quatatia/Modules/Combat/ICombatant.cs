@@ -6,7 +6,6 @@ using GalsaNia.Scripts.Animations;
 using GalsaNia.Quatatia.Modules.Combat.AI;
 using GalsaNia.Quatatia.Modules.Combat.Skills;
 using GalsaNia.Quatatia.Modules.Combat.Stats;
-using GalsaNia.Quatatia.Modules.Journals.Novelties;
 using GalsaNia.Quatatia.Modules.Mongo;
 
 namespace GalsaNia.Quatatia.Modules.Combat

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using GalsaNia.Quatatia.Modules.Combat.Skills;
 using GalsaNia.Quatatia.Modules.Combat.Stats;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Journals.Novelties;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 

@@ -95,7 +95,7 @@ namespace GalsaNia.Quatatia.Modules.DailyMap
         {
             if (_instanceManager.Current.IsDaily)
             {
-                _bus.Publish(new SwitchToOwnParkMessage(this, OnSwitched));
+                _bus.Publish(new SwitchToOwnParkMessage(this, OnSwitched, 0));
             }
             else
             {

@@ -234,7 +234,7 @@ namespace GalsaNia.Quatatia.Modules.Dialogues
             if(speaker != null)
             {
                 if (!string.IsNullOrEmpty(_currentDialogueText.animation))
-                    speaker.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob(_currentDialogueText.animation));
+                    speaker.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob(_currentDialogueText.animation, false));
                 else
                     speaker.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob(_currentDialogueText.animation_state, true));
             }

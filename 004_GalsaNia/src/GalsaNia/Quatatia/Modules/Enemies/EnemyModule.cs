@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using GalsaNia.AnimationsSystem;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.Animations;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Notifications;

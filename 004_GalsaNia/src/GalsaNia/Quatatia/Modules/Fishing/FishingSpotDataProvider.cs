@@ -19,7 +19,7 @@ namespace GalsaNia.Quatatia.Modules.Fishing
 {
     public class FishingSpotDataProvider : ParkObjectDataProvider<VOFishingSpotTemplate, VOFishingSpot>, System.IDisposable, IPlayerTriggerHandler, IEntityClickedModule, IHittableEntity, IRenderListenerModule, ISimulationListener, IPinActionHandler
     {
-        protected readonly PinConfig PIN_FISHING = new PinConfig(key: "fishing_pin", type: PinBaseType.Info, _time: float.PositiveInfinity)
+        protected readonly PinConfig PIN_FISHING = new PinConfig(pinType: "fishing_pin", pinBaseType: PinBaseType.Info, lifeTime: float.PositiveInfinity)
         {
             PinBaseType = PinBaseType.Info,
             IconName = "icon_tool_fishing_rod",

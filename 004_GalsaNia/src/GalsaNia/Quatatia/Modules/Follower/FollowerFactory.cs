@@ -1,23 +1,19 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Go;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Agents.Behaviours;
-using GalsaNia.Quatatia.Modules.Debug;
 using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Follower;
 using GalsaNia.Quatatia.Modules.Follower.Abilities;
 using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Quatatia.ObjectPooling;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Terrain.Navigation;
-using GalsaNia.Quatatia.TimeSystem.EventCenter;
 using GalsaNia.Quatatia.WebServices.Batches;
 
 namespace GalsaNia.Quatatia.Modules.Follower

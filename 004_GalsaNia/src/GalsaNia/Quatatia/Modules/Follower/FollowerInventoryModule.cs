@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Agents.Behaviours;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Quatatia.Modules.Worlds.Messages;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Terrain;
 using System;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalsaNia.Quatatia.User.Backend;
 
 namespace GalsaNia.Quatatia.Modules.Follower
 {

@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Localization;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
 using Newtonsoft.Json;

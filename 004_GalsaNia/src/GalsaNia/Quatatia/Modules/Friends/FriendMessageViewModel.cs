@@ -1,11 +1,6 @@
 using System;
-using GalsaNia.Quatatia.Modules.Localization;
 using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Quatatia.Modules.Popup;
-using GalsaNia.Quatatia.Modules.Visiting;
-using GalsaNia.Quatatia.Network;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Views;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Modules.Localization;
 using GalsaNia.Quatatia.Modules.Notifications;
 
 namespace GalsaNia.Quatatia.Modules.Friends

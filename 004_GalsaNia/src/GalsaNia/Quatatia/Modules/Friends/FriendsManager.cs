@@ -103,11 +103,29 @@ namespace GalsaNia.Quatatia.Modules.Friends
         /// </summary>
         public bool HasFriendSlotsLeft { get { return _friendsInfo.MaxFriendSlots > CurrentFriendCount; } }
 
+		/// <summary>
+		/// Attaches the backend handlers, starts the helpers, polls the friend news on every
+		/// simulation tick and requests the friend list. IsInitializedSelf is set through
+		/// getFriends_OnComplete, once that list has arrived.
+		/// </summary>
 		protected override void InitializeSelf()
-		{		    
-            // Initialization always throws, so IsInitializedSelf is only set through
-            // getFriends_OnComplete.
-            throw new NotImplementedException("Friends currently not provided");
+		{
+			_service.getFriendNews.OnComplete += getFriendNews_OnComplete;
+			_service.getFriendNews.OnError += getFriendNews_OnError;
+
+			_service.getFriends.OnComplete += getFriends_OnComplete;
+			_service.getFriends.OnError += getFriends_OnError;
+
+			_service.updateNote.OnComplete += updateNote_OnComplete;
+			_service.updateNote.OnError += updateNote_OnError;
+
+			_invites.Initialize(_notifications);
+			_visits.Initialize();
+			_messages.Initialize();
+
+			AddSubscribtionForCleanup(_bus.Subscribe<SimTickMessage>(OnSimTick));
+
+			RefreshFriends();
 		}
 
 		/// <summary>
@@ -143,6 +161,9 @@ namespace GalsaNia.Quatatia.Modules.Friends
 
             _service.getFriends.OnComplete -= getFriends_OnComplete;
 			_service.getFriends.OnError -= getFriends_OnError;
+
+			_service.updateNote.OnComplete -= updateNote_OnComplete;
+			_service.updateNote.OnError -= updateNote_OnError;
 
 		    _invites.DeInitialize();
 		    _visits.DeInitialize();

@@ -7,15 +7,11 @@ using System.Collections.Generic;
 namespace GalsaNia.Quatatia.Modules.Friends
 {
 	/// <summary>
-	/// Remote calls under the "friends" endpoint. Every request method throws, so none of these
-	/// calls can be issued through this class.
+	/// Remote calls under the "friends" endpoint. Each method queues one message and returns before
+	/// the reply arrives; replies reach the listeners of the matching call object.
 	/// </summary>
 	public class FriendsService : BaseService
 	{
-        /// <summary>
-        /// None of these call objects is assigned in the constructor, so each stays null unless
-        /// BaseService fills it.
-        /// </summary>
         public readonly UpJsonCall<GetFriendNewsResponse> getFriendNews;
         public readonly UpJsonCall<GetFriendsResult> getFriends;
         public readonly UpJsonCall<List<VOFriendSuggestion>> getFriendSuggestions;
@@ -31,56 +27,98 @@ namespace GalsaNia.Quatatia.Modules.Friends
 		/// "friends" is the service name passed to the remote layer.
 		/// </summary>
 		public FriendsService(IRemoteServices remoting) : base(remoting, "friends") 
-		{ }
+		{
+            // The second argument is the remote method name sent to the backend.
+            getFriendNews = new UpJsonCall<GetFriendNewsResponse>(this, "getFriendNews");
+            getFriends = new UpJsonCall<GetFriendsResult>(this, "getFriends");
+            getFriendSuggestions = new UpJsonCall<List<VOFriendSuggestion>>(this, "getFriendSuggestions");
+            createInvite = new UpJsonCall<ValidateInviteResult>(this, "createInvite");
+            acceptInvite = new UpJsonCall<AcceptInviteResult>(this, "acceptInvite");
+            deleteInvite = new UpJsonCall<bool>(this, "deleteInvite");
+            sendMessage = new UpJsonCall<FriendMessageResult>(this, "sendMessage");
+            getMessages = new UpJsonCall<List<VOMessage>>(this, "getMessages");
+            jobDone = new UpJsonCall<JobDoneResult>(this, "jobDone");
+            updateNote = new UpJsonCall<UpdateNoteResult>(this, "updateNote");
+		}
 
         public void GetFriendNews()
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
-		}
+            WebMessage msg = RemoteServices.CreateMessage();
+            getFriendNews.PrepareMessage(msg);
+
+            RemoteServices.QueueMessage(getFriendNews, msg);
+        }
 
         public void GetFriends(int count, int offset)
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
+            WebMessage msg = RemoteServices.CreateMessage();
+            getFriends.PrepareMessage(msg, count, offset);
+
+            RemoteServices.QueueMessage(getFriends, msg);
         }
 
         public void GetFriendSuggestions()
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
+            WebMessage msg = RemoteServices.CreateMessage();
+            getFriendSuggestions.PrepareMessage(msg);
+
+            RemoteServices.QueueMessage(getFriendSuggestions, msg);
         }
 
         public void CreateInvite(string name)
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
+            WebMessage msg = RemoteServices.CreateMessage();
+            createInvite.PrepareMessage(msg, name);
+
+            RemoteServices.QueueMessage(createInvite, msg);
         }
 
         public void AcceptInvite(string inviteId)
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
+            WebMessage msg = RemoteServices.CreateMessage();
+            acceptInvite.PrepareMessage(msg, inviteId);
+
+            RemoteServices.QueueMessage(acceptInvite, msg);
         }
 
         public void DeleteInvite(string inviteId)
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
+            WebMessage msg = RemoteServices.CreateMessage();
+            deleteInvite.PrepareMessage(msg, inviteId);
+
+            RemoteServices.QueueMessage(deleteInvite, msg);
         }
 
         public void SendMessage(string inviteId, string content)
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
+            WebMessage msg = RemoteServices.CreateMessage();
+            sendMessage.PrepareMessage(msg, inviteId, content);
+
+            RemoteServices.QueueMessage(sendMessage, msg);
         }
 
         public void GetMessages(string inviteId)
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
+            WebMessage msg = RemoteServices.CreateMessage();
+            getMessages.PrepareMessage(msg, inviteId);
+
+            RemoteServices.QueueMessage(getMessages, msg);
         }
 
         public void JobDone(string inviteId, int jobDoneCount)
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
+            WebMessage msg = RemoteServices.CreateMessage();
+            jobDone.PrepareMessage(msg, inviteId, jobDoneCount);
+
+            RemoteServices.QueueMessage(jobDone, msg);
         }
 
         public void UpdateNote(string friendId, string note)
         {
-            throw new System.NotImplementedException("Use commands instead of service calls");
+            WebMessage msg = RemoteServices.CreateMessage();
+            updateNote.PrepareMessage(msg, friendId, note);
+
+            RemoteServices.QueueMessage(updateNote, msg);
         }
 	}
 

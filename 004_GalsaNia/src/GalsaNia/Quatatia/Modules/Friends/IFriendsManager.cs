@@ -1,9 +1,7 @@
 using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Modules.Friends.ManagerHelper;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.User;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.User.Backend;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Friends

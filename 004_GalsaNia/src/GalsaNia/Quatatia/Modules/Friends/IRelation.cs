@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.User.Backend;
 
 namespace GalsaNia.Quatatia.Modules.Friends
 {

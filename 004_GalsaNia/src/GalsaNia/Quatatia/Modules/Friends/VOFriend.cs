@@ -3,8 +3,6 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Quatatia.Modules.Player.PlayerLevel;
-using GalsaNia.Quatatia.Park.Stones;
 using GalsaNia.Quatatia.ValueObjects;
 using Newtonsoft.Json;
 using UnityEngine;

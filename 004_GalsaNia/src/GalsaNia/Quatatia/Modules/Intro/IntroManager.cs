@@ -1,35 +1,15 @@
 using System;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Environment;
 using GalsaNia.Quatatia;
-using GalsaNia.Quatatia.Environment;
-using GalsaNia.Quatatia.Factories;
-using GalsaNia.Quatatia.Modules.Item.Commands;
-using GalsaNia.Quatatia.Modules.Items.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.PP.Scripts;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.Utils;
 using GalsaNia.Quatatia.ValueObjects;
-using GalsaNia.Quatatia.Modules.Items.Blueprints;
-using GalsaNia.Quatatia.Modules.Park.Commands;
-using GalsaNia.Quatatia.Modules.Renovation.Scripts.Commands;
-using GalsaNia.Quatatia.Modules.Skaters.Scripts;
-using GalsaNia.Quatatia.Modules.Time.Scripts;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.Item.Loot;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Park;
 using UnityEngine;
-using GalsaNia.Quatatia.Scripts;
-using GalsaNia.Quatatia.Modules.Events;
-using GalsaNia.Code.Scripts.Tracking;
-using AppendToArray=GalsaNia.Quatatia.Modules.Mongo.AppendToArray;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
-using GalsaNia.Quatatia.Modules.NPCs.Scripts;
 using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Code.Scripts.Time;
 
 namespace GalsaNia.Quatatia.Modules.Intro
 {
@@ -37,6 +17,12 @@ namespace GalsaNia.Quatatia.Modules.Intro
     {
 
         private IUserManager _userManager;
+
+        /// <summary>
+        /// Set when this initialization started the intro, so the next game start is announced
+        /// as the player's first one.
+        /// </summary>
+        private bool _introStarted;
 
         public IntroManager(IMessageBus bus, IUserManager userManager) : base(bus)
         {
@@ -70,16 +56,18 @@ namespace GalsaNia.Quatatia.Modules.Intro
 
         protected override void InitializeSelf()
         {
-            // Both subscriptions are registered for cleanup, so they are released when the service
+            // The subscriptions are registered for cleanup, so they are released when the service
             // is deinitialized.
             AddSubscribtionForCleanup(_bus.Subscribe<IntroFinishedMessage>(OnIntroFinished));
             AddSubscribtionForCleanup(_bus.Subscribe<GameStartMessage>(OnGameStarted));
+            AddSubscribtionForCleanup(_bus.Subscribe<AllInitializedMessage>(OnAllInitialized));
 
             // A player who has not finished the intro gets the intro started here and the service
             // is left uninitialized; IsInitializedSelf becomes true only in OnIntroFinished. A
             // returning player is initialized at once.
             if (!_userManager.User.FinishedIntro)
             {
+                _introStarted = true;
                 _bus.Publish(new StartIntroMessage(this));
             }
             else
@@ -91,6 +79,18 @@ namespace GalsaNia.Quatatia.Modules.Intro
         private void OnGameStarted(GameStartMessage obj)
         {
             GameStarted = true;
+        }
+
+        /// <summary>
+        /// All services are up only after the intro has finished, so the game starts here. It is
+        /// the first start when this initialization played the intro; a later initialization in
+        /// the same session announces an ordinary start.
+        /// </summary>
+        private void OnAllInitialized(AllInitializedMessage msg)
+        {
+            bool first = _introStarted;
+            _introStarted = false;
+            _bus.Publish(new GameStartMessage(this, first));
         }
 
 

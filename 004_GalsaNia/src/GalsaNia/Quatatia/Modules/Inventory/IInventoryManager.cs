@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Com.Gardanix.GalsaNia.Components;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Modules.Items.Products;

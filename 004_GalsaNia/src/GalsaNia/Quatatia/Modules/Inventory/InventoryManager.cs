@@ -568,7 +568,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory
                 {
                     _bus.Publish(new ShowTextMessage(this, Loca.Get("cant_discard_nonempty_bag"),
                         Loca.Get("unable_to_discard"),
-                        ImageRef.None, new NotificationButton(Loca.Get("alert_button_ok"))));
+                        null, new[] { new NotificationButton(Loca.Get("alert_button_ok")) }));
                     return;
                 }
             }
@@ -808,7 +808,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory
 
             return new ShowPopupMessage(this, new NotificationConfig(
                 typeof(StandardNotification),
-                new NotificationButton(Loca.Get(okkey)),
+                new[] { new NotificationButton(Loca.Get(okkey)) },
                 new StandardNotificationData()
                 {
                     Title = title,

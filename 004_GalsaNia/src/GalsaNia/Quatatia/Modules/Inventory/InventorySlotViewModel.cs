@@ -29,7 +29,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory
 		public ProductImage Image;
 		public Text Durability;
 		public Image Locked;
-		public Animation Animation;
+		public UnityEngine.Animation Animation;
 		public SubInventoryViewModel SubInventory;
 		public Toggle Toggle;
 		public Button Button;
@@ -225,7 +225,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory
 
 			        if (this.Slot.Item.ProductTemplate.HasExtensionData<ConvertibleProductExtension>())
 			        {
-			            var extensionData = (ConvertibleProductExtension) this.Slot.Item.ProductTemplate.GetExtensionData(typeof (ConvertibleProductExtension));
+			            var extensionData = this.Slot.Item.ProductTemplate.GetExtensionData<ConvertibleProductExtension>();
 			            var maxCount = extensionData.RequiredAmount;
 			            CountLabel.text = this.Slot.Item.Count + "/" + maxCount;
 			        }
@@ -302,7 +302,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory
             {
                 if (Slot.Item != null && this.Slot.Item.ProductTemplate.HasExtensionData<ConvertibleProductExtension>())
                 {
-                    var extensionData = (ConvertibleProductExtension)this.Slot.Item.ProductTemplate.GetExtensionData(typeof(ConvertibleProductExtension));
+                    var extensionData = this.Slot.Item.ProductTemplate.GetExtensionData<ConvertibleProductExtension>();
 
                     // Highlights a convertible once its count reaches RequiredAmount, e.g. 5 of 5.
                     ItemCompletableEffect.gameObject.SetActive(this.Slot.Item.Count >= extensionData.RequiredAmount);

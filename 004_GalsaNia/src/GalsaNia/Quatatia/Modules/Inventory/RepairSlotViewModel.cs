@@ -17,7 +17,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory
 	public class RepairSlotViewModel : ViewModelBehavior, IDragObjectDataProvider
 	{
 		public ProductImage Image;
-		public Animation Animation;
+		public UnityEngine.Animation Animation;
 		public Button Button;
 		public RectTransform ButtonBackground;
 		public ProgressBar ProgressBar;

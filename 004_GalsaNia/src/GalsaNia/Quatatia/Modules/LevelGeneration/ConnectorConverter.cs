@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using GalsaNia.LevelGenerator.Tile;
+using static GalsaNia.LevelGenerator.Tile;
 using GalsaNia.Quatatia.Helper;
 
 namespace GalsaNia.Quatatia.Modules.LevelGeneration

@@ -1,11 +1,9 @@
-using Com.Gardanix.GalsaNia.Components;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Items.Consumables;
 using GalsaNia.Quatatia.Modules.Items.Production;
 using GalsaNia.Quatatia.Modules.Items.Production.DataTransfer;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
-using GalsaNia.Quatatia.Modules.State;
 
 namespace GalsaNia.Quatatia.Modules.Loot
 {

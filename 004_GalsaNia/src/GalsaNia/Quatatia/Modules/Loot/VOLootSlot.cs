@@ -2,7 +2,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Items;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Server;
 using GalsaNia.WonderlandEditor;
 using Newtonsoft.Json;
 using System;

@@ -177,7 +177,7 @@ namespace GalsaNia.Quatatia.Modules.Pins
                             case PinLayerType.alwaysVisible:
                                 layer = AlwaysVisiblePinLayer;
                                 break;
-                            case PinLayerType.normal:
+                            case PinLayerType.standard:
                             default:
                                 layer = PinLayer;
                                 break;

@@ -1,6 +1,5 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Registration;
 using GalsaNia.Quatatia.Park; 
 
 namespace GalsaNia.Quatatia.Modules.Player {

@@ -9,7 +9,6 @@ using GalsaNia.Quatatia.Modules.InfoBulletin;
 using GalsaNia.Quatatia.Modules.InfoBulletin.Messages;
 using UnityEngine;
 using GalsaNia.Quatatia.WebServices.Batches;
-using GalsaNia.AlvarioUnity;
 using GalsaNia.Core.Service;
 
 namespace GalsaNia.Quatatia.Modules.Portals {
@@ -40,7 +39,7 @@ namespace GalsaNia.Quatatia.Modules.Portals {
 		public void UpdateSimulation() {
 			// Daily portals follow the daily map manager's open flag, town portals their own Open
 			// flag. Either way a prefab instance is needed to anchor the bulletin.
-			if (((template.Type == PortalType.daily && ServiceLocator.Instance.GetService<IDailyMapManager>().PortalOpen) || (template.Type == PortalType.town_portal && data.Open))
+			if (((template.Type == PortalType.daily_map_portal && ServiceLocator.Instance.GetService<IDailyMapManager>().PortalOpen) || (template.Type == PortalType.town_portal && data.Open))
 				&& (Owner.Renderer as MeshRenderModule).PrefabInstance != null) {
 				_messageBus.Publish(new ShowBulletinMessage(this, BulletinType.PortalReady, this));
 			} else

@@ -6,6 +6,7 @@ using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Dialogues.EntityModules;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Terrain;
@@ -38,7 +39,7 @@ namespace GalsaNia.Quatatia.Modules.Portals {
 			if (template.Type == PortalType.town_portal) {
 				entity.AddModule(new TownPortalModule(dataProvider, _instanceManager, _messageBus));
 			}
-			if (template.Type == PortalType.daily) {
+			if (template.Type == PortalType.daily_map_portal) {
 				entity.AddModule(new PortalModule(_messageBus, _instanceManager, _dialogueManager));
 				entity.AddModule(new DialogueSpeakerModule(UnityEngine.Color.gray, "gordak_portal", _dialogueManager));
 				entity.AddModule(new DialogueSpeakerModule(UnityEngine.Color.white, "sibling_portal", _dialogueManager));
@@ -49,7 +50,7 @@ namespace GalsaNia.Quatatia.Modules.Portals {
 			base.ModifyEntity(entity, data);
 			// A daily portal is placed on the player spawn point; without one it stays where the
 			// base factory put it.
-			if (entity.GetModule<PortalDataProvider>().Template.Type == PortalType.daily) {
+			if (entity.GetModule<PortalDataProvider>().Template.Type == PortalType.daily_map_portal) {
 				var node = _terrain.GetSpawnPointNavigationNodes().FirstOrDefault(node2 => node2.SpawnPoint.Type == SpawnPointType.Player);
 				if (node != null) {
 					entity.Spatial.MoveTo(node.Center.FromWorldCell());

@@ -57,7 +57,7 @@ namespace GalsaNia.Quatatia.Modules.Portals {
 				return false;
 			}
 			if (_instanceManager.Current.IsDaily) {
-				_messageBus.Publish(new SwitchToOwnParkMessage(this, OnSwitched));
+				_messageBus.Publish(new SwitchToOwnParkMessage(this, OnSwitched, 0));
 			} else {
 				_messageBus.Publish(new SwitchToDailyMapMessage(this, OnSwitchedToDailyMap));
 			}

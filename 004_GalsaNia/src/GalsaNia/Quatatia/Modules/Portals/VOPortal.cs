@@ -1,7 +1,6 @@
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Waypoints;
 
 namespace GalsaNia.Quatatia.Modules.Portals {
 	public class VOPortal : VOParkObject {

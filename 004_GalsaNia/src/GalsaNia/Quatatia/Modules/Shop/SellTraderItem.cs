@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Trader;
-using GalsaNia.Quatatia.Helper.Extensions;
 
 namespace GalsaNia.Quatatia.Modules.Shop
 {

@@ -9,7 +9,6 @@ using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Modules.Notifications.Notifications;
 using GalsaNia.Quatatia.Modules.Shop.Commands;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
@@ -18,13 +17,9 @@ using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Premium;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Loca;
 using UnityEngine;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
-using GalsaNia.Quatatia.Modules.Items.Products.Equipment;
-using GalsaNia.Quatatia.Modules.Shop.Equipment;
 using GalsaNia.Quatatia.Modules.Items.Equipment;
-using GalsaNia.Quatatia.Modules.Trading.Trader;
 
 namespace GalsaNia.Quatatia.Modules.Shop
 {
@@ -199,8 +194,8 @@ namespace GalsaNia.Quatatia.Modules.Shop
             if(maxStack == 0)
             {
                 _bus.Publish(new ShowTextMessage(this, Loca.Get("popup_insufficient_balance_text"), Loca.Get("popup_insufficient_balance_title"), "fehlt",
-                    new NotificationButton("OK", _ => 
-                        HandleInsufficentBalance(price), NotificationButtonType.Blue)));
+                    new[] { new NotificationButton("OK", _ => 
+                        HandleInsufficentBalance(price), NotificationButtonType.Blue) }));
             }
             else
             {

@@ -2,7 +2,6 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Managers;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
@@ -194,7 +193,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 			Scripts.ChallengeNotificationData data = new Scripts.ChallengeNotificationData() {
 				Task = task,
 				Title = Loca.Get("popup_challenge_title"),
-				PopupFlags = ~PopupFlag.Queue
+				PopupFlags = ~PopupFlag.Default
 			};
 
 			NotificationButton[] buttons = new NotificationButton[] {

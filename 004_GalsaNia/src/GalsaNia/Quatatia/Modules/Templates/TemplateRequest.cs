@@ -7,12 +7,6 @@ using GalsaNia.Core.Utils;
 namespace GalsaNia.Quatatia.Modules.Templates
 {
 	/// <summary>
-	/// The flag tells the handler whether the value came from the local cache or from a fresh
-	/// backend response.
-	/// </summary>
-	public delegate void SetTemplate<T>(T value,bool resultFromCache);
-	
-	/// <summary>
 	/// A request counts as loaded from cache only when the cache produced a non-null value. With
 	/// the DontCache table it always goes to the backend.
 	/// </summary>

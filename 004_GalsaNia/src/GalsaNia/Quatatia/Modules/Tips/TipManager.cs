@@ -1,7 +1,6 @@
 using System;
 using GalsaNia.Core.Application;
 using System.Collections.Generic;
-using GalsaNia.Core.Game.Timer;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Commands;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Input.DragDrop;
 using UnityEngine.EventSystems;
 
 namespace GalsaNia.Quatatia.Modules.ToolTips

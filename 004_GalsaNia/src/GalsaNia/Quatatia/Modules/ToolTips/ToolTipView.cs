@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Model;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -14,7 +14,6 @@ using GalsaNia.Quatatia.Modules.Trader.Products;
 using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.ValueObjects.Buildings.Features;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using System;
 using System.Collections;

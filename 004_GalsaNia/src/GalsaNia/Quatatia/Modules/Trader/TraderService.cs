@@ -2,7 +2,6 @@ using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Trader.DataTransfer;
 
-using UniExtensions;
 
 namespace GalsaNia.Quatatia.Modules.Trader
 {

@@ -1,7 +1,6 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Core;
 using GalsaNia.Quatatia.Modules.Collision;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Extension.Messages;
@@ -77,7 +76,7 @@ namespace GalsaNia.Quatatia.Modules.Unlock
                 {
                     _paymentManager.ExecuteRequest(request);
                     Owner.GetModule<PinModule>().HidePin(UNLOCK_BARRICADE_PIN);
-            }, icon: _icon, button1Translation:_popuptitle);
+            }, icon: _icon, confirmationText:_popuptitle);
         }
         #endregion
 

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Loot;
 using Newtonsoft.Json.Converters;
-using GalsaNia.Quatatia.Modules.NarrativeCharacters;
 
 namespace GalsaNia.Quatatia.Modules.Villagers
 {

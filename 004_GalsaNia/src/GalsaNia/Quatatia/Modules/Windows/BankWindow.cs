@@ -2,18 +2,14 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Platform;
 using GalsaNia.Core.Service;
 using GalsaNia.Scripts.Components;
 using GalsaNia.Quatatia.Modules.Bank.Payment;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Park.Levels;
 using GalsaNia.Quatatia.Payment.Premium;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Utils.Configuration;
 using GalsaNia.Quatatia.ValueObjects;
-using GalsaNia.Quatatia.Modules.Tutorial;
 
 namespace GalsaNia.Quatatia.Modules.Windows
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Game.Entities.Behaviours;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Commands;
@@ -44,9 +43,9 @@ namespace GalsaNia.Quatatia.Park.Commands
                 _soundManager.PlaySound(_sound);
             }
 
-            _entity.Owner.CurrentState = GameEntityState.ACTIVE;
+            _entity.Owner.CurrentState = GameEntityState.Active;
             // The statistic key is the template id plus "_built".
-            ServiceLocator.Instance.GetService<IStatistics>().IncrementStat(_entity.Template.Id.Value + "_built");
+            ServiceLocator.Instance.GetService<IStatistics>().IncrementStat(_entity.Template.Id.Value + "_built", 1);
             _messageBus.Publish(new GameEntityBuiltMessage(this, _entity.Owner));
         }
 

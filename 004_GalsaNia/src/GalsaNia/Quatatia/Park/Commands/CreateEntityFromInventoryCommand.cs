@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Game.Entities.Behaviours;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Grounds.EntityModules;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalsaNia.Core.Game.Entities.Behaviours;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Park.Messages;
 

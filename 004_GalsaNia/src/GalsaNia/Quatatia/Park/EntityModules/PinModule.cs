@@ -5,11 +5,9 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.QuataTia.Modules.Decorator;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Pins.Messages;
-using GalsaNia.Quatatia.Park.EntityModules.UIs;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Park.EntityModules {

@@ -1,4 +1,3 @@
-using GalsaNia.Core.Data;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;

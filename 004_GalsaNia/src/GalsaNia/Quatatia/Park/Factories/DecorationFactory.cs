@@ -11,9 +11,6 @@ using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Terrain;
-using GalsaNia.Quatatia.Terrain.Occupation;
-using GalsaNia.Quatatia.Terrain.Occupation.Metrics;
-using GalsaNia.Quatatia.Terrain.Occupation.State;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.WebServices.Batches;
 

@@ -1,4 +1,3 @@
-using IO.Swagger.Model;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
@@ -150,7 +149,7 @@ namespace GalsaNia.Quatatia.Park.Factories
             // entity.
             AddModules(entity, template, data, def);
 
-            entity.CurrentState = GameEntityState.IDLE;
+            entity.CurrentState = GameEntityState.idle;
 
             // Dialogue providers are registered only after ModifyEntity, so modules added there
             // are registered too.

@@ -1,13 +1,7 @@
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
-using GalsaNia.Quatatia.Modules.TouchInput;
-using GalsaNia.Quatatia.Modules.TouchInput.TouchInput;
-using GalsaNia.Quatatia.Modules.TouchInput.TouchInput.TouchProcessors;
-using GalsaNia.Quatatia.Park.Drag;
 using GalsaNia.Quatatia.Park.EntityModules;
-using GalsaNia.Quatatia.Park.Manipulation;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Utils;
 using GalsaNia.Quatatia.ValueObjects;
 
 namespace GalsaNia.Quatatia.Park.Factories

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using GalsaNia.Quatatia.WebServices;
-using Zenject;
 using Alvario.Modules.Payment;
 
 namespace GalsaNia.Quatatia.Payment.SpecialOffers

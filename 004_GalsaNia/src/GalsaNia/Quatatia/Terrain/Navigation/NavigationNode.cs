@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Core.Extensions;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
@@ -320,7 +319,7 @@ namespace GalsaNia.Quatatia.Terrain.Navigation {
 			// cell belongs to a rectangle.
 			while (toConvert.Count > 0) { rects.Add(FindColliderRect(toConvert)); }
 
-			var collider = new MaterialdMesh(new Triangle[0]);
+			var collider = new MaterialdMesh(new Triangle[0], null);
 			foreach (var each in slopes) { each.AddColliderData(collider); }
 
 			rects = MergeRectangles(rects);

@@ -14,6 +14,7 @@ namespace GalsaNia.Quatatia.Terrain.Navigation
         Animal,
         Inhabitant,
         CombatantEnemy,
-        CombatantFriend
+        CombatantFriend,
+        PlayerMovieSpawn
     }
 }

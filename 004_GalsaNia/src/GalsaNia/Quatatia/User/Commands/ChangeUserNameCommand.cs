@@ -2,7 +2,6 @@ using GalsaNia.Quatatia.Modules.Commands;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.WebServices;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
-using GalsaNia.Quatatia.Misc;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.User.DataTransfer;
 using GalsaNia.Quatatia.User.Messages;

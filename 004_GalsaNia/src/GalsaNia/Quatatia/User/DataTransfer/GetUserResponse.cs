@@ -12,7 +12,6 @@ using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Mailbox;
 using GalsaNia.Quatatia.Modules.Advisor;
 using GalsaNia.Quatatia.Modules.Energy;
-using GalsaNia.Quatatia.Misc;
 using GalsaNia.Quatatia.Modules.Follower;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling;
 using GalsaNia.Quatatia.Modules.Achievements;

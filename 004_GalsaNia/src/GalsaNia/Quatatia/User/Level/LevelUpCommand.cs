@@ -1,12 +1,10 @@
 using System;
 using GalsaNia.Quatatia.Modules.Commands;
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Misc;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.User.Messages;
-using GalsaNia.Quatatia.User.Models;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Mailbox;
 using GalsaNia.Quatatia.Payment;

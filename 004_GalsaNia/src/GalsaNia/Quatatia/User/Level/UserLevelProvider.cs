@@ -1,7 +1,6 @@
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Modules.Templates;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.User.Model;
 using GalsaNia.Quatatia.Modules.Energy;
 using GalsaNia.Quatatia.User.Commands;
 using GalsaNia.Quatatia.User.DataTransfer;

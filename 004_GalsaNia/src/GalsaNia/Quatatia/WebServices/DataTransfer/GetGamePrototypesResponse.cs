@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Portals;
-using GalsaNia.Quatatia.Modules.Buildings.Park;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Agriculture.Park;
 using GalsaNia.Quatatia.Modules.Villagers;

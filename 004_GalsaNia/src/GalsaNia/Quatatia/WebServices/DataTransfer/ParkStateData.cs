@@ -1,7 +1,5 @@
-using GalsaNia.Quatatia.Modules.Follower.Park;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Modules.Animals.Park;
-using GalsaNia.Quatatia.Modules.Plants.Park;
 using GalsaNia.Quatatia.Modules.Buildings;
 using GalsaNia.Quatatia.Modules.Enclosures;
 

@@ -3,7 +3,6 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Achievements.Notifications;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Quatatia.Modules.Sound.Scripts.Music;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;

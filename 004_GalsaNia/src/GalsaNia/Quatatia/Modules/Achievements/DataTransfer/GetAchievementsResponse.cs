@@ -1,7 +1,5 @@
-using SimpleJSON;
 using System;
 using System.Collections.Generic;
-using GalsaNia.Core.Config.DataTransfer;
 
 namespace GalsaNia.Quatatia.Modules.Achievements.DataTransfer
 {

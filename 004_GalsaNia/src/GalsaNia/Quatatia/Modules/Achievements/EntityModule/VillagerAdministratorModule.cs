@@ -1,4 +1,3 @@
-using GalsaNia.Core.Config;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Advisor;
@@ -6,8 +5,6 @@ using GalsaNia.Quatatia.Modules.Triggers;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;
 using GalsaNia.Quatatia.Modules.Villagers;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
-using GalsaNia.Quatatia.Modules.Villagers.Messages;
-using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;

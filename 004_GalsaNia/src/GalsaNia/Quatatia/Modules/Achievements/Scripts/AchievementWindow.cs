@@ -4,8 +4,6 @@ using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.Helper;
 using UnityEngine;
 using UnityEngine.UI;
-using GalsaNia.Quatatia.Modules.Analytics;
-using GalsaNia.Quatatia.Services.Amplitude;
 using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Quatatia.Modules.Achievements.Scripts

@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Terrain.Navigation;
 using UnityEngine;
 using GalsaNia.Core.Game;
-using GalsaNia.Core.Utilities;
 
 namespace GalsaNia.Quatatia.Modules.Agents.Behaviours
 {

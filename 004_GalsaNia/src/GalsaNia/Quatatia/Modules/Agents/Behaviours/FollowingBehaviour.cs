@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Modules.Agents.Jobs;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Terrain.Navigation;
 using UnityEngine;
-using GalsaNia.Core.Utilities;
 
 namespace GalsaNia.Quatatia.Modules.Agents.Behaviours
 {

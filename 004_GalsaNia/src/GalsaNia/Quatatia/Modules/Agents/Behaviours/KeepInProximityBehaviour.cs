@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Agents.Jobs;
 using GalsaNia.Quatatia.Terrain;
@@ -198,7 +199,7 @@ namespace GalsaNia.Quatatia.Modules.Agents.Behaviours
                 
             List<NavigationNode> cellsAround = new List<NavigationNode>();
             // The radius is cast to int, so 3.7 looks at cells within 3.
-            baseNode.GetCellsAroundMe((int)_maxDistanceRadius, cellsAround);
+            baseNode.GetCellsAroundMe((int)_maxDistanceRadius, cellsAround, 0);
 
             if (cellsAround.Count == 0)
                 return null;

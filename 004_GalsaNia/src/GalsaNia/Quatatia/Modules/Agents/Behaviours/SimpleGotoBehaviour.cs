@@ -7,10 +7,8 @@ using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Terrain.Navigation;
 using UnityEngine;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Core.Logger;
 using GalsaNia.Core.Game;
 using GalsaNia.Quatatia.Dude;
-using GalsaNia.Quatatia.Messages;
 using GalsaNia.Core.Utils;
 
 namespace GalsaNia.Quatatia.Modules.Agents.Behaviours

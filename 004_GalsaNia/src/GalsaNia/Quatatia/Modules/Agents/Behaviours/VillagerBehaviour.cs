@@ -202,7 +202,7 @@ namespace GalsaNia.Quatatia.Modules.Agents.Behaviours
             }
 
             List<NavigationNode> cells = new List<NavigationNode>();
-            ownerActualNode.GetCellsAroundMe((int)MAX_DISTANCE_RADIUS, cells);
+            ownerActualNode.GetCellsAroundMe((int)MAX_DISTANCE_RADIUS, cells, 0);
 
             if (cells.Count == 0)
             {

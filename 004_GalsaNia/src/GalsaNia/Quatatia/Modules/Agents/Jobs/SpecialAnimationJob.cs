@@ -63,6 +63,15 @@ namespace GalsaNia.Quatatia.Modules.Agents.Jobs
 		    JobStarted = false;
 	    }
 
+	    /// <summary>
+	    /// Plays the named visual state (an idle or work loop) where the agent stands and keeps the
+	    /// entity afterwards.
+	    /// </summary>
+	    public SpecialAnimationJob(string visualState)
+		    : this(visualState, true, false)
+	    {
+	    }
+
 	    public bool JobStarted { get; set; }
 
 	    public bool DoneForced

@@ -5,7 +5,7 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
-using GalsaNia.Quatatia.Input.Scripts.ContextMenuButton;
+using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Animals.Production;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
@@ -93,7 +93,7 @@ namespace GalsaNia.Quatatia.Modules.Animals.Park
 
 		private void OnRemoveAnimal(ContextMenuButton button)
 		{
-			var fittingSlots = _inventory.GetFittingSlots (_productManager.GetTemplate (Template.ProductId));
+			var fittingSlots = _inventory.GetFittingSlots (_productManager.GetTemplate (Template.ProductId), 1);
 			// Collecting needs at least one inventory slot that fits the product; otherwise an
 			// inventory-full popup is shown.
 			if (fittingSlots.Count () >= 1)

@@ -3,7 +3,6 @@ using GalsaNia.Quatatia.Modules.Items;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.ValueObjects;
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Park.History.Persistent;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Park
 {

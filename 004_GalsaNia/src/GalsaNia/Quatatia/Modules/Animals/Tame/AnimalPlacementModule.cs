@@ -4,7 +4,6 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Dialogues;
-using GalsaNia.Quatatia.Modules.Construction.Inventory;
 using GalsaNia.Quatatia.Modules.Advisor;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Tame

@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.UI;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Inventory;
@@ -7,7 +6,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Animals.Park;
-using GalsaNia.Quatatia.Modules.Construction.Inventory;
 using GalsaNia.Core.Game.Entities;
 using System.Linq;
 using GalsaNia.Quatatia.Modules.Enclosures;

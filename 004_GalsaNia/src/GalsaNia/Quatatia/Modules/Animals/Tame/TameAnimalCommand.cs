@@ -66,7 +66,7 @@ namespace GalsaNia.Quatatia.Modules.Animals.Tame
         /// </summary>
         protected override void OnProductAdded(InventorySlotUpdateInfo info)
         {
-            Vector2 coords = _animal.Owner.Spatial.Cell.ToWorldPos().World2UIPosition("UI_Ingame");
+            Vector2 coords = WorldGUIUtils.World2UIPosition(_animal.Owner.Spatial.Cell.ToWorldPos(), "UI_Ingame");
 
             MoveSpriteVisualEffect moveSpriteEffect = new MoveSpriteVisualEffect(_productManager.GetTemplate(_animal.Template.ProductId).GetProductImageSprite(), coords, InventoryWidget.Instance.GetSlotPosition(info.Slot));
             _messageBus.Publish(new EffectMessage(this, moveSpriteEffect));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GalsaNia.Core.Game.Components;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Combat;
 using GalsaNia.Quatatia.Modules.Combat.AI;

@@ -31,7 +31,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.CombatStates {
 
 			// Single-target skills hit only the chosen combatant. Any other skill hits every
 			// living combatant on the target's side.
-			if (skill.TargetType == CombatTargetType.Single) {
+			if (skill.TargetType == TargetType.SingleTarget) {
 				_combatant.BeginSkillUsage(skill, Enumerable.Repeat(target, 1), OnActionDone);
 			}
 			else {

@@ -155,7 +155,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Entities
                 throw new Exception("Invalid targets provided");
             }
 
-            if (skill.TargetType == SkillTargetType.SingleTarget && targets.Count() > 1)
+            if (skill.TargetType == TargetType.SingleTarget && targets.Count() > 1)
             {
                 throw new Exception("Selected more than 1 target for ST attack");
             }

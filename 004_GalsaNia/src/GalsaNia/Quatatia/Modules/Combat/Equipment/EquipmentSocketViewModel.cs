@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Modules.Combat.Skills;
-using GalsaNia.Quatatia.Modules.Skills;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 
 namespace GalsaNia.Quatatia.Modules.Combat.Equipment {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using GalsaNia.Core.Game.Api;
 using GalsaNia.Quatatia.Modules.Combat.Stats;
 using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Journals.Amiibo;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 
 namespace GalsaNia.Quatatia.Modules.Combat.Equipment

@@ -25,6 +25,10 @@ namespace GalsaNia.Quatatia.Modules.Combat.Equipment {
             }
 
             set {
+                // The product being replaced stays readable in LastItemId.
+                if (Item != null) {
+                    LastItemId = Item.ProductId;
+                }
                 // Values set through the interface must be VOUserProduct, otherwise the cast
                 // throws.
                 Item = (VOUserProduct)value;
@@ -42,6 +46,11 @@ namespace GalsaNia.Quatatia.Modules.Combat.Equipment {
                 Categories = (ProductCategory[])value;
             }
         }
+
+        /// <summary>
+        /// Id of the last item held, still available after the slot is emptied.
+        /// </summary>
+        public string LastItemId { get; set; }
 
         /// <summary>
         /// The template is ignored: the capacity is 1 for any product.

@@ -11,7 +11,6 @@ using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Services;
 using System.Collections;
 using System.Linq;
-using GalsaNia.Quatatia.Bundles;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,7 +33,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Notifications {
         public void StartCombat() {
 
 
-            _serviceLocator.GetService<ICombatManager>().StartCombat(((CombatEncounterNotificationData)data).EncounteredEnemy);
+            _serviceLocator.GetService<ICombatManager>().StartCombat(((CombatEncounterNotificationData)Data).EncounteredEnemy);
             Close();
         }
 
@@ -71,7 +70,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Notifications {
             String text = Loca.Get("confirm_defeat_encounter_text");
             String title = Loca.Get("confirm_defeat_encounter_title");
 
-            EnemyDataProvider encounter = ((CombatEncounterNotificationData)data).EncounteredEnemy;
+            EnemyDataProvider encounter = ((CombatEncounterNotificationData)Data).EncounteredEnemy;
 
             // The sunstone is spent and the enemy killed only on OK; cancelling counts as an
             // avoided fight.

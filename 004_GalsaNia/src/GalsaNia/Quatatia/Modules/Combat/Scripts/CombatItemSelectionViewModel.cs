@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Inventory.ValueObjects;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using System;

@@ -1,9 +1,7 @@
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Combat.Messages;
 using GalsaNia.Quatatia.Modules.Combat.Skills;
-using GalsaNia.Quatatia.Modules.Utils;
 using GalsaNia.Quatatia.Helper;
-using Assets.Quatatia.Modules.Combat.Skills.SpecialCases;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

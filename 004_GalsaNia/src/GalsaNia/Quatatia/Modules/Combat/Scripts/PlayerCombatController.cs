@@ -3,15 +3,11 @@ using System.Linq;
 using GalsaNia.Animations;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Attachment;
-using GalsaNia.Quatatia.Modules.Combat.Data;
 using GalsaNia.Quatatia.Modules.Combat.Equipment;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Tools.AnimationsSystem;
-using GalsaNia.Quatatia.Tools.AnimationsSystem.Controllers;
-using GalsaNia.Quatatia.Tools.AnimationsSystem.Extensions;
 using GalsaNia.Quatatia.User;
 using UnityEngine;
 

@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Cutscenes;
 using GalsaNia.Quatatia.Modules.Cutscenes.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Sequencer.States;
-using GalsaNia.Quatatia.Tools.AnimationsSystem;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Combat.SequencerStates

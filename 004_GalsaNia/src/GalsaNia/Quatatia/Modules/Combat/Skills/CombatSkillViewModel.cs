@@ -97,7 +97,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Skills {
 				}
 				if (TargetTypeIcon != null) {
 					// Every target type other than Single gets the area icon.
-					TargetTypeIcon.sprite = Skill.TargetType == TargetType.Single ? IconUtils.GetIcon("single_target") : IconUtils.GetIcon("aoe");
+					TargetTypeIcon.sprite = Skill.TargetType == TargetType.SingleTarget ? IconUtils.GetIcon("single_target") : IconUtils.GetIcon("aoe");
 				}
 				if (TargetTypeText != null) {
 					// The localisation key is built from the lower-cased enum name, for example

@@ -6,7 +6,6 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Combat;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.Commands.Combat;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Templates;
 using GalsaNia.Quatatia.Services;

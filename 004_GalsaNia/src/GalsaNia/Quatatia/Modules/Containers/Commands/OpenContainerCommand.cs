@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Camera;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using GalsaNia.Quatatia.Modules.Loot;
+using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.User.Level;
 
 namespace GalsaNia.Quatatia.Modules.Containers.Commands

@@ -3,13 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.States;
-using GalsaNia.Quatatia.Dynamix;
-using GalsaNia.Quatatia.DynamixContext;
-using GalsaNia.Quatatia.Modules.GameData;
-using GalsaNia.Quatatia.Screens;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.ScreenContext;
 
 namespace GalsaNia.Quatatia.Modules.Credits.Scripts
 {

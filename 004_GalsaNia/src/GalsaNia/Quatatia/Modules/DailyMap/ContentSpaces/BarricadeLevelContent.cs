@@ -4,16 +4,12 @@ using System.Collections.Generic;
 using GalsaNia.LevelGenerator;
 using GalsaNia.Quatatia.Games.ZooMobile;
 using GalsaNia.Quatatia.Modules.Barricades;
-using GalsaNia.Quatatia.Modules.Barricades.Messages;
-using GalsaNia.Quatatia.Modules.Barricades.Park;
 using GalsaNia.Quatatia.Modules.Enemies;
 using GalsaNia.Quatatia.Modules.Enemies.Park;
-using GalsaNia.Quatatia.Modules.MiniMap;
 using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.GameData;
 using GalsaNia.WonderlandEditor;
 
 namespace GalsaNia.Quatatia.Modules.DailyMap.ContentSpaces

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GalsaNia.LevelGenerator;
 using GalsaNia.Quatatia.Games.ZooMobile;
-using GalsaNia.Quatatia.Modules.Common.Components;
-using GalsaNia.Quatatia.Modules.Common.Park;
 using GalsaNia.Quatatia.Modules.Containers;
 using GalsaNia.Quatatia.Park.Factories;
 

@@ -5,7 +5,6 @@ using GalsaNia.LevelGenerator;
 using GalsaNia.Quatatia.Games.ZooMobile;
 using GalsaNia.Quatatia.Modules.Enemies;
 using GalsaNia.Quatatia.Modules.Enemies.Park;
-using GalsaNia.Quatatia.Modules.MiniMap;
 using GalsaNia.Quatatia.Park.Factories;
 
 namespace GalsaNia.Quatatia.Modules.DailyMap.ContentSpaces

@@ -1,7 +1,6 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Grammar;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Collision;
 using GalsaNia.Quatatia.Modules.Dialogues;

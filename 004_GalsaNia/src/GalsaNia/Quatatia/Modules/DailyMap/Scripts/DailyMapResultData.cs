@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Modifiers;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal.Commands;
 

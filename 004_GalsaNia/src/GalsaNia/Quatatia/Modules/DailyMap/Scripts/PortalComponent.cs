@@ -1,6 +1,5 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Input.Effects;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal.Messages;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;

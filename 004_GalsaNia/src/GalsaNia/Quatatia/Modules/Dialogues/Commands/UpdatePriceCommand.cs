@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Debug;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Dialogues;

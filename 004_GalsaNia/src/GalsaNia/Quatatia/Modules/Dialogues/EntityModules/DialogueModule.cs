@@ -214,9 +214,9 @@ namespace GalsaNia.Quatatia.Modules.Dialogues.EntityModules
                 {
                     foreach (var dTemplate in _dialogueProvider.ActiveDialogueTemplates)
                     {
-                        if (dTemplate.type == DialogueType.Dialogue)
+                        if (dTemplate.type == DialogueType.Talk)
                         {
-                            // Only the first Dialogue-type template decides; later ones are not
+                            // Only the first Talk-type template decides; later ones are not
                             // checked.
                             return !_dialogueProvider.ActiveDialogues.FirstOrDefault(each => each.Id == dTemplate.Id).read;
                     }
@@ -334,8 +334,8 @@ namespace GalsaNia.Quatatia.Modules.Dialogues.EntityModules
                                  };
                 }
 
-                // Only Dialogue-type texts get a normal topic button that keeps the menu open.
-                if (dialogueText.DialogueTemplate.type != DialogueType.Dialogue) continue;
+                // Only Talk-type texts get a normal topic button that keeps the menu open.
+                if (dialogueText.DialogueTemplate.type != DialogueType.Talk) continue;
 
                 yield return new ContextMenuButtonConfig()
                              {                                 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Animations;
 using GalsaNia.Core.Service;
-using GalsaNia.Scripts.Extensions;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Commands;
@@ -10,25 +9,14 @@ using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Enemies.Park;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items;
-using GalsaNia.Quatatia.Modules.Items.Enchantments;
-using GalsaNia.Quatatia.Modules.Items.Enchantments.Commands;
-using GalsaNia.Quatatia.Modules.Items.Enchantments.Messages;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Items.Products.ProductsInInventory.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
-using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark.Commands;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Quatatia.Modules.Quests;
-using GalsaNia.Quatatia.Modules.Quests.Commands;
-using GalsaNia.Quatatia.Modules.Stats;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Settings;
-using GalsaNia.Quatatia.Shared.Data.Messages;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.WebServices.Batches;
 using UnityEngine;
-using GalsaNia.Quatatia.Scripts;
 
 namespace GalsaNia.Quatatia.Modules.Enemies.Commands {	
 	public class KillEnemyCommand : AbstractCommand
@@ -82,7 +70,7 @@ namespace GalsaNia.Quatatia.Modules.Enemies.Commands {
             IBalanceProvider balanceProvider = ServiceLocator.Instance.GetService<IBalanceProvider>();
             balanceProvider.UpdateBalance(new BalanceChange(victoryInfo.GrantedDefault, 0));
 
-            Vector2 coinsPosition = _enemy.Owner.Spatial.Cell.ToWorldPos().World2UIPosition("UI_Ingame");
+            Vector2 coinsPosition = WorldGUIUtils.World2UIPosition(_enemy.Owner.Spatial.Cell.ToWorldPos(), "UI_Ingame");
             // The coin sprite starts at the enemy's screen position on the UI_Ingame canvas and
             // flies to the default-currency balance slot.
             MoveSpriteVisualEffect coinEffect = new CollectEffect(IconUtils.GetIcon(Icons.GetIconForCurrency(Currency.Default)), coinsPosition, BalanceWidget.Instance.GetDropLocationForCurrency(Currency.Default), victoryInfo.GrantedDefault);

@@ -1,5 +1,4 @@
 using System.Linq;
-using GalsaNia.Core.Data;
 using GalsaNia.Quatatia.Modules.Combat.Entities;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.ValueObjects;

@@ -1,4 +1,3 @@
-using GalsaNia.Core.Data;
 using GalsaNia.Quatatia.Modules.Combat.Stats;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.ValueObjects;

@@ -1,4 +1,3 @@
-using GalsaNia.Core.Data;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using Newtonsoft.Json;
 

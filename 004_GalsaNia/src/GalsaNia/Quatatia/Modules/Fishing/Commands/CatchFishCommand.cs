@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BestHTTP;
 using GalsaNia.Core.Service;
 using static GalsaNia.Core.WebServices.RemoteServices;
-using GalsaNia.Quatatia.Commands;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
@@ -63,7 +61,7 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Commands
                                            .GrantXp(_catchableTemplate.xp_gain, _dataProvider.Owner.Spatial.Cell.ToWorldPos(), true);
                 }
 
-                _messageBus.Publish(new GalsaNia.Scripts.UI.ShowFadingTextMessage(this, GalsaNia.Quatatia.Services.Loca.Get("fishing_succcess_fading_text", "name", ((string)_productId).GetTranslation()), 1.5f, 0.5f));
+                _messageBus.Publish(new GalsaNia.Scripts.UI.ShowFadingTextMessage(this, GalsaNia.Quatatia.Services.Loca.Get("fishing_succcess_fading_text", "name", ProductUtils.GetTranslation((string)_productId)), 1.5f, 0.5f));
                 _messageBus.Publish(new Messages.FishingDoneMessage(this, _catchableTemplate, true));
             }
             else

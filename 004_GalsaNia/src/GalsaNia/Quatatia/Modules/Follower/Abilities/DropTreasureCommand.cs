@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
 using System.Collections.Generic;
-using GalsaNia.Carrot.Domain;
 using GalsaNia.Quatatia.Modules.Items;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using GalsaNia.Quatatia.Modules.Loot;

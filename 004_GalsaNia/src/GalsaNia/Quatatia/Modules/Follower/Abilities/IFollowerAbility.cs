@@ -1,10 +1,5 @@
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Modules.Feature.Customization;
-using GalsaNia.Quatatia.Modules.Items.Building;
 using GalsaNia.Quatatia.Modules.Follower;
-using GalsaNia.Quatatia.Modules.Recipes;
-using GalsaNia.Quatatia.Modules.Shelfs;
-using GalsaNia.Quatatia.Modules.ValueObjects.Follower;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 
 namespace GalsaNia.Quatatia.Modules.Follower.Abilities

@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Item;
 using Newtonsoft.Json.Linq;
 using System;
 

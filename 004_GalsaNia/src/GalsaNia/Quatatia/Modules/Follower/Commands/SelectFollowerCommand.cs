@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Follower.Abilities;
-using GalsaNia.Quatatia.Modules.PlayerData;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Services;
 

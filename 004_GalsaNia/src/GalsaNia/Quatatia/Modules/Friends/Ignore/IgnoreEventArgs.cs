@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Friends.Ignore;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.User.Badges;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Ignore
 {

@@ -1,7 +1,6 @@
 using System;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Services;
 using GalsaNia.Core.Utils;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Modules.Friends.Ignore;

@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Friends.Ignore;
-using GalsaNia.Quatatia.Scripts.User.Badges;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Ignore
 {

@@ -7,9 +7,7 @@ using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.Products;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Products.Backend;
 using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Quatatia.Modules.Friends.ManagerHelper

@@ -1,6 +1,6 @@
 using GalsaNia.Core.Messages;
 using System.Collections.Generic;
-using IFriendMessage = GalsaNia.Quatatia.Modules.Friends.Backend.IFriendMessage;
+using IFriendMessage = GalsaNia.Quatatia.Modules.Friends.IFriendMessage;
 namespace GalsaNia.Quatatia.Modules.Friends.Messages
 {
     /// <summary>

@@ -1,5 +1,3 @@
-using data;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 namespace GalsaNia.Quatatia.Modules.Friends.Messages

@@ -4,12 +4,9 @@ using System.Linq;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Friends.Payment;
 using GalsaNia.Quatatia.Modules.Friends.Points;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Payment.Purchase;
 using GalsaNia.Quatatia.Payment.Requests;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Utils;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using UnityEngine;
 

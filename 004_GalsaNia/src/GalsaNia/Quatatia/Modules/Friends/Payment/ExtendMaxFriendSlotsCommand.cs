@@ -2,12 +2,9 @@ using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Friends.Payment;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Payment.Purchase;
 using GalsaNia.Quatatia.Payment.Requests;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.Utils;
-using Sales;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Payment
 {

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Products.DataTransfer;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Points
 {

@@ -1,7 +1,7 @@
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Products.DataTransfer;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 using System.Collections.Generic;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Points

@@ -1,12 +1,11 @@
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using UnityEngine;
 using UnityEngine.UI;
 
-using IFriendsManager = GalsaNia.Quatatia.Modules.Friends.Backend.IFriendsManager;
+using IFriendsManager = GalsaNia.Quatatia.Modules.Friends.IFriendsManager;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 {

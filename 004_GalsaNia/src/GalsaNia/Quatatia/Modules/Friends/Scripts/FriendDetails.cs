@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Friends.Messages;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
 using UnityEngine.UI;

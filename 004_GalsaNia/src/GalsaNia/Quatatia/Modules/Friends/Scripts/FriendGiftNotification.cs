@@ -4,14 +4,6 @@ using GalsaNia.Quatatia.Modules.Notifications.Commands;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
-using GalsaNia.Quatatia.Modules.Production;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
-using GalsaNia.Quatatia.Payment.Views;
-using GalsaNia.Quatatia.Popup;
-using GalsaNia.Quatatia.Shop.Advertisement.AdAction;
-using GalsaNia.Quatatia.Shop.Model;
-using GalsaNia.Quatatia.Shop.Paging;
-using GalsaNia.Quatatia.WebServices.Generated;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 {

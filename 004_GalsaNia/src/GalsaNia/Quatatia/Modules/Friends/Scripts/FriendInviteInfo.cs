@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Friends.Messages;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 using UnityEngine.UI;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts

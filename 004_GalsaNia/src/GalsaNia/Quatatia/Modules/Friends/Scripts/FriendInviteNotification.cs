@@ -1,6 +1,4 @@
-using GalsaNia.Quatatia.Modules.Backend.Authentication.Email;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
 using UnityEngine.UI;

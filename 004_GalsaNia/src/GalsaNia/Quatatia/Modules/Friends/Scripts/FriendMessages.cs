@@ -2,7 +2,6 @@ using System;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Friends.Backend;
 using GalsaNia.Quatatia.Modules.Friends.Messages;
-using GalsaNia.Quatatia.Modules.Tutorial.Scripts;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using UnityEngine;

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Core.Entities;
-using GalsaNia.Quatatia.Core.Data.Json;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Modules.Windows;
-using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;

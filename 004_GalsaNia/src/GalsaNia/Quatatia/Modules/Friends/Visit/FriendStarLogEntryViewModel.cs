@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Visit
 {
-    using Coins.UI;
 
     /// <summary>
     /// Shows one day of the friend star log: the date plus a star icon chosen from the entry's job

@@ -5,8 +5,6 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.InfoBulletin.Messages;
-using GalsaNia.Quatatia.Modules.Inventory.Model;
-using GalsaNia.Quatatia.Park.Components;
 using GalsaNia.Quatatia.Park.Messages;
 using UnityEngine;
 

@@ -5,10 +5,8 @@ using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using GalsaNia.Quatatia.Modules.Loot;
-using GalsaNia.Quatatia.Modules.Productions;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Statistics;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Inhabitants.Commands

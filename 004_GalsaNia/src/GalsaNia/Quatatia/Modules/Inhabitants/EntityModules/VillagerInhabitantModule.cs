@@ -5,8 +5,6 @@ using GalsaNia.Quatatia.Modules.Inhabitants.Commands;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Park.Movement;
-using GalsaNia.Quatatia.Modules.Navigation;
 using GalsaNia.Quatatia.Modules.Villagers;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park.Simulation;
@@ -15,8 +13,6 @@ using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Inhabitants.Messages;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.Modules.Drags;
-using GalsaNia.Quatatia.Park.Events;
 using GalsaNia.Quatatia.Park;
 
 

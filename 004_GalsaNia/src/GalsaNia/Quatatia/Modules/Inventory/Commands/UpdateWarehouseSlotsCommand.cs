@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.ValueObjects;
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Modules.Skaters;
 
 namespace GalsaNia.Quatatia.Modules.Inventory.Commands
 {

@@ -1,12 +1,10 @@
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Inventory.Commands;
-using GalsaNia.Quatatia.Modules.Messaging;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Shop;
-using GalsaNia.Quatatia.Modules.Upgrades.Payment;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using System;
@@ -215,7 +213,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory.Notifications
         public override void OnClosed()
         {
             base.OnClosed();
-            this._bus.Publish(new Navigate(this, typeof(Mailbox.Scripts.MailboxWindow)));
+            this._bus.Publish(new Navigate(this, typeof(Mailbox.Scripts.MailboxWindow), NavigateAction.Show));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
 
 namespace GalsaNia.Quatatia.Modules.Inventory.Scripts

@@ -32,7 +32,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory.Scripts
             }
 
             // Across currencies, gem-priced offers sort after all others.
-            if (priceA.Currency == Quatatia.Payment.Currency.GEM)
+            if (priceA.Currency == Quatatia.Payment.Currency.Premium)
                 return 1;
 
             return -1;

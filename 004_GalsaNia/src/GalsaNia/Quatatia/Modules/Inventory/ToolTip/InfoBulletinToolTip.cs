@@ -1,6 +1,5 @@
 #region
 
-using GalsaNia.Quatatia.Modules.Inventory.Model;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Modules.InfoBulletin.Scripts;
 using GalsaNia.Quatatia.Services;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Modules.Animations;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Combat;
 using GalsaNia.Quatatia.Modules.Inventory;
@@ -7,7 +6,6 @@ using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Animations;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
-using GalsaNia.Quatatia.Modules.Air;
 using GalsaNia.Quatatia.Modules.Collision;
 using GalsaNia.Core.Messages;
 

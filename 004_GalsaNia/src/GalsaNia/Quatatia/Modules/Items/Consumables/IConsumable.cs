@@ -1,15 +1,10 @@
 using System.Collections.Generic;
-using Com.Gardanix.GalsaNia.Components;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Quatatia.Common;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Translation;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using GalsaNia.Quatatia.Modules.Triggers;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
-using GalsaNia.Quatatia.Modules.Tutorial;
-using GalsaNia.Quatatia.Modules.Warehouse;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Items.Consumables

@@ -1,10 +1,7 @@
-using Com.Gardanix.GalsaNia.Components;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Quatatia.Involvement;
 using GalsaNia.Quatatia.Modules.Items.Equipment;
 using GalsaNia.Quatatia.Modules.Inventory;
-using GalsaNia.Quatatia.Modules.State;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Items.Consumables

@@ -1,4 +1,3 @@
-using Com.Gardanix.GalsaNia.Components;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
 

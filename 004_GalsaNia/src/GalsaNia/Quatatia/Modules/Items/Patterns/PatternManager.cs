@@ -5,8 +5,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Items.Patterns.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
-using GalsaNia.Quatatia.Modules.Items.Products.ProductsOnTheMap;
-using GalsaNia.Quatatia.Modules.Items.Products.Statistics;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User.Messages;

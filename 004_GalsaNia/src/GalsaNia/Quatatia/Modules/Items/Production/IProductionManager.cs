@@ -1,10 +1,7 @@
-using Com.Gardanix.GalsaNia.Components;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Quatatia.Involvement;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.State;
 using GalsaNia.Quatatia.Payment;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Com.Gardanix.GalsaNia.Components;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;

@@ -29,8 +29,6 @@ using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.MessageBus.Messages;
-using GalsaNia.Quatatia.Windows;
 
 namespace GalsaNia.Quatatia.Modules.Items.Production {
     /// <summary>

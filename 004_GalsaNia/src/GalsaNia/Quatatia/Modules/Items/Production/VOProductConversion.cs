@@ -1,7 +1,6 @@
 using GalsaNia.Quatatia.Modules.Items.Production.Scripts;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Transactions.Scripts;
 using GalsaNia.Quatatia.Payment;
 using Newtonsoft.Json;
 using System;

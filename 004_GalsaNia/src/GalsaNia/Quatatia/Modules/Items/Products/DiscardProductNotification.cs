@@ -4,15 +4,12 @@ using GalsaNia.Scripts.Components;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Key.Scripts;
 using GalsaNia.Quatatia.Input;
 using System;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.UI.Scripts;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Input.ContextMenu;
-using GalsaNia.Quatatia.Modules.Interaction.Scripts;
 using GalsaNia.Quatatia.Modules.Interaction;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products

@@ -1,13 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using Com.Gardanix.GalsaNia.Components;
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Modules.Items.Consumables;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Loading;
-using GalsaNia.Quatatia.Modules.Repository;
-using GalsaNia.Quatatia.Modules.State;
-using GalsaNia.Quatatia.Modules.Translation;
 using GalsaNia.Quatatia.User;
 using UnityEngine;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,3 @@
-using GalsaNia.Core.UI.Scripts;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
 using UnityEngine.UI;

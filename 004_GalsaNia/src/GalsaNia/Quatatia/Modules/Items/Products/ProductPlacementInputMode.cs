@@ -13,6 +13,24 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
             }
         }
 
+        // The mode holds no state of its own, so, as in the default mode, starting, committing,
+        // cancelling and cleaning up have nothing to do.
+        public override void Start()
+        {
+        }
+
+        protected override void CommitInternal()
+        {
+        }
+
+        protected override void CancelInternal()
+        {
+        }
+
+        protected override void CleanUp()
+        {
+        }
+
         /// <summary>
         /// Placement ends as soon as the pointer is released.
         /// </summary>

@@ -22,7 +22,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
             return Loca.Get("product_" + productId + "_info_text");
         }
 
-        public static Sprite GetProductImageSprite(IProductTemplate product)
+        public static Sprite GetProductImageSprite(this IProductTemplate product)
         {
             return GetSprite(product);
         }
@@ -30,7 +30,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
         /// <summary>
         /// Throws for an unknown id instead of returning null.
         /// </summary>
-        public static Sprite GetProductImageSprite(string productId)
+        public static Sprite GetProductImageSprite(this string productId)
         {
             IProductTemplate template = ServiceLocator.Instance.GetService<IProductManager>().GetTemplate(productId);
             if (template == null)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalsaNia.Core.Signals;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Payment;
@@ -8,14 +7,10 @@ using Newtonsoft.Json.Linq;
 using GalsaNia.Quatatia.Helper;
 using Newtonsoft.Json;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Core.Pages;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Alert;
-using GalsaNia.Quatatia.Windows;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
-using GalsaNia.Core.Debugging;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using GalsaNia.Quatatia.Modules.Animals.Production;
 

@@ -1,24 +1,16 @@
-using GalsaNia.Core.Debugging;
-using GalsaNia.Core.Messaging;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Alert;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.Util;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
-using GalsaNia.Quatatia.Windows;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
-using GalsaNia.Quatatia.Modules.Util.Scripts;
 using GalsaNia.Quatatia.Modules.Animals.Production;
-using GalsaNia.Core.DataHolder;
-using GalsaNia.Quatatia.Modules.Items.Products.Shop.Scripts;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products
 {

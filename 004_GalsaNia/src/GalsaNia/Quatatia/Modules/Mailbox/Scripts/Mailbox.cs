@@ -7,6 +7,7 @@ using UnityEngine;
 using System.Linq;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Windows;
+using GalsaNia.Quatatia.Park;
 
 namespace GalsaNia.Quatatia.Modules.Mailbox.Scripts {
 	/// <summary>
@@ -55,10 +56,10 @@ namespace GalsaNia.Quatatia.Modules.Mailbox.Scripts {
 		}
 
 		private void OpenMailBox () {
-			// The window only opens in a public instance that has mail; otherwise a no-mail
+			// The window only opens in the main park when there is mail; otherwise a no-mail
 			// dialogue plays.
-			if (_mailManager.UserHasMails && _instanceManager.Current.Type == VOInstance.InstanceType.PUBLIC) {
-			    _messageBus.Publish( new Navigate( this, typeof( MailboxWindow ) ) );
+			if (_mailManager.UserHasMails && _instanceManager.Current.Type == InstanceType.Main) {
+			    _messageBus.Publish( new Navigate( this, typeof( MailboxWindow ), NavigateAction.Show ) );
 			} else {
 			    _dialogueManager.StartDialogue( gameObject.GetComponent <IDialogueSpeaker>(), "no_mail_feedback", DialogueType.Farewell );
 			}

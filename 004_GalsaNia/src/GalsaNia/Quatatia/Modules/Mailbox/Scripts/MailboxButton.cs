@@ -5,8 +5,6 @@ using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.InfoBulletin;
 using GalsaNia.Quatatia.Modules.InfoBulletin.Messages;
 using GalsaNia.Quatatia.Modules.Mailbox.Messages;
-using GalsaNia.Quatatia.Services.Sequencing;
-using GalsaNia.Quatatia.Services.Sequencing.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
@@ -61,7 +59,7 @@ namespace GalsaNia.Quatatia.Modules.Mailbox.Scripts {
 			// Near the mailbox the window opens with collecting on; elsewhere the advisor dialogue
 			// plays instead.
 			if (_nearMailbox) { 
-		    _bus.Publish( new Navigate( this, typeof( MailboxWindow ), windowAction: new MailboxWindowAction(_nearMailbox)));
+		    _bus.Publish( new Navigate( this, typeof( MailboxWindow ), NavigateAction.Show, windowAction: new MailboxWindowAction(_nearMailbox)));
 			} else {
 			var dialogueText = new VODialogueText
 			{

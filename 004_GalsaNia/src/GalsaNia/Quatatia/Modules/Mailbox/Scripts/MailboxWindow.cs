@@ -5,8 +5,6 @@ using GalsaNia.Quatatia.Modules.Mailbox.Messages;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Sequencing;
-using GalsaNia.Quatatia.Services.Sequencing.Tasks;
 using UnityEngine.UI;
 
 namespace GalsaNia.Quatatia.Modules.Mailbox.Scripts {

@@ -20,7 +20,6 @@ using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Releases.Cheats;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Terrain.Messages;
 using GalsaNia.Quatatia.User;

@@ -1,4 +1,5 @@
 using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using GalsaNia.Quatatia.Payment;
 using Newtonsoft.Json;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using GalsaNia.Core.Cameras;
-using GalsaNia.Core.CommandSystem;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Achievement.Events;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Collision;
 using GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Commands;
@@ -14,7 +11,6 @@ using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Modules.Triggers.Commands;
 using GalsaNia.Quatatia.Modules.Triggers.Messages;
-using GalsaNia.Quatatia.Netbox;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Terrain;
 using UnityEngine;

@@ -1,27 +1,19 @@
 using System.Collections;
 using System.Collections.Generic;
-using GalsaNia.Core.Cameras;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.Collision.DataProvider;
-using GalsaNia.Quatatia.Modules.Collision.Reset;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.MiniGames.Puzzles.PuzzleTypes;
 using GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Scripts;
 using GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Modules;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Quatatia.Modules.Sound.Commands;
-using GalsaNia.Quatatia.Modules.Secret.Scripts;
 using GalsaNia.Quatatia.Modules.Triggers.Commands;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;
-using GalsaNia.Quatatia.Modules.Triggers.VOs;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.Behavior;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Terrain;
-using GalsaNia.Quatatia.Vfx;
 using GalsaNia.Quatatia.Park.EntityModules;
 
 namespace GalsaNia.Quatatia.Modules.MiniGames.Puzzles

@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Terrain.Messages;
 using GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Commands;
-using GalsaNia.Quatatia.Modules.SaveGames;
 using System;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Core.Application;

@@ -4,8 +4,6 @@ using GalsaNia.Quatatia.Park;
 
 namespace GalsaNia.Quatatia.Modules.MiniGames.Puzzles
 {
-    public delegate void PuzzlePartStateChangedEvent();
-
     /// <summary>
     /// Typed wrapper that keeps the concrete part data alongside the untyped copy held by the base.
     /// </summary>

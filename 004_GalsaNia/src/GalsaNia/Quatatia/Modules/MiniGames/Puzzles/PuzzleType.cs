@@ -7,6 +7,10 @@ namespace GalsaNia.Quatatia.Modules.MiniGames.Puzzles
     {
         Move,
         Maze,
-        Switch
+        Switch,
+        /// <summary>
+        /// Not tied to one kind of part; the editor's default for a new puzzle.
+        /// </summary>
+        Free
     }
 }

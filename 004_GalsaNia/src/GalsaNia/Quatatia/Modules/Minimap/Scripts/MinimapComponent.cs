@@ -5,31 +5,18 @@ using System.Diagnostics;
 using System.Linq;
 
 using GalsaNia.Core;
-using GalsaNia.Core.Assets;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
-using GalsaNia.Core.Js;
-using GalsaNia.Core.Localization;
-using GalsaNia.Core.Network;
-using GalsaNia.Core.Services;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Streaming.Levels;
-using GalsaNia.Core.Unity;
-using GalsaNia.Core.Unity.Events;
-using GalsaNia.Core.Unity.Gui;
 using GalsaNia.Core.Utils;
-using GalsaNia.Quatatia.Core;
-using GalsaNia.Quatatia.Core.Services;
-using GalsaNia.Quatatia.Core.Ui;
-using GalsaNia.Quatatia.Core.Ui.Data;
+using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Terrain.Navigation;
 
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Atmo;
-using GalsaNia.Quatatia.Park.Data;
 using Logger = GalsaNia.Core.Utils.Logger;
 
 namespace GalsaNia.Quatatia.Modules.Minimap.Scripts
@@ -73,7 +60,7 @@ namespace GalsaNia.Quatatia.Modules.Minimap.Scripts
         public AtmoObjectVisualType[] AtmoTypesToDraw = new AtmoObjectVisualType[] { AtmoObjectVisualType.Bush,
                                                AtmoObjectVisualType.Flower,
                                                AtmoObjectVisualType.Tree};
-        public ParkType[] MapsWithoutFOW = new ParkType[] { ParkType.Tutorial01 };
+        public ParkType[] MapsWithoutFOW = new ParkType[] { };
         public int MillisecondsForDrawing;
         public Color EmtpyNodeColor = new Color(0.2823529f, 0.3254902f, 0.2666667f);
         public DrawingType HowToDraw = DrawingType.PixelArray;
@@ -85,10 +72,9 @@ namespace GalsaNia.Quatatia.Modules.Minimap.Scripts
         static Dictionary<NavigationNodeType, Color> _staticColors = new Dictionary<NavigationNodeType, Color>() {
             { NavigationNodeType.Water, waterNode },
             { NavigationNodeType.Default, walkableNode },
-            { NavigationNodeType.Path, walkableNode },
             { NavigationNodeType.Soil, soilNode},
             { NavigationNodeType.Stone, stoneNode },
-            { NavigationNodeType.Ground, walkableNode }
+            { NavigationNodeType.Grass, walkableNode }
         };
 
         static Dictionary<GameEntityType, Color> _staticGameEntityColors = new Dictionary<GameEntityType, Color>() {

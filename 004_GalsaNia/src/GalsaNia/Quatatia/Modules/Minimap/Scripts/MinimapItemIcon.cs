@@ -1,5 +1,4 @@
 using GalsaNia.Core.Game;
-using GalsaNia.Quatatia.Core.StoneSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

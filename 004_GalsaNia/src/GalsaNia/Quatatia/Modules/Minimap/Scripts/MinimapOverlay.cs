@@ -4,7 +4,6 @@ using GalsaNia.Core;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Dude;
-using GalsaNia.Quatatia.Gameplay.Quests;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal;
 using GalsaNia.Quatatia.Modules.Fishing;

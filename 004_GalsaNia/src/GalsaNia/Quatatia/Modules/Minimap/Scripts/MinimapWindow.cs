@@ -1,6 +1,5 @@
 using System.Linq;
 using GalsaNia.Core;
-using GalsaNia.Core.Extensions;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Containers;
 using GalsaNia.Quatatia.Modules.Items.Products;

@@ -3,14 +3,15 @@ using GalsaNia.Quatatia.Services;
 namespace GalsaNia.Quatatia.Modules.Notifications.Messages
 {
     /// <summary>
-    /// Text popup at the highest priority. If no buttons are given, it gets a single OK button.
+    /// Text popup at the highest priority. If no buttons are given, it gets a single OK button;
+    /// without an icon the popup shows its default one.
     /// </summary>
     public class ShowTextMessage : ShowPopupMessage
     {
         public ShowTextMessage(object sender,
                                string text,
                                string title,
-                               string icon,
+                               string icon = null,
                                NotificationButton[] buttons=null,
                                bool showInForeignPark = false,
                                NotificationDelegate onClose = null) : base(sender, new NotificationConfig(typeof(StandardNotification), 
@@ -20,7 +21,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Messages
                                                                                                                 Title = title, 
                                                                                                                 Content = text, 
                                                                                                                 Icon = icon,
-                                                                                                                PopupFlags = showInForeignPark ? PopupFlag.None : PopupFlag.None,
+                                                                                                                PopupFlags = showInForeignPark ? PopupFlag.ForeignPark : PopupFlag.Default,
                                                                                                                 OnClose = onClose,
                                                                                                                 Priority = PopupPriority.PRIORITY_HIGHEST
                                                                                                             }))

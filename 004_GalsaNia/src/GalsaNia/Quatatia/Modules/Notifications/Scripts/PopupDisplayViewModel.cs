@@ -1,6 +1,5 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Cards.Services;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;
 using UnityEngine;

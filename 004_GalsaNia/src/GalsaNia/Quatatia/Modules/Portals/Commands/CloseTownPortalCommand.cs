@@ -12,10 +12,8 @@ using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.Events;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Mongo;
-using SimpleJSON;
 
 namespace GalsaNia.Quatatia.Modules.Portals.Commands {
 	/// <summary>

@@ -1,13 +1,7 @@
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Accounting;
-using GalsaNia.Quatatia.Fullscreen;
-using GalsaNia.Quatatia.Gaming;
 using GalsaNia.Quatatia.Input;
-using GalsaNia.Quatatia.Level;
-using GalsaNia.Quatatia.Main;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Parks;
 using GalsaNia.Quatatia.Modules.Shop.Messages;
 using GalsaNia.Quatatia.Modules.Statistics;
 
@@ -17,6 +11,17 @@ namespace GalsaNia.Quatatia.Modules.Shop.Commands
 	{
         protected IShopItem _item;
         private string _seller;
+
+        /// <summary>
+        /// A modified price takes precedence over the item's listed price; either is paid once per
+        /// bought unit.
+        /// </summary>
+        protected BuyItemCommand(IShopItem item, uint amount, string seller, Payment.IPrice modifiedPrice = null)
+            : base((Payment.IBasePrice)modifiedPrice ?? item.Price, amount)
+        {
+            _item = item;
+            _seller = seller;
+        }
 
         /// <summary>
         /// Base payment runs first, then the bought message is published, then collection stats are

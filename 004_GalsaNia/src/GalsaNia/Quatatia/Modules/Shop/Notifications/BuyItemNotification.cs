@@ -3,7 +3,6 @@ using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Modules.Notifications.Scripts.AmountPager;
 using GalsaNia.Scripts.Components;
 
 namespace GalsaNia.Quatatia.Modules.Shop.Notifications

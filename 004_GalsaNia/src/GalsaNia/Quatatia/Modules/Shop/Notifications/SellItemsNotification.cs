@@ -2,9 +2,6 @@ using UnityEngine.UI;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Modules.Input.Helpers;
-using GalsaNia.Scripts.Extensions;
-using GalsaNia.Quatatia.Modules.Notifications.Scripts.AmountPager;
 using GalsaNia.Scripts.Components;
 using System.Collections.Generic;
 

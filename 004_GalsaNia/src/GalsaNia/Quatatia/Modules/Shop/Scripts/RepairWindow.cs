@@ -15,11 +15,9 @@ using UnityEngine.UI;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Repair.Scripts;
-using GalsaNia.Quatatia.Modules.Quests.NewQuestSystem.Data;
 using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
 using GalsaNia.Quatatia.Modules.Items.Equipment.Tools.Messages;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.Quests.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Effects;
@@ -128,14 +126,14 @@ namespace GalsaNia.Quatatia.Modules.Shop.Scripts
 			var repairable = slot.Item.GetExtensionData<IRepearable>();
 			if (repairable == null) {
 				_messageBus.Publish(new ShowTextMessage(this, Loca.Get("item_not_repairable"), Loca.Get("unable_to_repair_item"), "fehlt", 
-					new NotificationButton(Loca.Get("alert_button_ok"), null, NotificationButtonType.Blue)));
+					new[] { new NotificationButton(Loca.Get("alert_button_ok"), null, NotificationButtonType.Blue) }));
 				return;
 			}
 			// Exact equality with the template maximum; any other value, higher or lower, is
 			// accepted.
 			if (repairable.Durability == slot.Item.ProductTemplate.GetExtensionData<IRepearableTemplate>().Durability) {
 				_messageBus.Publish(new ShowTextMessage(this, Loca.Get("item_at_full_durability"), Loca.Get("unable_to_repair_item"), "fehlt", 
-					new NotificationButton(Loca.Get("alert_button_ok"), null, NotificationButtonType.Blue)));
+					new[] { new NotificationButton(Loca.Get("alert_button_ok"), null, NotificationButtonType.Blue) }));
 				return;
 			}
 			_slot = slot;

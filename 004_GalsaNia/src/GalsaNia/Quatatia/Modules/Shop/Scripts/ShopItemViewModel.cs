@@ -153,7 +153,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.Scripts
 			_locked = true;
 			_lockedReason = reason;
 			BuyButton.interactable = false;
-			if (reason == ShopItemLockedReason.LEVEL_TO_LOW)
+			if (reason == ShopItemLockedReason.MinLevel)
 			{
 				LockIconLevel.gameObject.SetActiveWithCheck(true);
 				LockIconUpgrade.gameObject.SetActiveWithCheck(false);

@@ -1,9 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
-using GalsaNia.Core.Loading;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Actions;
-using GalsaNia.Quatatia.Modules.Auth.Actions;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
@@ -16,8 +13,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Modules.Notifications.Enums;
-using GalsaNia.Quatatia.Helper.Enum;
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using GalsaNia.Quatatia.Modules.Social.Commands;

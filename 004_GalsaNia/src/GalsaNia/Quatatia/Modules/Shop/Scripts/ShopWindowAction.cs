@@ -9,6 +9,13 @@ namespace GalsaNia.Quatatia.Modules.Shop.Scripts
 /// </summary>
 public class ShopWindowAction : BaseWindowAction
 {
+	/// <summary>
+	/// For a seller without a building: stage 0, so only items that need no upgrade are open.
+	/// </summary>
+	public ShopWindowAction(string sellerId) : this(sellerId, 0)
+	{
+	}
+
 	public ShopWindowAction(string sellerId, int upgradeStage)
 	{
 		SellerId = sellerId;

@@ -1,13 +1,10 @@
-using GalsaNia.Quatatia.Helper.Extensions;
 using GalsaNia.Quatatia.Modules.Items.Consumables;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Modules.Tintable;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Modules.ToolTips.Scripts;
-using GalsaNia.Quatatia.Modules.UI.Text;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;
 using GalsaNia.Quatatia.Services;
@@ -106,7 +103,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.ToolTip {
                 // affordable at all.
                 PaymentFailure failure = balance.HasSufficientBalance(item.Item.Price, 1);
 
-                if (failure != PaymentFailure.Ok)
+                if (failure != PaymentFailure.None)
                 {
                     // The failure value's name is appended to form the text key, so each
                     // PaymentFailure value needs its own entry.

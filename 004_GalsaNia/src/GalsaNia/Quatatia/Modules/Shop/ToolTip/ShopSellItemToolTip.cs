@@ -1,13 +1,10 @@
-using GalsaNia.Quatatia.Helper.Extensions;
 using GalsaNia.Quatatia.Modules.Items.Consumables;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Modules.Tintable;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Modules.ToolTips.Scripts;
-using GalsaNia.Quatatia.Modules.UI.Text;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;
 using GalsaNia.Quatatia.Services;

@@ -19,9 +19,4 @@ namespace GalsaNia.Quatatia.Modules.Social.Messages
             Receiver = receiver;
         }
     }
-
-    public enum OverlayState
-    {
-        show, hide
-    }
 }

@@ -3,7 +3,6 @@ using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Social;
 using GalsaNia.Quatatia.User;
 using System;
-using MiscUtil.Conversion;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Social.Scripts {

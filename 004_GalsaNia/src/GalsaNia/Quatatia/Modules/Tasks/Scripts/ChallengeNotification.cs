@@ -2,7 +2,6 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
 {
     using GalsaNia.Quatatia.Modules.Notifications;
     using GalsaNia.Quatatia.Modules.Villagers;
-    using GalsaNia.Quatatia.Scripts;
     using UnityEngine;
     using UnityEngine.UI;
 

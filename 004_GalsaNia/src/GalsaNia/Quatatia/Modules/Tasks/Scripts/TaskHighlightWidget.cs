@@ -51,8 +51,8 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
 
         protected void RefreshCounter()
         {
-            // Only Normal tasks count, so other task types never raise the badge.
-            int openTaskCount = _taskManager.GetTasks().Count(t => t.State == TaskState.Started && t.TaskType == TaskType.Normal && t.MayFulfill());
+            // Only tasks of type Task count, so challenges never raise the badge.
+            int openTaskCount = _taskManager.GetTasks().Count(t => t.State == TaskState.Started && t.TaskType == TaskType.Task && t.MayFulfill());
 
             bool active = openTaskCount > 0;
 

@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Model;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;

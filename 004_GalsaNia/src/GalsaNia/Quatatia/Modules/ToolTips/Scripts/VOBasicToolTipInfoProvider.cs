@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Model;
 using GalsaNia.Quatatia.Payment;
 using UnityEngine;
 

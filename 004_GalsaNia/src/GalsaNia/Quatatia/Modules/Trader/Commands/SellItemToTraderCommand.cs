@@ -42,10 +42,10 @@ namespace GalsaNia.Quatatia.Modules.Trader.Commands
                 var price = sellItem.TraderItem.Price;
 
                 // Each currency maps to the opposite variable, and BalanceChange gets premiumToAdd
-                // first. For example, a Soft price of 10 with Amount 3 gives premiumToAdd 10, and
+                // first. For example, a Default price of 10 with Amount 3 gives premiumToAdd 10, and
                 // the first argument is 30.
                 uint creditsToAdd = price.Currency == Currency.Premium ? price.Amount : 0;
-                uint premiumToAdd = price.Currency == Currency.Soft ? price.Amount : 0;
+                uint premiumToAdd = price.Currency == Currency.Default ? price.Amount : 0;
                 _balance.UpdateBalance(new BalanceChange(
                     (int)(premiumToAdd * sellItem.Amount),
                     (int)(creditsToAdd * sellItem.Amount)));

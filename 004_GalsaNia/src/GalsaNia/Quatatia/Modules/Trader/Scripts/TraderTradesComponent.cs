@@ -95,7 +95,7 @@ namespace GalsaNia.Quatatia.Modules.Trader.Scripts {
         public void OnTraderStorageChanged(TraderStorageChangedMessage msg) {
             // Offer changes are handled by the window; this list only reloads on inventory-side
             // trade changes.
-            if (msg.TraderAction == TraderAction.Inventory) {
+            if (msg.TraderAction == TraderAction.Trade) {
                 UpdateTrades();
             }
         }

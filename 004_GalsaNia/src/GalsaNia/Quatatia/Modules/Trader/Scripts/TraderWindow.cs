@@ -1,5 +1,3 @@
-using GalsaNia.Quatatia.AdditionalTypes;
-using GalsaNia.Quatatia.Analytics;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Inventory;
@@ -12,6 +10,7 @@ using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Commands;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
+using GalsaNia.Quatatia.Modules.Trader.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;

@@ -1,8 +1,10 @@
 using System.Linq;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Modules.ToolTips.Scripts;
+using GalsaNia.Quatatia.Modules.Trader.Scripts;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;

@@ -1,4 +1,3 @@
-using GalsaNia.ResourceSystem;
 using GalsaNia.Quatatia.Modules.Triggers.Actions.ToolTip;
 using UnityEngine;
 using UnityEngine.UI;

@@ -14,7 +14,6 @@ using GalsaNia.Quatatia.Modules.Items.Products.ToolTip;
 using GalsaNia.Quatatia.Modules.Mailbox;
 using GalsaNia.Quatatia.Modules.Mailbox.Scripts;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Notify;
 using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Tasks;

@@ -1,13 +1,7 @@
-using GalsaNia.Core.Delegates;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Core;
-using GalsaNia.Quatatia.Interaction;
-using GalsaNia.Quatatia.Modules.Loots;
 using GalsaNia.Quatatia.Modules.Triggers.Actions.Generation;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Helper;
-using GalsaNia.Quatatia.UserEvents;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -1,5 +1,3 @@
-using GalsaNia.Quatatia.Modules.Logging;
-using GalsaNia.Quatatia.Modules.Logging.Scripts;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Core.Service;

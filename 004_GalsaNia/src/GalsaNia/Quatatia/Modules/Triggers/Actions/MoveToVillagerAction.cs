@@ -6,21 +6,17 @@ using GalsaNia.Quatatia.Dude;
 using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Advisor;
-using GalsaNia.Quatatia.Modules.Agents.Actions;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Terrain.Messages;
 using GalsaNia.Quatatia.Terrain.Navigation;
-using GalsaNia.Quatatia.UI;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.WonderlandEditor;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.UI.Common;
-using GalsaNia.Quatatia.Sfx;
 using GalsaNia.Quatatia.Modules.Player;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Actions

@@ -9,14 +9,12 @@ using GalsaNia.Quatatia.Modules.Agents.Jobs;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
-using GalsaNia.Quatatia.Modules.Tools;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.WonderlandEditor;
 
 using Newtonsoft.Json;
 using System.ComponentModel;
-using GalsaNia.Quatatia.Modules.MapObjects.Decoration.Extensions;
 using System.Linq;
 
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Park.EntityModules;
-using GalsaNia.Animations.SpecialAnimations;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Advisor;
@@ -8,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Agents.Behaviours.Helpers;
 using GalsaNia.Quatatia.Modules.Agents.Jobs;
 using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Quatatia.Modules.Triggers.Managers;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.WonderlandEditor;
 using UnityEngine;

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Help;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
-using GalsaNia.Quatatia.Modules.NarrativeCharacters;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.WonderlandEditor;
 using System.ComponentModel;

@@ -7,7 +7,6 @@ using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Modules.Advisor;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Quatatia.Modules.Triggers.Managers;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.WonderlandEditor;

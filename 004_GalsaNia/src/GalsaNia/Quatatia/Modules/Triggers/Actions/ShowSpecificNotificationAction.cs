@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.AdviceCenter.TriggerEditor;
 using GalsaNia.Quatatia.Modules.Rating;
 using GalsaNia.Quatatia.Modules.Social;
 using GalsaNia.Quatatia.Payment.SpecialOffers;

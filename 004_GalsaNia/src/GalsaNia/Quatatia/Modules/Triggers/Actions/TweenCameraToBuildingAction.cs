@@ -5,7 +5,6 @@ using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
-using GalsaNia.Quatatia.Modules.Music;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.WonderlandEditor;
 using Newtonsoft.Json;

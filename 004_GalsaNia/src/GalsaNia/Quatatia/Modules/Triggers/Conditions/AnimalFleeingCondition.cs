@@ -1,6 +1,6 @@
 using GalsaNia.WonderlandEditor;
 using GalsaNia.Core.Game;
-using GalsaNia.Quatatia.Modules.Triggers.Generator;
+using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Agents.Behaviours.Messages;
 using System.ComponentModel;
 using GalsaNia.Quatatia.Modules.Animals.Park;

@@ -6,8 +6,6 @@ using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.WeaklyTyped;
-using GalsaNia.Quatatia.Utils;
 using GalsaNia.WonderlandEditor;
 using GalsaNia.Core.Game.Entities.Modules;
 using Newtonsoft.Json;

@@ -1,10 +1,7 @@
 using System.ComponentModel;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Registry;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
-using GalsaNia.Quatatia.Modules.Triggers.Conditions.CriterionData;
-using GalsaNia.Quatatia.Modules.User;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.WonderlandEditor;

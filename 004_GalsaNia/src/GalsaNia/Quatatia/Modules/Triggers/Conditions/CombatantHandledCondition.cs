@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json;
+using GalsaNia.Quatatia.Modules.Combat;
 using GalsaNia.Quatatia.Modules.Combat.Messages;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions {

@@ -1,7 +1,6 @@
 using System;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Cutscenes.Messages;
-using GalsaNia.Quatatia.Modules.GameData;
 using GalsaNia.WonderlandEditor;
 using Newtonsoft.Json;
 

@@ -8,6 +8,7 @@ using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Park.MaterialSupplier;
 using Newtonsoft.Json;
 using GalsaNia.Quatatia.Park;
+using ProductsInPark = GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 {

@@ -3,7 +3,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Achievements;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Decoration.Messages;
-using GalsaNia.Quatatia.Modules.Experience;
 using GalsaNia.Quatatia.Modules.Loot;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
 

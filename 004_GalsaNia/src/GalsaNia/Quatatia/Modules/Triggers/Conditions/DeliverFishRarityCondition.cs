@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Carrot.Domain;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 {

@@ -1,7 +1,6 @@
 using System;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Board;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Park;

@@ -1,7 +1,6 @@
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions{
 	using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
 	using System.ComponentModel;
-	using GalsaNia.Quatatia.Core.Balancing;
 	using GalsaNia.WonderlandEditor;
 	using Newtonsoft.Json;
 

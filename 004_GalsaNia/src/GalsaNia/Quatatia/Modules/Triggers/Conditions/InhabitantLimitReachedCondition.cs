@@ -1,10 +1,8 @@
 using System;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Achievements;
-using GalsaNia.Quatatia.Modules.Experience;
 using GalsaNia.Quatatia.Modules.Inhabitants.Messages;
 using GalsaNia.Quatatia.Modules.Loot;
-using GalsaNia.Quatatia.Modules.PaperShop;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
 using GalsaNia.Quatatia.Park;
 

@@ -1,6 +1,5 @@
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions{
 	using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
-	using GalsaNia.Quatatia.Core.Balancing;
 	using GalsaNia.WonderlandEditor;
 	using GalsaNia.Quatatia.Services;
 	using Newtonsoft.Json;

@@ -2,18 +2,14 @@ using System;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 {
-    using Core.CommandSystem;
     using Core.Messages;
     using Core.Service;
-    using Events;
     using Messages;
     using Modules.Agents;
     using Modules.Mongo;
     using Modules.Player;
     using Park;
-    using UI;
     using UnityEngine;
-    using VOs;
     using Core;
     using Core.Game;
     using Commands;

@@ -1,6 +1,4 @@
-using GalsaNia.Quatatia.Common;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Map;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Atmo.Trigger;
 

@@ -1,9 +1,5 @@
-using GalsaNia.Quatatia.Modules.Balance.Messages;
-using GalsaNia.Quatatia.Modules.Inventory.Managers;
-using GalsaNia.Quatatia.Modules.Missions.Conditions;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Server;
 using Newtonsoft.Json;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions

@@ -1,11 +1,7 @@
-using GalsaNia.Quatatia.Modules.Balance.Messages;
-using GalsaNia.Quatatia.Modules.Inventory.Managers;
-using GalsaNia.Quatatia.Modules.Missions.Conditions;
 using System.ComponentModel;
 using System.Linq;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
-using GalsaNia.Quatatia.Server;
 using GalsaNia.WonderlandEditor;
 using GalsaNia.Core.Application;
 using Newtonsoft.Json;

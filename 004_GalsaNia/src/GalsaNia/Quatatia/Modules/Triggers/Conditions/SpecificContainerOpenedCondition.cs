@@ -3,8 +3,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.ValueObjects.Triggers;
-using GalsaNia.Quatatia.ValueObjects.Triggers.Conditions;
 using GalsaNia.WonderlandEditor;
 using Newtonsoft.Json;
 using UnityEngine;

@@ -1,10 +1,7 @@
 using System.ComponentModel;
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Common;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Map;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.WebServices.Responses;
 using GalsaNia.Quatatia.Park;
 using System.Linq;
 using GalsaNia.Quatatia.Modules.Unlock.Messages;

@@ -1,5 +1,4 @@
 using System;
-using GalsaNia.Quatatia.Core;
 using GalsaNia.Quatatia.Modules.Statistics.Messages;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;

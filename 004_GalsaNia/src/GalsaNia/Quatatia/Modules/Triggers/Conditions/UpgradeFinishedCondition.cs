@@ -1,7 +1,5 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Core;
-using GalsaNia.Quatatia.Modules.Quests.Scripts.Conditions;
 using GalsaNia.Quatatia.Modules.Upgrades;
 using GalsaNia.Quatatia.Modules.Upgrades.Messages;
 using GalsaNia.Quatatia.Park;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Unlock.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;

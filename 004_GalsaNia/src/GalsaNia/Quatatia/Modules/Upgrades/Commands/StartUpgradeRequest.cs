@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game;
-using GalsaNia.Quatatia.Core;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Agents.Behaviours;
 using GalsaNia.Quatatia.Modules.Interaction;

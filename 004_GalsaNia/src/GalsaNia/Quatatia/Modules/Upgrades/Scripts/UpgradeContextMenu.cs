@@ -1,7 +1,6 @@
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Villagers.Scripts.GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using UnityEngine.UI;
 
 namespace GalsaNia.Quatatia.Modules.Upgrades.Scripts

@@ -1,13 +1,10 @@
 using UnityEngine;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Core;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Upgrades.Scripts;
 using GalsaNia.Core.Service;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Quatatia.Modules.DynamicModels;
-using GalsaNia.Quatatia.MVVM.TemplateProviders;
 using System;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Helper;

@@ -97,7 +97,7 @@ namespace GalsaNia.Quatatia.Modules.Villagers.Behaviours
             // The radius is truncated to int, giving 3 cells.
             currentNode.GetCellsAroundMe((int)MAX_DISTANCE_RADIUS, nodes, 0, true);
             // filtere nodes die nicht frei sind
-            nodes = nodes.Where(each => (each.Type == NavigationNodeType.Stone || each.Type == NavigationNodeType.None) && _extensionManager.IsPositionUnlocked(each.FromNavigationNode().X, each.FromNavigationNode().Y)).ToList();
+            nodes = nodes.Where(each => (each.Type == NavigationNodeType.Stone || each.Type == NavigationNodeType.Default) && _extensionManager.IsPositionUnlocked(each.FromNavigationNode().X, each.FromNavigationNode().Y)).ToList();
             NavigationNode nextNode = null;
             if (nodes.Count == 0)
             {

@@ -2,7 +2,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Agents.Behaviours;
-using GalsaNia.Quatatia.Modules.Player.Utility;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Terrain.Navigation;

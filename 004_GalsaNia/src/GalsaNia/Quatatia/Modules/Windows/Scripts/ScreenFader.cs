@@ -1,4 +1,3 @@
-using GalsaNia.Core.Extensions;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

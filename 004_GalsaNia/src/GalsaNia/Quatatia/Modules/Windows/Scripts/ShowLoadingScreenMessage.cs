@@ -4,7 +4,7 @@ using GalsaNia.Quatatia.Park;
 namespace GalsaNia.Quatatia.Modules.Windows.Scripts
 {
     /// <summary>
-    /// Asks for the loading screen with a text; InstanceType defaults to OWN, meaning the player's
+    /// Asks for the loading screen with a text; InstanceType defaults to Main, meaning the player's
     /// own park.
     /// </summary>
     internal class ShowLoadingScreenMessage : IMessage
@@ -13,7 +13,7 @@ namespace GalsaNia.Quatatia.Modules.Windows.Scripts
 
         private readonly object _sender;
 
-        public ShowLoadingScreenMessage(string message, object sender, InstanceType instanceType = InstanceType.OWN)
+        public ShowLoadingScreenMessage(string message, object sender, InstanceType instanceType = InstanceType.Main)
         {
             _message = message;
             _sender = sender;

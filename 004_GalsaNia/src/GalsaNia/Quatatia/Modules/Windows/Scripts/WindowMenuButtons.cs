@@ -1,6 +1,5 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Windows.ViewModels;
 using GalsaNia.Quatatia.Modules.Credits;
 using GalsaNia.Quatatia.Modules.Settings.Scripts;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;

@@ -4,7 +4,6 @@ using GalsaNia.Core.Service;
 using UnityEngine;
 
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Helper.WebServices;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Interfaces;
 using GalsaNia.Quatatia.Modules.Effects.Messages;

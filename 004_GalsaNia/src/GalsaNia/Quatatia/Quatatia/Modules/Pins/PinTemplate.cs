@@ -1,4 +1,4 @@
-namespace GalsaNia.Quatatia.Quatatia.Modules.Pins {
+namespace GalsaNia.Quatatia.Modules.Pins {
     public class PinTemplate {
         /// <summary>
         /// A new instance on each access, so callers may change it freely.

@@ -9,7 +9,6 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
 using GalsaNia.Quatatia.User.Production;
-using MiniJSON;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Alvario.AssemblyDefinitions.Core.Maintenance;

@@ -58,7 +58,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.AI.Behaviours
                     }
                 }
 
-                if (skill.TargetType == TargetType.Single && skill.ValidTargets.Contains(TargetSelection.Allies))
+                if (skill.TargetType == TargetType.SingleTarget && skill.ValidTargets.Contains(TargetSelection.Allies))
                 {
                     if (skill.Actions.Any(a => a is BaseHealAction && a.Target == SkillActionTarget.Targets))
                     {

@@ -49,7 +49,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.AI.Behaviours
                     int piority = validTargets.Count() * damage;
                     attackDecisions.Add(new AIDecision(attackSkill, validTargets, piority));
                 }
-                else if (attackSkill.TargetType == TargetType.Single)
+                else if (attackSkill.TargetType == TargetType.SingleTarget)
                 {
                     // Calc Damage.
                     int damage = CalcDamage(combatant, attackSkill);

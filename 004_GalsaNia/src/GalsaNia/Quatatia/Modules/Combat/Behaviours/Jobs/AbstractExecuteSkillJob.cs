@@ -5,18 +5,14 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
 using GalsaNia.Scripts.Animations;
-using GalsaNia.Scripts.Renderer.Animation;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Combat.Scripts;
 using GalsaNia.Quatatia.Modules.Combat.Skills;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Park;
-using Scripts.Animations;
 using GalsaNia.Animations.Config;
-using GalsaNia.Quatatia.Modules.Cutscenes.Actions;
 using GalsaNia.Animations;
-using GalsaNia.Quatatia.Modules.Cutscenes.Player;
 
 namespace GalsaNia.Quatatia.Modules.Combat.Behaviours.Jobs
 {
@@ -111,7 +107,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Behaviours.Jobs
             // and -90 otherwise.
             _onDone.Invoke();
             controller.Reset();
-            controller.AAC.transform.eulerAngles = new UnityEngine.Vector3(0, _user.Data.Faction == BattleUnitFaction.Team1 ? 90 : -90);
+            controller.AAC.transform.eulerAngles = new UnityEngine.Vector3(0, _user.Data.Faction == CombatFaction.Player ? 90 : -90);
             (_user.Owner.Renderer as MeshRenderModule).PrefabInstance.GetComponent<IAnimationEventHandler>().UnRegister(this);
         }
 

@@ -10,18 +10,13 @@ using System;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Scripts.Renderer.Animation;
 using GalsaNia.Quatatia.Modules.Combat.Messages;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.Combat.Controller;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Scripts.Animations;
 using GalsaNia.Animations.Config;
-using GalsaNia.Quatatia.Terrain.Entities;
-using GalsaNia.Core.Game.Models;
 using GalsaNia.Animations;
 using UnityEngine;
-using GalsaNia.Quatatia.Modules.Combat.Scripts.Cmds;
 
 namespace GalsaNia.Quatatia.Modules.Combat.Behaviours.Jobs
 {

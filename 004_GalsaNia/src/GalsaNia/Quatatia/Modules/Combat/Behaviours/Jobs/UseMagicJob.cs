@@ -58,7 +58,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Behaviours.Jobs
 
             // Only Team1 casters show the sigil effect, which is named after the skill effect with
             // "_sigil" appended.
-            if (_user.Data.Faction == BattleUnitFaction.Team1)
+            if (_user.Data.Faction == CombatFaction.Player)
             {
                 SkillParticelEffect sigil = new Quatatia.Modules.Combat.Skills.SkillParticelEffect(_user.Owner, _skill.Effect + "_sigil");
                 ServiceLocator.Instance.GetService<IMessageBus>().Publish(new EffectMessage(this, sigil));

@@ -6,8 +6,6 @@ using GalsaNia.Quatatia.Modules.Combat.SequencerStates;
 using GalsaNia.Quatatia.Modules.Cutscenes;
 using GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Tools.AnimationsSystem.Extensions;
-using GalsaNia.Quatatia.Tools.CameraSystem.Controllers;
 using UnityEngine;
 using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Dailymap;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Minimap.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
@@ -8,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.MaterialSupplier;
-using GalsaNia.Quatatia.Services.ConfigServices;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Containers;
 using IServiceLocator = GalsaNia.Core.Service.IServiceLocator;

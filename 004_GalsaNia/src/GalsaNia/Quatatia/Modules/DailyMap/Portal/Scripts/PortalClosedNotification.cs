@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Dailymap.Requests;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;

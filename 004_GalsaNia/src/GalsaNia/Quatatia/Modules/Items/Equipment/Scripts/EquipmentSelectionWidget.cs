@@ -1,4 +1,3 @@
-using Entitas;
 using GalsaNia.Quatatia.Modules.Inventory;
 using UnityEngine;
 

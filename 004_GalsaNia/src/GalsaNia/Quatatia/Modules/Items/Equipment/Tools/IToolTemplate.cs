@@ -1,12 +1,9 @@
 using System.Collections.Generic;
-using Com.Gardanix.GalsaNia.Components;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Quatatia.Common;
 using GalsaNia.Quatatia.Modules.Items.Equipment;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
-using GalsaNia.Quatatia.Modules.State;
 
 namespace GalsaNia.Quatatia.Modules.Items.Equipment.Tools
 {

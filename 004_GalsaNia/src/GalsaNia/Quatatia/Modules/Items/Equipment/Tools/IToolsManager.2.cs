@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Com.Gardanix.GalsaNia.Components;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Items.Equipment;
 using GalsaNia.Quatatia.Modules.Items.Products;
@@ -29,7 +28,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Equipment.Tools
         /// <summary>
         /// Takes the given durability from the tool in its slot.
         /// </summary>
-        void ToolUsed(ITool tool, IInventorySlot slot, int durabilityLoss);
+        void ToolUsed(ITool tool, IInventorySlot slot, int durabilityLoss = 1);
 
         IEnumerable<IToolTemplate> GetRequiredToolsForActivityTypes(IEnumerable<ActivityType> types);
 

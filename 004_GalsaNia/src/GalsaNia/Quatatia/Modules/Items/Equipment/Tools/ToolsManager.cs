@@ -12,7 +12,6 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Modules.Pins;
-using GalsaNia.Quatatia.Modules.Items.Skins;
 using GalsaNia.Quatatia.Terrain.Navigation;
 
 

@@ -80,7 +80,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Patterns.Commands
 			_decorations.ChangeDecorationValue(_patternSlot.Item.ProductTemplate.GetExtensionData<IPatternTemplate>().DecorationValue);
             // Removal comes last because the steps above read the pattern template from the slot
             // item.
-            _inventory.RemoveFromSlot(_patternSlot);
+            _inventory.RemoveFromSlot(_patternSlot, 1);
 
 		}
 

@@ -38,6 +38,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Patterns.Notifications
         IGameConstants _gameConstants;
 
         IShopItem _item;
+        BuyItemNotificationData apv;
         string _seller;
         Action<AbstractCommand> _buyItemCallback;
 
@@ -54,7 +55,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Patterns.Notifications
 
             _buyItemCallback = data.BuyCommandAddedCallback;
 
-            AmountPager.Init(1, data.MaxBuyAmount);
+            AmountPager.Init(1, data.MaxBuyAmount, 1);
             RefreshTotalBuyPrice();
 
             // Each preview is shifted 20 further than the previous one: 0, 20, 40, and so on.

@@ -71,7 +71,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Patterns.ToolTip
                 var paymentRequest = ServiceLocator.Instance.GetService<IBalanceProvider>().HasSufficientBalance(item.Item.GetExtensionData<IShopItem>().Price, 1);
                 // The failure value is appended to the localisation key, so each failure needs its
                 // own key.
-                if (paymentRequest != PaymentFailure.SUCCES)
+                if (paymentRequest != PaymentFailure.None)
                 {
                     ErrorMessage = Loca.Get("payment_failure_message_" + paymentRequest);
                 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Mock;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;

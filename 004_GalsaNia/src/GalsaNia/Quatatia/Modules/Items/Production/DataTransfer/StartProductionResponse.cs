@@ -1,4 +1,5 @@
 using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Products.DataTransfer;
 using Newtonsoft.Json.Linq;
 
 namespace GalsaNia.Quatatia.Modules.Items.Production.DataTransfer

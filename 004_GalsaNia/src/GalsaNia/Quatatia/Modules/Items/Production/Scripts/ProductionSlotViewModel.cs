@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Items.Production.Scripts;
-using GalsaNia.Quatatia.Product;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
 using UnityEngine.UI;

@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Production.Scripts;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Product;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Items.Production.Messages;
 using UnityEngine;

@@ -9,8 +9,6 @@ using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.LandViews.Departments.Buildings.Windows.ProductionWindow;
-using GalsaNia.Quatatia.Modules.BuildingFunction;
 using GalsaNia.Quatatia.Modules.Items.Production.Messages;
 using UnityEngine;
 using UnityEngine.UI;

@@ -76,8 +76,8 @@ namespace GalsaNia.Quatatia.Modules.Items.Production.ToolTip
             }
             else
             {
-                PaymentFailure result = ServiceLocator.Instance.GetService<IBalanceProvider>().HasSufficientBalance(conversion.ProductConversion.Price);
-                if (result != PaymentFailure.NONE)
+                PaymentFailure result = ServiceLocator.Instance.GetService<IBalanceProvider>().HasSufficientBalance(conversion.ProductConversion.Price, 1);
+                if (result != PaymentFailure.None)
                 {
                     // The message key is built from the PaymentFailure name, so each failure value
                     // needs its own localisation entry.

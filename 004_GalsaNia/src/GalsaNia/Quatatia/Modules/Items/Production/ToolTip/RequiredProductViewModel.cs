@@ -1,7 +1,6 @@
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Items.Production.Scripts;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Product;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
 using UnityEngine.UI;

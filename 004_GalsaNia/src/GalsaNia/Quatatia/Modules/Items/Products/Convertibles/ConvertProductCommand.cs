@@ -3,7 +3,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Inventory.Commands;
-using GalsaNia.Quatatia.Modules.Items.Products.Unlockable;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Statistics;
 using UnityEngine;

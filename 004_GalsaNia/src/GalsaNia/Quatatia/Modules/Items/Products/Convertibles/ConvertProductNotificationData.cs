@@ -4,10 +4,8 @@ using GalsaNia.Quatatia.Park;
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Modules.Inventory.Scripts;
-using GalsaNia.Core.UI.Scripts;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Upgrades.Scripts;
-using Facebook.Unity;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.Convertibles
 {

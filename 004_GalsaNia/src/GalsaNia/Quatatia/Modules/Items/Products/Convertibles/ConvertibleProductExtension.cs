@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Extension;
-using GalsaNia.Quatatia.Modules.Incubators;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;

@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Modules.Animals;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Inventory;
-using GalsaNia.Quatatia.Modules.Items.Products.Unlockable;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Services;
@@ -14,16 +13,13 @@ using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using GalsaNia.WonderlandEditor;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using GalsaNia.Quatatia.Modules.Incubators;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Core.UI;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Modules.Player.Messages;
 using GalsaNia.Quatatia.Modules.Collision;
-using GalsaNia.Quatatia.Modules.CollisionHandling.Messages;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.Convertibles
 {
@@ -76,7 +72,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products.Convertibles
                 {                
                     new NotificationButton(Loca.Get("alert_button_ok"), OnConvertConfirmed, NotificationButtonType.Blue),
                 }, data);                
-                _messageBus.Publish(new ShowPopupMessage(conf));
+                _messageBus.Publish(new ShowPopupMessage(this, conf));
             }
         }
 

@@ -1,7 +1,5 @@
-using GalsaNia.Core.UI.Scripts;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Modules.Inventory;
-using GalsaNia.Quatatia.Scripts.Components;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Services;

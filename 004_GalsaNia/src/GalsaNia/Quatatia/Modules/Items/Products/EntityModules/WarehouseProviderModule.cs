@@ -14,17 +14,12 @@ using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Upgrades;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
-using GalsaNia.Quatatia.Modules.Pins.Pins;
-using GalsaNia.Quatatia.Modules.PurchaseDialog;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Services;
 using System.Collections.Generic;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Tutorial;
 using GalsaNia.Quatatia.Modules.Items.Production;
-using GalsaNia.Quatatia.Modules.Quests;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
-using GalsaNia.Quatatia.Modules.Tutorial.Messages;
 using GalsaNia.Quatatia.Modules.Triggers;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.EntityModules

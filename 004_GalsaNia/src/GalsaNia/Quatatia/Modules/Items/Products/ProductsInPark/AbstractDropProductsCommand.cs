@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Game;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.Items.Park;
 using GalsaNia.Quatatia.Modules.Loot;
 using UnityEngine;
 using GalsaNia.Core.Service;

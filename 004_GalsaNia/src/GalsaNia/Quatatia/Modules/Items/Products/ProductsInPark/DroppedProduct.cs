@@ -1,6 +1,5 @@
 using GalsaNia.Core.Game;
 using static GalsaNia.Core.WebServices.RemoteServices;
-using GalsaNia.Quatatia.Modules.Items.Park;
 using GalsaNia.Quatatia.Modules.Mongo;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.State;
 using Newtonsoft.Json.Linq;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark

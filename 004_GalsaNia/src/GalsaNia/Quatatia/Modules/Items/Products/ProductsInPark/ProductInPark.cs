@@ -2,7 +2,6 @@ using System;
 using GalsaNia.Quatatia.Modules.Collision;
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Quatatia.Modules.Items.Park;
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Core.Game;

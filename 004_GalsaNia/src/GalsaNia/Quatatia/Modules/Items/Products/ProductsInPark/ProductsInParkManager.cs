@@ -18,7 +18,6 @@ using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Services;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.Analytics;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -407,7 +406,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark
                 };
                 _messageBus.Publish(
                     new ShowPopupMessage(this,
-                        new NotificationConfig(typeof(InventoryFullNotification), notificationData: notificationData)));
+                        new NotificationConfig(typeof(InventoryFullNotification), new NotificationButton[0], notificationData)));
             }
         }
     }

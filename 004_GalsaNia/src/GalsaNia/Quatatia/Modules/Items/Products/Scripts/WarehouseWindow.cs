@@ -5,6 +5,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Dude;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Products.DataTransfer;
 using GalsaNia.Quatatia.Modules.Items.Products.EntityModules;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Player.Messages;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Game.Configs;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Shop;

@@ -1,4 +1,3 @@
-using Entitas.Helper;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Inventory;

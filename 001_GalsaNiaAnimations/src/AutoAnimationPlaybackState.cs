@@ -1,0 +1,14 @@
+namespace GalsaNia.Animations
+{
+    /// <summary>
+    /// Where a playback item is: its clip loading, waiting in a player's queue, playing, or ended.
+    /// </summary>
+    public enum AutoAnimationPlaybackState
+    {
+        Loading,
+        Waiting,
+        Playing,
+        Completed,
+        Aborted
+    }
+}

@@ -1,0 +1,48 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using GalsaNia.Quatatia.Modules.Loading;
+using GalsaNia.Quatatia.Modules.Loading.Scripts;
+using GalsaNia.Quatatia.ValueObjects;
+using GalsaNia.Quatatia.WebServices.DataTransfer;
+
+namespace GalsaNia.Quatatia.Games.ZooMobile
+{
+    public partial class ZooMobileParkManager
+    {
+        /// <summary>
+        /// The base handling (park data, extensions, level loading) runs first; once the levels
+        /// and their navigation are in place, the park's objects are spawned package by package,
+        /// spread over frames by SpawnObjects, and the callback runs last.
+        /// </summary>
+        private IEnumerator HandleCompleteParkCoroutine(GetCompleteParkOfUserResponse response, System.Action callback)
+        {
+            base.HandleCompletePark(response, callback);
+
+            // The level coroutine sets _loadingLevels on its first step and clears it when the
+            // navigation is built.
+            yield return null;
+            while (_loadingLevels)
+            {
+                yield return null;
+            }
+
+            List<List<VOParkObject>> packages = response.park.GetAllObjectsPackageWise().Select(package => package.ToList()).ToList();
+            objectsToLoad = packages.Sum(package => package.Count);
+            _bus.Publish(new LoadingStartEvent(this, LoadingType.Entities, objectsToLoad));
+
+            foreach (List<VOParkObject> package in packages)
+            {
+                foreach (object step in SpawnObjects(package))
+                {
+                    yield return step;
+                }
+            }
+
+            if (callback != null)
+            {
+                callback();
+            }
+        }
+    }
+}

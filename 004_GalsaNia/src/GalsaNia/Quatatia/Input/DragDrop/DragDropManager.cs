@@ -1,0 +1,104 @@
+using GalsaNia.Core.Game.Input;
+using GalsaNia.Core.Messages;
+using GalsaNia.Scripts.UI;
+using UnityEngine.EventSystems;
+
+namespace GalsaNia.Quatatia.Input.DragDrop
+{
+    /// <summary>
+    /// Runs the drag of a UI object: holds the dragged item while the drag lasts, moves the cursor
+    /// icon with the pointer, hands the pointer events on to a running drag-and-drop input mode and
+    /// announces the start and end of each drag on the bus.
+    /// </summary>
+    public class DragDropManager
+    {
+        private readonly IMessageBus _messageBus;
+        private readonly IInputManager _inputManager;
+        private DragDropCursor _cursor;
+
+        public DragDropManager(IMessageBus messageBus, IInputManager inputManager)
+        {
+            _messageBus = messageBus;
+            _inputManager = inputManager;
+        }
+
+        /// <summary>
+        /// The item of the running drag; null while nothing is dragged.
+        /// </summary>
+        public static IDragObjectDataProvider ItemBeingDragged { get; private set; }
+
+        /// <summary>
+        /// The scene's cursor; its icon is hidden until a drag starts.
+        /// </summary>
+        public void RegisterCursor(DragDropCursor cursor)
+        {
+            _cursor = cursor;
+            ResetCursor();
+        }
+
+        public void DoDragDrop(IDragObjectDataProvider data)
+        {
+            ItemBeingDragged = data;
+
+            if (_cursor != null && _cursor.DragDropIcon != null)
+            {
+                _cursor.DragDropIcon.sprite = data.Sprite;
+                if (data.DragObjectPosition != null)
+                {
+                    _cursor.DragDropIcon.transform.position = data.DragObjectPosition.position;
+                }
+                _cursor.DragDropIcon.enabled = true;
+                _cursor.DragDropIcon.gameObject.SetActive(true);
+            }
+
+            _messageBus.Publish(new BeginDragMessage(this));
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (_cursor != null && _cursor.DragDropIcon != null)
+            {
+                _cursor.DragDropIcon.transform.position = eventData.position;
+            }
+
+            var mode = CurrentDragDropMode;
+            if (mode != null)
+            {
+                mode.OnDrag(eventData);
+            }
+        }
+
+        /// <summary>
+        /// The input mode gets the end first, while ItemBeingDragged still holds the item.
+        /// </summary>
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            var mode = CurrentDragDropMode;
+            if (mode != null)
+            {
+                mode.OnEndDrag(eventData);
+            }
+
+            ResetCursor();
+            ItemBeingDragged = null;
+            _messageBus.Publish(new EndDragMessage(this));
+        }
+
+        /// <summary>
+        /// Hides the cursor icon.
+        /// </summary>
+        public void ResetCursor()
+        {
+            if (_cursor != null && _cursor.DragDropIcon != null)
+            {
+                _cursor.DragDropIcon.sprite = null;
+                _cursor.DragDropIcon.gameObject.SetActive(false);
+            }
+        }
+
+        private DragDropInputMode CurrentDragDropMode
+        {
+            get { return _inputManager != null ? _inputManager.GetCurrentInputMode() as DragDropInputMode : null; }
+        }
+    }
+}

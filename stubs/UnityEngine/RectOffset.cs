@@ -1,0 +1,11 @@
+// Stands in for the Unity engine: RectOffset, padding on the four sides of a rectangle.
+namespace UnityEngine
+{
+    public class RectOffset
+    {
+        public int left { get; set; }
+        public int right { get; set; }
+        public int top { get; set; }
+        public int bottom { get; set; }
+    }
+}
