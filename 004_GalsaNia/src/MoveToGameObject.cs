@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// UI element that follows a point of the world: after each frame's updates it moves its
 /// RectTransform to the canvas position of GetWorldPosition plus GetScreenSpaceOffset, scales
-/// itself to Scale while _doScale is set, and then lets KeepInBounds correct the position.
+/// itself to Scale while _doScale is set, and then, while DoKeepInBounds is set, lets KeepInBounds
+/// correct the position.
 /// Canvas positions count from the lower left corner of RootCanvasRect.
 /// </summary>
 public abstract class MoveToGameObject : MonoBehaviour
@@ -25,6 +26,11 @@ public abstract class MoveToGameObject : MonoBehaviour
     /// While set, the element takes Scale as its local scale each frame.
     /// </summary>
     protected bool _doScale = true;
+
+    /// <summary>
+    /// While set, KeepInBounds runs after each placement.
+    /// </summary>
+    public bool DoKeepInBounds = true;
 
     /// <summary>
     /// Looks up the camera, then runs OnAwake; subclasses with their own Awake call this first.
@@ -111,6 +117,9 @@ public abstract class MoveToGameObject : MonoBehaviour
             transform.localScale = new Vector3(scale, scale, 1f);
         }
 
-        KeepInBounds();
+        if (DoKeepInBounds)
+        {
+            KeepInBounds();
+        }
     }
 }

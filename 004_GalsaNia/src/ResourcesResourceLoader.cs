@@ -11,9 +11,9 @@ public class ResourcesResourceLoader : MonoBehaviour, IResourceLoader
 
 	public void LoadResource (ResourceDefinition def)
 	{
-		// Only definitions in state None are loaded, which skips both finished and in-progress
+		// Only definitions in state NotLoaded are loaded, which skips both finished and in-progress
 		// definitions.
-		if (def.state != ResourceState.None)
+		if (def.state != ResourceState.NotLoaded)
 		{
 			return;
 		}
@@ -52,9 +52,9 @@ public class ResourcesResourceLoader : MonoBehaviour, IResourceLoader
 		if (def.isAssetBundle)
 		{
 			(content as AssetBundle).Unload(false);
-			// The bundle is unloaded right after handling and the state goes back to None, so a
+			// The bundle is unloaded right after handling and the state goes back to NotLoaded, so a
 			// later request loads the bundle again.
-			def.state = ResourceState.None;
+			def.state = ResourceState.NotLoaded;
 		}
 		else
 		{

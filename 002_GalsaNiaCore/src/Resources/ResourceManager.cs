@@ -95,7 +95,7 @@ namespace GalsaNia.Core.Resources
         {
             foreach (var definition in _preloads.ToArray())
             {
-                if (_preloads.Contains(definition) && definition.state == ResourceState.None)
+                if (_preloads.Contains(definition) && definition.state == ResourceState.NotLoaded)
                 {
                     LoadResource(definition.name);
                 }

@@ -1,13 +1,12 @@
 namespace GalsaNia.Core.Resources
 {
     /// <summary>
-    /// Load state of a ResourceDefinition. None and NotLoaded name the same state: nothing loaded
-    /// and nothing in progress, so any loader may start on it.
+    /// Load state of a ResourceDefinition. NotLoaded, the default, means nothing loaded and
+    /// nothing in progress, so any loader may start on it.
     /// </summary>
     public enum ResourceState
     {
-        None = 0,
-        NotLoaded = None,
+        NotLoaded = 0,
         Loading,
         Loaded
     }

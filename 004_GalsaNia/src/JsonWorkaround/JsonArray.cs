@@ -95,5 +95,13 @@ namespace JsonWorkaround
         {
             return this;
         }
+
+        /// <summary>
+        /// The JSON text, so a nested value read back through GetObject or GetArray parses again.
+        /// </summary>
+        public override string ToString()
+        {
+            return Json.Encode(this);
+        }
     }
 }

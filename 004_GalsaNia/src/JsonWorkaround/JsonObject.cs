@@ -163,5 +163,13 @@ namespace JsonWorkaround
         {
             return ContainsKey(field);
         }
+
+        /// <summary>
+        /// The JSON text, so a nested value read back through GetObject or GetArray parses again.
+        /// </summary>
+        public override string ToString()
+        {
+            return Json.Encode(this);
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace Alvario.AlvarioCode.Networking
 				// catch returns false.
 				if (!Uri.IsWellFormedUriString(url, UriKind.RelativeOrAbsolute)) return false;
 				//Creating the HttpWebRequest
-				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(url));
+				HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.Create(new Uri(url));
 				//Setting the Request method HEAD
 				request.Timeout = 15000;
 				// HEAD fetches headers only; the timeout is 15 seconds.

@@ -2,6 +2,7 @@ using GalsaNia.Quatatia.Helper;
 using System.Linq;
 using UnityEngine;
 using GalsaNia.Code.Scripts.DebugView;
+using AnimationDef = AnimationRepository.AnimationDef;
 
 namespace GalsaNia.DebugView.DebugModes
 {

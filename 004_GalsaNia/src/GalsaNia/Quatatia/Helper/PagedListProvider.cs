@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalsaNia.Core.Helper;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Helper
@@ -9,7 +10,7 @@ namespace GalsaNia.Quatatia.Helper
     /// Shows one page of the data in the children of the config's layout group: one component per
     /// item of the page, prefab copies added while the page needs more, the rest reset and hidden.
     /// </summary>
-    public class PagedListProvider<TType, Comp> where Comp : Component
+    public class PagedListProvider<TType, Comp> : IPagedList where Comp : Component
     {
         public delegate void UpdateViewModel(Comp comp, TType data);
         public UpdateViewModel UpdateDelegate;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Events.Outgoing.Buy;
 using GalsaNia.Quatatia.Modules.ToolTips;
 
 namespace GalsaNia.Quatatia.Payment

@@ -113,8 +113,8 @@ namespace GalsaNia.Quatatia.Payment
 			if( Balance.IsSufficient( p, amount ) ) return PaymentFailure.None;
 
 			return p.Currency == Currency.Default 
-				? PaymentFailure.NoDefaultBalance
-				: PaymentFailure.NoPremiumBalance;
+				? PaymentFailure.Balance
+				: PaymentFailure.BalancePremium;
 		}
 
 		ShowPopupMessage IPriceValidator.ShowInsufficientAlert ( IBasePrice price, uint amount, PaymentFailure failure )

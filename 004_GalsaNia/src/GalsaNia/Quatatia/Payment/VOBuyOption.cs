@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Modules.MongoDB;
-using GalsaNia.Quatatia.Modules.Inventory.Managers;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Mongo;
 

@@ -1,21 +1,11 @@
 using Newtonsoft.Json;
 using GalsaNia.Quatatia.Resource;
-using GalsaNia.Quatatia.Modules.Maps.Config;
-using GalsaNia.Quatatia.Modules.Missions.Requirements;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Balance.Managers;
-using GalsaNia.Quatatia.Modules.Missions.Managers.Requirements;
-using GalsaNia.Quatatia.Modules.MongoDB;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Shops;
-using GalsaNia.Quatatia.Modules.Triggers.Metrics.TriggerMetrics;
 using Alvario.Modules.Payment;
-using GalsaNia.Core.ResourceManifests.Types;
-using GalsaNia.Quatatia.Modules.Maps.Interface;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;
-using GalsaNia.Quatatia.Modules.Triggers.Triggers;
 using GalsaNia.Core.Resources;
 using GalsaNia.Quatatia.Modules.Mongo;
 

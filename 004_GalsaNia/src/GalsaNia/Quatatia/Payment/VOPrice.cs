@@ -1,12 +1,9 @@
 using Newtonsoft.Json;
 using System;
-using GalsaNia.Core.ResourceManifests.Types;
-using GalsaNia.Quatatia.Modules.Inventory.Managers;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.User.Managers;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Payment

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Modules.MongoDB;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Mongo;

@@ -15,6 +15,13 @@ namespace GalsaNia.Quatatia.Terrain
         NavigationNode GetNavigationNode(Cell cell);
         NavigationNode GetNavigationNode(short x, short y, short z, bool useSlopeTolerance);
         NavigationNode GetNavigationNode(Cell cell, bool useSlopeTolerance);
+
+        /// <summary>
+        /// With useOnlyNavigationToCheckIfIsValidNavigationNode, the slope-tolerant lookup judges
+        /// a node by the navigation's own blocking alone and ignores blocks set from outside, such
+        /// as those of placed entities; without slope tolerance the flag changes nothing.
+        /// </summary>
+        NavigationNode GetNavigationNode(Cell cell, bool useSlopeTolerance = true, bool useOnlyNavigationToCheckIfIsValidNavigationNode = false);
         NavigationNode GetNavigationNodeForWaypoint(string waypointIdentifier);
 
         void RegisterWaypoint(string waypointId, Vector3 position);

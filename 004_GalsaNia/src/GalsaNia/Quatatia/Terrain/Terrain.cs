@@ -369,6 +369,11 @@ namespace GalsaNia.Quatatia.Terrain
         /// </summary>
         public NavigationNode GetNavigationNode(Cell cell, bool slopeTolerance)
         {
+            return GetNavigationNode(cell, slopeTolerance, false);
+        }
+
+        public NavigationNode GetNavigationNode(Cell cell, bool slopeTolerance = true, bool useOnlyNavigationToCheckIfIsValidNavigationNode = false)
+        {
             // A plain lookup without slope tolerance. The neighbouring node rows are only tried
             // below when slopeTolerance is set.
             NavigationNode node = GetNavigationNode((short)cell.X, (short)cell.Z, (short)(-cell.Y - 1));
@@ -378,25 +383,25 @@ namespace GalsaNia.Quatatia.Terrain
             // node, even if that row is blocked too.
             if (slopeTolerance)
             {
-                if (node == null || node.Blocked)
+                if (node == null || IsBlocked(node, useOnlyNavigationToCheckIfIsValidNavigationNode))
                 {
                     NavigationNode nodeSlopeTolerance = GetNavigationNode((short)cell.X, (short)(cell.Z - 1), (short)(-cell.Y - 1));
                     if (nodeSlopeTolerance != null)
                     {
-                        if ((node != null && node.Blocked && !nodeSlopeTolerance.Blocked) || node == null)
+                        if ((node != null && IsBlocked(node, useOnlyNavigationToCheckIfIsValidNavigationNode) && !IsBlocked(nodeSlopeTolerance, useOnlyNavigationToCheckIfIsValidNavigationNode)) || node == null)
                         {
                             node = nodeSlopeTolerance;
                         }
                     }
                 }
-                if (node == null || node.Blocked)
+                if (node == null || IsBlocked(node, useOnlyNavigationToCheckIfIsValidNavigationNode))
                 {
                     NavigationNode nodeSlopeTolerance = GetNavigationNode((short)cell.X, (short)(cell.Z + 1), (short)(-cell.Y - 1));
                     if (nodeSlopeTolerance != null)
                     {
                         if (nodeSlopeTolerance != null)
                         {
-                            if ((node != null && node.Blocked) || node == null)
+                            if ((node != null && IsBlocked(node, useOnlyNavigationToCheckIfIsValidNavigationNode)) || node == null)
                             {
                                 node = nodeSlopeTolerance;
                             }
@@ -406,6 +411,11 @@ namespace GalsaNia.Quatatia.Terrain
             }
 
             return node;
+        }
+
+        private static bool IsBlocked(NavigationNode node, bool useOnlyNavigation)
+        {
+            return useOnlyNavigation ? node.BlockedInNavigation : node.Blocked;
         }
 
         public IEnumerable<NavigationNode> GetSpawnPointNavigationNodes()

@@ -57,7 +57,7 @@ namespace GalsaNia.Scripts.Rendering
 
       private void OnVisualStateSet(AnimationResult result)
       {
-         if (result == AnimationResult.success)
+         if (result == AnimationResult.COMPLETED)
          {
             _currentState = _targetState;
          }

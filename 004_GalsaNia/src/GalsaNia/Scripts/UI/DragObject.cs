@@ -3,6 +3,7 @@ namespace GalsaNia.Scripts.UI
     using System;
 
     using GalsaNia.Core.Service;
+    using GalsaNia.Quatatia.Input.DragDrop;
 
     using UnityEngine;
     using UnityEngine.EventSystems;

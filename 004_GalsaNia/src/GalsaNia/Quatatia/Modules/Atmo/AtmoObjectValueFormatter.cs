@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GalsaNia.Quatatia.Core.CityEditor;
 using GalsaNia.Quatatia.Park;
 
 namespace GalsaNia.Quatatia.Modules.Atmo

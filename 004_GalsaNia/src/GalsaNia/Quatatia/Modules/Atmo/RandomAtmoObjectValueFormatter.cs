@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GalsaNia.Quatatia.Core.CityEditor;
 
 namespace GalsaNia.Quatatia.Modules.Atmo
 {

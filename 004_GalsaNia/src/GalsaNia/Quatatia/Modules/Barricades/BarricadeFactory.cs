@@ -2,7 +2,6 @@ using GalsaNia.Core.Game.Entities;
 
 using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Quatatia.Modules.Spine;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;

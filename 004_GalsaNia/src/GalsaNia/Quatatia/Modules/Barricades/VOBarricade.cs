@@ -1,5 +1,3 @@
-using GalsaNia.Quatatia.Coordination.ValueObjects;
-using GalsaNia.Quatatia.Core.CityEditor.ValueObjects;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.ValueObjects;
 using System.Collections.Generic;

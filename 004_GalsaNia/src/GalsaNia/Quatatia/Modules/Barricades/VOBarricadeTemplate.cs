@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Services.WeaklyTyped;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.WonderlandEditor;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Model;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;

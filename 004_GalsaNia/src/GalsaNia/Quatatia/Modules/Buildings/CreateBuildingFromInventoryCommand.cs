@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Modules.Items.Production;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Commands;
-using GalsaNia.Quatatia.Services.WeaklyTyped;
 using System.Linq;
 #endregion
 

@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Building.EntityModules;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Collision

@@ -5,19 +5,15 @@ using System.Collections.Generic;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Time;
 using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Effects;
-using GalsaNia.Quatatia.Modules.Guilds;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Plugins.Animations;
 using GalsaNia.Quatatia.WebServices;
 using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using GalsaNia.Quatatia.Modules.Statistics;
-using GalsaNia.Quatatia.Modules.Graph;
 using GalsaNia.Core.Util;
 
 namespace GalsaNia.Quatatia.Modules.Commands {

@@ -5,9 +5,7 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Scene;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.ValueObjects.Scene;
 using GalsaNia.Quatatia.WebServices;
 using Newtonsoft.Json.Linq;
 

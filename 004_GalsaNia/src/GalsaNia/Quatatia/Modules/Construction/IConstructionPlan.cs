@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Journals.ConstructionPlan;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GalsaNia.Quatatia.ViewModelContext;
 using GalsaNia.Quatatia.Modules.Cutscenes.Messages;
 using CinemaDirector;
 using GalsaNia.Core.Utils;

@@ -1,6 +1,5 @@
 using CinemaDirector;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Animations.Scripts;
 using GalsaNia.Animations;
 using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Dialogues.Messages;

@@ -12,7 +12,6 @@ using GalsaNia.Quatatia.Services;
 using System.Collections.Generic;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Inventory.ValueObjects;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Decoration

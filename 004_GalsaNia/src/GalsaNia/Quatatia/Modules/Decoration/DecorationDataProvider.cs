@@ -4,13 +4,10 @@ using GalsaNia.Quatatia.Modules.Inventory.Commands;
 using GalsaNia.Quatatia.Modules.Minimap.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.AnimatorContext;
 using GalsaNia.Quatatia.Park.EntityModules;
-using GalsaNia.Quatatia.User.AmountProvider;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.WebServices;
 using GalsaNia.Quatatia.WebServices.Batches;
-using GalsaNia.Quatatia.WebServices.Helper;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Input.Scripts;
 

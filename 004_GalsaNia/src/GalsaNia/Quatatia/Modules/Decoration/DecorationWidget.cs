@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.CoreState;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Inhabitants;
 using GalsaNia.Quatatia.Park.Messages;

@@ -1,5 +1,4 @@
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.CoreState;
 using GalsaNia.Quatatia.Modules.Decoration.Messages;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Park;

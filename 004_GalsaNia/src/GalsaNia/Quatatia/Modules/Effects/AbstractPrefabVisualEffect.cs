@@ -35,5 +35,13 @@ namespace GalsaNia.Quatatia.Modules.Effects
         return default(T); // == null
       }
     }
+
+    /// <summary>
+    /// Destroys a spawned effect object, after the given delay in seconds.
+    /// </summary>
+    protected void Destroy(Object effect, float delay = 0f)
+    {
+      Object.Destroy(effect, delay);
+    }
   }
 }

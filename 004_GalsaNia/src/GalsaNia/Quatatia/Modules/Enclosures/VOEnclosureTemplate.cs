@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Store;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.ValueObjects;
 

@@ -15,7 +15,7 @@ namespace GalsaNia.Quatatia.Modules.Error
 
         protected override void ProcessData(ErrorNotificationData data)
         {
-            NotificationData=data;
+            _data = data;
 
             Title.text = data.Title;
             Content.text = data.Content;

@@ -1,13 +1,6 @@
-using GalsaNia.Quatatia.Application;
-using GalsaNia.Quatatia.Log;
 using GalsaNia.Quatatia.Modules.Loading;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.DataTransfer;
-using GalsaNia.Quatatia.Modules.State;
-using GalsaNia.Quatatia.Modules.Translation;
-using GalsaNia.Quatatia.UpService;
-using GalsaNia.Quatatia.UpService.Service;
-using GalsaNia.Quatatia.User.Backend;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Error

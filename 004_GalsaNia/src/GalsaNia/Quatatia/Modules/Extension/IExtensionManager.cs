@@ -3,7 +3,6 @@ using GalsaNia.Core.Game;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.User.Backend;
 
 namespace GalsaNia.Quatatia.Modules.Extension
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalsaNia.Core.Game.Components;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Payment;
 

@@ -10,11 +10,5 @@ namespace GalsaNia.Quatatia.Modules.Friends
         FriendInvited,
         Accepted,
         Deleted,
-        /// <summary>
-        /// A relation entry whose user has an open invite to answer. It shares its value with
-        /// UserInvited, so the friend's entry of an outgoing invite and the computed state of that
-        /// invite compare equal.
-        /// </summary>
-        Requested = UserInvited,
     }
 }

@@ -50,9 +50,10 @@ namespace GalsaNia.Quatatia.Modules.Friends
 				return FriendState.Accepted;
 			if (me.State == FriendState.Deleted || friend.State == FriendState.Deleted)
 				return FriendState.Deleted;
-			if (me.State == FriendState.Requested)
+			// An entry in state Invite holds an invitation that its user has not answered yet.
+			if (me.State == FriendState.Invite)
 				return FriendState.FriendInvited;
-			if (friend.State == FriendState.Requested)
+			if (friend.State == FriendState.Invite)
 				return FriendState.UserInvited;
 			
             return FriendState.Deleted;

@@ -11,6 +11,7 @@ namespace GalsaNia.Quatatia.Modules.Grounds
     {
         Field,
         Building,
+        Waterbed,
         None
     }
 }

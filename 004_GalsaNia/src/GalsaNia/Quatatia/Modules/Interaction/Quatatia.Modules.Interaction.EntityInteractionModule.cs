@@ -1,12 +1,10 @@
 using System;
-using GalsaNia.Core.Game.Cells;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
-using GalsaNia.Audio;
 using GalsaNia.Quatatia.Modules.Agents;
-using GalsaNia.Quatatia.Modules.Movement.Messages;
 using GalsaNia.Quatatia.Input.ContextMenu;
+using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User.Messages;

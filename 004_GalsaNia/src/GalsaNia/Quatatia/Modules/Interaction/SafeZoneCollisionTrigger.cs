@@ -1,6 +1,5 @@
 using UnityEngine;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.Building.EntityModules;
 using System;
 
 namespace GalsaNia.Quatatia.Modules.Interaction

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -110,11 +111,26 @@ namespace GalsaNia.Quatatia.Modules.Notifications
         public IEnumerable<NotificationButton> Buttons;
         public INotificationData Data;
 
+        /// <summary>
+        /// Ranked above the single-button constructor, so a config built with null buttons (no
+        /// buttons at all) binds here.
+        /// </summary>
+        [OverloadResolutionPriority(1)]
         public NotificationConfig(Type type, IEnumerable<NotificationButton> buttons, INotificationData data)
         {
             Type = type;
             Buttons = buttons;
             Data = data;
+        }
+
+        public NotificationConfig(Type type, NotificationButton button, INotificationData data)
+            : this(type, new NotificationButton[] { button }, data)
+        {
+        }
+
+        public NotificationConfig(Type type, NotificationButton first, NotificationButton second, INotificationData data)
+            : this(type, new NotificationButton[] { first, second }, data)
+        {
         }
     }
 

@@ -8,6 +8,7 @@ namespace GalsaNia.Quatatia.Modules.Settings
     public enum NotificationFilter
     {
         None = 0, // 00000000,
-        Miniquests = 1 // 00000001
+        Miniquests = 1, // 00000001
+        ReadyToPlay = 2 // 00000010
     }
 }

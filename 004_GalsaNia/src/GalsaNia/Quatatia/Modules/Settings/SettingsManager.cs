@@ -4,7 +4,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Utils;
-using GalsaNia.Quatatia.Config;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Settings.Commands;
 using GalsaNia.Quatatia.Modules.Settings.Messages;

@@ -1,7 +1,5 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Util;
-using GalsaNia.Quatatia.Modules.Widgets;
-using GalsaNia.Quatatia.Notifications;
 using GalsaNia.Quatatia.Modules.Extension.Messages;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;

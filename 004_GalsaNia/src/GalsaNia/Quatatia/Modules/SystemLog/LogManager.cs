@@ -7,7 +7,6 @@ namespace GalsaNia.Quatatia.Modules.SystemLog
     using GalsaNia.Quatatia.Modules.Settings;
     using GalsaNia.Quatatia.Modules.SystemLog.DataTransfer;
     using GalsaNia.Quatatia.Modules.SystemLog.Messages;
-    using GalsaNia.Quatatia.Modules.User;
     using GalsaNia.Quatatia.User.Messages;
     using GalsaNia.Quatatia.WebServices.DataTransfer;
     using System.Collections.Generic;

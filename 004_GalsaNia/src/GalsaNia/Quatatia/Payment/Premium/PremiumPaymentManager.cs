@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Templates;
 using GalsaNia.Quatatia.Park.Simulation;

@@ -149,7 +149,7 @@ namespace GalsaNia.Quatatia.Payment.Requests
             response.Request = this;
             // On success, OnPurchasePerformed runs through OnPerformPurchaseSuccess before
             // PaymentSuccessMessage is published. On failure, the failure popup comes first.
-            if (response.Result == PaymentResponse.SUCCESS)
+            if (response.Result == PaymentResultIdent.Success)
             {
                 OnPerformPurchaseSuccess(response);
 
@@ -249,7 +249,7 @@ namespace GalsaNia.Quatatia.Payment.Requests
             IEnumerable<IBasePrice> priceAmounts;
             // A composite price becomes one PriceAmount per sub-price, each times _amount, so the
             // popup lists every currency to be paid.
-            if (_selectedPrice.Type == PriceType.composite)
+            if (_selectedPrice.Type == PriceType.Composite)
             {
                 List<IBasePrice> prices = new List<IBasePrice>();
                 foreach (var p in ((VOCompositePrice)_selectedPrice).Prices)

@@ -24,7 +24,7 @@ namespace GalsaNia.Quatatia.Payment.Scripts
         {
             set
             {
-                Value.text = StringUtils.FormatNumber(value.Amount);
+                Value.text = StringUtils.FormatNumber((int)value.Amount);
 
                 if (value.Currency == Currency.Default)
                 {
@@ -46,7 +46,7 @@ namespace GalsaNia.Quatatia.Payment.Scripts
         {
             set
             {
-                SecondValue.text = StringUtils.FormatNumber(value.Amount);
+                SecondValue.text = StringUtils.FormatNumber((int)value.Amount);
 
                 if (value.Currency == Currency.Default)
                 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Service;
 using static GalsaNia.Core.WebServices.RemoteServices;
-using GalsaNia.Quatatia.Modules.Templates.VO;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Payment.Requests;
 using GalsaNia.Quatatia.WebServices.DataTransfer;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Alvario.Modules.Payment;
-using GalsaNia.Core.Attributes;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User.Messages;

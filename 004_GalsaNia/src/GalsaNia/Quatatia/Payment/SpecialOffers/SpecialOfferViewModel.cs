@@ -1,6 +1,5 @@
 using System ;
 using System.Linq ;
-using GalsaNia.Core.Events ;
 using GalsaNia.Quatatia.Helper ;
 using GalsaNia.Quatatia.Modules.Notifications ;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts ;
@@ -8,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Triggers.Actions ;
 using GalsaNia.Quatatia.Services ;
 using GalsaNia.Quatatia.User.Messages ;
 using Alvario.Modules.Payment ;
-using GalsaNia.Core.Attributes ;
 using UnityEngine ;
 using UnityEngine.UI ;
 

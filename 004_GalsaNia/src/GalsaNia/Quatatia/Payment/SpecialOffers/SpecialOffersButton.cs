@@ -3,13 +3,11 @@ using System.Collections ;
 using System.Collections.Generic ;
 using System.Linq ;
 using GalsaNia.Core.Service ;
-using GalsaNia.Core.Events ;
 using GalsaNia.Core.Messages ;
 using GalsaNia.Quatatia.Helper ;
 using GalsaNia.Quatatia.Services ;
 using GalsaNia.Quatatia.User.Messages ;
 using Alvario.Modules.Payment;
-using GalsaNia.Core.Attributes ;
 using UnityEngine ;
 using UnityEngine.UI ;
 

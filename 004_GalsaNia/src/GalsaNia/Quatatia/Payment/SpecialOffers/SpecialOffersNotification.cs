@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Services ;
 using Alvario.Modules.Payment;
 using GalsaNia.Core.Service ;
-using GalsaNia.Core.Attributes ;
 using UnityEngine ;
 
 namespace GalsaNia.Quatatia.Payment.SpecialOffers

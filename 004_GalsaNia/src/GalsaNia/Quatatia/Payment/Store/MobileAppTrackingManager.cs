@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Inventory.Managers;
 using GalsaNia.Quatatia.User;
 
 namespace GalsaNia.Quatatia.Payment.Store

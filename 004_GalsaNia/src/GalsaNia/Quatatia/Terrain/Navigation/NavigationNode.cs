@@ -522,6 +522,11 @@ namespace GalsaNia.Quatatia.Terrain.Navigation {
 		public bool BlockedExternal { get { return _blockedExternal; } }
 
 		/// <summary>
+		/// The navigation's own block (overlap), without the externally set one.
+		/// </summary>
+		public bool BlockedInNavigation { get { return _blocked; } }
+
+		/// <summary>
 		/// Blocked combines the overlap flag and the externally set flag; only _blocked is saved.
 		/// </summary>
 		public bool Blocked { get { return _blocked || _blockedExternal; } }

@@ -1,8 +1,6 @@
 using System;
 using GalsaNia.Code.Scripts.DebugView;
 using UnityEngine;
-using Alvario.AssemblyDefinitions.Core.Maintenance;
-using Alvario.Modules.Sponsoring;
 
 namespace GalsaNia.Code.Scripts.DebugView.DebugModes
 {

@@ -1,13 +1,8 @@
 using System;
 using GalsaNia.Quatatia.Modules.Triggers;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;
-using GalsaNia.Quatatia.Modules.Utilities;
-using GalsaNia.Quatatia.Modules.Utilities.EntityProgress;
-using GalsaNia.Quatatia.Modules.Utilities.EntityProgress.Energy;
-using GalsaNia.Quatatia.Modules.Utilities.EntityProgress.Sleep;
 using GalsaNia.Quatatia.Park;
 using UnityEngine;
-using Alvario.AssemblyDefinitions.Core.Maintenance;
 using static GalsaNia.Core.WebServices.RemoteServices;
 
 namespace GalsaNia.Code.Scripts.DebugView.DebugModes

@@ -2,13 +2,10 @@ using System.Collections.Generic;
 using GalsaNia.Code.Scripts.DebugView;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Maintenance.Debug;
-using GalsaNia.Quatatia.Modules.Tutorial.Condition;
 using GalsaNia.Quatatia.Modules.Upgrades;
 using GalsaNia.Quatatia.Park;
 using UnityEngine;
-using Alvario.AssemblyDefinitions.Core.Maintenance;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.Helper.Extensions;
 
 namespace GalsaNia.Code.Scripts.DebugView.DebugModes
 {

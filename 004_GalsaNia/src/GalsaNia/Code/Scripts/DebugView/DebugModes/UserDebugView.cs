@@ -3,7 +3,6 @@ using GalsaNia.Code.Scripts.DebugView;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Level;
 using UnityEngine;
-using Alvario.AssemblyDefinitions.Core.Maintenance;
 using GalsaNia.Core.Service;
 
 namespace GalsaNia.Code.Scripts.DebugView.DebugModes

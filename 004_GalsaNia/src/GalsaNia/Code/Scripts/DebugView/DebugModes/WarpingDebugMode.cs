@@ -7,6 +7,7 @@ using GalsaNia.Quatatia.Dude;
 using GalsaNia.Quatatia.Dude.Behaviours;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Terrain.Messages;
 using GalsaNia.Quatatia.Terrain.Navigation;
 using System;
 using System.Collections.Generic;
@@ -88,7 +89,7 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes {
             if (showIdentifierList) {
                 // The loop variable shadows the field, so the field is written through this.
                 foreach (var _identifier in _identifiers) {
-                    if (GUILayout.Button(_identifier, CreateFontStyle(20, FontStyle.Bold, AbstractDebugMode.FontColor.Normal, TextAnchor.MiddleLeft))) {
+                    if (GUILayout.Button(_identifier, CreateFontStyle(20, FontStyle.Bold, FontColor.TEXT, TextAnchor.MiddleLeft))) {
                         this._identifier = _identifier;
                         showIdentifierList = false;
                         // Changing the identifier clears the targets so they are queried again

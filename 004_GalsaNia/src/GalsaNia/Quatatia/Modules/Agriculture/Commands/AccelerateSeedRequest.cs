@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Inventory.Inventory.Scripts;
 using GalsaNia.Quatatia.Modules.Agriculture.Park;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Park.Commands;

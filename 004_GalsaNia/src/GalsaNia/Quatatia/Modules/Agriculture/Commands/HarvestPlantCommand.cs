@@ -1,7 +1,6 @@
 using GalsaNia.Quatatia.Modules.Agriculture.Park;
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Quatatia.Modules.Grass.Commands;
 using GalsaNia.Quatatia.Park;
 using UnityEngine;
 using GalsaNia.Core.Service;

@@ -22,7 +22,6 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Park.Simulation;
-using GalsaNia.Quatatia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.WebServices.Batches;
 using Newtonsoft.Json;
 using GalsaNia.Quatatia.Modules.Mongo;
@@ -99,7 +98,7 @@ namespace GalsaNia.Quatatia.Modules.Agriculture.Park
 			                              Services.Loca.Get("popup_accelerate_seed_content"),
 			                              delegate {
 				_paymentManager.ExecuteRequest(request);
-			}, ACCELERATE_ICON, localizationPrefix: "alert_button_yes");
+			}, ACCELERATE_ICON, confirmationText: "alert_button_yes");
 		}
 
 		/// <summary>
@@ -111,13 +110,13 @@ namespace GalsaNia.Quatatia.Modules.Agriculture.Park
 			_messageBus.Publish(new ShowTextMessage(this,
 			                                        Services.Loca.Get("popup_cancel_seed_content"),
 			                                        Services.Loca.Get("popup_cancel_seed_title"),
-			                                        iconName: ABORTSEED_ICON,
+			                                        icon: ABORTSEED_ICON,
 
-			                                        buttons: new NotificationButton(Services.Loca.Get("alert_button_ok"), (notification =>
+			                                        buttons: new[] { new NotificationButton(Services.Loca.Get("alert_button_ok"), (notification =>
 			{
 				RemovePlantCommand command = new RemovePlantCommand(this);
 				command.Execute();
-			}), NotificationButtonType.Blue)
+			}), NotificationButtonType.Blue) }
 
 			) as ShowPopupMessage);
 
@@ -252,7 +251,7 @@ namespace GalsaNia.Quatatia.Modules.Agriculture.Park
 				if (Data.RequiredWater <= 0)
 				{
 					Owner.GetModule<PinModule>().ShowPin(PinTemplate.PIN_FINISH);
-					_messageBus.Publish(new ShowBulletinMessage(this, Modules.InfoBulletin.Messages.BulletinType.PlantReadyToHarvest, this, numPlaceholders: 1));
+					_messageBus.Publish(new ShowBulletinMessage(this, Modules.InfoBulletin.Messages.BulletinType.PlantReadyToHarvest, this, count: 1));
 				}
 			}
 			else
@@ -302,7 +301,7 @@ namespace GalsaNia.Quatatia.Modules.Agriculture.Park
 			}
 			else if (Data.CompletionTime != null && Data.CompletionTime.GetRemainingSeconds() <= 0 && Data.RequiredWater <= 0)
 			{
-				if (!_energyModule.EnoughEnergy(Template.HarvestEnergy, showMissingEnergy: true))
+				if (!_energyModule.EnoughEnergy(Template.HarvestEnergy, triggerMessage: true))
 				{
 					return true;
 				}

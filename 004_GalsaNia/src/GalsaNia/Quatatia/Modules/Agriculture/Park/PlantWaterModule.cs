@@ -106,7 +106,7 @@ namespace GalsaNia.Quatatia.Modules.Agriculture.Park
 		/// </summary>
 		public void OnHit(Vector3 hitPosition)
 		{
-			if (!_energyModule.EnoughEnergy(_dataProvider.Template.WaterEnergy, showMissingEnergy: true))
+			if (!_energyModule.EnoughEnergy(_dataProvider.Template.WaterEnergy, triggerMessage: true))
 			{
 				return;
 			}
@@ -154,7 +154,7 @@ namespace GalsaNia.Quatatia.Modules.Agriculture.Park
 				if (_dataProvider.Data.RequiredWater > 0)
 				{
 					Owner.GetModule<PinModule>().ShowPin(PIN_WATER);
-					_messageBus.Publish(new ShowBulletinMessage(this, BulletinType.PlantNeedsWater, this, numPlaceholders : 1));
+					_messageBus.Publish(new ShowBulletinMessage(this, BulletinType.PlantNeedsWater, this, count: 1));
 				}
 				else
 				{

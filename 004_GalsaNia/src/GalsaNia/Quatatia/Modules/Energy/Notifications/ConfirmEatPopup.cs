@@ -1,12 +1,7 @@
-using Com.Gardanix.GalsaNia.Components;
-using GalsaNia.Core.Display.Scenes.Popups;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Quatatia.Application;
-using GalsaNia.Quatatia.Modules.Energy.Scripts;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Consumables;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Views.Popups;
 
 namespace GalsaNia.Quatatia.Modules.Energy.Notifications
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GalsaNia.Scripts.Components;
-using GalsaNia.Quatatia.Components;
 using GalsaNia.Quatatia.Modules.Energy;
 using GalsaNia.Quatatia.Modules.Items.Consumables;
 using GalsaNia.Quatatia.Modules.Items.Products;

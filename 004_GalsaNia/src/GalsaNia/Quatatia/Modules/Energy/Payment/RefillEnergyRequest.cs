@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Market;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Extension.Messages;
-using GalsaNia.Quatatia.Modules.Outlines.Scripts;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using UnityEngine;

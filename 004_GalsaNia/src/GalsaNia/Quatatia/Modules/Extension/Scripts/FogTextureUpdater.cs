@@ -5,7 +5,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
-using GalsaNia.Quatatia.Terrain.Height;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Extension.Scripts

@@ -235,7 +235,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 				title = _loca.GetString ("friend_delete_friend_notification_title");
 				message = _loca.GetString ("friend_delete_friend_notification_text", "user", StringUtils.ReplaceHtmlChars(vm.FriendSlot.Friend.Name));
 				
-			} else if (vm.FriendSlot.Friend.State == FriendState.Requested) {
+			} else if (vm.FriendSlot.Friend.State == FriendState.UserInvited) {
 				
 				title = _loca.GetString ("friend_delete_friend_invite_notification_title");
 				message = _loca.GetString ("friend_delete_friend_invite_notification_text", "user", StringUtils.ReplaceHtmlChars(vm.FriendSlot.Friend.Name));

@@ -1,16 +1,12 @@
 using System.Collections.Generic;
-using GalsaNia.Core.Game.QuestTemplates;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Grounds.EntityModules;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.Modules.Energy;
-using GalsaNia.Quatatia.Modules.Commands.Messages;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Effects;
-using GalsaNia.Quatatia.Modules.Specials;
-using GalsaNia.Quatatia.Modules.Tutorial.Messages;
 using GalsaNia.Core.Utils;
 
 namespace GalsaNia.Quatatia.Modules.Grounds.Commands

@@ -1,5 +1,3 @@
-using GalsaNia.KDB.ValueObjects;
-using GalsaNia.KDB.ValueObjects.DBInfos;
 using GalsaNia.Scripts.Tools;
 using GalsaNia.Quatatia.Park;
 using System.Collections.Generic;

@@ -35,7 +35,7 @@ namespace GalsaNia.Quatatia.Modules.Maintenance.Debug
             // Only the chosen currency gets the amount and the other stays 0; for example 1000
             // Premium yields a change of (0, 1000).
             int premiumSoftsTaxable = _currency == Currency.Premium ? _amount : 0;
-            int hardsTaxableGained = (_currency == Currency.Normal) ? _amount : 0;
+            int hardsTaxableGained = (_currency == Currency.Default) ? _amount : 0;
 
             var balance = ServiceLocator.Instance.GetService<IBalanceProvider>();
             var balanceChange = new BalanceChange(hardsTaxableGained, premiumSoftsTaxable);

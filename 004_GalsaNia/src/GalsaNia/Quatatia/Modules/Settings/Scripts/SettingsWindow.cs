@@ -10,7 +10,6 @@ using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.User;
 
 namespace GalsaNia.Quatatia.Modules.Settings.Scripts

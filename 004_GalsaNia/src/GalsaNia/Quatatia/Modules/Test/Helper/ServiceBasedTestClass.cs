@@ -1,5 +1,4 @@
 using UnityEngine;
-using GalsaNia.Core.Logger;
 using GalsaNia.Quatatia.Helper;
 
 namespace GalsaNia.Quatatia.Modules.Test.Helper

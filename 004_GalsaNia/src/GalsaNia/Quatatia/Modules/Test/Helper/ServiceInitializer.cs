@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GalsaNia.Core.Logger;
 using GalsaNia.Quatatia.Helper;
 
 namespace GalsaNia.Quatatia.Modules.Test.Helper

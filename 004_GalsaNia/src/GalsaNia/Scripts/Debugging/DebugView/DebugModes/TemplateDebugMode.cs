@@ -8,14 +8,10 @@ using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Factories;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
-using GalsaNia.Quatatia.User.Production;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using Alvario.AssemblyDefinitions.Core.Maintenance;
 using GalsaNia.Core.Service;
 using static GalsaNia.Core.WebServices.RemoteServices;
-using GalsaNia.Quatatia.Helper.Extensions;
-using GalsaNia.Quatatia.Modules.Tasks.VO;
 using Alvario.Modules.Core;
 using Alvario.Modules.Payment;
 
