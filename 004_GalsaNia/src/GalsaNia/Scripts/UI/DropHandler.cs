@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Input.DragDrop;
 using System;
-using GalsaNia.Quatatia.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

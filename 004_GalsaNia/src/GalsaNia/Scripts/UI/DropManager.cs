@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using GalsaNia.BW.Game.Input.DragDrop;
 using GalsaNia.Quatatia.Input.DragDrop;
-using GalsaNia.Quatatia.Services.Message;
 using UnityEngine.EventSystems;
 
 namespace GalsaNia.Scripts.UI

@@ -1,4 +1,3 @@
-using GalsaNia.Scripts.UI.Consumables;
 using UnityEngine;
 using UnityEngine.UI;
 

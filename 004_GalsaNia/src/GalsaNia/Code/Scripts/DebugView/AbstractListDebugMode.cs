@@ -25,22 +25,9 @@ namespace GalsaNia.Code.Scripts.DebugView
         protected string _filter = String.Empty;
         #endregion
 
-        public override string Name
-        {
-            get
-            {
-                return "List of things";
-            }
-        }
-
-        public override string Description
-        {
-            get
-            {
-                return "Allows you to easily make a list mode";
-            }
-        }
-
+        /// <summary>
+        /// Modes that give no priority of their own sort after those that do.
+        /// </summary>
         public override int Priority
         {
             get

@@ -1,11 +1,9 @@
 using GalsaNia.Core.Utils;
-using GalsaNia.Quatatia.Data;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Payment.Messages;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Modules.OpenDMA;
 using System.Collections.Generic;
 using System.Linq;
 using System;
@@ -13,10 +11,8 @@ using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using GalsaNia.Core.WebServices;
 using static GalsaNia.Core.WebServices.RemoteServices;
-using GalsaNia.Quatatia.Modules.Commands.CommandDefines.Editable;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Payment.Premium;
-using GalsaNia.Quatatia.Modules.Utility;
 
 namespace GalsaNia.Quatatia.Payment.Requests
 {

@@ -1,0 +1,349 @@
+// Stands in for the game's JSON-RPC server: an HttpListener on 127.0.0.1 answering the client's calls from its data folder.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    /// <summary>
+    /// Answers each POSTed call {method, id, source, params} with {id, result, error}. The data
+    /// folder's files (data/*.json) are read into Data, one entry per file name, and kept in
+    /// memory: logins, registrations and batch commands change them there. Calls without logic of
+    /// their own are answered from answers.json, template requests from templates.json.
+    /// </summary>
+    public class StandInServer : IDisposable
+    {
+        private const int NotLoggedIn = -2, MethodNotFound = -32601, InternalError = -32603;
+        private const int LoginSuccess = 1, IdentityNotFound = -1, CredentialInvalid = -3;
+
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly Dictionary<string, Func<JArray, JToken>> _methods;
+        private readonly Dictionary<string, JObject> _sessions = new Dictionary<string, JObject>();
+        private readonly List<HttpListenerContext> _held = new List<HttpListenerContext>();
+        private JObject _account;
+        private string _newSession;
+
+        public StandInServer(string dataFolder, string prefix)
+        {
+            Url = prefix;
+            _listener.Prefixes.Add(prefix);
+            Data = new JObject();
+            foreach (string file in Directory.GetFiles(dataFolder, "*.json"))
+            {
+                Data[Path.GetFileNameWithoutExtension(file)] = JToken.Parse(File.ReadAllText(file), new JsonLoadSettings { CommentHandling = CommentHandling.Ignore });
+            }
+            Answering = true;
+            Failing = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            ExecutedCommands = new ConcurrentQueue<JObject>();
+            ReportedErrors = new ConcurrentQueue<string>();
+            _methods = new Dictionary<string, Func<JArray, JToken>>(StringComparer.OrdinalIgnoreCase)
+            {
+                { "util/getLastRecacheDate", a => Data["server"]["last_recache_date"] },
+                { "user/validateVersion", a => ValidateVersion((string)a[0], (string)a[2]) },
+                { "user/loginAction", a => LoginWithIdentifier((string)a[0]) },
+                { "user/validateLogin", a => LoginWithPassword((string)a[0], (string)a[1]) },
+                { "user/getAllUsers", a => new JArray(Accounts.Select(u => new JObject { ["user_id"] = u["user_id"], ["username"] = u["username"], ["uuid"] = u["identifier"] })) },
+                { "user/getUser", a => Profile() },
+                { "park/getCompleteParkOfUser", a => new JObject { ["park"] = Park((string)a[0]) } },
+                { "util/getLocalizationPart", a => new JObject { ["loca"] = new JObject(((JObject)Data["localization"]).Properties().Skip((int)a[1]).Take((int)a[0])) } },
+                { "util/getLocalization", a => new JObject { ["hash"] = a[0], ["value"] = Data["localization"][(string)a[0]] ?? a[0] } },
+                { "templates/getTemplates", a => new JArray(a[0].Select(r => Fixed("templates", r["service"] + "/" + r["method"]))) },
+                { "park/getGamePrototypes", a => Fixed("templates", "park/getGamePrototypes") },
+                { "commands/executeBatch", a => ExecuteBatch((JArray)a[0], a[1]) },
+                { "Util/throwException", a => { ReportedErrors.Enqueue((string)a[1]); return true; } },
+            };
+        }
+
+        /// <summary>The default data folder: data/*.json copied beside the program that references this project.</summary>
+        public static string DefaultDataFolder
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "GameServerData"); }
+        }
+
+        /// <summary>The listened-on prefix, for example http://127.0.0.1:5005/: the value for the config's server/url.</summary>
+        public string Url { get; private set; }
+
+        /// <summary>The data files by name (users, parks, templates, ...), as kept in memory; a caller may change them.</summary>
+        public JObject Data { get; private set; }
+
+        /// <summary>While false, calls are taken but never answered (until Stop drops them).</summary>
+        public bool Answering { get; set; }
+
+        /// <summary>"source/method" names answered with a JSON-RPC error.</summary>
+        public ISet<string> Failing { get; private set; }
+
+        /// <summary>Every batch command received, in order.</summary>
+        public ConcurrentQueue<JObject> ExecutedCommands { get; private set; }
+
+        /// <summary>The logs that the client reported through Util/throwException.</summary>
+        public ConcurrentQueue<string> ReportedErrors { get; private set; }
+
+        private JArray Accounts
+        {
+            get { return (JArray)Data["users"]["accounts"]; }
+        }
+
+        public void Start()
+        {
+            _listener.Start();
+            Task.Run(Serve);
+        }
+
+        /// <summary>Stops listening; calls held while not answering are dropped.</summary>
+        public void Stop()
+        {
+            if (!_listener.IsListening)
+            {
+                return;
+            }
+            _listener.Stop();
+            lock (_held)
+            {
+                _held.ForEach(each => each.Response.Abort());
+                _held.Clear();
+            }
+        }
+
+        public void Dispose()
+        {
+            Stop();
+            _listener.Close();
+        }
+
+        private async Task Serve()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await _listener.GetContextAsync();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                if (!Answering)
+                {
+                    lock (_held)
+                    {
+                        _held.Add(context);
+                    }
+                    continue;
+                }
+                try
+                {
+                    string reply;
+                    lock (Data)
+                    {
+                        reply = Answer(context.Request);
+                    }
+                    if (_newSession != null)
+                    {
+                        context.Response.AppendHeader("Set-Cookie", "PHPSESSID=" + _newSession + "; path=/");
+                    }
+                    Write(context, reply);
+                }
+                catch (Exception)
+                {
+                    // A body that is no JSON-RPC call, or a client that went away: that call ends unanswered.
+                    context.Response.Abort();
+                }
+            }
+        }
+
+        private string Answer(HttpListenerRequest request)
+        {
+            JObject call;
+            using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+            {
+                call = JObject.Parse(reader.ReadToEnd());
+            }
+            string name = call["source"] + "/" + call["method"];
+            string session = request.QueryString["PHPSESSID"] ?? (request.Cookies["PHPSESSID"] != null ? request.Cookies["PHPSESSID"].Value : null);
+            _account = session != null && _sessions.ContainsKey(session) ? _sessions[session] : null;
+            _newSession = null;
+            var reply = new JObject { ["id"] = call["id"] };
+            try
+            {
+                if (Failing.Contains(name))
+                {
+                    throw new Refusal(InternalError, "Failing on purpose: " + name);
+                }
+                Func<JArray, JToken> method;
+                reply["result"] = _methods.TryGetValue(name, out method) ? method(call["params"] as JArray ?? new JArray()) : Fixed("answers", name);
+            }
+            catch (Refusal refusal)
+            {
+                reply["error"] = new JObject { ["code"] = refusal.Code, ["message"] = refusal.Message };
+            }
+            catch (Exception e)
+            {
+                reply["error"] = new JObject { ["code"] = InternalError, ["message"] = name + ": " + e.Message };
+            }
+            return reply.ToString(Formatting.None);
+        }
+
+        /// <summary>The reply goes out gzipped when the client accepts it, as the client's WebRequest asks.</summary>
+        private static void Write(HttpListenerContext context, string reply)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(reply);
+            context.Response.ContentType = "application/json";
+            if ((context.Request.Headers["Accept-Encoding"] ?? string.Empty).Contains("gzip"))
+            {
+                var zipped = new MemoryStream();
+                using (var gzip = new GZipStream(zipped, CompressionLevel.Fastest))
+                {
+                    gzip.Write(bytes, 0, bytes.Length);
+                }
+                bytes = zipped.ToArray();
+                context.Response.AddHeader("Content-Encoding", "gzip");
+            }
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        private JToken Fixed(string file, string name)
+        {
+            JToken answer = ((JObject)Data[file]).GetValue(name, StringComparison.OrdinalIgnoreCase);
+            if (answer == null)
+            {
+                throw new Refusal(MethodNotFound, "Method not found: " + name);
+            }
+            return answer;
+        }
+
+        /// <summary>True only for the hash the client makes of an accepted version, its platform and the salt.</summary>
+        private bool ValidateVersion(string hash, string platform)
+        {
+            JToken accepted = Data["server"]["version"];
+            return accepted["platforms"].Values<string>().Contains(platform)
+                && accepted["versions"].Values<string>().Any(version => Md5(version + platform + (string)accepted["salt"]) == hash);
+        }
+
+        private static string Md5(string text)
+        {
+            return Convert.ToHexString(MD5.HashData(Encoding.ASCII.GetBytes(text))).ToLowerInvariant();
+        }
+
+        /// <summary>An unknown device gets an account of its own (a copy of the first one) while users.json allows it.</summary>
+        private int LoginWithIdentifier(string identifier)
+        {
+            JObject account = Accounts.Children<JObject>().FirstOrDefault(each => (string)each["identifier"] == identifier);
+            if (account == null && (bool)Data["users"]["register_new_devices"])
+            {
+                account = Register(identifier);
+            }
+            return account != null ? LogIn(account) : IdentityNotFound;
+        }
+
+        private int LoginWithPassword(string username, string password)
+        {
+            JObject account = Accounts.Children<JObject>().FirstOrDefault(each => (string)each["username"] == username);
+            if (account == null)
+            {
+                return IdentityNotFound;
+            }
+            return (string)account["password"] == password ? LogIn(account) : CredentialInvalid;
+        }
+
+        private int LogIn(JObject account)
+        {
+            _newSession = Guid.NewGuid().ToString("N");
+            _sessions[_newSession] = account;
+            return LoginSuccess;
+        }
+
+        private JObject Register(string identifier)
+        {
+            var first = (JObject)Accounts[0];
+            var account = (JObject)first.DeepClone();
+            account["user_id"] = NewId();
+            account["identifier"] = identifier;
+            account["username"] = "Player_" + Accounts.Count;
+            account["password"] = null;
+            Accounts.Add(account);
+            var park = (JObject)Data["parks"][(string)first["user_id"]].DeepClone();
+            park["_id"] = NewId();
+            Data["parks"][(string)account["user_id"]] = park;
+            return account;
+        }
+
+        private static string NewId()
+        {
+            return Guid.NewGuid().ToString("N").Substring(0, 24);
+        }
+
+        private JObject LoggedIn()
+        {
+            if (_account == null)
+            {
+                throw new Refusal(NotLoggedIn, "Not logged in");
+            }
+            return _account;
+        }
+
+        private JObject Profile()
+        {
+            var profile = (JObject)LoggedIn()["profile"].DeepClone();
+            profile["_id"] = _account["user_id"];
+            profile["username"] = _account["username"];
+            profile["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return profile;
+        }
+
+        private JToken Park(string userId)
+        {
+            LoggedIn();
+            JToken park = Data["parks"][userId];
+            if (park == null)
+            {
+                throw new Refusal(InternalError, "No park for user " + userId);
+            }
+            return park;
+        }
+
+        /// <summary>
+        /// Each command succeeds, in the order sent, with the data commands.json holds for its name.
+        /// updateParkSimulation moves the logged-in user's park to the current time.
+        /// </summary>
+        private JObject ExecuteBatch(JArray commands, JToken batchId)
+        {
+            JObject park = (JObject)Park((string)LoggedIn()["user_id"]);
+            var results = new JArray();
+            foreach (JObject command in commands)
+            {
+                ExecutedCommands.Enqueue(command);
+                string name = (string)(command["command_name"] ?? command["action"]);
+                if (name == "updateParkSimulation")
+                {
+                    park["last_sim_update"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                    park["last_sim_tick"] = 0;
+                }
+                JToken data = Data["commands"][name];
+                results.Add(new JObject { ["action"] = name, ["success"] = true, ["data"] = data != null ? data.DeepClone() : null });
+            }
+            return new JObject { ["batch"] = results, ["batch_id"] = batchId };
+        }
+
+        private class Refusal : Exception
+        {
+            public Refusal(int code, string message) : base(message)
+            {
+                Code = code;
+            }
+
+            public int Code { get; private set; }
+        }
+    }
+}
