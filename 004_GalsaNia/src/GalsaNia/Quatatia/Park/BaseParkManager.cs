@@ -212,7 +212,8 @@ namespace GalsaNia.Quatatia.Park{
 		}
 
 		/// <summary>
-		/// Marks the manager initialized only after the caller's callback has run.
+		/// Marks the manager initialized only after the caller's callback has run, then tells
+		/// that the park is complete.
 		/// </summary>
 		protected virtual void OnCompleteParkHandled() {
 			if (_currentInitializeCallback!=null) {
@@ -221,6 +222,7 @@ namespace GalsaNia.Quatatia.Park{
 			}
 			
 			_isInitialized = true;
+			_bus.Publish( new CompleteParkHandledMessage(this) );
 		}
 		
 		/// <summary>

@@ -4,7 +4,7 @@ namespace GalsaNia.Quatatia.Park.Messages{
 	
 
 	/// <summary>
-	/// Message type with only a sender; nothing in the shown manager publishes it.
+	/// Published by the park manager once a park's levels and objects are in place.
 	/// </summary>
 	public class CompleteParkHandledMessage : MessageBase {
 

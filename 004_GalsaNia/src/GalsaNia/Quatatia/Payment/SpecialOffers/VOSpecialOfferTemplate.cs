@@ -15,6 +15,7 @@ namespace GalsaNia.Quatatia.Payment.SpecialOffers
     /// Server-side definition an offer is built from, holding its rewards, price and display
     /// settings.
     /// </summary>
+    [System.Serializable]
     public class VOSpecialOfferTemplate
     {
         [JsonProperty("_id")]

@@ -24,7 +24,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
     /// Service that holds the product templates and the player's warehouse. Templates come from the
     /// "getProducts" template request and the warehouse comes from each UserDataReceivedMessage.
     /// </summary>
-    public class ProductManager : InitializableService, IProductManager
+    public class ProductManager : InitializableService, IProductManager, ITemplateRequester
     {
         private readonly List<IProductTemplateExtender> _handler;
         private List<VOProductTemplate> _templates;

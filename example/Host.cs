@@ -1,0 +1,134 @@
+// The Unity host's part of GalsaNia: the scene's objects that Bootstrap expects, the game server stand-in, the frames.
+using System;
+using System.IO;
+using System.Threading;
+using System.Xml;
+using Alvario.Modules.Payment;
+using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Modules.Atmo;
+using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
+using GalsaNia.Quatatia.Modules.Sound.Scripts;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
+using GameServer;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Terrain = GalsaNia.Quatatia.Terrain.Terrain;
+
+namespace GalsaNia.Example
+{
+    /// <summary>
+    /// Starts the server stand-in, writes its address into the game's config, lays the scene as
+    /// Unity loads it (every object in place before the first Awake; the debug panel and Bootstrap
+    /// wake first, since the others use the services that Bootstrap builds) and runs the frames.
+    /// </summary>
+    public class Host
+    {
+        public StandInServer Server { get; private set; }
+
+        /// <summary>The game's resources, copied beside the program.</summary>
+        public static string ResourcesFolder
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
+        }
+
+        /// <summary>
+        /// A development build (debugBuild) carries the debug panel and prints the game's Logger
+        /// through UnityLogger; a release build prints Debug.Log only.
+        /// </summary>
+        public void Start(string serverUrl, bool debugBuild = true)
+        {
+            UnityHost.Reset();
+            UnityHost.DebugBuild = debugBuild;
+            UnityHost.ResourcesFolder = ResourcesFolder;
+            WriteConfig(serverUrl);
+            Server = new StandInServer(StandInServer.DefaultDataFolder, serverUrl);
+            Server.Start();
+            LayScene(debugBuild);
+        }
+
+        /// <summary>Runs one frame, then sleeps a moment so that the server's answers can arrive.</summary>
+        public void Step()
+        {
+            UnityHost.Step();
+            Thread.Sleep(2);
+        }
+
+        /// <summary>Runs frames in real time until the game quits or maxFrames have run.</summary>
+        public int Run(int maxFrames)
+        {
+            return UnityHost.Run(maxFrames, true);
+        }
+
+        public void Stop()
+        {
+            Server.Dispose();
+        }
+
+        private static void WriteConfig(string serverUrl)
+        {
+            string file = Path.Combine(ResourcesFolder, "config.xml");
+            var config = new XmlDocument();
+            config.Load(file);
+            config.SelectSingleNode("config/server/url").InnerText = serverUrl;
+            config.SelectSingleNode("config/cdn/baseurl").InnerText = serverUrl + "cdn/";
+            config.Save(file);
+        }
+
+        private static void LayScene(bool debugBuild)
+        {
+            var scene = new GameObject("Scene");
+            scene.SetActive(false);
+            if (debugBuild)
+            {
+                LayDebugPanel(scene);
+            }
+            var events = Child(scene, "EventSystem", typeof(EventSystem), typeof(TouchInputModule), typeof(StandaloneInputModule));
+            var game = Child(scene, "Bootstrap", typeof(UniWebMessageQueue), typeof(WWWResourceLoader), typeof(ResourcesResourceLoader),
+                typeof(AllResourcesResourceLoader), typeof(DBCache), typeof(UnityLogger), typeof(Bootstrap));
+            var bootstrap = game.GetComponent<Bootstrap>();
+            bootstrap.TouchInput = events.GetComponent<TouchInputModule>();
+            bootstrap.MouseInput = events.GetComponent<StandaloneInputModule>();
+            Child(scene, "Terrain", typeof(Terrain));
+            Child(scene, "AtmoManager", typeof(AtmoManager));
+            Child(scene, "ProductsInParkManager", typeof(ProductsInParkManager));
+            Child(scene, "PaymentModule", typeof(PaymentModule));
+            var loading = Child(scene, "LoadingScreen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
+            loading.Screen = Child(loading.gameObject, "Screen");
+            var sound = Child(scene, "Sound", typeof(SoundConfig)).GetComponent<SoundConfig>();
+            sound.MusicAudioSource = Child(sound.gameObject, "Music", typeof(FadingAudioSource)).GetComponent<FadingAudioSource>();
+            sound.AmbientLoopAudioSource = Child(sound.gameObject, "Ambient", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>();
+            sound.DefaultAudioSources = new[] { Child(sound.gameObject, "Effects", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>() };
+            sound.MasterMixer = new AudioMixer();
+            scene.SetActive(true);
+        }
+
+        /// <summary>The development build's request panel, closed: UpJsonCall reports each call to it.</summary>
+        private static void LayDebugPanel(GameObject scene)
+        {
+            var panel = Child(scene, "DebugPanel", typeof(DebugPanel), typeof(PagedListConfig)).GetComponent<DebugPanel>();
+            panel.Background = Child(panel.gameObject, "Background");
+            panel.Background.SetActive(false);
+            panel.AverageRequestTimeLabel = Child(panel.Background, "Average", typeof(Text)).GetComponent<Text>();
+            panel.RequestGrid = Child(panel.Background, "Requests", typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
+            var entry = Child(panel.Background, "Entry", typeof(DebugPanelEntry)).GetComponent<DebugPanelEntry>();
+            entry.RequestLabel = Child(entry.gameObject, "Request", typeof(Text)).GetComponent<Text>();
+            entry.TimeLabel = Child(entry.gameObject, "Time", typeof(Text)).GetComponent<Text>();
+            panel.EntryListConfig = panel.GetComponent<PagedListConfig>();
+            panel.EntryListConfig.LayoutGroup = panel.RequestGrid;
+            panel.EntryListConfig.Prefab = entry.gameObject;
+        }
+
+        private static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            foreach (var type in components)
+            {
+                child.AddComponent(type);
+            }
+            return child;
+        }
+    }
+}

@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Alvario.Modules.Core;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Example;
+using GalsaNia.Quatatia.Modules.Error;
+using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.User;
+using GalsaNia.Quatatia.User.Messages;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace GalsaNia.Tests.Start
+{
+    /// <summary>
+    /// Runs Bootstrap through the example's host against the server stand-in on a port of its own,
+    /// watching the game's message bus.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class StartTests : IDisposable
+    {
+        private readonly Host _host = new Host();
+        private readonly List<IMessage> _published = new List<IMessage>();
+
+        public StartTests()
+        {
+            // Statics that a fresh player process starts without.
+            ProductsInParkManager.Instance = null;
+            ModuleManager.UnregisterAllModules();
+            _host.Start(FreeUrl(), false);
+            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<IMessage>(_published.Add);
+        }
+
+        public void Dispose()
+        {
+            _host.Stop();
+            UnityHost.Reset();
+        }
+
+        [Fact]
+        public void The_game_logs_in_initialises_and_sends_the_first_park_simulation()
+        {
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+
+            Assert.True(Index<UserLoggedInMessage>() < Index<AllInitializedMessage>());
+            Assert.Empty(Of<TerminateGameMessage>());
+        }
+
+        [Fact]
+        public void A_refused_version_shows_the_update_popup_whose_button_quits()
+        {
+            _host.Server.Data["server"]["version"]["versions"] = new JArray("0.0.1");
+
+            Assert.True(RunUntil(() => Of<ShowPopupMessage>().Any()));
+            var popup = Of<ShowPopupMessage>().Single();
+            Assert.Equal(typeof(InvalidGameVersionNotification), popup.PopupType);
+            Assert.Empty(Of<UserLoggedInMessage>());
+
+            popup.Buttons.Single()._onClick(null);
+            Assert.True(UnityHost.QuitRequested);
+        }
+
+        [Fact]
+        public void A_refused_login_leaves_the_game_waiting_at_the_loading_screen()
+        {
+            _host.Server.Data["users"]["register_new_devices"] = false;
+            int? answer = null;
+            ServiceLocator.Instance.GetService<UserService>().loginAction.OnComplete += result => answer = result;
+
+            Assert.True(RunUntil(() => answer != null));
+            RunUntil(() => false, 30);
+
+            Assert.Equal(-1, answer);
+            Assert.Empty(Of<UserLoggedInMessage>());
+            Assert.Empty(Of<AllInitializedMessage>());
+        }
+
+        [Fact]
+        public void A_server_error_terminates_the_game_and_its_restart_button_logs_in_again()
+        {
+            _host.Server.Failing.Add("user/getUser");
+
+            Assert.True(RunUntil(() => Of<DeInitializeApplicationMessage>().Any()));
+            Assert.Equal(TerminateError.CriticalCommunicationFault, Of<TerminateGameMessage>().Single().ErrorType);
+            Assert.Empty(Of<AllInitializedMessage>());
+
+            _host.Server.Failing.Clear();
+            Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(ErrorNotification)).Buttons.Single()._onClick(null);
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            Assert.Equal(2, Of<UserLoggedInMessage>().Count());
+        }
+
+        [Fact]
+        public void A_server_that_does_not_answer_times_out_and_try_again_sends_the_calls_anew()
+        {
+            _host.Server.Answering = false;
+
+            Assert.True(RunUntil(() => Of<ShowPopupMessage>().Any(), 100, 1f));
+            Assert.Equal(TerminateError.CriticalCommunicationTimeout, Of<TerminateGameMessage>().First().ErrorType);
+
+            _host.Server.Answering = true;
+            Of<ShowPopupMessage>().First().Buttons.Single()._onClick(null);
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+        }
+
+        private IEnumerable<T> Of<T>()
+        {
+            return _published.OfType<T>();
+        }
+
+        private int Index<T>()
+        {
+            return _published.FindIndex(m => m is T);
+        }
+
+        /// <summary>Runs frames (quick ones, or of the given game seconds) until done, at most maxFrames.</summary>
+        private bool RunUntil(Func<bool> done, int maxFrames = 600, float seconds = 0f)
+        {
+            for (int frame = 0; frame < maxFrames && !done(); frame++)
+            {
+                if (seconds > 0f)
+                {
+                    UnityHost.Step(seconds);
+                }
+                else
+                {
+                    _host.Step();
+                }
+            }
+            return done();
+        }
+
+        private static string FreeUrl()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return "http://127.0.0.1:" + port + "/";
+        }
+    }
+}
