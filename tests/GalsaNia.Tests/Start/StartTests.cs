@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using Alvario.Modules.Core;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Example;
 using GalsaNia.Quatatia.Modules.Error;
-using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Messages;
@@ -24,26 +19,8 @@ namespace GalsaNia.Tests.Start
     /// watching the game's message bus.
     /// </summary>
     [Collection("UnityHost")]
-    public class StartTests : IDisposable
+    public class StartTests : GameRun
     {
-        private readonly Host _host = new Host();
-        private readonly List<IMessage> _published = new List<IMessage>();
-
-        public StartTests()
-        {
-            // Statics that a fresh player process starts without.
-            ProductsInParkManager.Instance = null;
-            ModuleManager.UnregisterAllModules();
-            _host.Start(FreeUrl(), false);
-            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<IMessage>(_published.Add);
-        }
-
-        public void Dispose()
-        {
-            _host.Stop();
-            UnityHost.Reset();
-        }
-
         [Fact]
         public void The_game_logs_in_initialises_and_sends_the_first_park_simulation()
         {
@@ -108,42 +85,6 @@ namespace GalsaNia.Tests.Start
             _host.Server.Answering = true;
             Of<ShowPopupMessage>().First().Buttons.Single()._onClick(null);
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-        }
-
-        private IEnumerable<T> Of<T>()
-        {
-            return _published.OfType<T>();
-        }
-
-        private int Index<T>()
-        {
-            return _published.FindIndex(m => m is T);
-        }
-
-        /// <summary>Runs frames (quick ones, or of the given game seconds) until done, at most maxFrames.</summary>
-        private bool RunUntil(Func<bool> done, int maxFrames = 600, float seconds = 0f)
-        {
-            for (int frame = 0; frame < maxFrames && !done(); frame++)
-            {
-                if (seconds > 0f)
-                {
-                    UnityHost.Step(seconds);
-                }
-                else
-                {
-                    _host.Step();
-                }
-            }
-            return done();
-        }
-
-        private static string FreeUrl()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return "http://127.0.0.1:" + port + "/";
         }
     }
 }

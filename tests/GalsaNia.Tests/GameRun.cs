@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Alvario.Modules.Core;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Example;
+using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
+using UnityEngine;
+
+namespace GalsaNia.Tests
+{
+    /// <summary>
+    /// A game started through the example's host against the server stand-in on a port of its
+    /// own, with every message the game's bus publishes kept in order. Tests that use it join the
+    /// "UnityHost" collection.
+    /// </summary>
+    public abstract class GameRun : IDisposable
+    {
+        protected readonly Host _host = new Host();
+        protected readonly List<IMessage> _published = new List<IMessage>();
+
+        protected GameRun()
+        {
+            // Statics that a fresh player process starts without.
+            ProductsInParkManager.Instance = null;
+            ModuleManager.UnregisterAllModules();
+            _host.Start(FreeUrl(), false);
+            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<IMessage>(_published.Add);
+        }
+
+        public void Dispose()
+        {
+            _host.Stop();
+            UnityHost.Reset();
+        }
+
+        protected IEnumerable<T> Of<T>()
+        {
+            return _published.OfType<T>();
+        }
+
+        protected int Index<T>()
+        {
+            return _published.FindIndex(m => m is T);
+        }
+
+        /// <summary>Runs frames (quick ones, or of the given game seconds) until done, at most maxFrames.</summary>
+        protected bool RunUntil(Func<bool> done, int maxFrames = 600, float seconds = 0f)
+        {
+            for (int frame = 0; frame < maxFrames && !done(); frame++)
+            {
+                if (seconds > 0f)
+                {
+                    UnityHost.Step(seconds);
+                }
+                else
+                {
+                    _host.Step();
+                }
+            }
+            return done();
+        }
+
+        private static string FreeUrl()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return "http://127.0.0.1:" + port + "/";
+        }
+    }
+}
