@@ -20,7 +20,7 @@ namespace GameServer
     /// memory: logins, registrations and batch commands change them there. Calls without logic of
     /// their own are answered from answers.json, template requests from templates.json.
     /// </summary>
-    public class StandInServer : IDisposable
+    public partial class StandInServer : IDisposable
     {
         private const int NotLoggedIn = -2, MethodNotFound = -32601, InternalError = -32603;
         private const int LoginSuccess = 1, IdentityNotFound = -1, CredentialInvalid = -3;
@@ -61,6 +61,7 @@ namespace GameServer
                 { "commands/executeBatch", a => ExecuteBatch((JArray)a[0], a[1]) },
                 { "Util/throwException", a => { ReportedErrors.Enqueue((string)a[1]); return true; } },
             };
+            AddFriendMethods();
         }
 
         /// <summary>The default data folder: data/*.json copied beside the program that references this project.</summary>
@@ -236,7 +237,7 @@ namespace GameServer
             return Convert.ToHexString(MD5.HashData(Encoding.ASCII.GetBytes(text))).ToLowerInvariant();
         }
 
-        /// <summary>An unknown device gets an account of its own (a copy of the first one) while users.json allows it.</summary>
+        /// <summary>An unknown device gets an account of its own (a copy of the first one, with its park and friends) while users.json allows it.</summary>
         private int LoginWithIdentifier(string identifier)
         {
             JObject account = Accounts.Children<JObject>().FirstOrDefault(each => (string)each["identifier"] == identifier);
@@ -276,6 +277,7 @@ namespace GameServer
             var park = (JObject)Data["parks"][(string)first["user_id"]].DeepClone();
             park["_id"] = NewId();
             Data["parks"][(string)account["user_id"]] = park;
+            CopyFriends((string)first["user_id"], (string)account["user_id"]);
             return account;
         }
 
@@ -315,7 +317,8 @@ namespace GameServer
 
         /// <summary>
         /// Each command succeeds, in the order sent, with the data commands.json holds for its name.
-        /// updateParkSimulation moves the logged-in user's park to the current time.
+        /// updateParkSimulation moves the logged-in user's park to the current time; saveSettings
+        /// keeps the sent settings in the user's profile.
         /// </summary>
         private JObject ExecuteBatch(JArray commands, JToken batchId)
         {
@@ -329,6 +332,10 @@ namespace GameServer
                 {
                     park["last_sim_update"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                     park["last_sim_tick"] = 0;
+                }
+                else if (name == "saveSettings")
+                {
+                    LoggedIn()["profile"]["settings"] = command["settings"].DeepClone();
                 }
                 JToken data = Data["commands"][name];
                 results.Add(new JObject { ["action"] = name, ["success"] = true, ["data"] = data != null ? data.DeepClone() : null });

@@ -3,10 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Alvario.Modules.Core;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Example;
+using GalsaNia.Quatatia.Input.DragDrop;
+using GalsaNia.Quatatia.Modules.Commands;
+using GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Scripts;
+using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using UnityEngine;
 
@@ -27,9 +33,23 @@ namespace GalsaNia.Tests
             // Statics that a fresh player process starts without.
             ProductsInParkManager.Instance = null;
             ModuleManager.UnregisterAllModules();
+            // Services that the game's statics look up once and would keep from the previous game.
+            foreach (Type type in LazyServiceHolders)
+            {
+                foreach (FieldInfo service in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => f.FieldType.IsInterface))
+                {
+                    service.SetValue(null, null);
+                }
+            }
             _host.Start(FreeUrl(), false);
             ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<IMessage>(_published.Add);
         }
+
+        private static readonly Type[] LazyServiceHolders =
+        {
+            typeof(AbstractCommand), typeof(Loca), typeof(Const), typeof(GalsaNia.Quatatia.Modules.Tasks.Task), typeof(DragDropInputMode),
+            typeof(PathBlockerComponent), typeof(MovableObject), typeof(ScrollingTextBehavior)
+        };
 
         public void Dispose()
         {

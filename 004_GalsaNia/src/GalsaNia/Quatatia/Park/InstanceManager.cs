@@ -201,8 +201,6 @@ namespace GalsaNia.Quatatia.Park
                     if (friend != null)
                     {
                         friend.Dispose();
-                        // WaitAndShowFriends throws NotImplementedException, so this path fails
-                        // whenever a friend park was open.
                         ServiceLocator.Instance.GetService<ICoroutineStarter>().StartCoroutine(WaitAndShowFriends(m.FriendsWindowDelay));
                     }
                 });
@@ -229,10 +227,13 @@ namespace GalsaNia.Quatatia.Park
             }
          }
 
+        /// <summary>
+        /// Back from a friend's park, the friend list opens again once the delay has passed.
+        /// </summary>
         IEnumerator WaitAndShowFriends(float delay)
         {
-            throw new NotImplementedException("Friends currently not provided");
-            yield return null;
+            yield return new UnityEngine.WaitForSeconds(delay);
+            _messageBus.Publish(new Navigate(this, typeof(GalsaNia.Quatatia.Modules.Friends.Scripts.FriendsWindow), NavigateAction.Show, WindowMode.ShowOverlay));
         }
 
         private void OnSwitchToFriendPark(SwitchToFriendParkMessage m)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Quatatia.Modules.Loading;
 using GalsaNia.Quatatia.Modules.Loading.Scripts;
+using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 
@@ -39,9 +40,23 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
                 }
             }
 
+            SpawnPlayer(response.park.Player);
+
             if (callback != null)
             {
                 callback();
+            }
+        }
+
+        /// <summary>
+        /// The player walks the park as the "player" game object, from the cell the park keeps for
+        /// it; its PlayerModule becomes PlayerModule.Instance once the park's uniques are updated.
+        /// </summary>
+        private void SpawnPlayer(VOPlayer player)
+        {
+            if (player != null)
+            {
+                _entityManager.AddEntity(FactoryManager.GetFactory<PlayerFactory>().CreateEntity(ZooMobileFactoryManager.GAME_OBJECT_TYPE_PLAYER, player));
             }
         }
     }

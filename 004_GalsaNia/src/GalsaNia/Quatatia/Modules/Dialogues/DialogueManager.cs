@@ -137,11 +137,11 @@ namespace GalsaNia.Quatatia.Modules.Dialogues {
 		    if (_dialoguePlayer != null) {
 		        // Handlers come off the old player before a new one is created, so its late events
 		        // cannot finish the new dialogue.
-		        _dialoguePlayer.OnDialogueStopped -= FinishDialogue;
+		        _dialoguePlayer.OnDialogueStopped -= StopDialogue;
 		        _dialoguePlayer.OnDialogueFinished -= FinishDialogue;
 		    }
 		    this._dialoguePlayer = new DialoguePlayer ();
-            this._dialoguePlayer.OnDialogueStopped += FinishDialogue;
+            this._dialoguePlayer.OnDialogueStopped += StopDialogue;
             this._dialoguePlayer.OnDialogueFinished += FinishDialogue;
 		}
 
@@ -296,7 +296,8 @@ namespace GalsaNia.Quatatia.Modules.Dialogues {
 		}
 
 		/// <summary>
-		/// Handles both the stopped and finished events of the player.
+		/// Handles the player's finished event; its stopped event, raised first on every stop, goes
+		/// to StopDialogue.
 		/// </summary>
 		private void FinishDialogue (IDialogueTemplate dialogue, GameEntity owner) {
 			IDialogueProvider provider = null;

@@ -3,19 +3,13 @@ namespace GalsaNia.Quatatia.Park.Messages{
 	using GalsaNia.Core.Messages;
 	
 
-	public class ParkReceivedMessage : MessageBase {
+	public class ParkReceivedMessage : ParkMessage {
 
 		/// <summary>
 		/// Published after HandleCompletePark has been started, so park data is already set when
 		/// handlers run.
 		/// </summary>
-		public ParkReceivedMessage(object sender, IPark park) : base(sender) {
-			Park = park;
-		}
-		
-		public IPark Park {
-			get;
-			private set;
+		public ParkReceivedMessage(object sender, IPark park) : base(sender, park) {
 		}
 	}
 }

@@ -4,6 +4,7 @@ using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Quatatia.Modules.Combat.Stats {
 
+	[Serializable]
 	public class CombatStat {
 		[JsonProperty("type")]
 		public StatType Type { get; set; }	

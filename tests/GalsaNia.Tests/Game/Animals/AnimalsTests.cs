@@ -1,0 +1,84 @@
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Animals.Park;
+using GalsaNia.Quatatia.Modules.Animals.Production;
+using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Loot;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.User.Level;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Animals
+{
+    /// <summary>
+    /// A chicken in the park's enclosure: fed one corn it produces for two seconds, then its
+    /// production (3 XP and a roll on its loot table of 5 eggs, dropping 2) is collected.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class AnimalsTests : GameRun
+    {
+        [Fact]
+        public void A_fed_animals_finished_production_is_collected()
+        {
+            AnimalDataProvider chicken = Start();
+            IInventorySlot corn = ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("corn");
+
+            chicken.Owner.GetModule<AnimalFeedModule>().HandleDrop(corn);
+            Assert.Equal(2, corn.Item.Count);
+            Assert.False(chicken.Owner.GetModule<AnimalProductionModule>().EntityClicked(true));
+
+            Assert.True(RunUntil(() => chicken.Data.CompletionTime.GetRemainingSeconds() <= 0, 2000));
+            Assert.True(chicken.Owner.GetModule<AnimalProductionModule>().EntityClicked(true));
+
+            Assert.Null(chicken.Data.CompletionTime);
+            Assert.Equal(3, ServiceLocator.Instance.GetService<IUserLevelProvider>().Level.Xp);
+            var eggs = ServiceLocator.Instance.GetService<IInstanceManager>().Current.ParkManager.ParkData.ProductsInPark.Single();
+            Assert.Equal(new object[] { "egg", 2, 24, 24 }, new object[] { eggs.ProductId, eggs.Amount, eggs.CellX, eggs.CellY });
+            Assert.Equal(4, ((LootManager)ServiceLocator.Instance.GetService<ILootManager>()).CurrentLootTables.Single().Loot["egg"]);
+            RunUntil(() => false, 16, 1f);
+            Assert.True(RunUntil(() => Sent("collectAnimal").Any()));
+            Assert.Equal("5a0000000000000000000401", (string)Sent("feedAnimal").Single()["animal_id"]);
+            Assert.Equal("egg", (string)Sent("collectAnimal").Single()["loot"][0]["loot_id"]);
+        }
+
+        /// <summary>The chicken's templates, its loot table and three corn, then the game with the chicken in its park.</summary>
+        private AnimalDataProvider Start()
+        {
+            JToken templates = _host.Server.Data["templates"];
+            var products = (JArray)templates["products/getProducts"]["templates"];
+            products.Add(new JObject { ["_id"] = "egg", ["categories"] = new JArray("material"), ["skin"] = "egg", ["max_stack"] = 99, ["may_discard"] = true, ["min_level"] = 1 });
+            products.Add(new JObject { ["_id"] = "corn", ["categories"] = new JArray("material"), ["skin"] = "corn", ["max_stack"] = 99, ["may_discard"] = true, ["min_level"] = 1 });
+            ((JArray)templates["park/getGamePrototypes"]["animals"]).Add(new JObject
+            {
+                ["_id"] = "animal_chicken", ["needed_space"] = 1,
+                ["production"] = new JObject { ["duration"] = 2, ["needed_product"] = "corn", ["needed_product_amount"] = 1, ["loot_table_id"] = "lt_chicken", ["finish_xp"] = 3 },
+            });
+            ((JArray)templates["loot/getLootTables"]).Add(new JObject
+            {
+                ["_id"] = "lt_chicken",
+                ["loot"] = new JArray(new JObject { ["level"] = 1, ["product_infos"] = new JArray(new JObject { ["product_id"] = "egg", ["amount"] = 2, ["remove_from_stack"] = true, ["limit"] = 5 }) }),
+            });
+            JToken profile = _host.Server.Data["users"]["accounts"][0]["profile"];
+            profile["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "lt_chicken", ["level"] = 1, ["loot"] = new JObject { ["egg"] = 5 } });
+            profile["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "corn", ["count"] = 3 };
+            ((JArray)_host.Server.Data["parks"]["5a0000000000000000000001"]["animals"]).Add(new JObject
+            {
+                ["_id"] = "5a0000000000000000000401", ["animal_id"] = "animal_chicken", ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
+                ["scale"] = 1, ["rotation"] = 0, ["patterns"] = new JArray(), ["tamed"] = true, ["enclosure_instance_id"] = "5a0000000000000000000402", ["completion_time"] = null,
+            });
+
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            GameHud.Lay();
+            GameEntity chicken = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.ANIMALS).Single();
+            return chicken.GetModule<AnimalDataProvider>();
+        }
+
+        private System.Collections.Generic.IEnumerable<JObject> Sent(string command)
+        {
+            return _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == command);
+        }
+    }
+}

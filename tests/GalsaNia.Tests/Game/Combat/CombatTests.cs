@@ -1,0 +1,134 @@
+using System.Linq;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Combat;
+using GalsaNia.Quatatia.Modules.Combat.Commands;
+using GalsaNia.Quatatia.Modules.Combat.Messages;
+using GalsaNia.Quatatia.Modules.Combat.Notifications;
+using GalsaNia.Quatatia.Modules.Combat.Scripts;
+using GalsaNia.Quatatia.Modules.Enemies;
+using GalsaNia.Quatatia.Modules.Enemies.Park;
+using GalsaNia.Quatatia.Park.Factories;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Statistics;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Payment;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Combat
+{
+    /// <summary>
+    /// A boar in the player's park, met and fought in the combat arena. The fighters' moves (run,
+    /// strike, jump back) play on their animated prefabs, which are art; a skill's effect is what
+    /// its hit applies, and the fight's end is what the closing sequence settles.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class CombatTests : GameRun
+    {
+        [Fact]
+        public void A_met_enemy_is_fought_in_the_arena_and_a_won_fight_pays_its_victory()
+        {
+            var boar = Start();
+            var bus = ServiceLocator.Instance.GetService<IMessageBus>();
+            var combat = ServiceLocator.Instance.GetService<ICombatManager>();
+
+            // The boar's attack behaviour meets the player; the encounter popup's fight button starts the fight.
+            bus.Publish(new EnemyEncounteredMessage(this, boar));
+            var encounter = (CombatEncounterNotificationData)Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(CombatEncounterNotification)).Data;
+            combat.StartCombat(encounter.EncounteredEnemy);
+            Assert.True(RunUntil(() => Of<ToggleSkillSelectionUIMessage>().Any(m => m.Visible), 300, 0.1f));
+
+            // The player's turn: the skill chosen hits the boar as the strike's hit applies it.
+            var player = Of<ToggleSkillSelectionUIMessage>().First(m => m.Visible).Combatant;
+            var enemy = combat.GetCurrentCombatEntities().Select(e => e.GetModule<ICombatant>()).Single(c => c.Data.Faction == CombatFaction.Enemy);
+            Assert.Equal(10, enemy.Data.CurrentHealth);
+            var skill = player.GetSkills().First();
+            Assert.True(skill.IsValidTarget(player, enemy));
+            foreach (var action in skill.Actions)
+            {
+                action.Execute(player, new[] { enemy }, skill);
+            }
+            Assert.Equal(0, enemy.Data.CurrentHealth);
+
+            // The closing sequence settles the won fight.
+            uint gold = ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default);
+            new CombatFinishedCommand(boar, new[] { player }, Enumerable.Empty<GalsaNia.Quatatia.Modules.Inventory.Commands.InventorySlotUpdateData>(), 0).Execute();
+
+            Assert.Equal(gold + 15, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            Assert.Equal("stone", ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark.Single().ProductId);
+            Assert.Empty(ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.ENEMIES));
+            Assert.Equal(1, ServiceLocator.Instance.GetService<IStatistics>().GetStatValue("combats_won"));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "combatFinished")));
+            var finished = _host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "combatFinished");
+            Assert.Equal("5a0000000000000000000a01", (string)finished["enemy_instance_id"]);
+            Assert.Equal(50, (int)finished["left_health"]);
+        }
+
+        private EnemyDataProvider Start()
+        {
+            var data = _host.Server.Data;
+            data["templates"]["park/getGamePrototypes"]["enemies"] = new JArray(new JObject
+            {
+                ["_id"] = "enemy_boar", ["skills"] = new JArray("base_attack"), ["max_energy"] = 5,
+                ["stats"] = new JArray(Stat("Attack", 3), Stat("Health", 10)),
+            });
+            data["templates"]["Combat/getCombatSkills"] = new JArray(new JObject
+            {
+                ["_id"] = "base_attack", ["costs"] = 0, ["valid_targets"] = new JArray("Enemies"), ["target_type"] = "SingleTarget", ["animation"] = "MeleeAttack",
+                ["actions"] = new JArray(new JObject { ["type"] = "DealDamageAction", ["multiplier"] = 2, ["target"] = "Targets" }),
+            });
+            var profile = data["users"]["accounts"][0]["profile"];
+            profile["combat"]["GameObjectId"] = "combatant_Male";
+            profile["statistics"] = new JObject { ["combats_encountered"] = 1 };
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            GameHud.Lay();
+            LayCombatScene();
+            _published.Clear();
+            return SpawnBoar();
+        }
+
+        /// <summary>
+        /// The boar enters the park as the park's loading spawns its encounters. (The loading spawns
+        /// them before the player, whom an enemy's attack behaviour needs, so it is added here.)
+        /// </summary>
+        private static EnemyDataProvider SpawnBoar()
+        {
+            var boar = new JsonDotNetConverter().DeserializeObject<VOEnemy>(new JObject
+            {
+                ["_id"] = "5a0000000000000000000a01", ["cell_x"] = 25, ["cell_y"] = 14, ["cell_z"] = 0, ["scale"] = 1,
+                ["combat_data"] = new JArray(new JObject { ["enemy_template_id"] = "enemy_boar", ["faction"] = "Enemy", ["stats"] = new JArray(Stat("Attack", 3), Stat("Health", 10)) }),
+                ["victory_info"] = new JObject { ["granted_xp"] = 20, ["granted_default"] = 15, ["granted_products"] = new JArray(new JObject { ["product_id"] = "stone", ["amount"] = 2 }) },
+            }.ToString());
+            var main = ServiceLocator.Instance.GetService<IInstanceManager>().Main;
+            main.ParkManager.ParkData.Encounters.Add(boar);
+            var entity = ServiceLocator.Instance.GetService<IFactoryManager>().CreateEntity(boar);
+            main.EntityManager.AddEntity(entity);
+            return entity.GetModule<EnemyDataProvider>();
+        }
+
+        private static JObject Stat(string type, int value)
+        {
+            return new JObject { ["type"] = type, ["value"] = value };
+        }
+
+        /// <summary>The scene's screen fader and the park's and the arena's cameras, which a fight switches between.</summary>
+        private static void LayCombatScene()
+        {
+            var fader = new GameObject("ScreenFader");
+            fader.SetActive(false);
+            fader.AddComponent<ScreenFader>().FadeImg = fader.AddComponent<Image>();
+            fader.SetActive(true);
+            // DudeCam is internal to the game's assembly.
+            new GameObject("DudeCam").AddComponent(typeof(ScreenFader).Assembly.GetType("DudeCam"));
+            var combatCam = new GameObject("CombatCam");
+            combatCam.AddComponent<Animator>();
+            combatCam.AddComponent<CombatCam>();
+            UnityHost.Step();
+        }
+    }
+}

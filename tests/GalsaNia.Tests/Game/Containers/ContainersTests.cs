@@ -1,0 +1,101 @@
+using System.Linq;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Containers;
+using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
+using GalsaNia.Quatatia.Modules.Loot;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.WebServices.Batches;
+using GalsaNia.Tests.Game.Inventory;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Containers
+{
+    /// <summary>
+    /// A crate opens when the player's hit lands (the kick animation's event calls OnHit); its loot
+    /// drops into the park, where a click picks it up.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class ContainersTests : GameRun
+    {
+        [Fact]
+        public void Opening_a_crate_drops_its_loot_which_the_player_picks_up()
+        {
+            var crate = Start(3);
+
+            crate.OnHit(Vector3.zero);
+            var loot = ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Single();
+            ProductsInParkManager.Instance.OnPointerClick(new PointerEventData(null) { pointerEnter = loot.gameObject });
+            Flush();
+            Assert.True(RunUntil(() => Sent("collectProductInPark") != null));
+
+            Assert.True(crate.Data.open);
+            var opened = Sent("openContainer");
+            Assert.Equal(new object[] { "5a0000000000000000000601", "stone", 2 },
+                new object[] { (string)opened["container_id"], (string)opened["loot"][0]["loot_id"], (int)opened["loot"][0]["amount"] });
+            Assert.Equal((string)opened["dropped_random_loot"][0]["_id"], (string)Sent("collectProductInPark")["dropped_product_ids"][0]);
+            Assert.Equal(2, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
+            Assert.Empty(ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>());
+        }
+
+        /// <summary>Each drop takes one from the table's stock (refilled to its limit each day); an emptied table drops nothing.</summary>
+        [Theory]
+        [InlineData(1, 1)]
+        [InlineData(0, 0)]
+        public void A_drop_uses_up_the_loot_tables_stock(int stock, int drops)
+        {
+            var crate = Start(stock);
+
+            crate.OnHit(Vector3.zero);
+
+            var loot = (LootManager)ServiceLocator.Instance.GetService<ILootManager>();
+            Assert.Equal(0, loot.CurrentLootTables.Single().Loot["stone"]);
+            Assert.Equal(drops, ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Length);
+        }
+
+        /// <summary>
+        /// Starts the game with a wooden crate in the park that opens without a key and always
+        /// rolls the park's loot table crate_loot (2 stones a drop, the given stock a day); returns it.
+        /// </summary>
+        private ContainerDataProvider Start(int stock)
+        {
+            var data = _host.Server.Data;
+            data["templates"]["park/getGamePrototypes"]["containers"] = new JArray(new JObject
+            {
+                ["_id"] = "crate_wood", ["activity_types"] = new JArray("none"), ["experience_gain"] = 5,
+                ["loot_slots"] = new JArray(new JObject { ["loot_table_id"] = "crate_loot", ["chance"] = 100 }),
+            });
+            data["templates"]["loot/getLootTables"] = new JArray(new JObject
+            {
+                ["_id"] = "crate_loot",
+                ["loot"] = new JArray(new JObject { ["level"] = 1, ["product_infos"] = new JArray(new JObject { ["product_id"] = "stone", ["amount"] = 2, ["remove_from_stack"] = true, ["limit"] = stock }) }),
+            });
+            var park = data["parks"]["5a0000000000000000000001"];
+            park["containers"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000601", ["container_id"] = "crate_wood", ["cell_x"] = 25, ["cell_y"] = 24, ["cell_z"] = 0,
+                ["open"] = false, ["bonus_items"] = new JArray(),
+            });
+            park["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "crate_loot", ["level"] = 1, ["loot"] = new JObject { ["stone"] = stock } });
+            Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
+            GameHud.Lay();
+            InventoryTests.LayInventoryBar();
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.CONTAINERS).Single()
+                .GetModule<ContainerDataProvider>();
+        }
+
+        private static void Flush()
+        {
+            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
+        }
+
+        private JObject Sent(string command)
+        {
+            return _host.Server.ExecutedCommands.LastOrDefault(c => (string)c["command_name"] == command);
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System.Linq;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.DailyMap;
+using GalsaNia.Quatatia.Modules.DailyMap.Portal;
+using GalsaNia.Quatatia.Modules.DailyMap.Portal.Scripts;
+using GalsaNia.Quatatia.Modules.Fishing;
+using GalsaNia.Quatatia.Modules.LevelGeneration;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Statistics;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.Messages;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.DailyMap
+{
+    /// <summary>
+    /// The daily map portal in the player's park, entered through its popup: the server's daily
+    /// park (commands.json getDailyPark) is laid out by the level generator from the Meadow tiles.
+    /// The player's character has no agent controller without its prefab (art), so moving it onto
+    /// the portal after each switch fails; everything before runs.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class DailyMapTests : GameRun
+    {
+        private IInstanceManager Instances
+        {
+            get { return ServiceLocator.Instance.GetService<IInstanceManager>(); }
+        }
+
+        [Fact]
+        public void Entering_the_open_portal_generates_the_daily_map_and_its_portal_leads_back()
+        {
+            Start(1700000000);
+
+            Click(Portal(Instances.Main), 1);
+            Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Any()));
+
+            Assert.True(Instances.Current.IsDaily);
+            var level = ServiceLocator.Instance.GetService<ILevelGenerationManager>().CurrentLevel;
+            Assert.Equal(new[] { "meadow_start", "meadow_glade" }, level.Tiles.Select(t => t.Id));
+            Assert.Equal(0, level.GetOpenEndsCount());
+            // The generator puts the fishing spot into the glade's content space, east of the start tile.
+            var spot = Instances.Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.FISHING_SPOTS).Single();
+            Assert.InRange(spot.Spatial.Cell.X, 20, 28);
+            Assert.Equal(1, ServiceLocator.Instance.GetService<IStatistics>().GetStatValue("daily_maps_entered"));
+            Assert.Single(_host.Server.ExecutedCommands, c => (string)c["command_name"] == "getDailyPark");
+
+            Click(Portal(Instances.Current), 1);
+            Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Count() == 2));
+            Assert.True(Instances.IsMain);
+        }
+
+        /// <summary>A portal not enabled yet ignores the click; one still cooling down only shows when it opens.</summary>
+        [Theory]
+        [InlineData(false, null)]
+        [InlineData(true, typeof(PortalClosedNotification))]
+        public void A_portal_that_is_not_open_does_not_lead_to_the_daily_map(bool enabled, System.Type popup)
+        {
+            Start(enabled ? System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600 : (long?)null);
+
+            Assert.Equal(enabled, Portal(Instances.Main).EntityClicked(true));
+
+            Assert.Equal(popup, Of<ShowPopupMessage>().Select(p => p.PopupType).SingleOrDefault());
+            RunUntil(() => false, 30);
+            Assert.Empty(_host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == "getDailyPark"));
+        }
+
+        /// <summary>
+        /// Starts the game with the daily map portal in the player's park, opening at the given
+        /// time (null: not enabled), and a fishing spot in the daily park for the generator to place.
+        /// </summary>
+        private void Start(long? portalOpens)
+        {
+            var prototypes = _host.Server.Data["templates"]["park/getGamePrototypes"];
+            prototypes["portals"] = new JArray(new JObject { ["_id"] = "portal_daily", ["type"] = "daily_map_portal" });
+            prototypes["fishingSpots"] = new JArray(new JObject { ["_id"] = "fishingspot_pond", ["cooldown_time"] = 600, ["fish_amount"] = 2, ["activity_types"] = new JArray("fishing") });
+            _host.Server.Data["parks"]["5a0000000000000000000001"]["portals"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000701", ["portal_id"] = "portal_daily", ["cell_x"] = 16, ["cell_y"] = 24, ["cell_z"] = 0, ["scale"] = 1,
+            });
+            _host.Server.Data["commands"]["getDailyPark"]["park"]["fishing_spots"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000702", ["fishing_spot_id"] = "fishingspot_pond", ["scale"] = 1, ["cooldown_time"] = 1700000000, ["catchables"] = new JArray(),
+            });
+            _host.Server.Data["users"]["accounts"][0]["profile"]["next_portal_opens"] = portalOpens;
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            GameHud.Lay();
+            _published.Clear();
+        }
+
+        private static PortalModule Portal(Instance instance)
+        {
+            return instance.EntityManager.GetEntitiesOfType(GameEntityTypeStone.PORTALS).Single().GetModule<PortalModule>();
+        }
+
+        /// <summary>Clicks the portal and the given button of the popup it shows.</summary>
+        private void Click(PortalModule portal, int button)
+        {
+            Assert.True(portal.EntityClicked(true));
+            var popup = Of<ShowPopupMessage>().Last();
+            Assert.Equal(typeof(EnterPortalNotification), popup.PopupType);
+            popup.Buttons.ElementAt(button)._onClick(new ShownPopup(popup.Data));
+        }
+    }
+}

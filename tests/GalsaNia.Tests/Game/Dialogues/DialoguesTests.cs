@@ -1,0 +1,93 @@
+using System.Linq;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Dialogues;
+using GalsaNia.Quatatia.Modules.Dialogues.Messages;
+using GalsaNia.Quatatia.Modules.Player;
+using GalsaNia.Quatatia.Modules.Triggers.Messages;
+using GalsaNia.Quatatia.Payment;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Dialogues
+{
+    /// <summary>
+    /// The player's welcome dialogue, which a trigger plays when the game starts; a second trigger
+    /// grants 5 coins once it has been played to its end.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class DialoguesTests : GameRun
+    {
+        [Fact]
+        public void A_dialogue_played_to_its_end_finishes_and_fires_what_waits_for_it()
+        {
+            Start();
+            DialoguePlayer player = Manager.DialoguePlayer;
+            Assert.Equal("player", player.CurrentSpeaker.SpeakerName);
+            Assert.True(Manager.InDialogue);
+
+            ClickThrough(player);
+
+            Assert.True(player.DialogueFinished);
+            Assert.False(Manager.InDialogue);
+            Assert.Equal("dlg_welcome", (string)Of<DialogueFinishedMessage>().Single().Dialogue.Id);
+            Assert.Equal(2, Of<TriggerExecutedMessage>().Count());
+            Assert.Equal(505u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+        }
+
+        /// <summary>
+        /// While a dialogue plays, a nonessential one may not interrupt it; an essential one takes
+        /// over, and the interrupted dialogue counts as finished.
+        /// </summary>
+        [Theory]
+        [InlineData(true, "dlg_welcome", 0)]
+        [InlineData(false, "dlg_other", 1)]
+        public void Only_essential_dialogues_interrupt_a_running_one(bool nonessential, string playing, int finished)
+        {
+            AddDialogue("dlg_other", nonessential);
+            Start();
+
+            DialoguePlayer player = Manager.StartDialogue(PlayerModule.Instance.Owner, Manager.GetDialogueById("dlg_other").text);
+
+            Assert.Equal(playing, (string)player.CurrentDialogueText.DialogueTemplate.Id);
+            Assert.Equal(finished, Of<DialogueFinishedMessage>().Count());
+        }
+
+        private static IDialogueManager Manager
+        {
+            get { return ServiceLocator.Instance.GetService<IDialogueManager>(); }
+        }
+
+        /// <summary>The player's clicks on the bubble until no text follows, then the bubble closes, as the dialogue UI does.</summary>
+        private static void ClickThrough(DialoguePlayer player)
+        {
+            while (player.ProgressDialogue(false, true))
+            {
+            }
+            player.StopDialogue(false);
+        }
+
+        /// <summary>The dialogue and the two triggers, then the game until the dialogue plays.</summary>
+        private void Start()
+        {
+            AddDialogue("dlg_welcome", false);
+            AddTrigger("trg_welcome_dialogue", new JObject { ["type"] = "GameStartedCondition", ["target"] = 1 },
+                new JObject { ["type"] = "PlayDialogueAction", ["dialogue_id"] = "dlg_welcome", ["delay_seconds"] = 0 });
+            AddTrigger("trg_after_welcome", new JObject { ["type"] = "DialogueFinishedCondition", ["dialogue_id"] = "dlg_welcome", ["target"] = 1 },
+                new JObject { ["type"] = "GrantBalanceAction", ["amount"] = 5, ["currency"] = "Default" });
+            Assert.True(RunUntil(() => Of<DialoguePlayerStartedMessage>().Any()));
+            GameHud.Lay();
+        }
+
+        private void AddDialogue(string id, bool nonessential)
+        {
+            ((JArray)_host.Server.Data["templates"]["dialogues/getDialogues"]["dialogues"]).Add(
+                new JObject { ["_id"] = id, ["type"] = "Talk", ["NonEssential"] = nonessential, ["text"] = new JObject { ["speaker"] = "player" } });
+        }
+
+        private void AddTrigger(string id, JObject condition, JObject action)
+        {
+            ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["active_triggers"]).Add(
+                new JObject { ["_id"] = id, ["conditions"] = new JArray(condition), ["actions"] = new JArray(action) });
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Linq;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Agriculture.Park;
+using GalsaNia.Quatatia.Modules.Dialogues.Messages;
+using GalsaNia.Quatatia.Modules.Energy;
+using GalsaNia.Tests.Game.Agriculture;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Energy
+{
+    /// <summary>
+    /// The player's energy (10 of 20 at the start, 0.2 gained a minute away): spent on the carrot
+    /// field, refilled by the park simulation for the time the player was away.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class EnergyTests : GameRun
+    {
+        [Fact]
+        public void Energy_refilled_for_the_time_away_is_spent_on_watering_a_field()
+        {
+            Start(10f, 600);
+            Assert.Equal(12, Energy.CurrentEnergy, 1);
+
+            CarrotField.Water(CarrotField.Plant(21, 22));
+
+            Assert.Equal(11, Energy.CurrentEnergy, 1);
+            Assert.Same(Energy, Of<EnergyChangedMessage>().Last().NewEnergy);
+        }
+
+        /// <summary>
+        /// Under 50 seconds away gives nothing, up to two minutes one minute's worth, beyond that
+        /// the minutes away; energy never passes its maximum.
+        /// </summary>
+        [Theory]
+        [InlineData(20, 10)]
+        [InlineData(90, 10.2)]
+        [InlineData(1500, 15)]
+        [InlineData(7200, 20)]
+        public void The_time_away_refills_energy_up_to_its_maximum(int secondsAway, double energy)
+        {
+            Start(10f, secondsAway);
+
+            Assert.Equal(energy, Energy.CurrentEnergy, 1);
+        }
+
+        [Fact]
+        public void Watering_without_enough_energy_is_refused()
+        {
+            Start(0f, 0);
+            PlantDataProvider field = CarrotField.Plant(21, 22);
+
+            CarrotField.Water(field);
+
+            Assert.Equal(1, field.Data.RequiredWater);
+            Assert.Single(Of<EntityHitWithoutEnergyMessage>());
+            Assert.Single(Of<DialoguePlayerStartedMessage>());
+            Assert.Equal(0f, Energy.CurrentEnergy);
+        }
+
+        private static IEnergy Energy
+        {
+            get { return ServiceLocator.Instance.GetService<IEnergyManager>().EnergyData; }
+        }
+
+        /// <summary>
+        /// The first account's energy and its park's last simulation, then the game up to its first
+        /// simulation, which the server gets once the client has counted the time away.
+        /// </summary>
+        private void Start(float energy, int secondsAway)
+        {
+            CarrotField.AddTo(_host.Server.Data);
+            _host.Server.Data["users"]["accounts"][0]["profile"]["energy"]["current_energy"] = energy;
+            _host.Server.Data["parks"]["5a0000000000000000000001"]["last_sim_update"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - secondsAway;
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            GameHud.Lay();
+        }
+    }
+}

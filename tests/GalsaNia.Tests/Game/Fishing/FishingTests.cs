@@ -1,0 +1,98 @@
+using System.Linq;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Fishing;
+using GalsaNia.Quatatia.Modules.Fishing.Commands;
+using GalsaNia.Quatatia.Modules.Fishing.Messages;
+using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
+using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.ValueObjects.ExtensionData;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Fishing
+{
+    /// <summary>
+    /// A fishing spot in the player's park and a fishing rod in the inventory. Casting the rod and
+    /// the catch popup's timing bar need the rod's and the popup's art; the catch they end in runs
+    /// as the popup runs it on a hit or a miss: a CatchFishCommand with the spot, the fish (none
+    /// on a miss) and the rod's slot.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class FishingTests : GameRun
+    {
+        [Fact]
+        public void A_caught_fish_drops_at_the_player_and_leaves_the_spot()
+        {
+            var spot = Start(2);
+
+            Catch(spot, "fish_trout");
+
+            var done = Of<FishingDoneMessage>().Single();
+            Assert.True(done.Success);
+            var player = GalsaNia.Quatatia.Modules.Player.PlayerModule.Instance.Owner.Spatial.Cell;
+            var dropped = ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark.Single();
+            Assert.Equal("fish_trout", dropped.ProductId);
+            Assert.Equal(new[] { player.X, player.Y }, new[] { dropped.CellX, dropped.CellY });
+            Assert.Equal(1, spot.Data.Catchables.Single().Amount);
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "catchFish")));
+            var command = _host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "catchFish");
+            Assert.Equal(new[] { "5a0000000000000000000801", "fish_trout", "True" }, new[] { (string)command["fishing_spot_id"], (string)command["product_id"], (string)command["catched_fish"] });
+        }
+
+        /// <summary>A miss still costs the spot a fish; the last one sends the spot into its cooldown.</summary>
+        [Theory]
+        [InlineData(2, false)]
+        [InlineData(1, true)]
+        public void A_missed_fish_is_gone_too_and_the_last_one_empties_the_spot(int fish, bool coolsDown)
+        {
+            var spot = Start(fish);
+
+            Catch(spot, null);
+
+            Assert.False(Of<FishingDoneMessage>().Single().Success);
+            Assert.Empty(ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark);
+            Assert.Equal(fish - 1, spot.Data.Catchables.Sum(c => c.Amount));
+            Assert.Equal(coolsDown, spot.Data.CooldownTime.GetRemainingSeconds() > 0);
+        }
+
+        /// <summary>Runs the catch as the catch popup does, with the rod the game picks for fishing.</summary>
+        private static void Catch(FishingSpotDataProvider spot, string fish)
+        {
+            var rod = ServiceLocator.Instance.GetService<IToolsManager>().GetSlotForActivityType(FishingModule.FishingActivity);
+            var catchable = fish == null ? null : ((IExtensionDataProvider)ServiceLocator.Instance.GetService<IProductManager>().GetTemplate(fish)).GetExtensionData<ICatchableTemplate>();
+            new CatchFishCommand(spot, catchable, rod).Execute();
+        }
+
+        /// <summary>Starts the game with a pond holding the given number of trouts and a rod in the inventory.</summary>
+        private FishingSpotDataProvider Start(int trouts)
+        {
+            var templates = (JArray)_host.Server.Data["templates"]["products/getProducts"]["templates"];
+            templates.Add(new JObject
+            {
+                ["_id"] = "fish_trout", ["categories"] = new JArray("catchable", "fish"), ["skin"] = "fish_trout", ["max_stack"] = 20, ["min_level"] = 1,
+                ["catchable_info"] = new JObject { ["catch_chance"] = 50, ["rarity"] = "Common", ["durability_loss"] = 1, ["xp_gain"] = 0 },
+            });
+            templates.Add(new JObject
+            {
+                ["_id"] = "tool_fishing_rod", ["categories"] = new JArray("tool"), ["skin"] = "tool_fishing_rod", ["max_stack"] = 1, ["min_level"] = 1,
+                ["tool_info"] = new JObject { ["activity_types"] = new JArray("fishing"), ["durability"] = 10 },
+            });
+            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "tool_fishing_rod", ["count"] = 1, ["durability"] = 10 };
+            _host.Server.Data["templates"]["park/getGamePrototypes"]["fishingSpots"] = new JArray(new JObject
+            {
+                ["_id"] = "fishingspot_pond", ["cooldown_time"] = 600, ["fish_amount"] = 2, ["activity_types"] = new JArray("fishing"),
+            });
+            _host.Server.Data["parks"]["5a0000000000000000000001"]["fishing_spots"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000801", ["fishing_spot_id"] = "fishingspot_pond", ["cell_x"] = 14, ["cell_y"] = 14, ["cell_z"] = 0, ["scale"] = 1,
+                ["cooldown_time"] = 1700000000, ["catchables"] = new JArray(new JObject { ["product_id"] = "fish_trout", ["amount"] = trouts }),
+            });
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            GameHud.Lay();
+            _published.Clear();
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.FISHING_SPOTS).Single().GetModule<FishingSpotDataProvider>();
+        }
+    }
+}

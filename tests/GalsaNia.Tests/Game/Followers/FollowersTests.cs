@@ -1,0 +1,100 @@
+using System.Linq;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Modules.Follower;
+using GalsaNia.Quatatia.Modules.Follower.Abilities;
+using GalsaNia.Quatatia.Park;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Followers
+{
+    /// <summary>
+    /// The player's treasure-hunting dog, chosen through the follow button of its context menu.
+    /// Walking to the treasure and digging needs the dog's animated prefab (its agent controller
+    /// is art); the dig ends in the treasure module's DropLoot, which runs here as the behaviour
+    /// calls it.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class FollowersTests : GameRun
+    {
+        [Fact]
+        public void A_chosen_follower_follows_and_digs_up_loot_from_its_table()
+        {
+            var dog = Start();
+
+            dog.GetButtonConfig().First().ClickDelegate(null);
+
+            Assert.Same(dog, FollowerDataProvider.ActiveFollower);
+            Assert.True(dog.Data.Active);
+            Assert.True(RunUntil(() => Command("selectFollower") != null));
+            Assert.Equal("5a0000000000000000000901", (string)Command("selectFollower")["follower_instance_id"]);
+
+            // Choosing it starts the hunt's cooldown; once it has run out the dog digs.
+            Assert.InRange(dog.Data.TreasureData.CompletionTime.GetRemainingSeconds(), 3590, 3600);
+            dog.Data.TreasureData.CompletionTime = EpochTime.NOW();
+            dog.Owner.GetModule<TreasureHuntModule>().DropLoot();
+
+            var loot = ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark.Single();
+            Assert.Equal(new object[] { "stone", 2, dog.Owner.Spatial.Cell.X }, new object[] { loot.ProductId, loot.Amount, loot.CellX });
+            Assert.InRange(dog.Data.TreasureData.CompletionTime.GetRemainingSeconds(), 3590, 3600);
+            Assert.True(RunUntil(() => Command("dropTreasure") != null));
+        }
+
+        /// <summary>A dog that is not following, or whose cooldown still runs, digs up nothing.</summary>
+        [Theory]
+        [InlineData(false, 0)]
+        [InlineData(true, 60)]
+        public void A_follower_at_home_or_cooling_down_digs_up_nothing(bool follows, int cooldownLeft)
+        {
+            var dog = Start();
+            if (follows)
+            {
+                dog.GetButtonConfig().First().ClickDelegate(null);
+            }
+            dog.Data.TreasureData.CompletionTime = EpochTime.FromDelta(cooldownLeft);
+
+            dog.Owner.GetModule<TreasureHuntModule>().DropLoot();
+
+            Assert.Empty(ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark);
+            RunUntil(() => false, 30);
+            Assert.Null(Command("dropTreasure"));
+        }
+
+        /// <summary>Starts the game with the player's dog at home and its loot table of five stones.</summary>
+        private FollowerDataProvider Start()
+        {
+            var data = _host.Server.Data;
+            data["templates"]["park/getGamePrototypes"]["followers"] = new JArray(new JObject
+            {
+                ["_id"] = "follower_dog",
+                ["abilities"] = new JArray(new JObject { ["type"] = "TreasureHuntAbility", ["cooldown"] = 3600, ["loot_table_id"] = "loot_dog" }),
+            });
+            data["templates"]["loot/getLootTables"] = new JArray(new JObject
+            {
+                ["_id"] = "loot_dog",
+                ["loot"] = new JArray(new JObject
+                {
+                    ["level"] = 1,
+                    ["product_infos"] = new JArray(new JObject { ["product_id"] = "stone", ["amount"] = 2, ["remove_from_stack"] = true, ["limit"] = 5 }),
+                }),
+            });
+            var profile = data["users"]["accounts"][0]["profile"];
+            profile["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "loot_dog", ["level"] = 1, ["loot"] = new JObject { ["stone"] = 5 } });
+            profile["followers"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000901", ["follower_id"] = "follower_dog", ["active"] = false, ["cell_x"] = 20, ["cell_y"] = 22, ["cell_z"] = 0, ["scale"] = 1,
+                ["treasure_data"] = new JObject { ["loot_table_id"] = "loot_dog", ["completion_time"] = null },
+            });
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            GameHud.Lay();
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.FOLLOWER).Single().GetModule<FollowerDataProvider>();
+        }
+
+        private JObject Command(string name)
+        {
+            return _host.Server.ExecutedCommands.FirstOrDefault(c => (string)c["command_name"] == name);
+        }
+    }
+}

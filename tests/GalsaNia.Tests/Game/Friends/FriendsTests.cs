@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using System.Linq;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Modules.Friends.Messages;
+using GalsaNia.Quatatia.Modules.Friends.Scripts;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.Messages;
+using GalsaNia.Tests.Game;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Friends
+{
+    /// <summary>
+    /// The friend list, invites and visits through the FriendsManager, against the server's
+    /// friends.json: Tester_B is the player's friend, Tester_C has invited the player, Tester_D
+    /// knows no one.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class FriendsTests : GameRun
+    {
+        private int _started;
+
+        private IFriendsManager Friends
+        {
+            get { return ServiceLocator.Instance.GetService<IFriendsManager>(); }
+        }
+
+        [Fact]
+        public void The_friend_list_arrives_at_start_with_each_relations_state_and_level()
+        {
+            Start();
+
+            Assert.Equal(2, Friends.CurrentFriendCount);
+            Assert.Equal(FriendState.Accepted, Friend("Tester_B").State);
+            Assert.Equal(2, Friend("Tester_B").FriendLevel);
+            Assert.Equal(FriendState.FriendInvited, Friend("Tester_C").State);
+        }
+
+        [Fact]
+        public void An_invite_by_name_is_kept_by_the_server_and_lists_the_user_as_invited()
+        {
+            Start();
+
+            Friends.Invites.CreateInvite("Tester_D");
+            Assert.True(RunUntil(() => Of<FriendInvitedMessage>().Any()));
+            Assert.Empty(Since<ShowPopupMessage>());
+
+            Friends.RefreshFriends();
+            Assert.True(RunUntil(() => Since<FriendsChangedMessage>().Any()));
+            Assert.Equal(FriendState.UserInvited, Friend("Tester_D").State);
+        }
+
+        /// <summary>A refused invite names its reason; only an unknown name offers the invite dialog again.</summary>
+        [Theory]
+        [InlineData("Nobody", "friend_invite_view_model_unknown_user", true)]
+        [InlineData("Tester_B", "friend_invite_view_model_friendship_list", false)]
+        [InlineData("Tester_C", "friend_invite_view_model_already_in_list", false)]
+        public void A_refused_invite_shows_why(string name, string content, bool okInvitesAgain)
+        {
+            Start();
+
+            Friends.Invites.CreateInvite(name);
+            Assert.True(RunUntil(() => Of<FriendInvitedMessage>().Any()));
+
+            var popup = Since<ShowPopupMessage>().Single();
+            Assert.Equal(content, ((StandardNotificationData)popup.Data).Content);
+            Click(popup, 0);
+            Assert.Equal(okInvitesAgain, Since<ShowPopupMessage>().Any(p => p.PopupType == typeof(FriendInviteNotification)));
+        }
+
+        [Fact]
+        public void Accepting_an_invite_makes_the_inviter_a_friend()
+        {
+            Start();
+
+            Friends.Invites.AcceptInvite(Friend("Tester_C"));
+            Click(Since<ShowPopupMessage>().Single(), 0);
+            Assert.True(RunUntil(() => Since<FriendInvitesReceivedMessage>().Any()));
+
+            Assert.All(Relation("Tester_C")["friends"], side => Assert.Equal("Accepted", (string)side["state"]));
+            Friends.RefreshFriends();
+            Assert.True(RunUntil(() => Since<FriendsChangedMessage>().Any()));
+            Assert.Equal(FriendState.Accepted, Friend("Tester_C").State);
+        }
+
+        [Fact]
+        public void Accepting_an_invite_the_inviter_took_back_shows_that_it_was_returned()
+        {
+            Start();
+            var invite = Friend("Tester_C");
+            Relation("Tester_C")["friends"][0]["state"] = "Deleted";
+
+            Friends.Invites.AcceptInvite(invite);
+            Click(Since<ShowPopupMessage>().Single(), 0);
+            Assert.True(RunUntil(() => Since<ShowPopupMessage>().Count() == 2));
+
+            Assert.Equal("friends_invite_returned_text", ((StandardNotificationData)Since<ShowPopupMessage>().Last().Data).Content);
+        }
+
+        [Fact]
+        public void Visiting_a_friend_loads_their_park_and_going_back_reloads_the_own_one()
+        {
+            Start();
+            var instances = ServiceLocator.Instance.GetService<IInstanceManager>();
+
+            Friends.Visits.VisitFriend(Friend("Tester_B"));
+            Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Any()));
+            Assert.Equal(InstanceType.Friend, instances.Current.Type);
+            Assert.Equal("5a0000000000000000000102", instances.Current.ParkManager.ParkData.Id.Value);
+
+            Friends.Visits.GetVisitingFriend().GoBack();
+            Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Count() == 2 && Of<Navigate>().Any()));
+            Assert.True(instances.IsMain);
+            Assert.Null(instances.Friend);
+            Assert.Equal(typeof(FriendsWindow), Of<Navigate>().Single().ScreenType);
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "fetchCollectedPoints")));
+        }
+
+        private void Start()
+        {
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            _started = _published.Count;
+        }
+
+        /// <summary>The messages published since the game started.</summary>
+        private IEnumerable<T> Since<T>()
+        {
+            return _published.Skip(_started).OfType<T>();
+        }
+
+        /// <summary>The friend of that name in the last friend list the game received.</summary>
+        private IFriend Friend(string name)
+        {
+            return Of<FriendsChangedMessage>().Last().Friends.Single(f => f.Name == name);
+        }
+
+        /// <summary>The server's relation between the player (the account the game registered) and the named user.</summary>
+        private JObject Relation(string name)
+        {
+            var accounts = _host.Server.Data["users"]["accounts"];
+            string player = (string)accounts.Last()["user_id"];
+            string other = (string)accounts.Single(a => (string)a["username"] == name)["user_id"];
+            return _host.Server.Data["friends"]["relations"].Children<JObject>().Single(r =>
+                r["friends"].Any(side => (string)side["user_id"] == player) && r["friends"].Any(side => (string)side["user_id"] == other));
+        }
+
+        /// <summary>Clicks a popup's button as the shown popup passes itself to the button's handler.</summary>
+        private static void Click(ShowPopupMessage popup, int button)
+        {
+            var handler = popup.Buttons.ElementAt(button)._onClick;
+            if (handler != null)
+            {
+                handler(new ShownPopup(popup.Data));
+            }
+        }
+    }
+}

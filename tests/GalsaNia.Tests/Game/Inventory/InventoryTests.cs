@@ -1,0 +1,137 @@
+using System;
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Modules.Effects;
+using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.WebServices.Batches;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Inventory
+{
+    /// <summary>
+    /// The player's inventory (two empty slots) and warehouse (one slot with 5 wood); a drop of one
+    /// slot onto another reaches the inventory bar as MoveToAnotherSlot.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class InventoryTests : GameRun
+    {
+        [Fact]
+        public void Wood_dragged_from_the_warehouse_onto_an_inventory_slot_moves_there_and_is_sent_as_moveItem()
+        {
+            Start();
+            var warehouse = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().GetSlots().First();
+            var slot = Inventory.Inventory.Slots.First();
+
+            InventoryWidget.Instance.MoveToAnotherSlot(new SlotDroppedOnSlot { SlotFrom = warehouse, SlotTo = slot });
+            Flush();
+            Assert.True(RunUntil(() => Sent("moveItem") != null));
+
+            Assert.Null(warehouse.Item);
+            Assert.Equal("wood", slot.Item.ProductId);
+            Assert.Equal(5, slot.Item.Count);
+            var sent = Sent("moveItem");
+            Assert.Equal(new[] { "5a0000000000000000000011", "Warehouse", "5a0000000000000000000021", "Inventory" },
+                new[] { sent["from_slot_id"], sent["from_slot_type"], sent["to_slot_id"], sent["to_slot_type"] }.Select(t => (string)t));
+        }
+
+        /// <summary>A stack takes what fits up to the product's max stack (99); a different product swaps places.</summary>
+        [Theory]
+        [InlineData("stone", 97, "stone", 99, "stone", 3)]
+        [InlineData("wood", 7, "stone", 5, "wood", 7)]
+        public void Moving_onto_an_occupied_slot_tops_up_the_stack_or_swaps(string target, int targetCount,
+            string targetAfter, int targetCountAfter, string sourceAfter, int sourceCountAfter)
+        {
+            var slots = _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"];
+            slots[0]["item"] = new JObject { ["product_id"] = target, ["count"] = targetCount };
+            slots[1]["item"] = new JObject { ["product_id"] = "stone", ["count"] = 5 };
+            Start();
+            var to = Inventory.Inventory.Slots[0];
+            var from = Inventory.Inventory.Slots[1];
+
+            Inventory.MoveItem(from, to);
+
+            Assert.Equal(new object[] { targetAfter, targetCountAfter, sourceAfter, sourceCountAfter },
+                new object[] { to.Item.ProductId, to.Item.Count, from.Item.ProductId, from.Item.Count });
+        }
+
+        [Fact]
+        public void A_slot_for_other_categories_refuses_the_item()
+        {
+            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["categories"] = new JArray("tool");
+            Start();
+            var warehouse = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().GetSlots().First();
+            var slot = Inventory.Inventory.Slots.First();
+
+            Inventory.MoveItem(warehouse, slot);
+            Flush();
+            RunUntil(() => false, 30);
+
+            Assert.Null(slot.Item);
+            Assert.Equal(5, warehouse.Item.Count);
+            Assert.Null(Sent("moveItem"));
+            Assert.Single(Of<ShowPopupMessage>());
+        }
+
+        private IInventoryManager Inventory
+        {
+            get { return ServiceLocator.Instance.GetService<IInventoryManager>(); }
+        }
+
+        private void Start()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            LayInventoryBar();
+        }
+
+        private static void Flush()
+        {
+            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
+        }
+
+        private JObject Sent(string command)
+        {
+            return _host.Server.ExecutedCommands.LastOrDefault(c => (string)c["command_name"] == command);
+        }
+
+        /// <summary>
+        /// The in-game HUD that the scene holds: the inventory bar whose slots collected goods fly
+        /// to, and the effect layer they fly on (kept still: its effects are art).
+        /// </summary>
+        internal static void LayInventoryBar()
+        {
+            var hud = new GameObject("Hud");
+            hud.SetActive(false);
+            var effects = Child(hud, "Effects", typeof(EffectManager)).GetComponent<EffectManager>();
+            effects.OverlayParent = effects.transform;
+            effects.enabled = false;
+            var slot = new GameObject("Slot");
+            slot.SetActive(false);
+            slot.AddComponent<Toggle>();
+            slot.AddComponent<InventorySlotViewModel>().Toggle = slot.GetComponent<Toggle>();
+            var bar = Child(hud, "Inventory", typeof(ListConfig), typeof(InventoryWidget));
+            var list = bar.GetComponent<ListConfig>();
+            list.LayoutGroup = Child(bar, "Slots", typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>();
+            list.Prefab = slot;
+            bar.GetComponent<InventoryWidget>().InventorySlots = list;
+            hud.SetActive(true);
+        }
+
+        private static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            var child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent.transform);
+            foreach (var type in components)
+            {
+                child.AddComponent(type);
+            }
+            return child;
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Energy;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.User.Level;
+using GalsaNia.Quatatia.User.Messages;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Level
+{
+    /// <summary>
+    /// The user's XP and level (levels 1 at 0 XP, 2 at 100 XP granting 50 coins, 1 premium and 10
+    /// energy) as XP is granted in the running game.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class LevelTests : GameRun
+    {
+        [Fact]
+        public void Xp_crossing_the_next_level_levels_up_grants_its_rewards_and_tells_the_server()
+        {
+            Start();
+
+            LevelProvider.GrantXp(120, Vector3.zero);
+
+            Assert.Equal(2, LevelProvider.Level.Level);
+            Assert.Equal(120, LevelProvider.Level.Xp);
+            Assert.Equal(2, Of<LevelUp>().Single().NewLevel.Level);
+            Assert.Single(Of<ShowPopupMessage>(), p => p.PopupType == typeof(LevelUpNotification));
+            Assert.Equal(550u, Balance.GetBalance(Currency.Default));
+            Assert.Equal(21u, Balance.GetBalance(Currency.Premium));
+            Assert.Equal(30, Energy.MaxEnergy);
+            Assert.Equal(30f, Energy.CurrentEnergy);
+
+            JObject sent = SendLazyBatch("levelUp");
+            Assert.Equal(2, (int)sent["level"]);
+            Assert.Single((JArray)sent["mails"]);
+        }
+
+        /// <summary>
+        /// XP below the next level changes nothing; a gain across two levels grants each level's
+        /// rewards once (level 3 at 300 XP grants 100 coins).
+        /// </summary>
+        [Theory]
+        [InlineData(99, 1, 500u)]
+        [InlineData(350, 3, 650u)]
+        public void Each_level_crossed_grants_its_rewards_once(int xp, int level, uint coins)
+        {
+            Levels.Add(new JObject { ["_id"] = "level_3", ["level"] = 3, ["needed_xp"] = 300, ["granted_default"] = 100, ["granted_premium"] = 0, ["granted_energy"] = 0, ["products"] = new JArray() });
+            Start();
+
+            LevelProvider.GrantXp(xp, Vector3.zero);
+
+            Assert.Equal(level, LevelProvider.Level.Level);
+            Assert.Equal(coins, Balance.GetBalance(Currency.Default));
+            Assert.Equal(level > 1 ? 1 : 0, Of<LevelUp>().Count());
+        }
+
+        private static IUserLevelProvider LevelProvider
+        {
+            get { return ServiceLocator.Instance.GetService<IUserLevelProvider>(); }
+        }
+
+        private static IBalance Balance
+        {
+            get { return ServiceLocator.Instance.GetService<IBalanceProvider>().Balance; }
+        }
+
+        private static IEnergy Energy
+        {
+            get { return ServiceLocator.Instance.GetService<IEnergyManager>().EnergyData; }
+        }
+
+        private JArray Levels
+        {
+            get { return (JArray)_host.Server.Data["templates"]["user/getLevels"]; }
+        }
+
+        private void Start()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            GameHud.Lay();
+        }
+
+        /// <summary>Lets the lazy batch's 15 seconds pass and returns the command the server got.</summary>
+        private JObject SendLazyBatch(string command)
+        {
+            RunUntil(() => false, 16, 1f);
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == command)));
+            return _host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == command);
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System.Linq;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.MiniGames.Gambling;
+using GalsaNia.Quatatia.Payment;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.MiniGames
+{
+    /// <summary>
+    /// The gambler's chest game as the GambleManager prices it and fills its three chests. Picking
+    /// a chest clicks the selectors of the gambler's prefab and its opening waits for the chest's
+    /// animation, which are art; the puzzles come with the daily map's puzzle tiles, which the
+    /// Meadow tiles have none of, and the game has no raffle or eye-spy module.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class GamblingTests : GameRun
+    {
+        [Fact]
+        public void A_round_costs_twice_the_next_levels_reward_and_pays_out_more_the_better_the_chest()
+        {
+            var gambling = Start(0, null);
+
+            Assert.Equal(new VOPrice(100, Currency.Default), gambling.GetGamblePrice(), new PriceComparer());
+            var rewards = gambling.GetRewards(null);
+            Assert.Equal(new uint[] { 75, 125, 200 }, rewards.OrderBy(r => r.Key).Select(r => r.Value.CurrencyReward.Amount));
+            Assert.Equal(new[] { "product_sunstone_parts_small", "product_sunstone_parts_medium", "product_sunstone_parts_big" },
+                rewards.OrderBy(r => r.Key).Select(r => r.Value.ProductReward.ProductId));
+        }
+
+        /// <summary>
+        /// The premium round is offered while its cooldown is over and the premium balance is 1 to
+        /// 100; its price, 115% of that balance, is then locked and sent to the server.
+        /// </summary>
+        [Theory]
+        [InlineData(20, null, Currency.Premium, 23u)]
+        [InlineData(20, 3600, Currency.Default, 100u)]
+        [InlineData(150, null, Currency.Default, 100u)]
+        public void The_premium_round_is_offered_to_small_premium_balances_after_its_cooldown(int premium, int? cooldownLeft, Currency currency, uint price)
+        {
+            var gambling = Start(premium, cooldownLeft);
+
+            Assert.Equal(new VOPrice(price, currency), gambling.GetGamblePrice(), new PriceComparer());
+            Assert.Equal(currency == Currency.Premium, RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateGamblePrice"), 60, 1f));
+        }
+
+        /// <summary>Starts the game with the player at level 1 (level 2 rewards 50) and the given premium balance and premium cooldown.</summary>
+        private GambleManager Start(int premium, int? premiumCooldownLeft)
+        {
+            var profile = _host.Server.Data["users"]["accounts"][0]["profile"];
+            profile["balance"]["balance_premium"] = premium;
+            profile["gamble_data"]["next_premium_gamble"] = premiumCooldownLeft.HasValue ? (JToken)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + premiumCooldownLeft.Value) : null;
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            return ServiceLocator.Instance.GetService<GambleManager>();
+        }
+
+        private class PriceComparer : System.Collections.Generic.IEqualityComparer<VOPrice>
+        {
+            public bool Equals(VOPrice x, VOPrice y)
+            {
+                return x.Amount == y.Amount && x.Currency == y.Currency;
+            }
+
+            public int GetHashCode(VOPrice price)
+            {
+                return (int)price.Amount;
+            }
+        }
+    }
+}

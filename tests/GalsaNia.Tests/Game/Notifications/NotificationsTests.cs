@@ -1,0 +1,177 @@
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.News;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
+using GalsaNia.Quatatia.User.Messages;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Notifications
+{
+    /// <summary>
+    /// Popups through the scene's PopupManager, whose standard and news popups are laid as their
+    /// prefabs would be instantiated; closing a popup ends with its close animation's OnClosed.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class NotificationsTests : GameRun
+    {
+        private readonly PopupManager _popups;
+
+        public NotificationsTests()
+        {
+            _popups = LayPopupManager();
+        }
+
+        [Fact]
+        public void Popups_wait_in_the_queue_by_priority_and_show_in_turn_as_each_closes()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+
+            Show("first", PopupPriority.PRIORITY_NORMAL);
+            Show("second", PopupPriority.PRIORITY_NORMAL);
+            Show("urgent", PopupPriority.PRIORITY_HIGH);
+            // The higher priority closes the open popup and puts it back behind the waiting one.
+            Assert.Equal("urgent", _popups.ActivePopup.Data.Title);
+            Assert.Equal(new[] { "second", "first" }, _popups.PopupQueue.Select(p => p.Data.Title));
+
+            Assert.Equal(new[] { "second", "first", null }, new[] { ClickOk(), ClickOk(), ClickOk() });
+            Assert.Equal(4, Of<PopupClosedMessage>().Count());
+        }
+
+        [Fact]
+        public void A_popup_asked_for_during_the_loading_screen_shows_once_it_hides()
+        {
+            Assert.True(RunUntil(() => Of<UserLoggedInMessage>().Any()));
+
+            Show("welcome", PopupPriority.PRIORITY_NORMAL);
+            Assert.Null(_popups.ActivePopup);
+
+            Assert.True(RunUntil(() => Of<LoadingScreenHiddenMessage>().Any()));
+            Assert.Equal("welcome", _popups.ActivePopup.Data.Title);
+        }
+
+        /// <summary>A request like the last one waiting (type, title, content, priority) is dropped.</summary>
+        [Theory]
+        [InlineData("first", 1)]
+        [InlineData("other", 2)]
+        public void A_popup_like_the_last_one_waiting_is_dropped(string title, int queued)
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            Show("open", PopupPriority.PRIORITY_NORMAL);
+            Show("first", PopupPriority.PRIORITY_NORMAL);
+
+            Show(title, PopupPriority.PRIORITY_NORMAL);
+
+            Assert.Equal(queued, _popups.PopupQueue.Count());
+        }
+
+        [Fact]
+        public void A_news_from_the_server_shows_once_and_is_marked_fetched_when_closed()
+        {
+            _host.Server.Data["commands"]["getNotifications"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000501", ["type"] = 181,
+                ["params"] = new JObject { ["title"] = "Harvest festival", ["body"] = "Double carrots today", ["background"] = "" },
+            });
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+
+            RunUntil(() => false, 16, 1f);
+            Assert.True(RunUntil(() => _popups.ActivePopup != null));
+            var news = (NewsData)_popups.ActivePopup.Data;
+            Assert.Equal(new[] { "Harvest festival", "Double carrots today" }, new[] { news.Title, news.Content });
+
+            ClickOk();
+            ServiceLocator.Instance.GetService<IBackendNotificationManager>().RefreshNotifications();
+            RunUntil(() => false, 16, 1f);
+            Assert.True(RunUntil(() => Sent("setNotificationFetched").Any()));
+
+            Assert.Equal("5a0000000000000000000501", Sent("setNotificationFetched").Select(c => (string)c["notification_id"]).Distinct().Single());
+            Assert.Single(Of<ShowPopupMessage>());
+            Assert.Null(_popups.ActivePopup);
+        }
+
+        private void Show(string title, PopupPriority priority)
+        {
+            var ok = new NotificationButton("OK", null, NotificationButtonType.Blue);
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new ShowPopupMessage(this,
+                new NotificationConfig(typeof(StandardNotification), new[] { ok }, new StandardNotificationData { Title = title, Content = "text", Priority = priority })));
+        }
+
+        /// <summary>
+        /// The player's click on the open popup's button; its close animation then ends. Returns
+        /// the title of the popup shown next.
+        /// </summary>
+        private string ClickOk()
+        {
+            var popup = (Component)_popups.ActiveNotification();
+            popup.GetComponentInChildren<Button>().onClick.Invoke();
+            ((INotification)popup).GetType().GetMethod("OnClosed").Invoke(popup, null);
+            return _popups.ActivePopup != null ? _popups.ActivePopup.Data.Title : null;
+        }
+
+        private System.Collections.Generic.IEnumerable<JObject> Sent(string command)
+        {
+            return _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == command);
+        }
+
+        /// <summary>
+        /// The PopupManager with its overlay and canvases, and one standard and one news popup
+        /// under it, inactive, each with its labels and button group; a button prefab beside them.
+        /// </summary>
+        private static PopupManager LayPopupManager()
+        {
+            var layer = new GameObject("Popups");
+            layer.SetActive(false);
+            var manager = layer.AddComponent<PopupManager>();
+            manager.ModalOverlay = Child(layer, "Overlay").AddComponent<Image>();
+            manager.InventoryCanvas = Child(layer, "InventoryCanvas").AddComponent<Canvas>();
+            manager.PopupCanvas = Child(layer, "PopupCanvas").AddComponent<Canvas>();
+            manager.BalanceCanvas = Child(layer, "BalanceCanvas").AddComponent<Canvas>();
+
+            var prefabs = Child(layer, "Prefabs");
+            prefabs.SetActive(false);
+            var button = Child(prefabs, "Button");
+            button.AddComponent<Button>();
+            Child(button, "Label").AddComponent<Text>();
+
+            var standard = Popup<StandardNotification>(layer, button);
+            standard.TitleLabel = Child(standard.gameObject, "Title").AddComponent<Text>();
+            standard.TextLabel = Child(standard.gameObject, "Text").AddComponent<Text>();
+
+            var news = Popup<NewsNotification>(layer, button);
+            news.Title = Child(news.gameObject, "Title").AddComponent<Text>();
+            news.Content = Child(news.gameObject, "Content").AddComponent<Text>();
+            news.DefaultBackground = Child(news.gameObject, "DefaultBackground").AddComponent<Image>();
+            news.CustomBackground = Child(news.gameObject, "CustomBackground").AddComponent<RawImage>();
+
+            layer.SetActive(true);
+            return manager;
+        }
+
+        private static T Popup<T>(GameObject layer, GameObject button) where T : Component
+        {
+            var popup = Child(layer, typeof(T).Name);
+            popup.SetActive(false);
+            popup.AddComponent<CanvasGroup>();
+            var notification = popup.AddComponent<T>();
+            var buttons = Child(popup, "Buttons").AddComponent<HorizontalLayoutGroup>();
+            var fields = typeof(T);
+            fields.GetField("ButtonGroup").SetValue(notification, buttons);
+            fields.GetField("ButtonPrefab").SetValue(notification, button);
+            return notification;
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return child;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System.Linq;
+using GalsaNia.Core.Resources;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Sound;
+using GalsaNia.Quatatia.Modules.Sound.Scripts;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
+using GalsaNia.Quatatia.User.Messages;
+using UnityEngine;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Sound
+{
+    /// <summary>
+    /// The village's music loop ("dorf"), whose clip the resource loader has handed to the
+    /// game's sound handler, through the scene's music source.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class SoundTests : GameRun
+    {
+        public SoundTests()
+        {
+            var clip = new AudioClip { name = "dorf" };
+            var loaded = new SoundResourceTypeHandler(ServiceLocator.Instance.GetService<SoundRepository>()).Handle(new ResourceDefinition { name = "dorf", type = "sound" }, clip);
+            while (loaded.MoveNext())
+            {
+            }
+        }
+
+        [Fact]
+        public void The_music_starts_once_the_loading_screen_hides_and_fades_in()
+        {
+            FadingAudioSource music = Object.FindObjectOfType<SoundConfig>().MusicAudioSource;
+            Assert.True(RunUntil(() => Of<UserLoggedInMessage>().Any()));
+            Assert.Null(music.Clip);
+
+            Assert.True(RunUntil(() => Of<LoadingScreenHiddenMessage>().Any()));
+            RunUntil(() => false, 3);
+            Assert.Equal("dorf", music.Clip.name);
+            Assert.True(music.IsPlaying);
+            Assert.True(music.Loop);
+
+            float started = music.Volume;
+            RunUntil(() => false, 10, 0.5f);
+            Assert.True(music.Volume > started);
+        }
+    }
+}

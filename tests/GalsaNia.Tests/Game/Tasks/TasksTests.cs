@@ -1,0 +1,100 @@
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Tasks;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.User.Level;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Tasks
+{
+    /// <summary>
+    /// The user's tasks from the server, accepted, progressed and redeemed as the task window's
+    /// buttons do.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class TasksTests : GameRun
+    {
+        private const string TaskId = "5a0000000000000000000301";
+
+        [Fact]
+        public void A_task_accepted_progresses_to_finishable_and_its_redeem_grants_the_reward()
+        {
+            AddTask("Task", 0, null);
+            Start();
+            ITask task = Manager.GetTasks().Single();
+
+            new AcceptTaskCommand(task).Execute();
+            Assert.Equal(TaskState.Started, task.State);
+            Assert.False(task.MayFulfill());
+
+            ServiceLocator.Instance.GetService<IUserLevelProvider>().GrantXp(100, Vector3.zero);
+            Assert.Same(task, Of<TaskProgressChangedMessage>().Last().Task);
+            Assert.True(Of<TaskProgressChangedMessage>().Last().ChangedCondition.Fulfilled);
+            Assert.Same(task, Of<TaskFinishableMessage>().Single().Task);
+
+            new RedeemTaskCommand(task, Manager).Execute();
+            Assert.Equal(TaskState.Redeemed, task.State);
+            Assert.Equal(500u + 50u + 30u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+
+            SendLazyBatch("redeemTask");
+            Assert.Equal(TaskId, (string)Sent("acceptTask").Single()["task_instance_id"]);
+            Assert.Equal(TaskId, (string)Sent("redeemTask").Single()["task_instance_id"]);
+        }
+
+        [Fact]
+        public void A_started_challenge_past_its_time_fails_and_leaves_the_task_list()
+        {
+            AddTask("Challenge", (int)TaskState.Started, 1700000000);
+            Start();
+
+            RunUntil(() => Of<TaskFailedMessage>().Any(), 3, 1f);
+
+            Assert.Equal(TaskId, (string)Of<TaskFailedMessage>().Single().Task.Id);
+            Assert.Empty(Manager.GetTasks());
+            SendLazyBatch("failedTask");
+        }
+
+        private static ITaskManager Manager
+        {
+            get { return ServiceLocator.Instance.GetService<ITaskManager>(); }
+        }
+
+        /// <summary>The first account's one task: reach level 2, rewarded with 30 coins.</summary>
+        private void AddTask(string type, int state, long? expires)
+        {
+            var task = new JObject
+            {
+                ["_id"] = TaskId,
+                ["task_template_id"] = "task_level_2",
+                ["task_type"] = type,
+                ["State"] = state,
+                ["Flags"] = new JArray(),
+                ["expiration_time"] = expires,
+                ["accept_info"] = new JObject { ["actions"] = new JArray() },
+                ["redeem_info"] = new JObject { ["actions"] = new JArray(new JObject { ["type"] = "GrantBalanceAction", ["amount"] = 30, ["currency"] = "Default" }) },
+                ["Conditions"] = new JArray(new JObject { ["type"] = "LevelReachedCondition", ["target"] = 2 }),
+            };
+            ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["tasks"]).Add(task);
+        }
+
+        private void Start()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            GameHud.Lay();
+        }
+
+        private void SendLazyBatch(string command)
+        {
+            RunUntil(() => false, 16, 1f);
+            Assert.True(RunUntil(() => Sent(command).Any()));
+        }
+
+        private System.Collections.Generic.IEnumerable<JObject> Sent(string command)
+        {
+            return _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == command);
+        }
+    }
+}

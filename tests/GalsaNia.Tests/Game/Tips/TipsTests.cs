@@ -1,0 +1,58 @@
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Tips;
+using GalsaNia.Quatatia.Modules.Tips.Scripts;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Tips
+{
+    /// <summary>
+    /// A tip of two steps that a trigger shows when the game starts; closing its popup marks it
+    /// read, as TipNotification.Close does.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class TipsTests : GameRun
+    {
+        [Fact]
+        public void A_tip_shown_and_closed_is_known_and_told_to_the_server_once()
+        {
+            Start();
+            var shown = (TipNotificationData)Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(TipNotification)).Data;
+            Assert.Equal("tip_watering", (string)shown.Tip.Id);
+            Assert.Same(shown.Tip, shown.Tip.Steps.Last().Parent);
+
+            Tips.TipRead(shown.Tip);
+            Tips.TipRead(shown.Tip);
+
+            Assert.True(Tips.UserKnowsTip("tip_watering"));
+            RunUntil(() => false, 16, 1f);
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "setTipRead")));
+            Assert.Equal("tip_watering", (string)_host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "setTipRead")["id"]);
+        }
+
+        private static ITipManager Tips
+        {
+            get { return ServiceLocator.Instance.GetService<ITipManager>(); }
+        }
+
+        /// <summary>The tip and the trigger that shows it, then the game up to the trigger's run.</summary>
+        private void Start()
+        {
+            _host.Server.Data["templates"]["user/getTips"] = new JArray(new JObject
+            {
+                ["_id"] = "tip_watering",
+                ["steps"] = new JArray(new JObject { ["step_id"] = "tip_watering_1" }, new JObject { ["step_id"] = "tip_watering_2" }),
+            });
+            ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["active_triggers"]).Add(new JObject
+            {
+                ["_id"] = "trg_tip",
+                ["conditions"] = new JArray(new JObject { ["type"] = "GameStartedCondition", ["target"] = 1 }),
+                ["actions"] = new JArray(new JObject { ["type"] = "ShowTipAction", ["tip_id"] = "tip_watering" }),
+            });
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any() && Of<ShowPopupMessage>().Any()));
+        }
+    }
+}

@@ -1,0 +1,136 @@
+using System.Linq;
+using GalsaNia.Core.Game;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Interaction;
+using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Upgrades;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.EntityModules;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.WebServices.Batches;
+using GalsaNia.Tests.Game.Inventory;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Upgrades
+{
+    /// <summary>
+    /// A building's upgrade, started with the builder villager as the upgrade popup's button does,
+    /// finished through the pin the building shows once its time is up.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class UpgradesTests : GameRun
+    {
+        [Fact]
+        public void The_builder_upgrades_the_workshop_for_its_price_and_finishes_when_the_time_is_up()
+        {
+            var workshop = Start(3);
+            var builder = Builder();
+
+            workshop.StartUpgrade(workshop.GetNextPossibleUpgrade(), builder);
+            Flush();
+            Assert.True(RunUntil(() => Sent("startUpgrade") != null));
+            Assert.Equal(400u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            Assert.Equal(1, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
+            Assert.Equal("workshop_2", builder.AssignedUpgrade);
+
+            var pins = workshop.Owner.GetModule<PinModule>();
+            Assert.True(RunUntil(() => pins.ActivePins.Any(p => p.PinType == "finishUpgrade"), 300, 0.5f));
+            pins.PinClicked(pins.ActivePins.Single(p => p.PinType == "finishUpgrade"));
+            Flush();
+            Assert.True(RunUntil(() => Sent("finishUpgrade") != null));
+            Assert.Equal(2, workshop.CurrentStage);
+            Assert.Null(builder.AssignedUpgrade);
+            var finished = Sent("finishUpgrade");
+            Assert.Equal(new[] { 26, 26 }, new[] { (int)finished["cell_x"], (int)finished["cell_y"] });
+        }
+
+        [Fact]
+        public void Without_the_stones_the_upgrade_is_refused_and_nothing_is_paid()
+        {
+            var workshop = Start(1);
+
+            workshop.StartUpgrade(workshop.GetNextPossibleUpgrade(), Builder());
+            Flush();
+            RunUntil(() => false, 30);
+
+            Assert.Null(workshop.GetCurrentUpgrade());
+            Assert.Null(Builder().AssignedUpgrade);
+            Assert.Equal(500u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            Assert.Equal(1, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
+            Assert.Null(Sent("startUpgrade"));
+            Assert.IsType<ShowErrorMessage>(Of<ShowPopupMessage>().Single());
+        }
+
+        private VillagerBuilderModule Builder()
+        {
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS).Single()
+                .GetModule<VillagerBuilderModule>();
+        }
+
+        /// <summary>
+        /// Starts the game with a workshop at stage 1, whose next stage costs 100 coins and 2 stones,
+        /// the builder villager, whose house is the world's spawn point house_builder, and the given
+        /// stones in the inventory; returns the workshop's upgrades.
+        /// </summary>
+        private UpgradeModule Start(int stones)
+        {
+            var data = _host.Server.Data;
+            var prototypes = data["templates"]["park/getGamePrototypes"];
+            prototypes["buildings"] = new JArray(new JObject
+            {
+                ["_id"] = "building_workshop", ["building_type"] = "npc",
+                ["upgrades"] = new JArray(new JObject
+                {
+                    ["id"] = "workshop_2", ["stage"] = 2, ["upgrade_duration"] = 1, ["upgrade_boni"] = new JArray(), ["required_products"] = new JArray(),
+                    ["price"] = new JObject
+                    {
+                        ["type"] = "Composite", ["amount"] = 1, ["prices"] = new JArray(
+                            new JObject { ["type"] = "Balance", ["price"] = 100, ["currency"] = "Default" },
+                            new JObject { ["type"] = "Product", ["product_id"] = "stone", ["amount"] = 2 }),
+                    },
+                }),
+            });
+            prototypes["villagers"] = new JArray(new JObject
+            {
+                ["_id"] = "char_trader", ["professions"] = new JArray("Builder"), ["initial_professions"] = new JArray("Builder"), ["may_move"] = false,
+                ["house_position"] = "house_builder",
+            });
+            var park = data["parks"]["5a0000000000000000000001"];
+            park["buildings"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000801", ["building_id"] = "building_workshop", ["cell_x"] = 14, ["cell_y"] = 14, ["cell_z"] = 0,
+                ["upgrade_stage"] = 1, ["upgrades"] = new JArray(), ["production_slots"] = new JArray(),
+            });
+            park["villagers"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000501", ["villager_id"] = "char_trader", ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
+                ["active_dialogues"] = new JArray(), ["unlocked_professions"] = new JArray("Builder"), ["enabled"] = true,
+            });
+            data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "stone", ["count"] = stones };
+            Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
+            GameHud.Lay();
+            InventoryTests.LayInventoryBar();
+            var workshop = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BUILDINGS).Single();
+            // The workshop's prefab (art) marks where the builder stands while working.
+            var point = new GameObject("InteractionPoint").AddComponent<InteractionPoint>();
+            point.transform.position = Cell.GetCell(14, 16).ToWorldPos();
+            workshop.GetModule<EntityInteractionModule>().InteractionPoints = new[] { point };
+            return workshop.GetModule<UpgradeModule>();
+        }
+
+        private static void Flush()
+        {
+            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
+        }
+
+        private JObject Sent(string command)
+        {
+            return _host.Server.ExecutedCommands.LastOrDefault(c => (string)c["command_name"] == command);
+        }
+    }
+}
