@@ -1,4 +1,4 @@
-// Stands in for Cinema Director: CutsceneItemAttribute, which files an item under a category and label in the editor's menus.
+// Stands in for Cinema Director: CutsceneItemAttribute, which files an item under a category and label in the editor's menus (there is no editor here).
 using System;
 
 namespace CinemaDirector
@@ -12,13 +12,6 @@ namespace CinemaDirector
     {
         public CutsceneItemAttribute(string category, string label, object genres)
         {
-            Category = category;
-            Label = label;
-            Genres = genres as Array;
         }
-
-        public string Category { get; private set; }
-        public string Label { get; private set; }
-        public Array Genres { get; private set; }
     }
 }

@@ -10,7 +10,6 @@ namespace Facebook.Unity
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public class LoginResult : ILoginResult
@@ -31,11 +30,6 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        public AccessToken(string tokenString)
-        {
-            TokenString = tokenString;
-        }
-
         public string TokenString { get; private set; }
     }
 }

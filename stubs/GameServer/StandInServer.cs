@@ -34,7 +34,6 @@ namespace GameServer
 
         public StandInServer(string dataFolder, string prefix)
         {
-            Url = prefix;
             _listener.Prefixes.Add(prefix);
             Data = new JObject();
             foreach (string file in Directory.GetFiles(dataFolder, "*.json"))
@@ -44,7 +43,6 @@ namespace GameServer
             Answering = true;
             Failing = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             ExecutedCommands = new ConcurrentQueue<JObject>();
-            ReportedErrors = new ConcurrentQueue<string>();
             _methods = new Dictionary<string, Func<JArray, JToken>>(StringComparer.OrdinalIgnoreCase)
             {
                 { "util/getLastRecacheDate", a => Data["server"]["last_recache_date"] },
@@ -59,7 +57,7 @@ namespace GameServer
                 { "templates/getTemplates", a => new JArray(a[0].Select(r => Fixed("templates", r["service"] + "/" + r["method"]))) },
                 { "park/getGamePrototypes", a => Fixed("templates", "park/getGamePrototypes") },
                 { "commands/executeBatch", a => ExecuteBatch((JArray)a[0], a[1]) },
-                { "Util/throwException", a => { ReportedErrors.Enqueue((string)a[1]); return true; } },
+                { "Util/throwException", a => true },
             };
             AddFriendMethods();
         }
@@ -69,9 +67,6 @@ namespace GameServer
         {
             get { return Path.Combine(AppContext.BaseDirectory, "GameServerData"); }
         }
-
-        /// <summary>The listened-on prefix, for example http://127.0.0.1:5005/: the value for the config's server/url.</summary>
-        public string Url { get; private set; }
 
         /// <summary>The data files by name (users, parks, templates, ...), as kept in memory; a caller may change them.</summary>
         public JObject Data { get; private set; }
@@ -84,9 +79,6 @@ namespace GameServer
 
         /// <summary>Every batch command received, in order.</summary>
         public ConcurrentQueue<JObject> ExecutedCommands { get; private set; }
-
-        /// <summary>The logs that the client reported through Util/throwException.</summary>
-        public ConcurrentQueue<string> ReportedErrors { get; private set; }
 
         private JArray Accounts
         {

@@ -8,8 +8,6 @@ namespace TMPro
 {
     public struct TMP_CharacterInfo
     {
-        public char character;
-
         /// <summary>The character's box in the text's local space.</summary>
         public Vector3 bottomLeft;
         public Vector3 topRight;
@@ -37,7 +35,6 @@ namespace TMPro
         private static readonly Regex Tag = new Regex("<(/?)([A-Za-z#][^<>]*)>");
         private static readonly Regex LinkOpen = new Regex("^link\\s*=\\s*\"?([^\"]*)\"?$", RegexOptions.IgnoreCase);
 
-        public int characterCount;
         public TMP_CharacterInfo[] characterInfo;
         public int linkCount;
         public TMP_LinkInfo[] linkInfo;
@@ -72,7 +69,6 @@ namespace TMPro
                 CloseLink(links, openLink, shown);
             }
 
-            characterCount = shown.Length;
             characterInfo = Layout(shown.ToString(), rect);
             linkCount = links.Count;
             linkInfo = links.ToArray();
@@ -99,7 +95,6 @@ namespace TMPro
                 {
                     result[index] = new TMP_CharacterInfo
                     {
-                        character = lines[line][i],
                         bottomLeft = new Vector3(rect.x + i * cell, top - lineHeight, 0f),
                         topRight = new Vector3(rect.x + (i + 1) * cell, top, 0f)
                     };
@@ -107,7 +102,7 @@ namespace TMPro
                 if (index < result.Length)
                 {
                     // The line break itself takes no room.
-                    result[index] = new TMP_CharacterInfo { character = '\n', bottomLeft = new Vector3(rect.x + rect.width, top - lineHeight, 0f), topRight = new Vector3(rect.x + rect.width, top - lineHeight, 0f) };
+                    result[index] = new TMP_CharacterInfo { bottomLeft = new Vector3(rect.x + rect.width, top - lineHeight, 0f), topRight = new Vector3(rect.x + rect.width, top - lineHeight, 0f) };
                     index++;
                 }
             }

@@ -1,6 +1,5 @@
 // Stands in for TextMesh Pro: TMP_TextUtilities, finding which link of a text lies under a screen point.
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace TMPro
 {

@@ -13,13 +13,8 @@ namespace Unity.IO.Compression
         private readonly System.IO.Compression.GZipStream _inner;
 
         public GZipStream(Stream stream, Enum mode)
-            : this(stream, mode, false)
         {
-        }
-
-        public GZipStream(Stream stream, Enum mode, bool leaveOpen)
-        {
-            _inner = new System.IO.Compression.GZipStream(stream, ToSystemMode(mode), leaveOpen);
+            _inner = new System.IO.Compression.GZipStream(stream, ToSystemMode(mode), false);
         }
 
         private static System.IO.Compression.CompressionMode ToSystemMode(Enum mode)

@@ -20,7 +20,7 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
             Products.RemoveAll(p => p.id == id);
-            Products.Add(new ProductDefinition(id, id, type));
+            Products.Add(new ProductDefinition(id, id));
             return this;
         }
     }

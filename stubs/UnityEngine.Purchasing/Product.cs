@@ -6,16 +6,14 @@ namespace UnityEngine.Purchasing
 {
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id, string storeSpecificId)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
 
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
     }
 
     /// <summary>What the store says about a product: its title and price in the player's currency.</summary>
@@ -49,7 +47,7 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; internal set; }
 
         /// <summary>The store's receipt of the last purchase; null while the product was never bought.</summary>
-        public string receipt { get; internal set; }
+        public string receipt { get; private set; }
     }
 
     public class ProductCollection

@@ -1,4 +1,4 @@
-// Stands in for Unity IAP: no store is reached; it reports the configured products and every purchase fails unpaid unless a test approves it.
+// Stands in for Unity IAP: no store is reached; it reports the configured products and every purchase fails unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,37 +18,9 @@ namespace UnityEngine.Purchasing
                 listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
                 return;
             }
-            var products = builder.Products.Select(d => new Product(d, StoreStandIn.MetadataFor(d.id))).ToList();
+            // No store data: a product has its id as title and no price.
+            var products = builder.Products.Select(d => new Product(d, new ProductMetadata(string.Empty, d.id, 0m, string.Empty))).ToList();
             listener.OnInitialized(new StandInStoreController(listener, products), new StandInExtensionProvider());
-        }
-    }
-
-    /// <summary>
-    /// Test hook of the stand-in store; the game never calls it. Purchases are declined
-    /// (PaymentDeclined) unless ApprovePurchases is set.
-    /// </summary>
-    public static class StoreStandIn
-    {
-        /// <summary>Store data per product id; a product not listed has its id as title and no price.</summary>
-        public static readonly Dictionary<string, ProductMetadata> Metadata = new Dictionary<string, ProductMetadata>();
-
-        /// <summary>When true a purchase is paid and handed to ProcessPurchase with a receipt.</summary>
-        public static bool ApprovePurchases { get; set; }
-
-        /// <summary>Transactions handed to the game and not yet confirmed, by product id.</summary>
-        public static readonly List<string> PendingTransactions = new List<string>();
-
-        public static void Reset()
-        {
-            Metadata.Clear();
-            ApprovePurchases = false;
-            PendingTransactions.Clear();
-        }
-
-        internal static ProductMetadata MetadataFor(string id)
-        {
-            ProductMetadata metadata;
-            return Metadata.TryGetValue(id, out metadata) ? metadata : new ProductMetadata(string.Empty, id, 0m, string.Empty);
         }
     }
 
@@ -73,30 +45,12 @@ namespace UnityEngine.Purchasing
                 _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
                 return;
             }
-            if (StoreStandIn.PendingTransactions.Contains(product.definition.id))
-            {
-                _listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending);
-                return;
-            }
-            if (!StoreStandIn.ApprovePurchases)
-            {
-                _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                return;
-            }
-            product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + Guid.NewGuid().ToString("N") + "\",\"Payload\":\"" + product.definition.id + "\"}";
-            StoreStandIn.PendingTransactions.Add(product.definition.id);
-            if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
-            {
-                ConfirmPendingPurchase(product);
-            }
+            _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
         }
 
         public void ConfirmPendingPurchase(Product product)
         {
-            if (product != null)
-            {
-                StoreStandIn.PendingTransactions.Remove(product.definition.id);
-            }
+            // The stand-in store hands the game no transaction, so none is ever pending.
         }
     }
 

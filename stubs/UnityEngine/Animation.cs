@@ -5,7 +5,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum WrapMode { Once = 1, Loop = 2 }
 
     public class AnimationClip : Object
     {
@@ -195,11 +195,6 @@ namespace UnityEngine
         }
 
         /// <summary>There is nothing to blend, so the new state is taken at once.</summary>
-        public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            Play(stateName, layer, normalizedTime);
-        }
-
         public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             Play(stateNameHash, layer, normalizedTime);
@@ -298,15 +293,6 @@ namespace UnityEngine
 
     public struct Keyframe
     {
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
-        }
-
         public float time { get; set; }
         public float value { get; set; }
         public float inTangent { get; set; }
@@ -318,8 +304,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         private Keyframe[] _keys;
-
-        public AnimationCurve(params Keyframe[] keys) { _keys = (keys ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); }
 
         public float Evaluate(float time)
         {

@@ -54,8 +54,8 @@ namespace UnityEngine
         /// <summary>Ends UnityHost.Run after the current frame.</summary>
         public static void Quit() { UnityHost.QuitRequested = true; }
 
-        /// <summary>Nothing is opened; the URL is added to UnityHost.OpenedUrls.</summary>
-        public static void OpenURL(string url) { UnityHost.OpenedUrls.Add(url); }
+        /// <summary>Nothing is opened.</summary>
+        public static void OpenURL(string url) { }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {

@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: Canvas, CanvasGroup, CanvasRenderer and RectTransformUtility; nothing is drawn.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour

@@ -1,6 +1,5 @@
 // Stands in for the Unity engine: Component and Behaviour, the parts a GameObject is made of.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

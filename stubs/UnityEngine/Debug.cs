@@ -48,8 +48,7 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
-        Warning,
+        Warning = 2,
         Log,
         Exception
     }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended = 3 }
 
     public struct Touch
     {
@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Return = 13, Escape = 27, C = 99, UpArrow = 273, DownArrow = 274, F11 = 292,
+        Return = 13, Escape = 27, C = 99, UpArrow = 273, DownArrow = 274, F11 = 292,
         JoystickButton0 = 330, JoystickButton2 = 332, JoystickButton3 = 333, JoystickButton4 = 334, JoystickButton5 = 335, JoystickButton9 = 339
     }
 

@@ -1,6 +1,5 @@
 // Stands in for the Unity engine: Object, the base of engine objects (names, destroy, instantiate, find).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine

@@ -5,8 +5,7 @@ namespace UnityEngine
     {
         public struct MinMaxCurve
         {
-            public MinMaxCurve(float constant) : this() { this.constant = constant; }
-            public float constant { get; set; }
+            public MinMaxCurve(float constant) : this() { }
         }
 
         public struct Particle

@@ -18,7 +18,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public Vector2 textureCoord { get; set; }
         public Collider collider { get; set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public class Collider : Component

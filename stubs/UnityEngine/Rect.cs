@@ -28,9 +28,6 @@ namespace UnityEngine
             return p.x >= _x && p.x < _x + _width && p.y >= _y && p.y < _y + _height;
         }
 
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
-
         public bool Equals(Rect o) { return _x.Equals(o._x) && _y.Equals(o._y) && _width.Equals(o._width) && _height.Equals(o._height); }
         public override bool Equals(object o) { return o is Rect && Equals((Rect)o); }
         public override int GetHashCode() { return _x.GetHashCode() ^ (_width.GetHashCode() << 2) ^ (_y.GetHashCode() >> 2) ^ (_height.GetHashCode() >> 1); }

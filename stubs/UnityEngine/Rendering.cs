@@ -6,13 +6,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerCenter = 7, LowerRight }
+    public enum FontStyle { Normal, Bold, BoldAndItalic = 3 }
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32 }
-    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default = 7 }
-    public enum RenderTextureReadWrite { Default, Linear, sRGB }
+    public enum TextureWrapMode { Clamp = 1 }
+    public enum TextureFormat { RGB24 = 3, RGBA32, ARGB32 }
+    public enum RenderTextureFormat { Default = 7 }
+    public enum RenderTextureReadWrite { Default, Linear }
 
     public class Renderer : Component
     {
@@ -68,8 +68,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
         internal Renderer _owner;
-
-        public Material(Shader shader) { this.shader = shader; }
 
         public Material(Material source)
         {
@@ -363,7 +361,6 @@ namespace UnityEngine
         public Vector2[] uv4 { get; set; } = new Vector2[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
-        public Bounds bounds { get; set; }
 
         /// <summary>The triangles of every submesh; setting them makes one submesh.</summary>
         public int[] triangles
@@ -380,13 +377,8 @@ namespace UnityEngine
 
         public int[] GetTriangles(int submesh) { return (int[])_subMeshes[submesh].Clone(); }
 
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            Vector3 min = vertices[0], max = vertices[0];
-            foreach (var v in vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
-            bounds = new Bounds((min + max) * 0.5f, max - min);
-        }
+        /// <summary>Nothing here reads a mesh's bounds, so there is nothing to recalculate.</summary>
+        public void RecalculateBounds() { }
 
         /// <summary>Each vertex gets the normalized sum of the normals of the triangles it belongs to.</summary>
         public void RecalculateNormals()
@@ -427,7 +419,6 @@ namespace UnityEngine
             uv = uvs.Count == verts.Count ? uvs.ToArray() : new Vector2[0];
             uv2 = uvs2.Count == verts.Count ? uvs2.ToArray() : new Vector2[0];
             _subMeshes = mergeSubMeshes ? new[] { subs.SelectMany(s => s).ToArray() } : subs.ToArray();
-            RecalculateBounds();
         }
     }
 
@@ -480,5 +471,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 }

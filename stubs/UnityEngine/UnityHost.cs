@@ -35,9 +35,6 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit; Run stops when it is true.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>URLs the game asked Application.OpenURL to open, in order.</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
-
         /// <summary>Folder for Application.persistentDataPath; null for the default under the temp folder.</summary>
         public static string PersistentDataPath { get; set; }
 
@@ -131,7 +128,6 @@ namespace UnityEngine
             ResourcesFolder = null;
             PersistentDataPath = null;
             QuitRequested = false;
-            OpenedUrls.Clear();
             DebugBuild = false;
             Time.Reset();
             Application.Reset();

@@ -1,13 +1,9 @@
 namespace GalsaNia.Core.Service
 {
     /// <summary>
-    /// Game configuration that fills a ServiceManager: LoadConfig reads the config text, then
-    /// ConfigureServiceLocator registers the services.
+    /// Marks the game configuration that fills a ServiceManager.
     /// </summary>
     public interface IServiceLocatorConfig
     {
-        void LoadConfig(string data);
-
-        void ConfigureServiceLocator(ServiceManager locator);
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine.Networking
     /// <summary>
     /// Sent by Send; the answer is taken over on the main thread the first time the request is
     /// looked at after it has arrived. error and isError report failures to reach the server, not
-    /// HTTP status codes (see responseCode).
+    /// HTTP status codes.
     /// </summary>
     public partial class UnityWebRequest
     {
@@ -25,8 +25,6 @@ namespace UnityEngine.Networking
             _contentType = contentType;
             this.downloadHandler = downloadHandler;
         }
-
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET", null, null, new DownloadHandler()); }
 
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
@@ -47,7 +45,6 @@ namespace UnityEngine.Networking
         }
 
         public bool isDone { get { return Take() != null; } }
-        public long responseCode { get { var r = Take(); return r == null ? -1 : r.Code; } }
         public string error { get { var r = Take(); return r == null || r.Code != 0 ? null : r.Error; } }
         public bool isError { get { return error != null; } }
 

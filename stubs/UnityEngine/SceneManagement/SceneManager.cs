@@ -30,11 +30,8 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         internal static readonly List<Scene> Loaded = new List<Scene>();
-        private static Scene _active;
 
         static SceneManager() { Reset(); }
-
-        public static void LoadScene(int sceneBuildIndex) { Load(new Scene(null, sceneBuildIndex), LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -48,7 +45,6 @@ namespace UnityEngine.SceneManagement
             {
                 foreach (var go in UnityHost.GameObjects().Where(g => g.transform.parent == null && !g._keptOnLoad)) Object.Destroy(go);
                 Loaded.Clear();
-                _active = scene;
             }
             if (!Loaded.Any(s => s.name == scene.name && s.buildIndex == scene.buildIndex)) Loaded.Add(scene);
         }
@@ -57,20 +53,13 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneByName(string name) { return Loaded.FirstOrDefault(s => s.name == name); }
 
-        public static Scene GetActiveScene() { return _active; }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            _active = scene;
-            return true;
-        }
+        /// <summary>True when the scene is loaded; nothing here asks which scene is active.</summary>
+        public static bool SetActiveScene(Scene scene) { return scene.isLoaded; }
 
         internal static void Reset()
         {
-            _active = new Scene(null, 0);
             Loaded.Clear();
-            Loaded.Add(_active);
+            Loaded.Add(new Scene(null, 0));
         }
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender }
+    public enum CanvasUpdate { Prelayout, Layout, PostLayout }
 
     public interface ICanvasElement
     {
@@ -124,9 +124,6 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class ContentSizeFitter : UIBehaviour { }
-
-    [RequireComponent(typeof(RectTransform))]
     public class AspectRatioFitter : UIBehaviour
     {
         public float aspectRatio { get; set; } = 1f;
@@ -136,14 +133,6 @@ namespace UnityEngine.UI
     public class CanvasScaler : UIBehaviour
     {
         public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
-    }
-
-    [RequireComponent(typeof(Canvas))]
-    public class GraphicRaycaster : BaseRaycaster
-    {
-        public override Camera eventCamera { get { var c = GetComponent<Canvas>(); return c == null ? null : c.worldCamera; } }
-        // Named in full: the game has a RaycastResult of its own in the global namespace.
-        public override void Raycast(PointerEventData eventData, List<EventSystems.RaycastResult> resultAppendList) { }
     }
 
     /// <summary>

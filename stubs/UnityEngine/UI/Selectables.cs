@@ -22,7 +22,7 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint = 1, SpriteSwap }
 
         private bool _interactable = true;
         private bool _pointerInside, _pointerDown;

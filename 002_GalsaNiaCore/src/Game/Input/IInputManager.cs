@@ -14,15 +14,6 @@ namespace GalsaNia.Core.Game.Input
         /// </summary>
         void StopInputMode(InputModeStop stop = InputModeStop.Cancel);
         IInputMode GetCurrentInputMode();
-        bool IsDefaultInputMode();
-
-        void InjectCurrentCell(Cell cell);
-        void InjectDown(Cell cell);
-        void InjectUp(Cell cell);
-        void InjectClicked(Cell cell);
-        void InjectDoubleClick(Cell cell);
         void InjectEntitySelected(GameEntity gameEntity);
-        void InjectEntityHeldDown(GameEntity gameEntity);
-        bool Handles(Cell cell);
     }
 }

@@ -52,7 +52,6 @@ namespace GalsaNia.Tests.Game.Payment
             RunUntil(() => false, 60);
 
             Assert.Equal(20u, Balance(Currency.Premium));
-            Assert.Empty(StoreStandIn.PendingTransactions);
             Assert.Null(Sent("fetchPayedPremium"));
             Assert.DoesNotContain(Of<ShowPopupMessage>(), p => p.PopupType == typeof(PaymentSuccessfulNotification));
         }

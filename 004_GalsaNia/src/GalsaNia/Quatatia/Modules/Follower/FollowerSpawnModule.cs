@@ -2,7 +2,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Agents.Behaviours;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Terrain.Navigation;
-using UnityEngine.Assertions;
 
 namespace GalsaNia.Quatatia.Modules.Follower
 {

@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.WebServices;
 
-using UnityEngine.SocialPlatforms;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Ignore
 {
