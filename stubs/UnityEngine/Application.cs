@@ -26,12 +26,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>UnityHost.PersistentDataPath, else the folder GalsaNia/persistent under the temp folder; made on use.</summary>
+        /// <summary>UnityHost.PersistentDataPath, else the folder "persistent" beside the program; made on use.</summary>
         public static string persistentDataPath
         {
             get
             {
-                return Directory.CreateDirectory(UnityHost.PersistentDataPath ?? Path.Combine(Path.GetTempPath(), "GalsaNia", "persistent")).FullName;
+                return Directory.CreateDirectory(UnityHost.PersistentDataPath ?? Path.Combine(AppContext.BaseDirectory, "persistent")).FullName;
             }
         }
 

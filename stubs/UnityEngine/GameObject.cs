@@ -72,8 +72,8 @@ namespace UnityEngine
         public T GetComponent<T>() { return _components.OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return _components.FirstOrDefault(type.IsInstanceOfType); }
 
-        /// <summary>The first component whose class is named so (the name without its namespace).</summary>
-        public Component GetComponent(string type) { return _components.FirstOrDefault(c => c.GetType().Name == type); }
+        /// <summary>The first component whose class is named so (with or without its namespace).</summary>
+        public Component GetComponent(string type) { return _components.FirstOrDefault(c => c.GetType().Name == type || c.GetType().FullName == type); }
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {

@@ -69,6 +69,8 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
         internal Renderer _owner;
 
+        private Material() { }
+
         public Material(Material source)
         {
             shader = source.shader;

@@ -8,33 +8,78 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>
-    /// Loads files under UnityHost.ResourcesFolder as TextAssets; a path names a file without its
-    /// extension ("config" finds config.xml). Other asset kinds are not stored there, so loading
-    /// them gives null.
+    /// Loads files under UnityHost.ResourcesFolder; a path names a file without its extension
+    /// ("config" finds config.xml). A GameObject, or a component of its root, comes from the prefab
+    /// file `<path>.prefab` (see PrefabFile); other files are TextAssets. Art is not stored there:
+    /// a sprite, texture, material, sound, font, mesh or clip loads as a blank placeholder named
+    /// after the path.
     /// </summary>
     public static class Resources
     {
+        private const string PrefabExtension = ".prefab";
         private static readonly Dictionary<string, TextAsset> _loaded = new Dictionary<string, TextAsset>();
+        private static readonly Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
+        private static readonly Dictionary<string, Object> _placeholders = new Dictionary<string, Object>();
 
-        public static Object Load(string path) { return Load<Object>(path); }
+        /// <summary>The prefab where the path names one, else the text asset.</summary>
+        public static Object Load(string path)
+        {
+            return (Object)Load<GameObject>(path) ?? Load<TextAsset>(path);
+        }
 
         public static T Load<T>(string path) where T : Object
         {
-            if (!typeof(T).IsAssignableFrom(typeof(TextAsset)) || UnityHost.ResourcesFolder == null) return null;
+            if (UnityHost.ResourcesFolder == null) return null;
+            if (typeof(T) == typeof(GameObject) || typeof(Component).IsAssignableFrom(typeof(T)))
+            {
+                var prefab = Prefab(path);
+                return prefab == null || typeof(T) == typeof(GameObject) ? prefab as T : prefab.GetComponent<T>();
+            }
+            if (typeof(T) == typeof(Object) || typeof(T) == typeof(TextAsset))
+            {
+                var file = Files(path).FirstOrDefault(f => !f.EndsWith(PrefabExtension));
+                return file == null ? null : (T)(Object)Asset(file);
+            }
+            return (T)Placeholder(path, typeof(T));
+        }
+
+        private static IEnumerable<string> Files(string path)
+        {
             var dir = Path.Combine(UnityHost.ResourcesFolder, Path.GetDirectoryName(path) ?? string.Empty);
             string name = Path.GetFileName(path);
-            if (!Directory.Exists(dir)) return null;
-            var file = Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta") && Path.GetFileNameWithoutExtension(f) == name)
-                .OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
-            return file == null ? null : (T)(Object)Asset(file);
+            if (!Directory.Exists(dir)) return new string[0];
+            return Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta") && Path.GetFileNameWithoutExtension(f) == name)
+                .OrderBy(f => f, StringComparer.Ordinal);
+        }
+
+        private static GameObject Prefab(string path)
+        {
+            GameObject prefab;
+            if (_prefabs.TryGetValue(path, out prefab)) return prefab;
+            var file = Files(path).FirstOrDefault(f => f.EndsWith(PrefabExtension));
+            return file == null ? null : PrefabFile.Read(file, path, (p, go) => _prefabs[p] = go);
+        }
+
+        /// <summary>A blank asset of the art type, one per path.</summary>
+        internal static Object Placeholder(string path, Type type)
+        {
+            Object asset;
+            string key = type.FullName + ":" + path;
+            if (!_placeholders.TryGetValue(key, out asset))
+            {
+                asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = Path.GetFileName(path);
+                _placeholders[key] = asset;
+            }
+            return asset;
         }
 
         public static Object[] LoadAll(string path) { return LoadAll<Object>(path); }
 
-        /// <summary>Every file in the folder and its subfolders, or the one file the path names.</summary>
+        /// <summary>Every file in the folder and its subfolders, or the one file the path names: prefabs and text assets of the type asked.</summary>
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            if (!typeof(T).IsAssignableFrom(typeof(TextAsset)) || UnityHost.ResourcesFolder == null) return new T[0];
+            if (UnityHost.ResourcesFolder == null) return new T[0];
             var dir = Path.Combine(UnityHost.ResourcesFolder, path);
             if (!Directory.Exists(dir))
             {
@@ -42,7 +87,11 @@ namespace UnityEngine
                 return single == null ? new T[0] : new[] { single };
             }
             return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta"))
-                .OrderBy(f => f, StringComparer.Ordinal).Select(f => (T)(Object)Asset(f)).ToArray();
+                .OrderBy(f => f, StringComparer.Ordinal)
+                .Select(f => f.EndsWith(PrefabExtension)
+                    ? Load<GameObject>(Path.GetRelativePath(UnityHost.ResourcesFolder, f.Substring(0, f.Length - PrefabExtension.Length)).Replace('\\', '/'))
+                    : (Object)Asset(f))
+                .OfType<T>().ToArray();
         }
 
         private static TextAsset Asset(string file)
@@ -73,7 +122,12 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfTypeAll(Type type) { return UnityHost.LiveObjects(type, true).ToArray(); }
 
-        internal static void Reset() { _loaded.Clear(); }
+        internal static void Reset()
+        {
+            _loaded.Clear();
+            _prefabs.Clear();
+            _placeholders.Clear();
+        }
     }
 
     public class TextAsset : Object

@@ -131,7 +131,7 @@ namespace UnityEngine
             DebugBuild = false;
             Time.Reset();
             Application.Reset();
-            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Reset();
             Resources.Reset();
             SceneManagement.SceneManager.Reset();
             UI.CanvasUpdateRegistry.Reset();
@@ -156,6 +156,14 @@ namespace UnityEngine
         }
 
         internal static void Register(GameObject go) { _gameObjects.Add(go); }
+
+        /// <summary>Takes a prefab asset's objects out of the scene: no messages, not found by Find.</summary>
+        internal static void Unregister(GameObject go)
+        {
+            _gameObjects.Remove(go);
+            foreach (var mb in go._components.OfType<MonoBehaviour>()) _behaviours.Remove(mb);
+            foreach (Transform child in go.transform) Unregister(child.gameObject);
+        }
 
         internal static void RegisterComponent(Component c)
         {

@@ -41,6 +41,12 @@ namespace GalsaNia.Tests
                     service.SetValue(null, null);
                 }
             }
+            // A fresh install: no PlayerPrefs or cache of an earlier game.
+            string persistent = System.IO.Path.Combine(AppContext.BaseDirectory, "persistent");
+            if (System.IO.Directory.Exists(persistent))
+            {
+                System.IO.Directory.Delete(persistent, true);
+            }
             _host.Start(FreeUrl(), false);
             ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<IMessage>(_published.Add);
         }

@@ -1,0 +1,235 @@
+// Stands in for the Unity engine: prefab assets, read from the plain XML files `<name>.prefab` under the resources folder.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Builds a prefab asset from its file. The file holds one GameObject tree:
+    /// <code>
+    /// &lt;GameObject name="BankWindow" active="true"&gt;
+    ///   &lt;Component type="CanvasGroup"/&gt;
+    ///   &lt;Component type="BankWindow"&gt;                    (short or full type name; enabled="false" disables)
+    ///     &lt;Field name="MaxRows" value="5"/&gt;              (numbers, bool, string, enum, "x,y,z" vectors, "r,g,b,a" colours)
+    ///     &lt;Field name="GoldValue" ref="Gold"/&gt;           (an object of this prefab by its child path, "." the root;
+    ///                                                     the field's type picks the GameObject, Transform or component)
+    ///     &lt;Field name="Slot" prefab="Prefabs/UI/Slot"/&gt;   (another prefab by its resource path)
+    ///     &lt;Field name="Icon" asset="icon_gold"/&gt;        (art: a blank placeholder of the field's type)
+    ///     &lt;Field name="Items"&gt;&lt;Item ref="A"/&gt;&lt;Item ref="B"/&gt;&lt;/Field&gt;   (an array or List)
+    ///     &lt;Field name="Config"&gt;&lt;Field name="Prefab" ref="Row"/&gt;&lt;/Field&gt; (the fields of a plain class value)
+    ///   &lt;/Component&gt;
+    ///   &lt;GameObject name="Exchange"&gt;
+    ///     &lt;Component type="Button"&gt;
+    ///       &lt;Field name="onClick"&gt;&lt;Listener ref="." component="BankWindow" method="Exchange" arg="5"/&gt;&lt;/Field&gt;
+    ///     &lt;/Component&gt;
+    ///   &lt;/GameObject&gt;
+    /// &lt;/GameObject&gt;
+    /// </code>
+    /// A listener calls the public method on the component (or the GameObject) that it names, with its
+    /// arg, or with the event's own value where it gives none; listeners are kept by Instantiate.
+    /// The asset is neither in the scene nor awoken: Instantiate makes the live copies.
+    /// </summary>
+    internal static class PrefabFile
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        internal static GameObject Read(string file, string path, Action<string, GameObject> loaded)
+        {
+            var root = XDocument.Load(file).Root;
+            var go = new GameObject((string)root.Attribute("name") ?? System.IO.Path.GetFileName(path));
+            go._activeSelf = false;
+            loaded(path, go);
+            var pending = new List<Action>();
+            Build(go, root, go, pending);
+            foreach (var resolve in pending) resolve();
+            UnityHost.Unregister(go);
+            go._activeSelf = (string)root.Attribute("active") != "false";
+            return go;
+        }
+
+        private static void Build(GameObject go, XElement element, GameObject root, List<Action> pending)
+        {
+            if (element.Attribute("layer") != null) go.layer = int.Parse((string)element.Attribute("layer"));
+            if (element.Attribute("position") != null) go.transform.localPosition = (Vector3)Parse((string)element.Attribute("position"), typeof(Vector3));
+            foreach (var child in element.Elements())
+            {
+                if (child.Name == "Component")
+                {
+                    var type = ComponentType((string)child.Attribute("type"));
+                    var component = go.GetComponent(type);
+                    if (component == null || !typeof(Transform).IsAssignableFrom(type)) component = go.AddComponent(type);
+                    var behaviour = component as Behaviour;
+                    if (behaviour != null && (string)child.Attribute("enabled") == "false") behaviour.SetEnabledSilently(false);
+                    SetFields(component, child, root, pending);
+                }
+                else if (child.Name == "GameObject")
+                {
+                    var childGo = new GameObject((string)child.Attribute("name") ?? "GameObject");
+                    childGo.transform.SetParent(go.transform, false);
+                    childGo._activeSelf = (string)child.Attribute("active") != "false";
+                    Build(childGo, child, root, pending);
+                }
+            }
+        }
+
+        private static void SetFields(object target, XElement owner, GameObject root, List<Action> pending)
+        {
+            foreach (var element in owner.Elements("Field"))
+            {
+                string name = (string)element.Attribute("name");
+                var field = FindField(target.GetType(), name);
+                var property = field == null ? target.GetType().GetProperty(name, Members) : null;
+                if (field == null && (property == null || !property.CanWrite))
+                    throw new Exception("Prefab: " + target.GetType().Name + " has no field " + name);
+                Type type = field != null ? field.FieldType : property.PropertyType;
+                Action<object> set = v => { if (field != null) field.SetValue(target, v); else property.SetValue(target, v); };
+                Func<object> get = () => field != null ? field.GetValue(target) : property.GetValue(target);
+                if (typeof(UnityEventBase).IsAssignableFrom(type))
+                {
+                    var unityEvent = (UnityEventBase)(get() ?? Activator.CreateInstance(type, true));
+                    set(unityEvent);
+                    foreach (var listener in element.Elements("Listener"))
+                    {
+                        var call = new PersistentCall { Method = (string)listener.Attribute("method"), Argument = (string)listener.Attribute("arg") };
+                        unityEvent.AddPersistent(call);
+                        var l = listener;
+                        pending.Add(() => call.Target = (string)l.Attribute("component") == null
+                            ? Find(root, (string)l.Attribute("ref"))
+                            : (Object)Find(root, (string)l.Attribute("ref")).GetComponent(ComponentType((string)l.Attribute("component"))));
+                    }
+                }
+                else
+                {
+                    Value(element, type, get(), root, pending, set);
+                }
+            }
+        }
+
+        /// <summary>Hands the element's value to set, now or once the whole tree is built.</summary>
+        private static void Value(XElement element, Type type, object current, GameObject root, List<Action> pending, Action<object> set)
+        {
+            var items = element.Elements("Item").ToList();
+            if (element.Attribute("value") != null)
+            {
+                set(Parse((string)element.Attribute("value"), type));
+            }
+            else if (element.Attribute("asset") != null)
+            {
+                set(Resources.Placeholder((string)element.Attribute("asset"), type));
+            }
+            else if (element.Attribute("ref") != null)
+            {
+                pending.Add(() => set(As(Find(root, (string)element.Attribute("ref")), type, (string)element.Attribute("component"))));
+            }
+            else if (element.Attribute("prefab") != null)
+            {
+                pending.Add(() => set(As(Resources.Load<GameObject>((string)element.Attribute("prefab")), type, (string)element.Attribute("component"))));
+            }
+            else if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+            {
+                var itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var values = new object[items.Count];
+                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+                for (int i = 0; i < items.Count; i++)
+                {
+                    int index = i;
+                    list.Add(itemType.IsValueType ? Activator.CreateInstance(itemType) : null);
+                    Value(items[i], itemType, null, root, pending, v => list[index] = v);
+                }
+                if (type.IsArray)
+                {
+                    var array = Array.CreateInstance(itemType, items.Count);
+                    set(array);
+                    pending.Add(() => list.CopyTo(array, 0));
+                }
+                else set(list);
+            }
+            else
+            {
+                var valueType = element.Attribute("type") != null ? ComponentType((string)element.Attribute("type")) : type;
+                object value = current ?? Activator.CreateInstance(valueType, true);
+                SetFields(value, element, root, pending);
+                set(value);
+            }
+        }
+
+        private static FieldInfo FindField(Type type, string name)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+            {
+                var field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+                if (field != null) return field;
+            }
+            return null;
+        }
+
+        private static GameObject Find(GameObject root, string path)
+        {
+            if (string.IsNullOrEmpty(path) || path == ".") return root;
+            var found = root.transform.Find(path);
+            if (found == null) throw new Exception("Prefab " + root.name + ": no object at " + path);
+            return found.gameObject;
+        }
+
+        /// <summary>The object itself, its Transform, or its component of the wanted type.</summary>
+        private static object As(GameObject go, Type type, string component)
+        {
+            if (go == null || type.IsInstanceOfType(go)) return go;
+            var c = go.GetComponent(component != null ? ComponentType(component) : type);
+            if (c == null) throw new Exception("Prefab: " + go.name + " has no " + (component ?? type.Name));
+            return c;
+        }
+
+        internal static object Parse(string text, Type type)
+        {
+            if (type == typeof(string) || type == typeof(object)) return text;
+            var nullable = Nullable.GetUnderlyingType(type);
+            if (nullable != null) return Parse(text, nullable);
+            if (type.IsEnum) return Enum.Parse(type, text.Replace('|', ','), true);
+            if (type.IsPrimitive) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            if (typeof(Object).IsAssignableFrom(type)) return Resources.Placeholder(text, type);
+            if (type == typeof(Color) && text.StartsWith("#"))
+            {
+                Color hex;
+                ColorUtility.TryParseHtmlString(text, out hex);
+                return hex;
+            }
+            var parts = text.Split(',').Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToArray();
+            if (type == typeof(Vector2)) return new Vector2(parts[0], parts[1]);
+            if (type == typeof(Vector3)) return new Vector3(parts[0], parts[1], parts[2]);
+            if (type == typeof(Vector4)) return new Vector4(parts[0], parts[1], parts[2], parts[3]);
+            if (type == typeof(Quaternion)) return new Quaternion(parts[0], parts[1], parts[2], parts[3]);
+            if (type == typeof(Color)) return new Color(parts[0], parts[1], parts[2], parts.Length > 3 ? parts[3] : 1f);
+            throw new Exception("Prefab: no value of type " + type.Name + " from " + text);
+        }
+
+        /// <summary>A type by its full name, or by its name without namespace where that names one type (or one component type).</summary>
+        internal static Type ComponentType(string name)
+        {
+            Type found;
+            if (!_types.TryGetValue(name, out found)) _types[name] = found = FindType(name);
+            return found;
+        }
+
+        private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
+
+        private static Type FindType(string name)
+        {
+            var types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+                .Where(t => t.FullName == name || t.Name == name).ToList();
+            var exact = types.Where(t => t.FullName == name).ToList();
+            if (exact.Count == 1) return exact[0];
+            if (types.Count == 1) return types[0];
+            var components = types.Where(t => typeof(Component).IsAssignableFrom(t)).ToList();
+            if (components.Count == 1) return components[0];
+            throw new Exception("Prefab: " + (types.Count == 0 ? "no type " : "more than one type ") + name);
+        }
+    }
+}
