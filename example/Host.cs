@@ -101,6 +101,7 @@ namespace GalsaNia.Example
             sound.AmbientLoopAudioSource = Child(sound.gameObject, "Ambient", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>();
             sound.DefaultAudioSources = new[] { Child(sound.gameObject, "Effects", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>() };
             sound.MasterMixer = new AudioMixer();
+            Widget(scene, "UI");
             scene.SetActive(true);
         }
 
@@ -118,6 +119,14 @@ namespace GalsaNia.Example
             panel.EntryListConfig = panel.GetComponent<PagedListConfig>();
             panel.EntryListConfig.LayoutGroup = panel.RequestGrid;
             panel.EntryListConfig.Prefab = entry.gameObject;
+        }
+
+        /// <summary>A widget tree of the scene, instantiated from its prefab file Scene/&lt;name&gt; in the game's resources.</summary>
+        private static GameObject Widget(GameObject parent, string name)
+        {
+            var widget = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scene/" + name), parent.transform);
+            widget.name = name;
+            return widget;
         }
 
         private static GameObject Child(GameObject parent, string name, params Type[] components)
