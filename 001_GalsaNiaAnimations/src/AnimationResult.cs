@@ -7,9 +7,7 @@ namespace GalsaNia.Animations
     {
         /// <summary>Played to its end, or the state was reached.</summary>
         COMPLETED,
-        /// <summary>Dropped before or while playing: cleared from the queue, or its clip was missing.</summary>
-        ABORTED,
-        /// <summary>The controller has no animation or state of that name.</summary>
-        NOT_FOUND
+        /// <summary>Not played to its end: an unknown name, cleared from the queue, or its clip was missing.</summary>
+        ABORTED
     }
 }

@@ -147,7 +147,7 @@ namespace GalsaNia.Animations
             {
                 Debug.LogWarning(name + ": no animation " + animationName);
                 if (callback != null)
-                    callback(AnimationResult.NOT_FOUND);
+                    callback(AnimationResult.ABORTED);
                 return;
             }
 
@@ -171,7 +171,7 @@ namespace GalsaNia.Animations
             {
                 Debug.LogWarning(name + ": no visual state " + stateName);
                 if (callback != null)
-                    callback(AnimationResult.NOT_FOUND);
+                    callback(AnimationResult.ABORTED);
                 return;
             }
 

@@ -9,6 +9,8 @@ namespace GalsaNia.Animations
         Waiting,
         Playing,
         Completed,
-        Aborted
+        Aborted,
+        /// <summary>Waiting, as the cutscene preview player names it: the clip is in, so it can start.</summary>
+        CanStart = Waiting
     }
 }

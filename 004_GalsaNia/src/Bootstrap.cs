@@ -637,7 +637,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
         if (_error)
         {
             Logger.Log("Deinitialize");
-            ServiceLocator.Instance.GetService<IInputManager>().StopInputMode(InputModeStop.Cancel);
+            ServiceLocator.Instance.GetService<IInputManager>().StopInputMode(InputModeStop.SloEnded);
             _eventBus.Publish(new DeInitializeApplicationMessage(this));
             _error = false;
         }

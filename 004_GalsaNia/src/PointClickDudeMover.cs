@@ -15,6 +15,7 @@ public class PointClickDudeMover : IDudeMover
     private readonly Action _onCanceled;
     private readonly Queue<NavigationNode> _path;
 	private readonly bool _run;
+    private readonly Action<NavigationNode> _onArrivingAtNextNode;
 
     #endregion
 
@@ -35,6 +36,21 @@ public class PointClickDudeMover : IDudeMover
         // effect.
         _path = new Queue<NavigationNode>(path);
 		_run = run;
+    }
+
+    /// <summary>
+    /// Mover of a tapped target: onArrived runs when the commanded point has been reached,
+    /// onArrivingAtNextNode with each node of the path as it is reached. With noBlend the dude faces
+    /// its first node at once instead of turning to it over time.
+    /// </summary>
+    public PointClickDudeMover(Dude dude, IEnumerable<NavigationNode> path, Action onArrived, Action<NavigationNode> onArrivingAtNextNode, bool noBlend)
+        : this(dude, path, onArrived)
+    {
+        _onArrivingAtNextNode = onArrivingAtNextNode;
+        if (noBlend && Active && DeltaTransformed.sqrMagnitude > 0)
+        {
+            dude.transform.localRotation = Quaternion.LookRotation(DeltaTransformed, Vector3.up);
+        }
     }
     #endregion
 
@@ -114,6 +130,10 @@ public class PointClickDudeMover : IDudeMover
         // At most one node is dropped per call, compared by Equals.
         if(_path.Count > 0 && Equals(_dude.ActualNavigationNode, _path.Peek()))
         {
+            if (_onArrivingAtNextNode != null)
+            {
+                _onArrivingAtNextNode(_path.Peek());
+            }
             _path.Dequeue();
         }
     }

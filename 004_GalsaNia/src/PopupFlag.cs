@@ -7,8 +7,10 @@ using System;
 public enum PopupFlag
 {
     Default = 0,
+    None = 0,
     HideEveryWhere = 1,
     ForeignPark = 2,
     LoadingScreen = 4,
+    Queue = 16,
     DontReEnque = 8
 }

@@ -14,9 +14,6 @@ namespace GalsaNia.Core.Application
 
         public void AddUpdatable(IUpdatable updatable)
         {
-            if (updatable == null)
-                throw new ArgumentNullException("updatable");
-
             if (!_updatables.Contains(updatable))
             {
                 _updatables.Add(updatable);

@@ -28,9 +28,6 @@ namespace GalsaNia.Core.Messages
 
         public MessageSubscriptionToken Subscribe<T>(Action<T> handler) where T : IMessage
         {
-            if (handler == null)
-                throw new ArgumentNullException("handler");
-
             var subscription = new Subscription
             {
                 Token = new MessageSubscriptionToken(this, typeof(T)),
@@ -79,9 +76,6 @@ namespace GalsaNia.Core.Messages
 
         public void Publish<T>(T message) where T : IMessage
         {
-            if (message == null)
-                throw new ArgumentNullException("message");
-
             var receivers = new List<Subscription>();
             lock (_sync)
             {

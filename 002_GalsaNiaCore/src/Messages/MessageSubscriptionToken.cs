@@ -13,11 +13,6 @@ namespace GalsaNia.Core.Messages
 
         public MessageSubscriptionToken(IMessageBus bus, Type messageType)
         {
-            if (bus == null)
-                throw new ArgumentNullException("bus");
-            if (messageType == null)
-                throw new ArgumentNullException("messageType");
-
             _bus = bus;
             _messageType = messageType;
         }

@@ -36,7 +36,6 @@ namespace GalsaNia.Core.Service
         private readonly Dictionary<Type, Registration> _registrations = new Dictionary<Type, Registration>();
         private readonly List<Type> _registrationOrder = new List<Type>();
         private readonly HashSet<object> _activated = new HashSet<object>(ReferenceEqualityComparer.Instance);
-        private readonly List<Type> _creating = new List<Type>();
 
         public event Action<object> Activated;
 
@@ -122,7 +121,7 @@ namespace GalsaNia.Core.Service
 
         public T GetService<T>() where T : class
         {
-            return (T)Resolve(typeof(T), new List<Type>());
+            return (T)Resolve(typeof(T));
         }
 
         public bool HasService<T>()
@@ -148,7 +147,7 @@ namespace GalsaNia.Core.Service
             _registrations[registration.Contract] = registration;
         }
 
-        private object Resolve(Type contract, List<Type> aliasChain)
+        private object Resolve(Type contract)
         {
             Registration registration;
             if (!_registrations.TryGetValue(contract, out registration))
@@ -157,10 +156,7 @@ namespace GalsaNia.Core.Service
             switch (registration.Lifetime)
             {
                 case Lifetime.Alias:
-                    if (aliasChain.Contains(contract))
-                        throw new InvalidOperationException("Alias loop: " + Describe(aliasChain, contract));
-                    aliasChain.Add(contract);
-                    return Resolve(registration.Target, aliasChain);
+                    return Resolve(registration.Target);
 
                 case Lifetime.PerRequest:
                     object service = Create(registration.Target);
@@ -197,15 +193,11 @@ namespace GalsaNia.Core.Service
 
         private bool CanResolve(Type contract)
         {
-            var seen = new List<Type>();
             Registration registration;
             while (_registrations.TryGetValue(contract, out registration))
             {
                 if (registration.Lifetime != Lifetime.Alias)
                     return true;
-                if (seen.Contains(contract))
-                    return false;
-                seen.Add(contract);
                 contract = registration.Target;
             }
             return false;
@@ -213,9 +205,6 @@ namespace GalsaNia.Core.Service
 
         private object Create(Type implementation)
         {
-            if (_creating.Contains(implementation))
-                throw new InvalidOperationException("Circular service dependency: " + Describe(_creating, implementation));
-
             ConstructorInfo constructor = implementation
                 .GetConstructors()
                 .OrderByDescending(each => each.GetParameters().Length)
@@ -227,11 +216,10 @@ namespace GalsaNia.Core.Service
                     " takes only registered services");
             }
 
-            _creating.Add(implementation);
             try
             {
                 object[] arguments = constructor.GetParameters()
-                    .Select(p => CanResolve(p.ParameterType) ? Resolve(p.ParameterType, new List<Type>()) : p.DefaultValue)
+                    .Select(p => CanResolve(p.ParameterType) ? Resolve(p.ParameterType) : p.DefaultValue)
                     .ToArray();
                 return constructor.Invoke(arguments);
             }
@@ -241,15 +229,6 @@ namespace GalsaNia.Core.Service
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 throw;
             }
-            finally
-            {
-                _creating.Remove(implementation);
-            }
-        }
-
-        private static string Describe(IEnumerable<Type> chain, Type last)
-        {
-            return string.Join(" -> ", chain.Concat(new[] { last }).Select(each => each.Name).ToArray());
         }
     }
 }

@@ -14,9 +14,6 @@ namespace GalsaNia.Core.Util
     {
         public static T Convert(string value, bool ignoreCase = true)
         {
-            if (value == null)
-                throw new ArgumentNullException("value");
-
             Type type = typeof(T);
             if (type.IsEnum)
             {

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -12,18 +11,12 @@ namespace GalsaNia.Core.Util
     {
         public static T[] AsArray<T>(this IEnumerable<T> source)
         {
-            if (source == null)
-                throw new ArgumentNullException("source");
-
             T[] array = source as T[];
             return array ?? source.ToArray();
         }
 
         public static List<T> AsList<T>(this IEnumerable<T> source)
         {
-            if (source == null)
-                throw new ArgumentNullException("source");
-
             List<T> list = source as List<T>;
             return list ?? source.ToList();
         }
@@ -42,13 +35,7 @@ namespace GalsaNia.Core.Util
         /// </summary>
         public static IEnumerable<T> GetRandomDistinctElements<T>(this IEnumerable<T> source, int count)
         {
-            if (source == null)
-                throw new ArgumentNullException("source");
-
             List<T> pool = source.ToList();
-            if (count < 0 || count > pool.Count)
-                throw new ArgumentOutOfRangeException("count", count, "Between 0 and " + pool.Count + " elements can be drawn.");
-
             // A partial Fisher-Yates shuffle: position i takes a random element of the rest.
             var result = new List<T>(count);
             for (int i = 0; i < count; i++)

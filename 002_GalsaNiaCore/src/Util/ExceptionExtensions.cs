@@ -11,9 +11,6 @@ namespace GalsaNia.Core.Util
         /// </summary>
         public static string GetFormatted(this Exception exception)
         {
-            if (exception == null)
-                throw new ArgumentNullException("exception");
-
             var builder = new StringBuilder();
             Exception current = exception;
             while (current != null)

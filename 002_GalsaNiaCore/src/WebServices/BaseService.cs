@@ -8,8 +8,6 @@ namespace GalsaNia.Core.WebServices
     /// </summary>
     public abstract class BaseService : IConfigurable
     {
-        public const string ServerUrlKey = "server/url";
-
         private string _serverUrl;
 
         protected BaseService(IRemoteServices remoteServices, string name)
@@ -24,7 +22,7 @@ namespace GalsaNia.Core.WebServices
 
         public void Configure(IConfig config)
         {
-            _serverUrl = config.GetValue(ServerUrlKey);
+            _serverUrl = config.GetValue("server/url");
         }
 
         /// <summary>

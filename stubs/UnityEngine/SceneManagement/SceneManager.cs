@@ -39,6 +39,11 @@ namespace UnityEngine.SceneManagement
             return new AsyncOperation();
         }
 
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            Load(new Scene(null, sceneBuildIndex), LoadSceneMode.Single);
+        }
+
         private static void Load(Scene scene, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
@@ -53,8 +58,10 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneByName(string name) { return Loaded.FirstOrDefault(s => s.name == name); }
 
-        /// <summary>True when the scene is loaded; nothing here asks which scene is active.</summary>
+        /// <summary>True when the scene is loaded; the active scene stays the first loaded one.</summary>
         public static bool SetActiveScene(Scene scene) { return scene.isLoaded; }
+
+        public static Scene GetActiveScene() { return Loaded[0]; }
 
         internal static void Reset()
         {

@@ -110,7 +110,7 @@ namespace GalsaNia.Tests.Animations
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void Unknown_names_are_answered_not_found(bool visualState)
+        public void Unknown_names_are_answered_aborted(bool visualState)
         {
             var hero = CreateHero();
             var results = new List<AnimationResult>();
@@ -124,7 +124,7 @@ namespace GalsaNia.Tests.Animations
                 hero.PlayAnimation("swim", results.Add);
             }
 
-            Assert.Equal(new[] { AnimationResult.NOT_FOUND }, results);
+            Assert.Equal(new[] { AnimationResult.ABORTED }, results);
             Assert.Equal("default", hero.CurrentStateName);
         }
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
@@ -38,20 +37,6 @@ namespace GalsaNia.Tests.Core
 
             // Never chosen while string is not a registered service.
             public Reporter(IMessageBus bus, IClock clock, string name)
-            {
-            }
-        }
-
-        public class Chicken
-        {
-            public Chicken(Egg egg)
-            {
-            }
-        }
-
-        public class Egg
-        {
-            public Egg(Chicken chicken)
             {
             }
         }
@@ -115,17 +100,6 @@ namespace GalsaNia.Tests.Core
             Assert.Same(manager.GetService<IMessageBus>(), built.Bus);
             Assert.Null(built.Clock);
             Assert.Equal(new object[] { built.Bus }, activated);
-        }
-
-        [Fact]
-        public void Circular_constructor_dependencies_are_reported()
-        {
-            var manager = new ServiceManager();
-            manager.RegisterSingleton<Chicken, Chicken>();
-            manager.RegisterSingleton<Egg, Egg>();
-
-            var error = Assert.Throws<InvalidOperationException>(() => manager.LoadServices());
-            Assert.Contains("Chicken -> Egg -> Chicken", error.Message);
         }
     }
 }

@@ -13,9 +13,6 @@ namespace GalsaNia.Core.Game.Entities
 
         public GameEntityModuleDependencyAttribute(Type moduleType)
         {
-            if (moduleType == null)
-                throw new ArgumentNullException("moduleType");
-
             _moduleType = moduleType;
         }
 

@@ -1,11 +1,13 @@
 namespace GalsaNia.Core.Game.Input
 {
     /// <summary>
-    /// How an input mode is ended: Commit keeps its result, Cancel drops it.
+    /// How an input mode is ended: Commit keeps its result, Cancel drops it; SloEnded (the session
+    /// ended) leaves it without either.
     /// </summary>
     public enum InputModeStop
     {
         Cancel,
-        Commit
+        Commit,
+        SloEnded
     }
 }

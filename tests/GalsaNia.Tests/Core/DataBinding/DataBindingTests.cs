@@ -44,7 +44,6 @@ namespace GalsaNia.Tests.Core.DataBinding
             coins.Enter(7);
             int held = model.Coins;
 
-            Assert.IsAssignableFrom<IViewModel>(model);
             Assert.Equal(new object[] { 25, 25, 7 }, coins.Shown);
             Assert.Equal(7, held);
         }

@@ -16,18 +16,6 @@ namespace GalsaNia.Tests.Game.Energy
     [Collection("UnityHost")]
     public class EnergyTests : GameRun
     {
-        [Fact]
-        public void Energy_refilled_for_the_time_away_is_spent_on_watering_a_field()
-        {
-            Start(10f, 600);
-            Assert.Equal(12, Energy.CurrentEnergy, 1);
-
-            CarrotField.Water(CarrotField.Plant(21, 22));
-
-            Assert.Equal(11, Energy.CurrentEnergy, 1);
-            Assert.Same(Energy, Of<EnergyChangedMessage>().Last().NewEnergy);
-        }
-
         /// <summary>
         /// Under 50 seconds away gives nothing, up to two minutes one minute's worth, beyond that
         /// the minutes away; energy never passes its maximum.

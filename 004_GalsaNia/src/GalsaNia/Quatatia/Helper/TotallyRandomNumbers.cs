@@ -1,5 +1,3 @@
-using System;
-
 namespace GalsaNia.Quatatia.Helper
 {
     /// <summary>
@@ -27,10 +25,6 @@ namespace GalsaNia.Quatatia.Helper
         /// </summary>
         public int GetNextInt(int max)
         {
-            if (max <= 0)
-            {
-                throw new ArgumentOutOfRangeException("max", max, "max must be positive");
-            }
             _state = (_state * Multiplier) % Modulus;
             _rolls++;
             return (int)(_state % max);

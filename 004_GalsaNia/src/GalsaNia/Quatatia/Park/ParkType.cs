@@ -10,6 +10,7 @@ namespace GalsaNia.Quatatia.Park
     public enum ParkType
     {
         Main,
-        Daily
+        Daily,
+        Tutorial01
     }
 }

@@ -43,7 +43,7 @@ namespace GalsaNia.Quatatia.Dude.Behaviours {
                 // tap.
                 _lastTarget = _target;
 
-                Owner.Mover = new PointClickDudeMover(Owner, Owner.PathFinder.GetPath(), null);
+                Owner.Mover = new PointClickDudeMover(Owner, Owner.PathFinder.GetPath(), onArrived: null, onArrivingAtNextNode: null, noBlend: closeWay);
                 
                 return true;
             }

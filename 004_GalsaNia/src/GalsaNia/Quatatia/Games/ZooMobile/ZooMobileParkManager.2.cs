@@ -9,55 +9,55 @@ using GalsaNia.Quatatia.WebServices.DataTransfer;
 
 namespace GalsaNia.Quatatia.Games.ZooMobile
 {
-    public partial class ZooMobileParkManager
-    {
-        /// <summary>
-        /// The base handling (park data, extensions, level loading) runs first; once the levels
-        /// and their navigation are in place, the park's objects are spawned package by package,
-        /// spread over frames by SpawnObjects, and the callback runs last.
-        /// </summary>
-        private IEnumerator HandleCompleteParkCoroutine(GetCompleteParkOfUserResponse response, System.Action callback)
-        {
-            base.HandleCompletePark(response, callback);
+	public partial class ZooMobileParkManager
+	{
+		/// <summary>
+		/// The base handling (park data, extensions, level loading) runs first; once the levels
+		/// and their navigation are in place, the park's objects are spawned package by package,
+		/// spread over frames by SpawnObjects, and the callback runs last.
+		/// </summary>
+		private IEnumerator HandleCompleteParkCoroutine(GetCompleteParkOfUserResponse response, System.Action callback)
+		{
+			base.HandleCompletePark(response, callback);
 
-            // The level coroutine sets _loadingLevels on its first step and clears it when the
-            // navigation is built.
-            yield return null;
-            while (_loadingLevels)
-            {
-                yield return null;
-            }
+			// The level coroutine sets _loadingLevels on its first step and clears it when the
+			// navigation is built.
+			yield return null;
+			while (_loadingLevels)
+			{
+				yield return null;
+			}
 
-            List<List<VOParkObject>> packages = response.park.GetAllObjectsPackageWise().Select(package => package.ToList()).ToList();
-            objectsToLoad = packages.Sum(package => package.Count);
-            _bus.Publish(new LoadingStartEvent(this, LoadingType.Entities, objectsToLoad));
+			List<List<VOParkObject>> packages = response.park.GetAllObjectsPackageWise().Select(package => package.ToList()).ToList();
+			objectsToLoad = packages.Sum(package => package.Count);
+			_bus.Publish(new LoadingStartEvent(this, LoadingType.Entities, objectsToLoad));
 
-            foreach (List<VOParkObject> package in packages)
-            {
-                foreach (object step in SpawnObjects(package))
-                {
-                    yield return step;
-                }
-            }
+			foreach (List<VOParkObject> package in packages)
+			{
+				foreach (object step in SpawnObjects(package))
+				{
+					yield return step;
+				}
+			}
 
-            SpawnPlayer(response.park.Player);
+			SpawnPlayer(response.park.Player);
 
-            if (callback != null)
-            {
-                callback();
-            }
-        }
+			if (callback != null)
+			{
+				callback();
+			}
+		}
 
-        /// <summary>
-        /// The player walks the park as the "player" game object, from the cell the park keeps for
-        /// it; its PlayerModule becomes PlayerModule.Instance once the park's uniques are updated.
-        /// </summary>
-        private void SpawnPlayer(VOPlayer player)
-        {
-            if (player != null)
-            {
-                _entityManager.AddEntity(FactoryManager.GetFactory<PlayerFactory>().CreateEntity(ZooMobileFactoryManager.GAME_OBJECT_TYPE_PLAYER, player));
-            }
-        }
-    }
+		/// <summary>
+		/// The player walks the park as the "player" game object, from the cell the park keeps for
+		/// it; its PlayerModule becomes PlayerModule.Instance once the park's uniques are updated.
+		/// </summary>
+		private void SpawnPlayer(VOPlayer player)
+		{
+			if (player != null)
+			{
+				_entityManager.AddEntity(FactoryManager.GetFactory<PlayerFactory>().CreateEntity(ZooMobileFactoryManager.GAME_OBJECT_TYPE_PLAYER, player));
+			}
+		}
+	}
 }

@@ -35,8 +35,8 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 		static float _lastFrameTime = 0;
 
 		/// <summary>
-		/// Stays 0 unless set elsewhere; with 0 the progress step 1f / objectsToLoad becomes
-		/// infinity.
+		/// Set by HandleCompleteParkCoroutine to the park's object count, so that the progress
+		/// steps of 1f / objectsToLoad sum to 1.
 		/// </summary>
 		int objectsToLoad = 0;
 		private IFollowerManager _followerManager;

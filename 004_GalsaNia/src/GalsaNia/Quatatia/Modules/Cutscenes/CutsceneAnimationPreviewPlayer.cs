@@ -96,9 +96,9 @@ namespace GalsaNia.Quatatia.Modules.Cutscenes
                 }
             }
 
-            // Only one animation runs at a time, and the head of the queue waits until its clip has
-            // loaded (Waiting).
-            if (_currentAnimation == null && _queue.Count > 0 && _queue.Peek().State == AutoAnimationPlaybackState.Waiting)
+            // Only one animation runs at a time, and the head of the queue waits until it reports
+            // CanStart.
+            if (_currentAnimation == null && _queue.Count > 0 && _queue.Peek().State == AutoAnimationPlaybackState.CanStart)
             {
                 StartNextAnimation();
             }

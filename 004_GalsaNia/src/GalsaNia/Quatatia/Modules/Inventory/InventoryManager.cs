@@ -808,7 +808,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory
 
             return new ShowPopupMessage(this, new NotificationConfig(
                 typeof(StandardNotification),
-                new[] { new NotificationButton(Loca.Get(okkey)) },
+                new NotificationButton(Loca.Get(okkey)),
                 new StandardNotificationData()
                 {
                     Title = title,

@@ -193,7 +193,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 			Scripts.ChallengeNotificationData data = new Scripts.ChallengeNotificationData() {
 				Task = task,
 				Title = Loca.Get("popup_challenge_title"),
-				PopupFlags = ~PopupFlag.Default
+				PopupFlags = ~PopupFlag.Queue
 			};
 
 			NotificationButton[] buttons = new NotificationButton[] {

@@ -86,10 +86,10 @@ namespace GalsaNia.Quatatia.Modules.Trade
 
             // Only the yes button carries a callback, so answering no sends nothing to the
             // backend.
-            var declineConfirmation = new NotificationConfig(typeof(StandardNotification), new[] { new NotificationButton(
+            var declineConfirmation = new NotificationConfig(typeof(StandardNotification), new NotificationButton(
                     Loca.Get("alert_button_yes"), OnDeclineConfirmed, NotificationButtonType.Blue),
                         new NotificationButton(
-                    Loca.Get("alert_button_no"), null, NotificationButtonType.Blue) }, new StandardNotificationData
+                    Loca.Get("alert_button_no"), null, NotificationButtonType.Blue), new StandardNotificationData
                 {
                     Title = Loca.Get("trade_decline_offer_confirm_headline"),
                     Content = Loca.Get("trade_decline_offer_confirm"),
@@ -123,9 +123,9 @@ namespace GalsaNia.Quatatia.Modules.Trade
             // Shares _offerId with DeclineOffer, so the last of the two to run decides which offer
             // the confirm callback sends.
             _offerId = offerId;
-            var cancelConfirmation = new NotificationConfig(typeof(StandardNotification), new[] { new NotificationButton(
+            var cancelConfirmation = new NotificationConfig(typeof(StandardNotification), new NotificationButton(
               Loca.Get("alert_button_yes"), onCancelConfirmed, NotificationButtonType.Blue), new NotificationButton(
-                  Loca.Get("alert_button_no"), null, NotificationButtonType.Blue) }, new StandardNotificationData
+                  Loca.Get("alert_button_no"), null, NotificationButtonType.Blue), new StandardNotificationData
                   {
                       Title = Loca.Get("trade_cancel_offer_confirm_headline"),
                       Content = Loca.Get("trade_cancel_offer_confirm_text"),

@@ -6,17 +6,12 @@ namespace GalsaNia.Quatatia.Modules.Windows
 {
     /// <summary>
     /// Base of the full screens the Navigator shows. Enabling announces the window as open and
-    /// fades it in when the Navigator asked for animation; disabling announces it as closed, so
+    /// fades it in over 0.25 s when the Navigator asked for animation; disabling announces it as closed, so
     /// the announcements stay paired even when a freshly instantiated window is deactivated at
     /// once. Closing asks the Navigator to close it.
     /// </summary>
     public class BaseWindow : ViewModelBehavior
     {
-        /// <summary>
-        /// Seconds the fade-in takes when Animate is set.
-        /// </summary>
-        public const float FADE_IN_DURATION = 0.25f;
-
         /// <summary>
         /// Set by the Navigator before the window is activated; with animation the Navigator
         /// starts the window's CanvasGroup at alpha 0 and the window fades itself in.
@@ -47,10 +42,10 @@ namespace GalsaNia.Quatatia.Modules.Windows
         {
             float elapsed = 0;
             float start = canvasGroup.alpha;
-            while (elapsed < FADE_IN_DURATION)
+            while (elapsed < 0.25f)
             {
                 elapsed += Time.deltaTime;
-                canvasGroup.alpha = Mathf.Lerp(start, 1, elapsed / FADE_IN_DURATION);
+                canvasGroup.alpha = Mathf.Lerp(start, 1, elapsed / 0.25f);
                 yield return null;
             }
             canvasGroup.alpha = 1;

@@ -45,7 +45,7 @@ namespace GalsaNia.Quatatia.Park.Commands
 
             _entity.Owner.CurrentState = GameEntityState.Active;
             // The statistic key is the template id plus "_built".
-            ServiceLocator.Instance.GetService<IStatistics>().IncrementStat(_entity.Template.Id.Value + "_built", 1);
+            ServiceLocator.Instance.GetService<IStatistics>().IncrementStat(_entity.Template.Id.Value + "_built");
             _messageBus.Publish(new GameEntityBuiltMessage(this, _entity.Owner));
         }
 

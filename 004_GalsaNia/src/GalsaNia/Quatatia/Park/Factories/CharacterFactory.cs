@@ -67,7 +67,7 @@ namespace GalsaNia.Quatatia.Park.Factories
         {
             // Default behaviour is strolling over the terrain; subclasses override this to give
             // other agent behaviour.
-            return new AgentModule(new IAgentBehaviour[] { new StrollBehaviour(_terrain) });
+            return new AgentModule(new StrollBehaviour(_terrain));
         }
 
         protected virtual void AddModules(GameEntity entity, TData data)

@@ -15,6 +15,8 @@ namespace GalsaNia.Quatatia.Terrain.Navigation
         Stone = 2,
         Grass = 3,
         Soil = 4,
+        Path = 6,
+        Ground = 7,
         Edge = 5
     }
 }

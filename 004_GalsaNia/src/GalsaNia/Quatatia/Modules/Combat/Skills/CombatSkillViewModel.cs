@@ -96,12 +96,12 @@ namespace GalsaNia.Quatatia.Modules.Combat.Skills {
 					}
 				}
 				if (TargetTypeIcon != null) {
-					// Every target type other than Single gets the area icon.
+					// Every target type other than SingleTarget gets the area icon.
 					TargetTypeIcon.sprite = Skill.TargetType == TargetType.SingleTarget ? IconUtils.GetIcon("single_target") : IconUtils.GetIcon("aoe");
 				}
 				if (TargetTypeText != null) {
 					// The localisation key is built from the lower-cased enum name, for example
-					// Single gives "target_type_single".
+					// SingleTarget gives "target_type_singletarget".
 					TargetTypeText.text = Loca.Get("target_type_" + Skill.TargetType.ToString().ToLower());
 				}
 			}

@@ -60,7 +60,7 @@ namespace GalsaNia.Quatatia.Modules.Minimap.Scripts
         public AtmoObjectVisualType[] AtmoTypesToDraw = new AtmoObjectVisualType[] { AtmoObjectVisualType.Bush,
                                                AtmoObjectVisualType.Flower,
                                                AtmoObjectVisualType.Tree};
-        public ParkType[] MapsWithoutFOW = new ParkType[] { };
+        public ParkType[] MapsWithoutFOW = new ParkType[] { ParkType.Tutorial01 };
         public int MillisecondsForDrawing;
         public Color EmtpyNodeColor = new Color(0.2823529f, 0.3254902f, 0.2666667f);
         public DrawingType HowToDraw = DrawingType.PixelArray;
@@ -72,9 +72,10 @@ namespace GalsaNia.Quatatia.Modules.Minimap.Scripts
         static Dictionary<NavigationNodeType, Color> _staticColors = new Dictionary<NavigationNodeType, Color>() {
             { NavigationNodeType.Water, waterNode },
             { NavigationNodeType.Default, walkableNode },
+            { NavigationNodeType.Path, walkableNode },
             { NavigationNodeType.Soil, soilNode},
             { NavigationNodeType.Stone, stoneNode },
-            { NavigationNodeType.Grass, walkableNode }
+            { NavigationNodeType.Ground, walkableNode }
         };
 
         static Dictionary<GameEntityType, Color> _staticGameEntityColors = new Dictionary<GameEntityType, Color>() {

@@ -21,7 +21,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Messages
                                                                                                                 Title = title, 
                                                                                                                 Content = text, 
                                                                                                                 Icon = icon,
-                                                                                                                PopupFlags = showInForeignPark ? PopupFlag.ForeignPark : PopupFlag.Default,
+                                                                                                                PopupFlags = showInForeignPark ? PopupFlag.None : PopupFlag.None,
                                                                                                                 OnClose = onClose,
                                                                                                                 Priority = PopupPriority.PRIORITY_HIGHEST
                                                                                                             }))

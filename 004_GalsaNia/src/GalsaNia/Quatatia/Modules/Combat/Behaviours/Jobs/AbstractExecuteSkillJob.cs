@@ -103,7 +103,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Behaviours.Jobs
                 _dynamicCamCountdown = UnityEngine.Random.Range(2, 4);
             }
 
-            // Stop resets the controller and turns the unit to face its side: 90 degrees for Team1
+            // Stop resets the controller and turns the unit to face its side: 90 degrees for Player
             // and -90 otherwise.
             _onDone.Invoke();
             controller.Reset();

@@ -56,7 +56,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Behaviours.Jobs
 
             PlaySkillAnimation();
 
-            // Only Team1 casters show the sigil effect, which is named after the skill effect with
+            // Only Player casters show the sigil effect, which is named after the skill effect with
             // "_sigil" appended.
             if (_user.Data.Faction == CombatFaction.Player)
             {
