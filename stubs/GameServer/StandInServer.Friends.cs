@@ -26,6 +26,13 @@ namespace GameServer
             _methods["friends/acceptInvite"] = a => AnswerInvite((string)a[0], Accepted);
             _methods["friends/deleteInvite"] = a => (bool)AnswerInvite((string)a[0], Deleted)["success"];
             _methods["friends/jobDone"] = a => JobDone((string)a[0], (int)a[1]);
+            _methods["friends/getFriendNews"] = a => FriendNews();
+            _methods["friends/getFriendSuggestions"] = a => new JArray(Accounts.Children<JObject>()
+                .Where(each => (string)each["user_id"] != MyId && RelationWith((string)each["user_id"]) == null)
+                .Select(each => new JObject { ["username"] = each["username"], ["level"] = each["profile"]["current_level"], ["settings"] = new JObject { ["avatar_id"] = each["profile"]["settings"]["avatar_id"] } }));
+            _methods["friends/sendMessage"] = a => SendMessage((string)a[0], (string)a[1]);
+            _methods["friends/getMessages"] = a => Messages((string)a[0]);
+            _methods["friends/updateNote"] = a => UpdateNote((string)a[0], (string)a[1]);
             _methods["ignore/getIgnores"] = a => Ignores((int)a[0], (int)a[1]);
             _methods["ignore/createIgnoreByUsername"] = a => IgnoreUser((string)a[0]);
             _methods["ignore/removeIgnore"] = a => RemoveIgnore((string)a[0]);
@@ -202,7 +209,64 @@ namespace GameServer
             JObject relation = Relations.Children<JObject>().First(each => (string)each["_id"] == inviteId && Side(each, MyId) != null);
             relation["xp"] = (int)relation["xp"] + jobs;
             Side(relation, MyId)["job_done_date"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Side(relation, MyId)["collected"] = (int)(Side(relation, MyId)["collected"] ?? 0) + jobs;
+            JObject friend = relation["friends"].Children<JObject>().First(side => (string)side["user_id"] != MyId);
+            friend["received"] = (int)(friend["received"] ?? 0) + jobs;
             return new JObject { ["granted_points"] = jobs, ["invite_id"] = inviteId };
+        }
+
+        /// <summary>The friend points not yet fetched, the open invites to the user and the friends who wrote since the user last read.</summary>
+        private JObject FriendNews()
+        {
+            string me = MyId;
+            var relations = Relations.Children<JObject>().Where(each => Side(each, me) != null && each["friends"].All(side => (string)side["state"] != Deleted)).ToList();
+            return new JObject
+            {
+                ["points"] = new JArray(relations.Select(each => new JObject { ["invite_id"] = each["_id"], ["received"] = Side(each, me)["received"] ?? 0, ["collected"] = Side(each, me)["collected"] ?? 0 })),
+                ["current_invites"] = relations.Count(each => (string)Side(each, me)["state"] == Invite),
+                ["friends_with_messages"] = new JArray(relations.Where(each => ListOf(each, "messages").Any(message => (string)message["sender"] != me
+                        && (long)message["created"] >= (long)(Side(each, me)["messages_read"] ?? 0)))
+                    .Select(each => each["friends"].First(side => (string)side["user_id"] != me)["user_id"])),
+            };
+        }
+
+        /// <summary>The friend points a fetch takes from the relation (received: from the friend's jobs, collected: from the user's own).</summary>
+        private JToken FetchPoints(string inviteId, string kind, int amount)
+        {
+            JObject relation = Relations.Children<JObject>().FirstOrDefault(each => (string)each["_id"] == inviteId);
+            JObject mine = relation != null ? Side(relation, MyId) : null;
+            if (mine != null)
+            {
+                mine[kind] = Math.Max(0, (int)(mine[kind] ?? 0) - amount);
+            }
+            return null;
+        }
+
+        /// <summary>The client's FriendMessageResult: 1 sent, 7 the same text as the user's last message.</summary>
+        private int SendMessage(string inviteId, string text)
+        {
+            JObject relation = Relations.Children<JObject>().First(each => (string)each["_id"] == inviteId && Side(each, MyId) != null);
+            JToken last = ListOf(relation, "messages").LastOrDefault(each => (string)each["sender"] == MyId);
+            if (last != null && (string)last["message"] == text)
+            {
+                return 7;
+            }
+            ListOf(relation, "messages").Add(new JObject { ["sender"] = MyId, ["created"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ["message"] = text });
+            return 1;
+        }
+
+        private JArray Messages(string inviteId)
+        {
+            JObject relation = Relations.Children<JObject>().First(each => (string)each["_id"] == inviteId && Side(each, MyId) != null);
+            Side(relation, MyId)["messages_read"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return ListOf(relation, "messages");
+        }
+
+        /// <summary>The user's note on a friend (by the friend's user id), shown in the friend list.</summary>
+        private JObject UpdateNote(string friendId, string note)
+        {
+            Side(RelationWith(friendId), MyId)["note"] = note;
+            return new JObject { ["note"] = note };
         }
 
         private JObject Ignores(int count, int offset)

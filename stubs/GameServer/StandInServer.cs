@@ -22,7 +22,7 @@ namespace GameServer
     /// </summary>
     public partial class StandInServer : IDisposable
     {
-        private const int NotLoggedIn = -2, MethodNotFound = -32601, InternalError = -32603;
+        private const int NotLoggedIn = -2, DuplicateLogin = -1, MethodNotFound = -32601, InternalError = -32603;
         private const int LoginSuccess = 1, IdentityNotFound = -1, CredentialInvalid = -3;
 
         private readonly HttpListener _listener = new HttpListener();
@@ -51,6 +51,14 @@ namespace GameServer
                 { "user/validateLogin", a => LoginWithPassword((string)a[0], (string)a[1]) },
                 { "user/getAllUsers", a => new JArray(Accounts.Select(u => new JObject { ["user_id"] = u["user_id"], ["username"] = u["username"], ["uuid"] = u["identifier"] })) },
                 { "user/getUser", a => Profile() },
+                { "user/deleteUser", a => DeleteAccount(a[0].Type == JTokenType.String ? Accounts.Children<JObject>().FirstOrDefault(each => (string)each["identifier"] == (string)a[0]) : LoggedIn()) },
+                { "user/deleteAccount", a => (string)LoggedIn()["password"] == (string)a[0] && DeleteAccount(_account) },
+                { "user/changeEmail", a => ChangeEmail((string)a[0], (string)a[1]) },
+                { "user/changePassword", a => ChangePassword((string)a[0], (string)a[1]) },
+                { "user/resendVerificationEmail", a => LoggedIn()["email"] != null },
+                { "user/changeUserName", a => ChangeUserName((string)a[0]) },
+                { "user/getPaymentConfig", a => Fixed("templates", "Payment/getPaymentPrototypes")["payment_configs"] },
+                { "user/getSystemNotifications", a => SystemNotifications((int)a[0], (int)a[1]) },
                 { "park/getCompleteParkOfUser", a => new JObject { ["park"] = Park((string)a[0]) } },
                 { "util/getLocalizationPart", a => new JObject { ["loca"] = new JObject(((JObject)Data["localization"]).Properties().Skip((int)a[1]).Take((int)a[0])) } },
                 { "util/getLocalization", a => new JObject { ["hash"] = a[0], ["value"] = Data["localization"][(string)a[0]] ?? a[0] } },
@@ -60,6 +68,7 @@ namespace GameServer
                 { "Util/throwException", a => true },
             };
             AddFriendMethods();
+            AddCommands();
         }
 
         /// <summary>The default data folder: data/*.json copied beside the program that references this project.</summary>
@@ -76,6 +85,15 @@ namespace GameServer
 
         /// <summary>"source/method" names answered with a JSON-RPC error.</summary>
         public ISet<string> Failing { get; private set; }
+
+        /// <summary>While true, every call answers the exception of a server in maintenance (forceRestart, code 1).</summary>
+        public bool Maintenance { get; set; }
+
+        /// <summary>While true, calls of a logged-in session are refused as logged in elsewhere (code -1).</summary>
+        public bool LoggedInElsewhere { get; set; }
+
+        /// <summary>While true, calls of a logged-in session are refused as not logged in (code -2), as after the server dropped its sessions.</summary>
+        public bool SessionsDropped { get; set; }
 
         /// <summary>Every batch command received, in order.</summary>
         public ConcurrentQueue<JObject> ExecutedCommands { get; private set; }
@@ -168,6 +186,11 @@ namespace GameServer
             var reply = new JObject { ["id"] = call["id"] };
             try
             {
+                if (Maintenance)
+                {
+                    reply["result"] = new JObject { ["exception"] = new JObject { ["forceRestart"] = true, ["code"] = 1, ["message"] = "Maintenance" } };
+                    return reply.ToString(Formatting.None);
+                }
                 if (Failing.Contains(name))
                 {
                     throw new Refusal(InternalError, "Failing on purpose: " + name);
@@ -280,9 +303,13 @@ namespace GameServer
 
         private JObject LoggedIn()
         {
-            if (_account == null)
+            if (_account == null || SessionsDropped)
             {
                 throw new Refusal(NotLoggedIn, "Not logged in");
+            }
+            if (LoggedInElsewhere)
+            {
+                throw new Refusal(DuplicateLogin, "Logged in elsewhere");
             }
             return _account;
         }
@@ -296,6 +323,62 @@ namespace GameServer
             return profile;
         }
 
+        /// <summary>The account goes with its park, its relations and its sessions.</summary>
+        private bool DeleteAccount(JObject account)
+        {
+            if (account == null)
+            {
+                return false;
+            }
+            string userId = (string)account["user_id"];
+            account.Remove();
+            ((JObject)Data["parks"]).Remove(userId);
+            Relations.Children<JObject>().Where(each => Side(each, userId) != null).ToList().ForEach(each => each.Remove());
+            _sessions.Where(each => each.Value == account).Select(each => each.Key).ToList().ForEach(each => _sessions.Remove(each));
+            return true;
+        }
+
+        private JObject ChangeEmail(string password, string email)
+        {
+            bool valid = (string)LoggedIn()["password"] == password && email != null && email.Contains("@");
+            if (valid)
+            {
+                _account["email"] = email;
+            }
+            return new JObject { ["result"] = valid, ["email"] = _account["email"] };
+        }
+
+        private bool ChangePassword(string oldPassword, string newPassword)
+        {
+            if ((string)LoggedIn()["password"] != oldPassword || string.IsNullOrEmpty(newPassword))
+            {
+                return false;
+            }
+            _account["password"] = newPassword;
+            return true;
+        }
+
+        /// <summary>The client shows two refusals: a name someone has (user_exists) and the user's own or an empty one (same_name).</summary>
+        private JObject ChangeUserName(string name)
+        {
+            JObject owner = string.IsNullOrWhiteSpace(name) ? null : AccountNamed(name);
+            string state = string.IsNullOrWhiteSpace(name) || owner == LoggedIn() ? "same_name" : owner != null ? "user_exists" : "changed";
+            if (state == "changed")
+            {
+                _account["username"] = name;
+                _account["profile"]["settings"]["username_validated"] = true;
+                _account["profile"]["settings"]["invite_enabled"] = true;
+            }
+            return new JObject { ["success"] = state == "changed", ["state"] = state, ["username"] = _account["username"] };
+        }
+
+        /// <summary>One page of the account's system log, newest first.</summary>
+        private JObject SystemNotifications(int count, int offset)
+        {
+            var log = (JArray)LoggedIn()["system_notifications"] ?? new JArray();
+            return new JObject { ["data"] = new JArray(log.Reverse().Skip(offset).Take(count)), ["total"] = log.Count, ["offset"] = offset };
+        }
+
         private JToken Park(string userId)
         {
             LoggedIn();
@@ -305,34 +388,6 @@ namespace GameServer
                 throw new Refusal(InternalError, "No park for user " + userId);
             }
             return park;
-        }
-
-        /// <summary>
-        /// Each command succeeds, in the order sent, with the data commands.json holds for its name.
-        /// updateParkSimulation moves the logged-in user's park to the current time; saveSettings
-        /// keeps the sent settings in the user's profile.
-        /// </summary>
-        private JObject ExecuteBatch(JArray commands, JToken batchId)
-        {
-            JObject park = (JObject)Park((string)LoggedIn()["user_id"]);
-            var results = new JArray();
-            foreach (JObject command in commands)
-            {
-                ExecutedCommands.Enqueue(command);
-                string name = (string)(command["command_name"] ?? command["action"]);
-                if (name == "updateParkSimulation")
-                {
-                    park["last_sim_update"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-                    park["last_sim_tick"] = 0;
-                }
-                else if (name == "saveSettings")
-                {
-                    LoggedIn()["profile"]["settings"] = command["settings"].DeepClone();
-                }
-                JToken data = Data["commands"][name];
-                results.Add(new JObject { ["action"] = name, ["success"] = true, ["data"] = data != null ? data.DeepClone() : null });
-            }
-            return new JObject { ["batch"] = results, ["batch_id"] = batchId };
         }
 
         private class Refusal : Exception

@@ -65,26 +65,11 @@ namespace GalsaNia.Tests.Game.Achievements
             get { return _host.Server.Data["users"]["accounts"][0]["profile"]; }
         }
 
-        /// <summary>The achievement template, and level 3 at 300 XP, before the game starts.</summary>
+        /// <summary>The game with the data's achievement (levels 2 and 3, 10 coins each) and level 3 at 300 XP.</summary>
         private void Start()
         {
-            var levels = new JArray(
-                Level("LevelReachedCondition", 2),
-                Level("LevelReachedCondition", 3));
-            _host.Server.Data["templates"]["achievements/getAchievements"]["achievements"] =
-                new JArray(new JObject { ["_id"] = "ach_levels", ["Category"] = "Misc", ["achievement_levels"] = levels });
-            ((JArray)_host.Server.Data["templates"]["user/getLevels"]).Add(new JObject { ["_id"] = "level_3", ["level"] = 3, ["needed_xp"] = 300, ["granted_default"] = 0, ["granted_premium"] = 0, ["granted_energy"] = 0, ["products"] = new JArray() });
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             GameHud.Lay();
-        }
-
-        private static JObject Level(string condition, int target)
-        {
-            return new JObject
-            {
-                ["conditions"] = new JArray(new JObject { ["type"] = condition, ["target"] = target }),
-                ["actions"] = new JArray(new JObject { ["type"] = "GrantBalanceAction", ["amount"] = 10, ["currency"] = "Default" }),
-            };
         }
 
         /// <summary>

@@ -17,19 +17,10 @@ namespace GalsaNia.Tests.Game.Agriculture
     /// </summary>
     public static class CarrotField
     {
-        /// <summary>The templates and the inventory, in the server's data before the game starts.</summary>
+        /// <summary>The seeds and the watering can in the first account's inventory; the field gives the given harvests.</summary>
         public static void AddTo(JObject data, int harvests = 1)
         {
-            var products = (JArray)data["templates"]["products/getProducts"]["templates"];
-            products.Add(Product("carrot", "material"));
-            products.Add(Product("seed_carrot", "construction", "construction_info", new JObject { ["object_id"] = "plant_carrot", ["construction_type"] = "Plant" }));
-            products.Add(Product("watering_can", "tool", "tool_info", new JObject { ["activity_types"] = new JArray("water"), ["durability"] = 10 }));
-            ((JArray)data["templates"]["park/getGamePrototypes"]["plants"]).Add(new JObject
-            {
-                ["_id"] = "plant_carrot", ["growth_duration"] = 1, ["max_harvest"] = harvests, ["required_water"] = 1, ["activity_types"] = new JArray("water"),
-                ["harvest_energy"] = 2, ["harvest_xp"] = 5, ["water_xp"] = 1, ["water_energy"] = 1,
-                ["products"] = new JArray(new JObject { ["product_id"] = "carrot", ["amount"] = 2 }), ["loot_slots"] = new JArray(),
-            });
+            data["templates"]["park/getGamePrototypes"]["plants"][0]["max_harvest"] = harvests;
             var slots = data["users"]["accounts"][0]["profile"]["inventory"]["slots"];
             slots[0]["item"] = new JObject { ["product_id"] = "seed_carrot", ["count"] = 2 };
             slots[1]["item"] = new JObject { ["product_id"] = "watering_can", ["count"] = 1, ["tool_info"] = new JObject { ["durability"] = 10 } };
@@ -55,16 +46,6 @@ namespace GalsaNia.Tests.Game.Agriculture
         public static System.Collections.Generic.IEnumerable<GameEntity> Fields
         {
             get { return ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.PLANT); }
-        }
-
-        private static JObject Product(string id, string category, string info = null, JObject infoData = null)
-        {
-            var product = new JObject { ["_id"] = id, ["categories"] = new JArray(category), ["skin"] = id, ["max_stack"] = 99, ["may_discard"] = true, ["min_level"] = 1 };
-            if (info != null)
-            {
-                product[info] = infoData;
-            }
-            return product;
         }
     }
 }

@@ -47,20 +47,6 @@ namespace GalsaNia.Tests.Game.Animals
         /// <summary>The chicken's templates, its loot table and three corn, then the game with the chicken in its park.</summary>
         private AnimalDataProvider Start()
         {
-            JToken templates = _host.Server.Data["templates"];
-            var products = (JArray)templates["products/getProducts"]["templates"];
-            products.Add(new JObject { ["_id"] = "egg", ["categories"] = new JArray("material"), ["skin"] = "egg", ["max_stack"] = 99, ["may_discard"] = true, ["min_level"] = 1 });
-            products.Add(new JObject { ["_id"] = "corn", ["categories"] = new JArray("material"), ["skin"] = "corn", ["max_stack"] = 99, ["may_discard"] = true, ["min_level"] = 1 });
-            ((JArray)templates["park/getGamePrototypes"]["animals"]).Add(new JObject
-            {
-                ["_id"] = "animal_chicken", ["needed_space"] = 1,
-                ["production"] = new JObject { ["duration"] = 2, ["needed_product"] = "corn", ["needed_product_amount"] = 1, ["loot_table_id"] = "lt_chicken", ["finish_xp"] = 3 },
-            });
-            ((JArray)templates["loot/getLootTables"]).Add(new JObject
-            {
-                ["_id"] = "lt_chicken",
-                ["loot"] = new JArray(new JObject { ["level"] = 1, ["product_infos"] = new JArray(new JObject { ["product_id"] = "egg", ["amount"] = 2, ["remove_from_stack"] = true, ["limit"] = 5 }) }),
-            });
             JToken profile = _host.Server.Data["users"]["accounts"][0]["profile"];
             profile["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "lt_chicken", ["level"] = 1, ["loot"] = new JObject { ["egg"] = 5 } });
             profile["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "corn", ["count"] = 3 };

@@ -72,16 +72,6 @@ namespace GalsaNia.Tests.Game.Combat
         private EnemyDataProvider Start()
         {
             var data = _host.Server.Data;
-            data["templates"]["park/getGamePrototypes"]["enemies"] = new JArray(new JObject
-            {
-                ["_id"] = "enemy_boar", ["skills"] = new JArray("base_attack"), ["max_energy"] = 5,
-                ["stats"] = new JArray(Stat("Attack", 3), Stat("Health", 10)),
-            });
-            data["templates"]["Combat/getCombatSkills"] = new JArray(new JObject
-            {
-                ["_id"] = "base_attack", ["costs"] = 0, ["valid_targets"] = new JArray("Enemies"), ["target_type"] = "SingleTarget", ["animation"] = "MeleeAttack",
-                ["actions"] = new JArray(new JObject { ["type"] = "DealDamageAction", ["multiplier"] = 2, ["target"] = "Targets" }),
-            });
             var profile = data["users"]["accounts"][0]["profile"];
             profile["combat"]["GameObjectId"] = "combatant_Male";
             profile["statistics"] = new JObject { ["combats_encountered"] = 1 };

@@ -64,22 +64,13 @@ namespace GalsaNia.Tests.Game.Containers
         private ContainerDataProvider Start(int stock)
         {
             var data = _host.Server.Data;
-            data["templates"]["park/getGamePrototypes"]["containers"] = new JArray(new JObject
-            {
-                ["_id"] = "crate_wood", ["activity_types"] = new JArray("none"), ["experience_gain"] = 5,
-                ["loot_slots"] = new JArray(new JObject { ["loot_table_id"] = "crate_loot", ["chance"] = 100 }),
-            });
-            data["templates"]["loot/getLootTables"] = new JArray(new JObject
-            {
-                ["_id"] = "crate_loot",
-                ["loot"] = new JArray(new JObject { ["level"] = 1, ["product_infos"] = new JArray(new JObject { ["product_id"] = "stone", ["amount"] = 2, ["remove_from_stack"] = true, ["limit"] = stock }) }),
-            });
             var park = data["parks"]["5a0000000000000000000001"];
             park["containers"] = new JArray(new JObject
             {
                 ["_id"] = "5a0000000000000000000601", ["container_id"] = "crate_wood", ["cell_x"] = 25, ["cell_y"] = 24, ["cell_z"] = 0,
                 ["open"] = false, ["bonus_items"] = new JArray(),
             });
+            park["last_sim_update"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             park["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "crate_loot", ["level"] = 1, ["loot"] = new JObject { ["stone"] = stock } });
             Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
             GameHud.Lay();

@@ -73,9 +73,6 @@ namespace GalsaNia.Tests.Game.DailyMap
         /// </summary>
         private void Start(long? portalOpens)
         {
-            var prototypes = _host.Server.Data["templates"]["park/getGamePrototypes"];
-            prototypes["portals"] = new JArray(new JObject { ["_id"] = "portal_daily", ["type"] = "daily_map_portal" });
-            prototypes["fishingSpots"] = new JArray(new JObject { ["_id"] = "fishingspot_pond", ["cooldown_time"] = 600, ["fish_amount"] = 2, ["activity_types"] = new JArray("fishing") });
             _host.Server.Data["parks"]["5a0000000000000000000001"]["portals"] = new JArray(new JObject
             {
                 ["_id"] = "5a0000000000000000000701", ["portal_id"] = "portal_daily", ["cell_x"] = 16, ["cell_y"] = 24, ["cell_z"] = 0, ["scale"] = 1,

@@ -39,14 +39,13 @@ namespace GalsaNia.Tests.Game.Dialogues
         /// over, and the interrupted dialogue counts as finished.
         /// </summary>
         [Theory]
-        [InlineData(true, "dlg_welcome", 0)]
-        [InlineData(false, "dlg_other", 1)]
-        public void Only_essential_dialogues_interrupt_a_running_one(bool nonessential, string playing, int finished)
+        [InlineData("dlg_aside", "dlg_welcome", 0)]
+        [InlineData("dlg_other", "dlg_other", 1)]
+        public void Only_essential_dialogues_interrupt_a_running_one(string other, string playing, int finished)
         {
-            AddDialogue("dlg_other", nonessential);
             Start();
 
-            DialoguePlayer player = Manager.StartDialogue(PlayerModule.Instance.Owner, Manager.GetDialogueById("dlg_other").text);
+            DialoguePlayer player = Manager.StartDialogue(PlayerModule.Instance.Owner, Manager.GetDialogueById(other).text);
 
             Assert.Equal(playing, (string)player.CurrentDialogueText.DialogueTemplate.Id);
             Assert.Equal(finished, Of<DialogueFinishedMessage>().Count());
@@ -69,19 +68,12 @@ namespace GalsaNia.Tests.Game.Dialogues
         /// <summary>The dialogue and the two triggers, then the game until the dialogue plays.</summary>
         private void Start()
         {
-            AddDialogue("dlg_welcome", false);
             AddTrigger("trg_welcome_dialogue", new JObject { ["type"] = "GameStartedCondition", ["target"] = 1 },
                 new JObject { ["type"] = "PlayDialogueAction", ["dialogue_id"] = "dlg_welcome", ["delay_seconds"] = 0 });
             AddTrigger("trg_after_welcome", new JObject { ["type"] = "DialogueFinishedCondition", ["dialogue_id"] = "dlg_welcome", ["target"] = 1 },
                 new JObject { ["type"] = "GrantBalanceAction", ["amount"] = 5, ["currency"] = "Default" });
             Assert.True(RunUntil(() => Of<DialoguePlayerStartedMessage>().Any()));
             GameHud.Lay();
-        }
-
-        private void AddDialogue(string id, bool nonessential)
-        {
-            ((JArray)_host.Server.Data["templates"]["dialogues/getDialogues"]["dialogues"]).Add(
-                new JObject { ["_id"] = id, ["type"] = "Talk", ["NonEssential"] = nonessential, ["text"] = new JObject { ["speaker"] = "player" } });
         }
 
         private void AddTrigger(string id, JObject condition, JObject action)

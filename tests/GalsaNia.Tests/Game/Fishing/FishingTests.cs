@@ -68,22 +68,7 @@ namespace GalsaNia.Tests.Game.Fishing
         /// <summary>Starts the game with a pond holding the given number of trouts and a rod in the inventory.</summary>
         private FishingSpotDataProvider Start(int trouts)
         {
-            var templates = (JArray)_host.Server.Data["templates"]["products/getProducts"]["templates"];
-            templates.Add(new JObject
-            {
-                ["_id"] = "fish_trout", ["categories"] = new JArray("catchable", "fish"), ["skin"] = "fish_trout", ["max_stack"] = 20, ["min_level"] = 1,
-                ["catchable_info"] = new JObject { ["catch_chance"] = 50, ["rarity"] = "Common", ["durability_loss"] = 1, ["xp_gain"] = 0 },
-            });
-            templates.Add(new JObject
-            {
-                ["_id"] = "tool_fishing_rod", ["categories"] = new JArray("tool"), ["skin"] = "tool_fishing_rod", ["max_stack"] = 1, ["min_level"] = 1,
-                ["tool_info"] = new JObject { ["activity_types"] = new JArray("fishing"), ["durability"] = 10 },
-            });
             _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "tool_fishing_rod", ["count"] = 1, ["durability"] = 10 };
-            _host.Server.Data["templates"]["park/getGamePrototypes"]["fishingSpots"] = new JArray(new JObject
-            {
-                ["_id"] = "fishingspot_pond", ["cooldown_time"] = 600, ["fish_amount"] = 2, ["activity_types"] = new JArray("fishing"),
-            });
             _host.Server.Data["parks"]["5a0000000000000000000001"]["fishing_spots"] = new JArray(new JObject
             {
                 ["_id"] = "5a0000000000000000000801", ["fishing_spot_id"] = "fishingspot_pond", ["cell_x"] = 14, ["cell_y"] = 14, ["cell_z"] = 0, ["scale"] = 1,

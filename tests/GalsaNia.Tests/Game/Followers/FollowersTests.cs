@@ -66,20 +66,6 @@ namespace GalsaNia.Tests.Game.Followers
         private FollowerDataProvider Start()
         {
             var data = _host.Server.Data;
-            data["templates"]["park/getGamePrototypes"]["followers"] = new JArray(new JObject
-            {
-                ["_id"] = "follower_dog",
-                ["abilities"] = new JArray(new JObject { ["type"] = "TreasureHuntAbility", ["cooldown"] = 3600, ["loot_table_id"] = "loot_dog" }),
-            });
-            data["templates"]["loot/getLootTables"] = new JArray(new JObject
-            {
-                ["_id"] = "loot_dog",
-                ["loot"] = new JArray(new JObject
-                {
-                    ["level"] = 1,
-                    ["product_infos"] = new JArray(new JObject { ["product_id"] = "stone", ["amount"] = 2, ["remove_from_stack"] = true, ["limit"] = 5 }),
-                }),
-            });
             var profile = data["users"]["accounts"][0]["profile"];
             profile["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "loot_dog", ["level"] = 1, ["loot"] = new JObject { ["stone"] = 5 } });
             profile["followers"] = new JArray(new JObject

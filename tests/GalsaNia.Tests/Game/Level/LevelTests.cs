@@ -15,7 +15,7 @@ namespace GalsaNia.Tests.Game.Level
 {
     /// <summary>
     /// The user's XP and level (levels 1 at 0 XP, 2 at 100 XP granting 50 coins, 1 premium and 10
-    /// energy) as XP is granted in the running game.
+    /// energy; the data's achievement adds 10 coins at level 2) as XP is granted in the running game.
     /// </summary>
     [Collection("UnityHost")]
     public class LevelTests : GameRun
@@ -31,7 +31,7 @@ namespace GalsaNia.Tests.Game.Level
             Assert.Equal(120, LevelProvider.Level.Xp);
             Assert.Equal(2, Of<LevelUp>().Single().NewLevel.Level);
             Assert.Single(Of<ShowPopupMessage>(), p => p.PopupType == typeof(LevelUpNotification));
-            Assert.Equal(550u, Balance.GetBalance(Currency.Default));
+            Assert.Equal(560u, Balance.GetBalance(Currency.Default));
             Assert.Equal(21u, Balance.GetBalance(Currency.Premium));
             Assert.Equal(30, Energy.MaxEnergy);
             Assert.Equal(30f, Energy.CurrentEnergy);
@@ -47,10 +47,9 @@ namespace GalsaNia.Tests.Game.Level
         /// </summary>
         [Theory]
         [InlineData(99, 1, 500u)]
-        [InlineData(350, 3, 650u)]
+        [InlineData(350, 3, 660u)]
         public void Each_level_crossed_grants_its_rewards_once(int xp, int level, uint coins)
         {
-            Levels.Add(new JObject { ["_id"] = "level_3", ["level"] = 3, ["needed_xp"] = 300, ["granted_default"] = 100, ["granted_premium"] = 0, ["granted_energy"] = 0, ["products"] = new JArray() });
             Start();
 
             LevelProvider.GrantXp(xp, Vector3.zero);
@@ -73,11 +72,6 @@ namespace GalsaNia.Tests.Game.Level
         private static IEnergy Energy
         {
             get { return ServiceLocator.Instance.GetService<IEnergyManager>().EnergyData; }
-        }
-
-        private JArray Levels
-        {
-            get { return (JArray)_host.Server.Data["templates"]["user/getLevels"]; }
         }
 
         private void Start()

@@ -74,11 +74,6 @@ namespace GalsaNia.Tests.Game.Notifications
         [Fact]
         public void A_news_from_the_server_shows_once_and_is_marked_fetched_when_closed()
         {
-            _host.Server.Data["commands"]["getNotifications"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000501", ["type"] = 181,
-                ["params"] = new JObject { ["title"] = "Harvest festival", ["body"] = "Double carrots today", ["background"] = "" },
-            });
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
 
             RunUntil(() => false, 16, 1f);

@@ -2,6 +2,7 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.News;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Shop;
@@ -31,7 +32,7 @@ namespace GalsaNia.Tests.Game.Shop
             Assert.Equal(3, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             var sent = Sent("buyItem");
             Assert.Equal(new object[] { "stone", 3, 30 }, new object[] { (string)sent["id"], (int)sent["amount"], (int)sent["price_payed"] });
-            Assert.Empty(Of<ShowPopupMessage>());
+            Assert.Empty(Of<ShowPopupMessage>().Where(p => p.PopupType != typeof(NewsNotification)));
         }
 
         [Fact]

@@ -37,7 +37,7 @@ namespace GalsaNia.Tests.Game.Tasks
 
             new RedeemTaskCommand(task, Manager).Execute();
             Assert.Equal(TaskState.Redeemed, task.State);
-            Assert.Equal(500u + 50u + 30u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            Assert.Equal(500u + 50u + 10u + 30u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
 
             SendLazyBatch("redeemTask");
             Assert.Equal(TaskId, (string)Sent("acceptTask").Single()["task_instance_id"]);

@@ -41,11 +41,6 @@ namespace GalsaNia.Tests.Game.Tips
         /// <summary>The tip and the trigger that shows it, then the game up to the trigger's run.</summary>
         private void Start()
         {
-            _host.Server.Data["templates"]["user/getTips"] = new JArray(new JObject
-            {
-                ["_id"] = "tip_watering",
-                ["steps"] = new JArray(new JObject { ["step_id"] = "tip_watering_1" }, new JObject { ["step_id"] = "tip_watering_2" }),
-            });
             ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["active_triggers"]).Add(new JObject
             {
                 ["_id"] = "trg_tip",

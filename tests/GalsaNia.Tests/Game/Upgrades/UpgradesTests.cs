@@ -80,26 +80,6 @@ namespace GalsaNia.Tests.Game.Upgrades
         private UpgradeModule Start(int stones)
         {
             var data = _host.Server.Data;
-            var prototypes = data["templates"]["park/getGamePrototypes"];
-            prototypes["buildings"] = new JArray(new JObject
-            {
-                ["_id"] = "building_workshop", ["building_type"] = "npc",
-                ["upgrades"] = new JArray(new JObject
-                {
-                    ["id"] = "workshop_2", ["stage"] = 2, ["upgrade_duration"] = 1, ["upgrade_boni"] = new JArray(), ["required_products"] = new JArray(),
-                    ["price"] = new JObject
-                    {
-                        ["type"] = "Composite", ["amount"] = 1, ["prices"] = new JArray(
-                            new JObject { ["type"] = "Balance", ["price"] = 100, ["currency"] = "Default" },
-                            new JObject { ["type"] = "Product", ["product_id"] = "stone", ["amount"] = 2 }),
-                    },
-                }),
-            });
-            prototypes["villagers"] = new JArray(new JObject
-            {
-                ["_id"] = "char_trader", ["professions"] = new JArray("Builder"), ["initial_professions"] = new JArray("Builder"), ["may_move"] = false,
-                ["house_position"] = "house_builder",
-            });
             var park = data["parks"]["5a0000000000000000000001"];
             park["buildings"] = new JArray(new JObject
             {
@@ -108,7 +88,7 @@ namespace GalsaNia.Tests.Game.Upgrades
             });
             park["villagers"] = new JArray(new JObject
             {
-                ["_id"] = "5a0000000000000000000501", ["villager_id"] = "char_trader", ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
+                ["_id"] = "5a0000000000000000000501", ["villager_id"] = "char_builder", ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
                 ["active_dialogues"] = new JArray(), ["unlocked_professions"] = new JArray("Builder"), ["enabled"] = true,
             });
             data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "stone", ["count"] = stones };

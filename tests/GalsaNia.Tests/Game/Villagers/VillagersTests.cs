@@ -37,10 +37,6 @@ namespace GalsaNia.Tests.Game.Villagers
         /// <summary>Starts the game with the trader villager in the park and returns its entity.</summary>
         private GameEntity Start()
         {
-            _host.Server.Data["templates"]["park/getGamePrototypes"]["villagers"] = new JArray(new JObject
-            {
-                ["_id"] = "char_trader", ["professions"] = new JArray("Trader"), ["initial_professions"] = new JArray(), ["may_move"] = false,
-            });
             _host.Server.Data["parks"]["5a0000000000000000000001"]["villagers"] = new JArray(new JObject
             {
                 ["_id"] = "5a0000000000000000000501", ["villager_id"] = "char_trader", ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
