@@ -27,6 +27,7 @@ namespace UnityEngine
     ///   &lt;GameObject name="Exchange"&gt;
     ///     &lt;Component type="Button"&gt;
     ///       &lt;Field name="onClick"&gt;&lt;Listener ref="." component="BankWindow" method="Exchange" arg="5"/&gt;&lt;/Field&gt;
+    ///       (argref="Tab" hands an object of this prefab, or its component of the parameter's type, as the argument)
     ///     &lt;/Component&gt;
     ///   &lt;/GameObject&gt;
     /// &lt;/GameObject&gt;
@@ -102,6 +103,7 @@ namespace UnityEngine
                         pending.Add(() => call.Target = (string)l.Attribute("component") == null
                             ? Find(root, (string)l.Attribute("ref"))
                             : (Object)Find(root, (string)l.Attribute("ref")).GetComponent(ComponentType((string)l.Attribute("component"))));
+                        if (listener.Attribute("argref") != null) pending.Add(() => call.ObjectArgument = Find(root, (string)l.Attribute("argref")));
                     }
                 }
                 else
