@@ -109,6 +109,21 @@ namespace UnityEngine
             public object Value;
         }
 
+        /// <summary>
+        /// A state of the controller that a bool parameter leads to, as a prefab describes it: setting
+        /// Parameter to Value plays State, which lasts Length seconds and at its end sends its clip's
+        /// animation event, Event, to the object's scripts.
+        /// </summary>
+        [System.Serializable]
+        public sealed class BoolState
+        {
+            public string Parameter, State, Event;
+            public bool Value;
+            public float Length = 1f;
+        }
+
+        public List<BoolState> BoolStates = new List<BoolState>();
+
         private static readonly List<Animator> _live = new List<Animator>();
         private readonly List<Parameter> _parameters = new List<Parameter>();
         private readonly List<Layer> _layers = new List<Layer> { new Layer { Name = "Base Layer" } };
@@ -138,7 +153,12 @@ namespace UnityEngine
             p.Value = value;
         }
 
-        public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value); }
+        public void SetBool(string name, bool value)
+        {
+            Set(name, AnimatorControllerParameterType.Bool, value);
+            var state = BoolStates.FirstOrDefault(b => b.Parameter == name && b.Value == value);
+            if (state != null && _layers[0].State != state.State) Play(state.State, 0, 0f);
+        }
         public bool GetBool(string name) { return Get<bool>(name); }
         public void SetFloat(string name, float value) { Set(name, AnimatorControllerParameterType.Float, value); }
         public float GetFloat(string name) { return Get<float>(name); }
@@ -169,7 +189,8 @@ namespace UnityEngine
         private float LengthOf(Layer layer)
         {
             var clip = ClipOf(layer);
-            return clip != null && clip.length > 0f ? clip.length : 1f;
+            var state = BoolStates.FirstOrDefault(b => b.State == layer.State);
+            return clip != null && clip.length > 0f ? clip.length : state != null ? state.Length : 1f;
         }
 
         /// <summary>A state name may carry its layer's name in front ("Base Layer.Idle").</summary>
@@ -224,7 +245,13 @@ namespace UnityEngine
         /// <summary>Moves every layer's state on by deltaTime seconds (times speed).</summary>
         public void Update(float deltaTime)
         {
-            foreach (var l in _layers) l.Time += deltaTime * speed / LengthOf(l);
+            foreach (var l in _layers)
+            {
+                float before = l.Time;
+                l.Time += deltaTime * speed / LengthOf(l);
+                var state = BoolStates.FirstOrDefault(b => b.State == l.State && b.Event != null);
+                if (state != null && before < 1f && l.Time >= 1f) Messages.Send(gameObject, state.Event, null);
+            }
         }
 
         public void ForceStateNormalizedTime(float normalizedTime) { _layers[0].Time = normalizedTime; }

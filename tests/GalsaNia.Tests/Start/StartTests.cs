@@ -5,9 +5,9 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Error;
-using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Messages;
+using GalsaNia.Tests.Game;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -35,12 +35,11 @@ namespace GalsaNia.Tests.Start
         {
             _host.Server.Data["server"]["version"]["versions"] = new JArray("0.0.1");
 
-            Assert.True(RunUntil(() => Of<ShowPopupMessage>().Any()));
-            var popup = Of<ShowPopupMessage>().Single();
-            Assert.Equal(typeof(InvalidGameVersionNotification), popup.PopupType);
+            Assert.True(RunUntil(() => Popups.Shown != null));
+            Assert.IsType<InvalidGameVersionNotification>(Popups.Shown);
             Assert.Empty(Of<UserLoggedInMessage>());
 
-            popup.Buttons.Single()._onClick(null);
+            Popups.Click(0);
             Assert.True(UnityHost.QuitRequested);
         }
 
@@ -69,7 +68,8 @@ namespace GalsaNia.Tests.Start
             Assert.Empty(Of<AllInitializedMessage>());
 
             _host.Server.Failing.Clear();
-            Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(ErrorNotification)).Buttons.Single()._onClick(null);
+            Assert.IsType<ErrorNotification>(Popups.Shown);
+            Popups.Click(0);
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             Assert.Equal(2, Of<UserLoggedInMessage>().Count());
         }
@@ -79,11 +79,11 @@ namespace GalsaNia.Tests.Start
         {
             _host.Server.Answering = false;
 
-            Assert.True(RunUntil(() => Of<ShowPopupMessage>().Any(), 100, 1f));
+            Assert.True(RunUntil(() => Popups.Shown != null, 100, 1f));
             Assert.Equal(TerminateError.CriticalCommunicationTimeout, Of<TerminateGameMessage>().First().ErrorType);
 
             _host.Server.Answering = true;
-            Of<ShowPopupMessage>().First().Buttons.Single()._onClick(null);
+            Popups.Click(0);
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
         }
     }

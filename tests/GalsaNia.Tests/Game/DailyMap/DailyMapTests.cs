@@ -4,6 +4,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.DailyMap;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal.Scripts;
+using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Fishing;
 using GalsaNia.Quatatia.Modules.LevelGeneration;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
@@ -11,6 +12,7 @@ using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.DailyMap
@@ -98,10 +100,14 @@ namespace GalsaNia.Tests.Game.DailyMap
         /// <summary>Clicks the portal and the given button of the popup it shows.</summary>
         private void Click(PortalModule portal, int button)
         {
+            if (Popups.Shown is ErrorNotification)
+            {
+                // The error of the move onto the portal (see above) is put aside unanswered: its answer ends the game.
+                Object.FindObjectOfType<PopupManager>().CloseCurrentPopup();
+            }
             Assert.True(portal.EntityClicked(true));
-            var popup = Of<ShowPopupMessage>().Last();
-            Assert.Equal(typeof(EnterPortalNotification), popup.PopupType);
-            popup.Buttons.ElementAt(button)._onClick(new ShownPopup(popup.Data));
+            Assert.IsType<EnterPortalNotification>(Popups.Shown);
+            Popups.Click(button);
         }
     }
 }

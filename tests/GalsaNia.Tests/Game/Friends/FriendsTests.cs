@@ -68,7 +68,7 @@ namespace GalsaNia.Tests.Game.Friends
 
             var popup = Since<ShowPopupMessage>().Single();
             Assert.Equal(content, ((StandardNotificationData)popup.Data).Content);
-            Click(popup, 0);
+            Popups.Click(0);
             Assert.Equal(okInvitesAgain, Since<ShowPopupMessage>().Any(p => p.PopupType == typeof(FriendInviteNotification)));
         }
 
@@ -78,7 +78,7 @@ namespace GalsaNia.Tests.Game.Friends
             Start();
 
             Friends.Invites.AcceptInvite(Friend("Tester_C"));
-            Click(Since<ShowPopupMessage>().Single(), 0);
+            Popups.Click(0);
             Assert.True(RunUntil(() => Since<FriendInvitesReceivedMessage>().Any()));
 
             Assert.All(Relation("Tester_C")["friends"], side => Assert.Equal("Accepted", (string)side["state"]));
@@ -95,7 +95,7 @@ namespace GalsaNia.Tests.Game.Friends
             Relation("Tester_C")["friends"][0]["state"] = "Deleted";
 
             Friends.Invites.AcceptInvite(invite);
-            Click(Since<ShowPopupMessage>().Single(), 0);
+            Popups.Click(0);
             Assert.True(RunUntil(() => Since<ShowPopupMessage>().Count() == 2));
 
             Assert.Equal("friends_invite_returned_text", ((StandardNotificationData)Since<ShowPopupMessage>().Last().Data).Content);
@@ -146,16 +146,6 @@ namespace GalsaNia.Tests.Game.Friends
             string other = (string)accounts.Single(a => (string)a["username"] == name)["user_id"];
             return _host.Server.Data["friends"]["relations"].Children<JObject>().Single(r =>
                 r["friends"].Any(side => (string)side["user_id"] == player) && r["friends"].Any(side => (string)side["user_id"] == other));
-        }
-
-        /// <summary>Clicks a popup's button as the shown popup passes itself to the button's handler.</summary>
-        private static void Click(ShowPopupMessage popup, int button)
-        {
-            var handler = popup.Buttons.ElementAt(button)._onClick;
-            if (handler != null)
-            {
-                handler(new ShownPopup(popup.Data));
-            }
         }
     }
 }

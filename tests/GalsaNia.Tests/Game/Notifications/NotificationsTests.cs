@@ -15,17 +15,15 @@ using Xunit;
 namespace GalsaNia.Tests.Game.Notifications
 {
     /// <summary>
-    /// Popups through the scene's PopupManager, whose standard and news popups are laid as their
-    /// prefabs would be instantiated; closing a popup ends with its close animation's OnClosed.
+    /// Popups through the scene's PopupManager; closing a popup ends with its close animation's
+    /// event, OnClosed.
     /// </summary>
     [Collection("UnityHost")]
     public class NotificationsTests : GameRun
     {
-        private readonly PopupManager _popups;
-
-        public NotificationsTests()
+        private PopupManager _popups
         {
-            _popups = LayPopupManager();
+            get { return Object.FindObjectOfType<PopupManager>(); }
         }
 
         [Fact]
@@ -104,74 +102,20 @@ namespace GalsaNia.Tests.Game.Notifications
         }
 
         /// <summary>
-        /// The player's click on the open popup's button; its close animation then ends. Returns
-        /// the title of the popup shown next.
+        /// The player's click on the open popup's button; its close animation then runs out.
+        /// Returns the title of the popup shown next.
         /// </summary>
         private string ClickOk()
         {
-            var popup = (Component)_popups.ActiveNotification();
-            popup.GetComponentInChildren<Button>().onClick.Invoke();
-            ((INotification)popup).GetType().GetMethod("OnClosed").Invoke(popup, null);
+            int closed = Of<PopupClosedMessage>().Count();
+            ((Component)_popups.ActiveNotification()).GetComponentInChildren<Button>().onClick.Invoke();
+            RunUntil(() => Of<PopupClosedMessage>().Count() > closed, 30, 0.1f);
             return _popups.ActivePopup != null ? _popups.ActivePopup.Data.Title : null;
         }
 
         private System.Collections.Generic.IEnumerable<JObject> Sent(string command)
         {
             return _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == command);
-        }
-
-        /// <summary>
-        /// The PopupManager with its overlay and canvases, and one standard and one news popup
-        /// under it, inactive, each with its labels and button group; a button prefab beside them.
-        /// </summary>
-        private static PopupManager LayPopupManager()
-        {
-            var layer = new GameObject("Popups");
-            layer.SetActive(false);
-            var manager = layer.AddComponent<PopupManager>();
-            manager.ModalOverlay = Child(layer, "Overlay").AddComponent<Image>();
-            manager.InventoryCanvas = Child(layer, "InventoryCanvas").AddComponent<Canvas>();
-            manager.PopupCanvas = Child(layer, "PopupCanvas").AddComponent<Canvas>();
-            manager.BalanceCanvas = Child(layer, "BalanceCanvas").AddComponent<Canvas>();
-
-            var prefabs = Child(layer, "Prefabs");
-            prefabs.SetActive(false);
-            var button = Child(prefabs, "Button");
-            button.AddComponent<Button>();
-            Child(button, "Label").AddComponent<Text>();
-
-            var standard = Popup<StandardNotification>(layer, button);
-            standard.TitleLabel = Child(standard.gameObject, "Title").AddComponent<Text>();
-            standard.TextLabel = Child(standard.gameObject, "Text").AddComponent<Text>();
-
-            var news = Popup<NewsNotification>(layer, button);
-            news.Title = Child(news.gameObject, "Title").AddComponent<Text>();
-            news.Content = Child(news.gameObject, "Content").AddComponent<Text>();
-            news.DefaultBackground = Child(news.gameObject, "DefaultBackground").AddComponent<Image>();
-            news.CustomBackground = Child(news.gameObject, "CustomBackground").AddComponent<RawImage>();
-
-            layer.SetActive(true);
-            return manager;
-        }
-
-        private static T Popup<T>(GameObject layer, GameObject button) where T : Component
-        {
-            var popup = Child(layer, typeof(T).Name);
-            popup.SetActive(false);
-            popup.AddComponent<CanvasGroup>();
-            var notification = popup.AddComponent<T>();
-            var buttons = Child(popup, "Buttons").AddComponent<HorizontalLayoutGroup>();
-            var fields = typeof(T);
-            fields.GetField("ButtonGroup").SetValue(notification, buttons);
-            fields.GetField("ButtonPrefab").SetValue(notification, button);
-            return notification;
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child;
         }
     }
 }

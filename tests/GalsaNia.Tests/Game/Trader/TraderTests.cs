@@ -56,9 +56,9 @@ namespace GalsaNia.Tests.Game.Trader
             Action<AbstractCommand> reduceOffer = c => trader.UpdateItem("stone", (int)((BuyItemCommand)c).GetBuyAmount(), TraderAction.Offer);
 
             ServiceLocator.Instance.GetService<IShopManager>().HandleSale(item, TraderManager.TRADER_CHAR, offer.Price, offer.Amount, reduceOffer);
-            var popup = (BuyItemNotificationData)Of<ShowPopupMessage>().Single().Data;
-            Assert.Equal(5, popup.MaxBuyAmount);
-            ServiceLocator.Instance.GetService<IShopManager>().BuyItem(popup.Item, 2, popup.SellerId, popup.BasicPrice, popup.BuyCommandAddedCallback);
+            Assert.Equal(5, ((BuyItemNotificationData)Of<ShowPopupMessage>().Single().Data).MaxBuyAmount);
+            Popups.Click("AmountPager/Increase");
+            Popups.Click("Buy");
             Flush();
             Assert.True(RunUntil(() => Sent("buyItem") != null));
 
