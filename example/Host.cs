@@ -6,14 +6,16 @@ using System.Xml;
 using Alvario.Modules.Payment;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Atmo;
+using GalsaNia.Quatatia.Modules.Extension.Scripts;
+using GalsaNia.Quatatia.Modules.Intro;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
+using GalsaNia.Scripts.Services;
 using GameServer;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Terrain = GalsaNia.Quatatia.Terrain.Terrain;
 
 namespace GalsaNia.Example
@@ -82,7 +84,7 @@ namespace GalsaNia.Example
             scene.SetActive(false);
             if (debugBuild)
             {
-                LayDebugPanel(scene);
+                Widget(scene, "DebugPanel");
             }
             var events = Child(scene, "EventSystem", typeof(EventSystem), typeof(TouchInputModule), typeof(StandaloneInputModule));
             var game = Child(scene, "Bootstrap", typeof(UniWebMessageQueue), typeof(WWWResourceLoader), typeof(ResourcesResourceLoader),
@@ -90,35 +92,33 @@ namespace GalsaNia.Example
             var bootstrap = game.GetComponent<Bootstrap>();
             bootstrap.TouchInput = events.GetComponent<TouchInputModule>();
             bootstrap.MouseInput = events.GetComponent<StandaloneInputModule>();
+            if (debugBuild)
+            {
+                // The on-screen frame and ping readout; QuickStats finds the monitor beside it.
+                Child(scene, "QuickStats", typeof(ConnectionMonitoring), typeof(QuickStats));
+            }
             Child(scene, "Terrain", typeof(Terrain));
             Child(scene, "AtmoManager", typeof(AtmoManager));
-            Child(scene, "ProductsInParkManager", typeof(ProductsInParkManager));
+            var products = Child(scene, "ProductsInParkManager", typeof(ProductsInParkManager)).GetComponent<ProductsInParkManager>();
+            products.ProductPrefab = Resources.Load<GameObject>("Prefabs/UI/ProductInPark");
+            var extensions = Child(scene, "ExtensionPoints", typeof(ExtensionPointSpawner)).GetComponent<ExtensionPointSpawner>();
+            extensions.ExtensionPointPrefab = Resources.Load<GameObject>("Prefabs/Extension/ExtensionPoint");
             Child(scene, "PaymentModule", typeof(PaymentModule));
             var loading = Child(scene, "LoadingScreen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
             loading.Screen = Child(loading.gameObject, "Screen");
-            var sound = Child(scene, "Sound", typeof(SoundConfig)).GetComponent<SoundConfig>();
+            var sound = Child(scene, "Sound", typeof(SoundConfig), typeof(SoundEnabler)).GetComponent<SoundConfig>();
             sound.MusicAudioSource = Child(sound.gameObject, "Music", typeof(FadingAudioSource)).GetComponent<FadingAudioSource>();
             sound.AmbientLoopAudioSource = Child(sound.gameObject, "Ambient", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>();
             sound.DefaultAudioSources = new[] { Child(sound.gameObject, "Effects", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>() };
             sound.MasterMixer = new AudioMixer();
             Widget(scene, "UI");
+            var hud = Widget(scene, "Hud");
+            bootstrap.LoadingScreenOverlay = hud.transform.Find("ConnectionOverlay").gameObject;
+            Widget(scene, "CrossPromotion");
+            var intro = Child(scene, "IntroLoader", typeof(IntroLoader)).GetComponent<IntroLoader>();
+            intro.IntroSceneName = "Intro";
+            intro.HideObjects = new[] { hud };
             scene.SetActive(true);
-        }
-
-        /// <summary>The development build's request panel, closed: UpJsonCall reports each call to it.</summary>
-        private static void LayDebugPanel(GameObject scene)
-        {
-            var panel = Child(scene, "DebugPanel", typeof(DebugPanel), typeof(PagedListConfig)).GetComponent<DebugPanel>();
-            panel.Background = Child(panel.gameObject, "Background");
-            panel.Background.SetActive(false);
-            panel.AverageRequestTimeLabel = Child(panel.Background, "Average", typeof(Text)).GetComponent<Text>();
-            panel.RequestGrid = Child(panel.Background, "Requests", typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
-            var entry = Child(panel.Background, "Entry", typeof(DebugPanelEntry)).GetComponent<DebugPanelEntry>();
-            entry.RequestLabel = Child(entry.gameObject, "Request", typeof(Text)).GetComponent<Text>();
-            entry.TimeLabel = Child(entry.gameObject, "Time", typeof(Text)).GetComponent<Text>();
-            panel.EntryListConfig = panel.GetComponent<PagedListConfig>();
-            panel.EntryListConfig.LayoutGroup = panel.RequestGrid;
-            panel.EntryListConfig.Prefab = entry.gameObject;
         }
 
         /// <summary>A widget tree of the scene, instantiated from its prefab file Scene/&lt;name&gt; in the game's resources.</summary>

@@ -30,6 +30,24 @@ namespace GalsaNia.Tests.Start
             Assert.Empty(Of<TerminateGameMessage>());
         }
 
+        /// <summary>3,000 frames of game time on the host's scene log no exception and show no error popup.</summary>
+        [Fact]
+        public void The_game_runs_3000_frames_on_the_scene_without_an_exception_or_an_error_popup()
+        {
+            var exceptions = new List<string>();
+            Application.logMessageReceived += (log, trace, type) => { if (type == LogType.Exception) exceptions.Add(log); };
+
+            for (int frame = 0; frame < 3000 && !UnityHost.QuitRequested; frame++)
+            {
+                _host.Step();
+            }
+
+            Assert.Single(Of<AllInitializedMessage>());
+            Assert.Empty(exceptions);
+            Assert.DoesNotContain(Of<ShowPopupMessage>(), p => p.PopupType == typeof(ErrorNotification));
+            Assert.Empty(Of<TerminateGameMessage>());
+        }
+
         [Fact]
         public void A_refused_version_shows_the_update_popup_whose_button_quits()
         {

@@ -75,7 +75,6 @@ namespace GalsaNia.Tests.Game.Achievements
                 new JArray(new JObject { ["_id"] = "ach_levels", ["Category"] = "Misc", ["achievement_levels"] = levels });
             ((JArray)_host.Server.Data["templates"]["user/getLevels"]).Add(new JObject { ["_id"] = "level_3", ["level"] = 3, ["needed_xp"] = 300, ["granted_default"] = 0, ["granted_premium"] = 0, ["granted_energy"] = 0, ["products"] = new JArray() });
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            GameHud.Lay();
         }
 
         private static JObject Level(string condition, int target)

@@ -4,9 +4,12 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Agriculture.Park;
 using GalsaNia.Quatatia.Modules.Energy;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User.Level;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Agriculture
@@ -41,6 +44,31 @@ namespace GalsaNia.Tests.Game.Agriculture
                 _host.Server.ExecutedCommands.Select(c => (string)c["command_name"]).Where(n => n != "updateParkSimulation" && n != "getNotifications"));
         }
 
+        /// <summary>The harvest drops its carrots in the park; a tap on them takes them into the HUD's inventory bar.</summary>
+        [Fact]
+        public void Harvested_carrots_show_in_the_park_and_a_tap_collects_them_into_the_inventory_bar()
+        {
+            // One seed: planting it frees the slot that the carrots go to.
+            CarrotField.AddTo(_host.Server.Data, 1);
+            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"]["count"] = 1;
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            PlantDataProvider field = CarrotField.Plant(21, 22);
+            CarrotField.Water(field);
+            RunUntil(() => field.CompletionTime.GetRemainingSeconds() <= 0, 2000);
+
+            field.EntityClicked(true);
+            Assert.True(RunUntil(() => Object.FindObjectOfType<ProductInPark>() != null, 5));
+            var shown = Object.FindObjectOfType<ProductInPark>();
+            Assert.Equal("2", shown.AmountLabel.text);
+
+            ProductsInParkManager.Instance.OnPointerClick(new PointerEventData(EventSystem.current) { pointerEnter = shown.Icon.gameObject });
+            RunUntil(() => false, 10);
+
+            Assert.Null(Object.FindObjectOfType<ProductInPark>());
+            var slot = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(v => v.Slot.Item != null && v.Slot.Item.ProductId == "carrot");
+            Assert.Equal("2x", slot.CountLabel.text);
+        }
+
         /// <summary>
         /// A field with harvests left grows again and needs water anew; after its last harvest it
         /// is removed.
@@ -66,7 +94,6 @@ namespace GalsaNia.Tests.Game.Agriculture
         {
             CarrotField.AddTo(_host.Server.Data, harvests);
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            GameHud.Lay();
         }
     }
 }

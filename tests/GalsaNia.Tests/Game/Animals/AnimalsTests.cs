@@ -71,7 +71,6 @@ namespace GalsaNia.Tests.Game.Animals
             });
 
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            GameHud.Lay();
             GameEntity chicken = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.ANIMALS).Single();
             return chicken.GetModule<AnimalDataProvider>();
         }

@@ -86,7 +86,6 @@ namespace GalsaNia.Tests.Game.Combat
             profile["combat"]["GameObjectId"] = "combatant_Male";
             profile["statistics"] = new JObject { ["combats_encountered"] = 1 };
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            GameHud.Lay();
             LayCombatScene();
             _published.Clear();
             return SpawnBoar();

@@ -82,8 +82,6 @@ namespace GalsaNia.Tests.Game.Containers
             });
             park["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "crate_loot", ["level"] = 1, ["loot"] = new JObject { ["stone"] = stock } });
             Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
-            GameHud.Lay();
-            InventoryTests.LayInventoryBar();
             return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.CONTAINERS).Single()
                 .GetModule<ContainerDataProvider>();
         }

@@ -86,7 +86,6 @@ namespace GalsaNia.Tests.Game.DailyMap
             });
             _host.Server.Data["users"]["accounts"][0]["profile"]["next_portal_opens"] = portalOpens;
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            GameHud.Lay();
             _published.Clear();
         }
 

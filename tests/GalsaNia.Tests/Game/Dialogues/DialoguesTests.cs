@@ -75,7 +75,6 @@ namespace GalsaNia.Tests.Game.Dialogues
             AddTrigger("trg_after_welcome", new JObject { ["type"] = "DialogueFinishedCondition", ["dialogue_id"] = "dlg_welcome", ["target"] = 1 },
                 new JObject { ["type"] = "GrantBalanceAction", ["amount"] = 5, ["currency"] = "Default" });
             Assert.True(RunUntil(() => Of<DialoguePlayerStartedMessage>().Any()));
-            GameHud.Lay();
         }
 
         private void AddDialogue(string id, bool nonessential)

@@ -90,7 +90,6 @@ namespace GalsaNia.Tests.Game.Fishing
                 ["cooldown_time"] = 1700000000, ["catchables"] = new JArray(new JObject { ["product_id"] = "fish_trout", ["amount"] = trouts }),
             });
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            GameHud.Lay();
             _published.Clear();
             return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.FISHING_SPOTS).Single().GetModule<FishingSpotDataProvider>();
         }

@@ -88,7 +88,6 @@ namespace GalsaNia.Tests.Game.Followers
                 ["treasure_data"] = new JObject { ["loot_table_id"] = "loot_dog", ["completion_time"] = null },
             });
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            GameHud.Lay();
             return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.FOLLOWER).Single().GetModule<FollowerDataProvider>();
         }
 

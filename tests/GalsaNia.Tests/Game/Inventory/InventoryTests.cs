@@ -87,7 +87,6 @@ namespace GalsaNia.Tests.Game.Inventory
         private void Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            LayInventoryBar();
         }
 
         private static void Flush()
@@ -98,40 +97,6 @@ namespace GalsaNia.Tests.Game.Inventory
         private JObject Sent(string command)
         {
             return _host.Server.ExecutedCommands.LastOrDefault(c => (string)c["command_name"] == command);
-        }
-
-        /// <summary>
-        /// The in-game HUD that the scene holds: the inventory bar whose slots collected goods fly
-        /// to, and the effect layer they fly on (kept still: its effects are art).
-        /// </summary>
-        internal static void LayInventoryBar()
-        {
-            var hud = new GameObject("Hud");
-            hud.SetActive(false);
-            var effects = Child(hud, "Effects", typeof(EffectManager)).GetComponent<EffectManager>();
-            effects.OverlayParent = effects.transform;
-            effects.enabled = false;
-            var slot = new GameObject("Slot");
-            slot.SetActive(false);
-            slot.AddComponent<Toggle>();
-            slot.AddComponent<InventorySlotViewModel>().Toggle = slot.GetComponent<Toggle>();
-            var bar = Child(hud, "Inventory", typeof(ListConfig), typeof(InventoryWidget));
-            var list = bar.GetComponent<ListConfig>();
-            list.LayoutGroup = Child(bar, "Slots", typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>();
-            list.Prefab = slot;
-            bar.GetComponent<InventoryWidget>().InventorySlots = list;
-            hud.SetActive(true);
-        }
-
-        private static GameObject Child(GameObject parent, string name, params Type[] components)
-        {
-            var child = new GameObject(name, typeof(RectTransform));
-            child.transform.SetParent(parent.transform);
-            foreach (var type in components)
-            {
-                child.AddComponent(type);
-            }
-            return child;
         }
     }
 }

@@ -7,6 +7,7 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.User.Messages;
+using GalsaNia.Quatatia.User.Scripts;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -39,6 +40,20 @@ namespace GalsaNia.Tests.Game.Level
             JObject sent = SendLazyBatch("levelUp");
             Assert.Equal(2, (int)sent["level"]);
             Assert.Single((JArray)sent["mails"]);
+        }
+
+        [Fact]
+        public void Granted_xp_moves_the_level_bar_of_the_hud()
+        {
+            Start();
+            var bar = Object.FindObjectOfType<LevelBar>();
+
+            LevelProvider.GrantXp(50, Vector3.zero);
+
+            Assert.Equal(LevelProvider.Level.Xp - LevelProvider.Level.CurrentLevelXp, bar.LevelOverlayBar.CurrentAmount);
+            Assert.Equal(LevelProvider.Level.NextLevelXp - LevelProvider.Level.CurrentLevelXp, bar.LevelOverlayBar.MaxAmount);
+            Assert.Equal(50, LevelProvider.Level.Xp);
+            Assert.Equal("1", bar.LevelText.text);
         }
 
         /// <summary>
@@ -83,7 +98,6 @@ namespace GalsaNia.Tests.Game.Level
         private void Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            GameHud.Lay();
         }
 
         /// <summary>Lets the lazy batch's 15 seconds pass and returns the command the server got.</summary>

@@ -77,7 +77,6 @@ namespace GalsaNia.Tests.Game.Park
             slots[0]["item"] = first;
             slots[1]["item"] = second;
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            InventoryTests.LayInventoryBar();
             return ServiceLocator.Instance.GetService<IInventoryManager>().Inventory.Slots;
         }
 

@@ -53,7 +53,6 @@ namespace GalsaNia.Tests.Game.Shop
         private IShopManager Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            InventoryTests.LayInventoryBar();
             return ServiceLocator.Instance.GetService<IShopManager>();
         }
 

@@ -83,7 +83,6 @@ namespace GalsaNia.Tests.Game.Tasks
         private void Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            GameHud.Lay();
         }
 
         private void SendLazyBatch(string command)

@@ -85,7 +85,6 @@ namespace GalsaNia.Tests.Game.Trader
                 _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "stone", ["count"] = stones };
             }
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            InventoryTests.LayInventoryBar();
         }
 
         private static void Flush()

@@ -113,8 +113,6 @@ namespace GalsaNia.Tests.Game.Upgrades
             });
             data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "stone", ["count"] = stones };
             Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
-            GameHud.Lay();
-            InventoryTests.LayInventoryBar();
             var workshop = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BUILDINGS).Single();
             // The workshop's prefab (art) marks where the builder stands while working.
             var point = new GameObject("InteractionPoint").AddComponent<InteractionPoint>();
