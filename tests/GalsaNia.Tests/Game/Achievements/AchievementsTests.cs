@@ -69,7 +69,6 @@ namespace GalsaNia.Tests.Game.Achievements
         private void Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            GameHud.Lay();
         }
 
         /// <summary>
