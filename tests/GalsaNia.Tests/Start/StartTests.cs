@@ -5,6 +5,7 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Error;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Messages;
 using GalsaNia.Tests.Game;
