@@ -96,7 +96,7 @@ namespace GalsaNia.Example
             Child(scene, "PaymentModule", typeof(PaymentModule));
             var loading = Child(scene, "LoadingScreen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
             loading.Screen = Child(loading.gameObject, "Screen");
-            var sound = Child(scene, "Sound", typeof(SoundConfig)).GetComponent<SoundConfig>();
+            var sound = Child(scene, "Sound", typeof(SoundConfig), typeof(SoundEnabler)).GetComponent<SoundConfig>();
             sound.MusicAudioSource = Child(sound.gameObject, "Music", typeof(FadingAudioSource)).GetComponent<FadingAudioSource>();
             sound.AmbientLoopAudioSource = Child(sound.gameObject, "Ambient", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>();
             sound.DefaultAudioSources = new[] { Child(sound.gameObject, "Effects", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>() };

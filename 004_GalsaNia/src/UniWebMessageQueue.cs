@@ -112,6 +112,10 @@ public class UniWebMessageQueue : MonoBehaviour, IWebMessageQueue
             r.Gzip = true;
             r.BuildCookie(cookieData);
 
+            if (Debug.isDebugBuild)
+            {
+                DebugPanel.Instance.RequestSent(msg.requestId);
+            }
             float startTime = Time.realtimeSinceStartup;
             bool sentMessage = false;
             var sending = r.Send();
@@ -191,6 +195,10 @@ public class UniWebMessageQueue : MonoBehaviour, IWebMessageQueue
     {
         msg.result = result;
         msg.status = WebExceptionStatus.Success;
+        if (Debug.isDebugBuild)
+        {
+            DebugPanel.Instance.RequestResponded(msg.requestId, result);
+        }
         messageQueue.Enqueue(msg);
     }
 

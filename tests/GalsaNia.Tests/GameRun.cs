@@ -48,7 +48,9 @@ namespace GalsaNia.Tests
         private static readonly Type[] LazyServiceHolders =
         {
             typeof(AbstractCommand), typeof(Loca), typeof(Const), typeof(GalsaNia.Quatatia.Modules.Tasks.Task), typeof(DragDropInputMode),
-            typeof(PathBlockerComponent), typeof(MovableObject), typeof(ScrollingTextBehavior)
+            typeof(PathBlockerComponent), typeof(MovableObject), typeof(ScrollingTextBehavior),
+            // The store that Unity IAP initialised for the previous game's payment module.
+            typeof(Alvario.Modules.Payment.PaymentModule)
         };
 
         public void Dispose()

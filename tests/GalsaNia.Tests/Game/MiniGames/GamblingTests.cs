@@ -1,4 +1,6 @@
 using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Quatatia.Park;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling;
 using GalsaNia.Quatatia.Payment;
@@ -42,6 +44,22 @@ namespace GalsaNia.Tests.Game.MiniGames
 
             Assert.Equal(new VOPrice(price, currency), gambling.GetGamblePrice(), new PriceComparer());
             Assert.Equal(currency == Currency.Premium, RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateGamblePrice"), 60, 1f));
+        }
+
+        /// <summary>The gambler's chest building in the park asks the triggers whether this is the first round as the park spawns.</summary>
+        [Fact]
+        public void A_park_with_the_gamblers_building_starts()
+        {
+            _host.Server.Data["templates"]["park/getGamePrototypes"]["buildings"] = new JArray(new JObject { ["_id"] = "building_workshop", ["building_type"] = "gamble" });
+            _host.Server.Data["parks"]["5a0000000000000000000001"]["buildings"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000801", ["building_id"] = "building_workshop", ["cell_x"] = 14, ["cell_y"] = 14, ["cell_z"] = 0,
+                ["upgrades"] = new JArray(), ["production_slots"] = new JArray(),
+            });
+
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+
+            Assert.Single(ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntities(), e => e.HasModule<GambleModule>());
         }
 
         /// <summary>Starts the game with the player at level 1 (level 2 rewards 50) and the given premium balance and premium cooldown.</summary>

@@ -1,6 +1,8 @@
 using System.Linq;
+using GalsaNia.Core.Application;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
@@ -42,6 +44,21 @@ namespace GalsaNia.Tests.Game.Sound
             float started = music.Volume;
             RunUntil(() => false, 10, 0.5f);
             Assert.True(music.Volume > started);
+        }
+
+        /// <summary>The settings window's music toggle, saved: the music goes silent, the sound effects stay.</summary>
+        [Fact]
+        public void The_music_toggle_silences_the_music()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            var settings = ServiceLocator.Instance.GetService<ISettingsManager>();
+            float sfx = ServiceLocator.Instance.GetService<ISoundManager>().SFXVolume;
+
+            settings.Settings.MusicEnabled = false;
+            settings.SaveSettings(settings.Settings);
+
+            Assert.Equal(-80f, ServiceLocator.Instance.GetService<IMusicManager>().MusicVolume);
+            Assert.Equal(sfx, ServiceLocator.Instance.GetService<ISoundManager>().SFXVolume);
         }
     }
 }

@@ -3,6 +3,10 @@ using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
+using GalsaNia.Quatatia.Modules.Dialogues;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Tasks;
+using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Modules.Trader.Scripts;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Villagers;
@@ -32,6 +36,34 @@ namespace GalsaNia.Tests.Game.Villagers
             Assert.Contains(VillagerProfession.Trader, villager.GetModule<VillagerDataProvider>().Data.UnlockedProfessions);
             Buttons(villager).Single().ClickDelegate(null);
             Assert.Equal(typeof(TraderWindow), Of<Navigate>().Single().ScreenType);
+        }
+
+        /// <summary>A task whose provider is the villager: its quest button plays the task's dialogue, after which the task is offered.</summary>
+        [Fact]
+        public void A_villager_gives_its_quest_through_the_quest_dialogue()
+        {
+            ((JArray)_host.Server.Data["templates"]["dialogues/getDialogues"]["dialogues"]).Add(
+                new JObject { ["_id"] = "dlg_quest", ["type"] = "Talk", ["text"] = new JObject { ["speaker"] = "player" } });
+            ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["tasks"]).Add(new JObject
+            {
+                ["_id"] = "5a0000000000000000000301", ["task_template_id"] = "task_level_2", ["provider_id"] = "char_trader", ["task_type"] = "Task",
+                ["State"] = 0, ["Flags"] = new JArray(), ["accept_info"] = new JObject { ["actions"] = new JArray(), ["dialogue_id"] = "dlg_quest" },
+                ["redeem_info"] = new JObject { ["actions"] = new JArray() }, ["Conditions"] = new JArray(),
+            });
+            var villager = Start();
+            GameHud.Lay();
+
+            var quest = villager.GetModule<EntityTaskModule>().GetButtonConfig().Single();
+            Assert.Equal("quest", quest.Icon);
+            quest.ClickDelegate(null);
+            var player = ServiceLocator.Instance.GetService<IDialogueManager>().DialoguePlayer;
+            while (player.ProgressDialogue(false, true))
+            {
+            }
+            player.StopDialogue(false);
+
+            var offer = Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(AcceptTaskNotification));
+            Assert.Equal("5a0000000000000000000301", (string)((AcceptTaskNotificationData)offer.Data).Task.Id);
         }
 
         /// <summary>Starts the game with the trader villager in the park and returns its entity.</summary>

@@ -247,6 +247,7 @@ namespace Alvario.Modules.Payment
                 else
                 {
                     Debug.LogError("Purchasing item '" + packageId + "' failed! Product not available!");
+                    PurchaseInProgress = false;
                 }
             }
             catch (Exception e)

@@ -67,7 +67,8 @@ namespace GalsaNia.Quatatia.Park
             messageBus.Subscribe<PortalClosedMessage>(OnPortalClosed);
         }
 
-        public int PriorityNum { get { return 4; } }
+        // After the trigger (5) and gamble (6) services, which the park's objects ask as they spawn.
+        public int PriorityNum { get { return 7; } }
 
         public bool Switching { get { return _switching; } }
 

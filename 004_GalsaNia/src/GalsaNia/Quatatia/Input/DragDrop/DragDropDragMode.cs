@@ -126,13 +126,20 @@ namespace GalsaNia.Quatatia.Input.DragDrop
         protected abstract string GetErrorMessage();
 
         /// <summary>
-        /// Offers the drop to the scene drop handler under the pointer; true if it took it.
+        /// Offers the drop to the scene drop handler under the pointer; true if it took it, else
+        /// announces that no drop target was found (the inventory then offers to throw the item
+        /// away).
         /// </summary>
         protected bool CheckSceneDrop()
         {
             _hoveredDropHandler = null;
             var handler = FindSceneDropHandler();
-            return handler != null && handler.OnDrop(_draggedEventData);
+            bool dropped = handler != null && handler.OnDrop(_draggedEventData);
+            if (!dropped)
+            {
+                _messageBus.Publish(new NoDropTargetFoundMessage(this, DragDropManager.ItemBeingDragged, GetErrorMessage()));
+            }
+            return dropped;
         }
 
         private ISceneDropHandler FindSceneDropHandler()

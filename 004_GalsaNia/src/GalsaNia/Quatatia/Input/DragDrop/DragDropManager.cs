@@ -1,5 +1,8 @@
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Animals.Tame;
+using GalsaNia.Quatatia.Modules.Construction;
+using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Scripts.UI;
 using UnityEngine.EventSystems;
 
@@ -7,8 +10,9 @@ namespace GalsaNia.Quatatia.Input.DragDrop
 {
     /// <summary>
     /// Runs the drag of a UI object: holds the dragged item while the drag lasts, moves the cursor
-    /// icon with the pointer, hands the pointer events on to a running drag-and-drop input mode and
-    /// announces the start and end of each drag on the bus.
+    /// icon with the pointer, starts the drag-and-drop input mode of an inventory item that builds a
+    /// park object, hands the pointer events on to it and announces the start and end of each drag
+    /// on the bus.
     /// </summary>
     public class DragDropManager
     {
@@ -52,6 +56,17 @@ namespace GalsaNia.Quatatia.Input.DragDrop
             }
 
             _messageBus.Publish(new BeginDragMessage(this));
+
+            // An inventory item that builds a park object is dragged into the scene by its mode.
+            var slot = data.DragSource as IInventorySlot;
+            var plan = slot != null ? slot.Item.ProductTemplate.GetExtensionData<IConstructionPlan>() : null;
+            if (plan != null)
+            {
+                var icon = _cursor != null ? _cursor.DragDropIcon : null;
+                _inputManager.StartInputMode(plan.Category == ConstructionCategory.Animal
+                    ? new DragDropAnimalMode(this, _messageBus, slot, icon, data.DragControle)
+                    : new DragDropConstructionMode(this, _messageBus, slot, icon, data.DragControle));
+            }
         }
 
         public void OnDrag(PointerEventData eventData)

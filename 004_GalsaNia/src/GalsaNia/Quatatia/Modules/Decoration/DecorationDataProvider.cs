@@ -114,6 +114,7 @@ namespace GalsaNia.Quatatia.Modules.Decoration
 		public override void CreateFromInventory(IInventorySlot inventorySlot)
 		{
 			base.CreateFromInventory(inventorySlot);
+			Owner.CurrentState = GameEntityState.DECORATED;
 
 			// Adds this decoration's value to the park total; CollectDecorationCommand takes it
 			// away again.

@@ -58,6 +58,15 @@ namespace GalsaNia.Quatatia.Park.Factories
         }
 
         /// <summary>
+        /// A decoration in the park counts towards the decoration value (see DecorationManager).
+        /// </summary>
+        protected override void ModifyEntity(GameEntity entity, VODecoration data)
+        {
+            base.ModifyEntity(entity, data);
+            entity.CurrentState = GameEntityState.DECORATED;
+        }
+
+        /// <summary>
         /// Lets the construction flow pick this factory for decoration items.
         /// </summary>
         public override bool BuildsFromConstructionCategory(ConstructionCategory category){

@@ -75,6 +75,7 @@ namespace GalsaNia.Quatatia.Payment.Premium
 
 		private void OnPaymentError(String msg)
 		{
+			_bus.Publish<ShowPopupMessage>(new ShowTextMessage(this, msg, Loca.Get("general_error"), "fehlt"));
 		}
 
 		public List<VOPaymentConfig> GetPaymentConfigs()

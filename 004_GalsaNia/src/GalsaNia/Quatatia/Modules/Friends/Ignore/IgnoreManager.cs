@@ -92,9 +92,8 @@ namespace GalsaNia.Quatatia.Modules.Friends.Ignore
 
     private void onGetIgnoresResult(GetIgnoredUsersResult response)
     {
-        // Raising the event with no subscriber throws a NullReferenceException, because the
-        // delegate is invoked without a null check.
-        _onGetIgnoresComplete(this, new IgnoreEventArgs(response));
+        // The ignore page of the friends window is the subscriber; without it nobody listens.
+        _onGetIgnoresComplete?.Invoke(this, new IgnoreEventArgs(response));
     }
 
     private void onGetIgnoresFault(WebError error)
@@ -119,7 +118,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Ignore
             var ignoreResult = new IgnoreEventArgs();
             ignoreResult.success = response.success;
             ignoreResult.reason = response.reason;
-            _onIgnoreUserComplete(this, ignoreResult);
+            _onIgnoreUserComplete?.Invoke(this, ignoreResult);
         }
         else
         {
@@ -153,7 +152,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Ignore
         {
             var args = new IgnoreEventArgs();
             args.success = response;
-            _onRemoveIgnoredUserComplete(this, args);
+            _onRemoveIgnoredUserComplete?.Invoke(this, args);
         }
         else
         {

@@ -1,0 +1,47 @@
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Game;
+using GalsaNia.Core.Game.Input;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Input.DragDrop;
+using GalsaNia.Quatatia.Modules.Construction;
+using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Tests.Game.Inventory;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Park
+{
+    /// <summary>
+    /// A bench dragged from the inventory bar into the park, as the slot's DragObject hands the
+    /// drag to the DragDropManager and the input handler hands it the cell under the pointer.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class PlacingTests : GameRun
+    {
+        [Fact]
+        public void A_bench_dragged_onto_an_occupied_cell_shows_the_invalid_cells_and_is_offered_for_discarding()
+        {
+            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "bench", ["count"] = 1 };
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            InventoryTests.LayInventoryBar();
+            var slot = Object.FindObjectsOfType<InventorySlotViewModel>().Single(s => s.Slot != null && s.Slot.Item != null);
+            var input = (InputManager)ServiceLocator.Instance.GetService<IInputManager>();
+            var drag = ServiceLocator.Instance.GetService<DragDropManager>();
+
+            drag.DoDragDrop(slot);
+            Assert.IsType<DragDropConstructionMode>(input.GetCurrentInputMode());
+            input.InjectCurrentCell(Cell.GetCell(22, 20));
+            Assert.NotEmpty(Of<ShowInvalidCellsMessage>().Last().Cells);
+            drag.OnEndDrag(new PointerEventData(EventSystem.current));
+
+            Assert.Single(Of<NoDropTargetFoundMessage>());
+            Assert.Single(Of<ShowPopupMessage>());
+            Assert.IsType<DefaultInputMode>(input.GetCurrentInputMode());
+            Assert.Empty(Of<ShowInvalidCellsMessage>().Last().Cells);
+        }
+    }
+}
