@@ -36,7 +36,6 @@ namespace GalsaNia.Tests.Game.Park
             });
             _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "bench", ["count"] = 1 };
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            InventoryTests.LayInventoryBar();
             Assert.Equal(9f, ServiceLocator.Instance.GetService<IDecorationManager>().CurrentDecoValue);
 
             var construction = ServiceLocator.Instance.GetService<IConstructionManager>();

@@ -27,7 +27,6 @@ namespace GalsaNia.Tests.Game.Park
         {
             _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "bench", ["count"] = 1 };
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            InventoryTests.LayInventoryBar();
             var slot = Object.FindObjectsOfType<InventorySlotViewModel>().Single(s => s.Slot != null && s.Slot.Item != null);
             var input = (InputManager)ServiceLocator.Instance.GetService<IInputManager>();
             var drag = ServiceLocator.Instance.GetService<DragDropManager>();

@@ -51,7 +51,6 @@ namespace GalsaNia.Tests.Game.Villagers
                 ["redeem_info"] = new JObject { ["actions"] = new JArray() }, ["Conditions"] = new JArray(),
             });
             var villager = Start();
-            GameHud.Lay();
 
             var quest = villager.GetModule<EntityTaskModule>().GetButtonConfig().Single();
             Assert.Equal("quest", quest.Icon);
