@@ -130,8 +130,13 @@ namespace UnityEngine.UI
     /// <summary>Switches on a click or submit; in a group, turning one on turns the others off.</summary>
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
         private bool _isOn;
         private ToggleGroup _group;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
         public ToggleGroup group
         {
@@ -145,7 +150,7 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>In a group that may not be all off, the last toggle on stays on.</summary>
+        /// <summary>In a group that may not be all off, the last toggle on stays on; a change calls onValueChanged.</summary>
         public bool isOn
         {
             get { return _isOn; }
@@ -158,6 +163,7 @@ namespace UnityEngine.UI
                     _isOn = true;
                     _group.NotifyToggleOn(this);
                 }
+                if (_isOn == value) onValueChanged.Invoke(_isOn);
             }
         }
 

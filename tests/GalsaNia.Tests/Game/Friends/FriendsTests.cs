@@ -8,6 +8,7 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
+using GalsaNia.Quatatia.Services;
 using GalsaNia.Tests.Game;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -118,6 +119,16 @@ namespace GalsaNia.Tests.Game.Friends
             Assert.Null(instances.Friend);
             Assert.Equal(typeof(FriendsWindow), Of<Navigate>().Single().ScreenType);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "fetchCollectedPoints")));
+
+            // The friends window that going back opened visits the friend again from its slot's details.
+            FriendViewModel slot = null;
+            Assert.True(RunUntil(() => (slot = WindowViews.Shown<FriendsWindow>().GetComponentsInChildren<FriendViewModel>()
+                .FirstOrDefault(vm => vm.FriendSlot.Friend != null && vm.FriendSlot.Friend.Name == "Tester_B")) != null));
+            slot.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            WindowViews.Click(WindowViews.Shown<FriendsWindow>(), "Details/Infos/FriendLevel/VisitFriendButton");
+            Assert.Equal(2, Of<SwitchToFriendParkMessage>().Count());
+            Assert.True(RunUntil(() => instances.Current.Type == InstanceType.Friend));
+            Assert.Null(WindowViews.Shown<FriendsWindow>());
         }
 
         private void Start()

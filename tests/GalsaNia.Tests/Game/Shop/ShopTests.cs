@@ -10,20 +10,27 @@ using GalsaNia.Quatatia.Payment.Messages;
 using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
+using GalsaNia.Quatatia.Modules.Shop.Notifications;
+using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using Xunit;
+using static GalsaNia.Tests.Game.WindowViews;
 
 namespace GalsaNia.Tests.Game.Shop
 {
-    /// <summary>The shop's products bought with soft currency: stone costs 10 coins, the player holds 500.</summary>
+    /// <summary>The shop's products bought with soft currency: stone costs 10 coins, the player holds 500; the merchant's shop window sells it.</summary>
     [Collection("UnityHost")]
     public class ShopTests : GameRun
     {
         [Fact]
-        public void Buying_stones_pays_their_price_puts_them_in_the_inventory_and_sends_buyItem()
+        public void Buying_stones_in_the_merchants_shop_pays_their_price_puts_them_in_the_inventory_and_sends_buyItem()
         {
-            var shop = Start();
+            OpenShop();
+            ClickStone();
+            var popup = (BuyItemNotificationData)Of<ShowPopupMessage>().Single().Data;
+            Assert.Equal(50, popup.MaxBuyAmount);
 
-            shop.BuyItem(Stone(shop), 3, "char_merchant");
+            // As the buy popup's buy button hands the chosen amount on.
+            ServiceLocator.Instance.GetService<IShopManager>().BuyItem(popup.Item, 3, popup.SellerId, popup.BasicPrice, popup.BuyCommandAddedCallback);
             Flush();
             Assert.True(RunUntil(() => Of<PaymentSuccessMessage>().Any()));
 
@@ -31,7 +38,20 @@ namespace GalsaNia.Tests.Game.Shop
             Assert.Equal(3, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             var sent = Sent("buyItem");
             Assert.Equal(new object[] { "stone", 3, 30 }, new object[] { (string)sent["id"], (int)sent["amount"], (int)sent["price_payed"] });
-            Assert.Empty(Of<ShowPopupMessage>());
+        }
+
+        [Fact]
+        public void A_full_inventory_refuses_the_shops_item_with_the_inventory_full_popup()
+        {
+            foreach (var slot in _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"])
+            {
+                slot["item"] = new JObject { ["product_id"] = "wood", ["count"] = 99 };
+            }
+            OpenShop();
+            ClickStone();
+
+            Assert.Equal("popup_buy_inventory_full_text", ((StandardNotificationData)Of<ShowPopupMessage>().Single().Data).Content);
+            Assert.Null(Sent("buyItem"));
         }
 
         [Fact]
@@ -55,6 +75,20 @@ namespace GalsaNia.Tests.Game.Shop
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             InventoryTests.LayInventoryBar();
             return ServiceLocator.Instance.GetService<IShopManager>();
+        }
+
+        /// <summary>Opens the merchant's shop as the merchant villager's shop button (VillagerShopModule) does.</summary>
+        private void OpenShop()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            InventoryTests.LayInventoryBar();
+            Open(this, typeof(ShopWindow), new ShopWindowAction("char_merchant", 0));
+        }
+
+        private static void ClickStone()
+        {
+            var stone = Shown<ShopWindow>().GetComponentsInChildren<ShopItemViewModel>().Single(i => i.Item != null && i.Item.Id == "stone");
+            Click(stone, "Filled");
         }
 
         private static IShopItem Stone(IShopManager shop)

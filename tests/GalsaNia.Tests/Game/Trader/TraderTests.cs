@@ -13,14 +13,16 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
+using GalsaNia.Quatatia.Modules.Trader.Scripts;
 using Xunit;
+using static GalsaNia.Tests.Game.WindowViews;
 
 namespace GalsaNia.Tests.Game.Trader
 {
     /// <summary>
     /// The merchant's store: it buys up to 10 stones at its trade price (half the sell price of 2,
     /// rounded up: 1 coin) and offers 5 stones at its offer price (the shop's 10 times 1.25,
-    /// rounded up: 13 coins). The windows' popups are answered as their buttons do.
+    /// rounded up: 13 coins). The trader window (the trader villager's button) shows the offer; the popups are answered as their buttons do.
     /// </summary>
     [Collection("UnityHost")]
     public class TraderTests : GameRun
@@ -45,26 +47,25 @@ namespace GalsaNia.Tests.Game.Trader
         }
 
         [Fact]
-        public void The_merchants_offer_is_bought_at_its_trader_price_up_to_its_amount()
+        public void The_merchants_offer_is_bought_in_its_window_at_its_trader_price_up_to_its_amount()
         {
+            AddVillager(_host, "char_trader", "Trader");
             Start(stones: 0);
-            var trader = ServiceLocator.Instance.GetService<ITraderManager>();
-            var offer = trader.GetOffers().Single();
-            var item = offer.ProductTemplate.GetExtensionData<IShopItem>();
+            ClickVillager();
+            var offer = Shown<TraderWindow>().GetComponentsInChildren<TraderItemViewModel>().Single(vm => vm.Item != null);
+            Assert.Equal(new[] { "5", "13" }, new[] { Text(offer, "Filled/Count"), Text(offer, "Filled/Prices/Price/Amount") });
 
-            // As the trader window hands it on (OnBuyCommandAdded): the bought amount leaves the offer.
-            Action<AbstractCommand> reduceOffer = c => trader.UpdateItem("stone", (int)((BuyItemCommand)c).GetBuyAmount(), TraderAction.Offer);
-
-            ServiceLocator.Instance.GetService<IShopManager>().HandleSale(item, TraderManager.TRADER_CHAR, offer.Price, offer.Amount, reduceOffer);
+            Click(offer, "Filled");
             var popup = (BuyItemNotificationData)Of<ShowPopupMessage>().Single().Data;
             Assert.Equal(5, popup.MaxBuyAmount);
+            // As the buy popup's buy button hands the chosen amount on.
             ServiceLocator.Instance.GetService<IShopManager>().BuyItem(popup.Item, 2, popup.SellerId, popup.BasicPrice, popup.BuyCommandAddedCallback);
             Flush();
             Assert.True(RunUntil(() => Sent("buyItem") != null));
 
             Assert.Equal(474u, Balance);
             Assert.Equal(2, Inventory.GetProductCount("stone"));
-            Assert.Equal(3, offer.Amount);
+            Assert.Equal("3", Text(offer, "Filled/Count"));
             Assert.Equal(26, (int)Sent("buyItem")["price_payed"]);
         }
 

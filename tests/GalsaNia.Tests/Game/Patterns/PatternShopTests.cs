@@ -1,0 +1,28 @@
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Quatatia.Modules.Items.Patterns.Scripts;
+using Xunit;
+using static GalsaNia.Tests.Game.WindowViews;
+
+namespace GalsaNia.Tests.Game.Patterns
+{
+    /// <summary>The pattern shop and its category tabs.</summary>
+    [Collection("UnityHost")]
+    public class PatternShopTests : GameRun
+    {
+        [Fact]
+        public void The_pattern_shop_opens_on_patterns_and_its_tab_switches_to_colors()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            // As the color shop villager's button (VillagerColorShopModule) opens it.
+            Open(this, typeof(PatternShopWindow));
+            var shop = Shown<PatternShopWindow>();
+            Assert.Equal("pattern_category_pattern_name", Text(shop, "Title"));
+
+            Switch(shop, "Toggles/Color");
+
+            Assert.Equal("pattern_category_color_name", Text(shop, "Title"));
+            Assert.False(shop.transform.Find("Toggles/Pattern").GetComponent<UnityEngine.UI.Toggle>().isOn);
+        }
+    }
+}

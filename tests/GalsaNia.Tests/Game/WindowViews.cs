@@ -1,0 +1,88 @@
+using System.Linq;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Windows;
+using GalsaNia.Example;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
+using GalsaNia.Quatatia.Park;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GalsaNia.Tests.Game
+{
+    /// <summary>The scene's menu, the villagers' shop buttons and the windows the Navigator shows, as a player uses them.</summary>
+    public static class WindowViews
+    {
+        /// <summary>Clicks a button of the scene's menu (Scene/Menu: Bank, Warehouse, Tasks, MiniMap, Imprint).</summary>
+        public static void ClickMenu(string button)
+        {
+            GameObject.Find("Menu").transform.Find(button).GetComponent<Button>().onClick.Invoke();
+        }
+
+        /// <summary>The shown window of the type, or null.</summary>
+        public static T Shown<T>() where T : Component
+        {
+            return Object.FindObjectOfType<T>();
+        }
+
+        public static void Click(Component view, string path)
+        {
+            view.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+        }
+
+        public static void Switch(Component view, string path)
+        {
+            var toggle = view.transform.Find(path).GetComponent<Toggle>();
+            toggle.isOn = !toggle.isOn;
+        }
+
+        public static string Text(Component view, string path)
+        {
+            return view.transform.Find(path).GetComponent<Text>().text;
+        }
+
+        /// <summary>
+        /// Opens a window as a villager's profession button does: the shopkeeper's, repairer's and
+        /// color shop's buttons show only with the advisor, which the stand-in's park does not spawn.
+        /// </summary>
+        public static void Open(object sender, System.Type window, BaseWindowAction action = null)
+        {
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(sender, window, NavigateAction.Show,
+                WindowMode.ShowOverlay | WindowMode.ShowBalance | WindowMode.ShowInventory, action) { HideContextMenu = false });
+        }
+
+        /// <summary>Clicks a popup's button as the shown popup passes itself to the button's handler.</summary>
+        public static void Click(ShowPopupMessage popup, int button)
+        {
+            var handler = popup.Buttons.ElementAt(button)._onClick;
+            if (handler != null)
+            {
+                handler(new ShownPopup(popup.Data));
+            }
+        }
+
+        /// <summary>Puts a villager of the template id with one unlocked profession into the server's park and templates.</summary>
+        public static void AddVillager(Host host, string villagerId, string profession)
+        {
+            host.Server.Data["templates"]["park/getGamePrototypes"]["villagers"] = new JArray(new JObject
+            {
+                ["_id"] = villagerId, ["professions"] = new JArray(profession), ["initial_professions"] = new JArray(profession), ["may_move"] = false,
+            });
+            host.Server.Data["parks"]["5a0000000000000000000001"]["villagers"] = new JArray(new JObject
+            {
+                ["_id"] = "5a0000000000000000000501", ["villager_id"] = villagerId, ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
+                ["active_dialogues"] = new JArray(), ["unlocked_professions"] = new JArray(profession), ["enabled"] = true,
+            });
+        }
+
+        /// <summary>Clicks the villager's profession button in its context menu.</summary>
+        public static void ClickVillager()
+        {
+            var villager = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS).Single();
+            villager.GetModules<VillagerProfessionModule>().SelectMany(m => m.GetButtonConfig()).Single().ClickDelegate(null);
+        }
+    }
+}
