@@ -206,12 +206,31 @@ namespace UnityEngine.UI
         public IEnumerable<Toggle> ActiveToggles() { return _toggles.Where(t => t.isOn); }
     }
 
-    /// <summary>Typing needs a keyboard, so the text changes only when the game sets it.</summary>
+    /// <summary>
+    /// Typing needs a keyboard, so the text changes only when the game sets it; a change shows in
+    /// the text component and raises onValueChanged.
+    /// </summary>
     public class InputField : Selectable
     {
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
         private string _text = string.Empty;
 
-        public string text { get { return _text; } set { _text = value ?? string.Empty; } }
+        public Text textComponent { get; set; }
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+
+        public string text
+        {
+            get { return _text; }
+            set
+            {
+                if (_text == (value ?? string.Empty)) return;
+                _text = value ?? string.Empty;
+                if (textComponent != null) textComponent.text = _text;
+                onValueChanged.Invoke(_text);
+            }
+        }
     }
 
     public class Slider : Selectable

@@ -34,9 +34,15 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 	        OnInputChanged();
         }
 
+        /// <summary>
+        /// The confirm button takes the name only once one is typed.
+        /// </summary>
         public void OnInputChanged()
 	    {
-            
+            foreach (var button in ButtonGroup.GetComponentsInChildren<Button>())
+            {
+                button.interactable = Input.text.Trim().Length > 0;
+            }
 	    }
 	}
 }

@@ -135,7 +135,8 @@ namespace GalsaNia.Quatatia.Modules.Settings.Scripts
 				new NotificationButton(_loca.GetString("alert_button_cancel"), null,NotificationButtonType.Blue)
 			};
 
-			_bus.Publish (new ShowTextMessage(this, Loca.Get("popup_delete_user_content"), Loca.Get("popup_delete_user_title"), string.Empty, buttons, false));	
+			_bus.Publish (new ShowPopupMessage(this, new NotificationConfig(typeof(DeleteAccountNotification), buttons, new StandardNotificationData()
+				{Title = Loca.Get("popup_delete_user_title"), Content = Loca.Get("popup_delete_user_content")})));	
 		}
 
 		public void OnShowUserInfo()
@@ -246,11 +247,12 @@ namespace GalsaNia.Quatatia.Modules.Settings.Scripts
 		}
 
 		/// <summary>
-		/// Runs when the delete button is chosen in the confirmation popup. Cancel has no callback.
+		/// Runs when the delete button is chosen in the confirmation popup, with the password typed
+		/// there. Cancel has no callback.
 		/// </summary>
 		private void OnDeleteAccountClosed(INotification not)
 		{
-			_serviceLocator.GetService<IUserManager> ().DeleteUser ();
+			_settingsManager.DeleteAccount (((DeleteAccountNotification)not).Password.text);
 			OnCloseClicked ();
 		}
 	}
