@@ -82,7 +82,6 @@ namespace GalsaNia.Tests.Game.Shop
         private void OpenShop()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            InventoryTests.LayInventoryBar();
             Open(this, typeof(ShopWindow), new ShopWindowAction("char_merchant", 0));
         }
 
