@@ -130,8 +130,13 @@ namespace UnityEngine.UI
     /// <summary>Switches on a click or submit; in a group, turning one on turns the others off.</summary>
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
         private bool _isOn;
         private ToggleGroup _group;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
         public ToggleGroup group
         {
@@ -145,7 +150,7 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>In a group that may not be all off, the last toggle on stays on.</summary>
+        /// <summary>In a group that may not be all off, the last toggle on stays on; a change calls onValueChanged.</summary>
         public bool isOn
         {
             get { return _isOn; }
@@ -158,6 +163,7 @@ namespace UnityEngine.UI
                     _isOn = true;
                     _group.NotifyToggleOn(this);
                 }
+                if (_isOn == value) onValueChanged.Invoke(_isOn);
             }
         }
 
@@ -216,16 +222,27 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
         private float _value, _minValue, _maxValue = 1f;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public float minValue { get { return _minValue; } set { _minValue = value; this.value = _value; } }
         public float maxValue { get { return _maxValue; } set { _maxValue = value; this.value = _value; } }
 
-        /// <summary>Kept between minValue and maxValue.</summary>
+        /// <summary>Kept between minValue and maxValue; a change calls onValueChanged.</summary>
         public float value
         {
             get { return _value; }
-            set { _value = Mathf.Clamp(value, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue)); }
+            set
+            {
+                float v = Mathf.Clamp(value, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue));
+                if (v == _value) return;
+                _value = v;
+                onValueChanged.Invoke(v);
+            }
         }
     }
 

@@ -3,18 +3,23 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Achievements;
 using GalsaNia.Quatatia.Modules.Achievements.Notifications;
+using GalsaNia.Quatatia.Modules.Achievements.Scripts;
+using GalsaNia.Quatatia.Modules.Achievements.ViewModels;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
+using GalsaNia.Quatatia.User.Scripts;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using static GalsaNia.Tests.Game.Windows.WindowControls;
 
 namespace GalsaNia.Tests.Game.Achievements
 {
     /// <summary>
     /// An achievement of two levels (reach level 2, then level 3; each rewarded with 10 coins),
-    /// progressed by the player's XP in the running game.
+    /// progressed by the player's XP in the running game and listed in the achievement window.
     /// </summary>
     [Collection("UnityHost")]
     public class AchievementsTests : GameRun
@@ -53,6 +58,21 @@ namespace GalsaNia.Tests.Game.Achievements
 
             Assert.Equal(fulfilled, achievement.Fulfilled);
             Assert.Equal(finishedLevels, SendLazyBatch("levelUp").Select(c => (int)c["level"]));
+        }
+
+        [Fact]
+        public void The_achievement_window_from_the_character_window_lists_the_achievements_of_the_chosen_category()
+        {
+            Start();
+            GameObject.Find("PlayerPortrait").GetComponent<Button>().onClick.Invoke();
+            Click(Shown<CharacterWindow>(), "Achievements");
+            var window = Shown<AchievementWindow>();
+            Assert.Empty(window.GetComponentsInChildren<UserAchievementViewModel>().Where(v => v.Achievement != null));
+
+            Click(window, "Misc");
+
+            Assert.Same(Manager.GetActiveAchievements(AchievementCategory.Misc).Single(),
+                window.GetComponentsInChildren<UserAchievementViewModel>().Single(v => v.Achievement != null).Achievement);
         }
 
         private static IAchievementManager Manager

@@ -1,18 +1,21 @@
 using System.Linq;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Inventory.Notifications;
 using GalsaNia.Quatatia.Modules.Mailbox;
 using GalsaNia.Quatatia.Modules.Mailbox.Messages;
+using GalsaNia.Quatatia.Modules.Mailbox.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GalsaNia.Tests.Game.Windows.WindowControls;
 
 namespace GalsaNia.Tests.Game.Mailbox
 {
     /// <summary>
-    /// A mail from the user data, its attachments collected through the MailboxManager as the
-    /// mailbox window's collect button does.
+    /// A mail from the user data, its attachments collected with the mailbox window's collect
+    /// button.
     /// </summary>
     [Collection("UnityHost")]
     public class MailboxTests : GameRun
@@ -28,16 +31,21 @@ namespace GalsaNia.Tests.Game.Mailbox
         }
 
         [Fact]
-        public void Collecting_a_mails_attachments_puts_them_into_the_inventory_and_removes_the_mail()
+        public void Collecting_a_mails_attachments_in_the_mailbox_window_puts_them_into_the_inventory_and_closes_it()
         {
             Start(new JObject { ["product_id"] = "stone", ["amount"] = 3 });
-            var mail = Mailbox.GetMails().Single();
+            // As the mailbox in the park (Mailbox.OpenMailBox) opens it.
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(MailboxWindow), NavigateAction.Show));
+            var window = Shown<MailboxWindow>();
+            Assert.Same(Mailbox.GetMails().Single(), window.MailView.Mail);
+            Assert.Equal("3x", Text(window, "Mail/Attachments/Attachment(Clone)/Count"));
 
-            Mailbox.CollectAttachedProducts(mail);
+            Click(window, "Mail/Collect");
 
             Assert.Equal(3, Inventory.GetProductCount("stone"));
             Assert.False(Mailbox.UserHasMails);
             Assert.Single(Of<MailRemovedMessage>());
+            Assert.Null(Shown<MailboxWindow>());
             Assert.True(RunUntil(() => Command() != null));
             Assert.Equal("5a0000000000000000000401", (string)Command()["mail_id"]);
         }

@@ -1,11 +1,16 @@
 using System.Linq;
 using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Settings.Messages;
+using GalsaNia.Quatatia.Modules.Settings.Scripts;
+using GalsaNia.Quatatia.Modules.Tasks.Scripts;
+using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.User;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GalsaNia.Tests.Game.Windows.WindowControls;
 
 namespace GalsaNia.Tests.Game.Settings
 {
@@ -14,24 +19,32 @@ namespace GalsaNia.Tests.Game.Settings
     public class SettingsTests : GameRun
     {
         [Fact]
-        public void A_setting_changed_in_the_settings_window_is_saved_and_kept_by_the_server()
+        public void Music_switched_off_in_the_settings_window_is_saved_and_kept_by_the_server()
         {
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            var manager = ServiceLocator.Instance.GetService<ISettingsManager>();
-            ISettings settings = manager.Settings;
-            Assert.True(settings.AllowFriendRequests);
+            var settings = Open();
+            Assert.True(ServiceLocator.Instance.GetService<ISettingsManager>().Settings.MusicEnabled);
 
-            settings.AllowFriendRequests = false;
-            manager.SaveSettings(settings);
+            Switch(settings, "MusicToggle");
+            Click(settings, "Close");
 
-            Assert.Same(settings, Of<SettingsChangedMessage>().Last().Settings);
+            Assert.Null(Shown<SettingsWindow>());
+            Assert.False(Of<SettingsChangedMessage>().Last().Settings.MusicEnabled);
             RunUntil(() => false, 16, 1f);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "saveSettings")));
-            Assert.False((bool)_host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "saveSettings")["settings"]["invite_enabled"]);
+            Assert.False((bool)_host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "saveSettings")["settings"]["music_enabled"]);
             string userId = ServiceLocator.Instance.GetService<IUserManager>().User.Id;
             JToken account = ((JArray)_host.Server.Data["users"]["accounts"]).Single(a => (string)a["user_id"] == userId);
-            Assert.False((bool)account["profile"]["settings"]["invite_enabled"]);
+            Assert.False((bool)account["profile"]["settings"]["music_enabled"]);
             Assert.True((bool)account["profile"]["settings"]["sound_enabled"]);
+        }
+
+        /// <summary>The settings window, from the menu of the task window that the main menu opens.</summary>
+        private SettingsWindow Open()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(TaskWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            Click(Shown<TaskWindow>(), "WindowMenu/Settings");
+            return Shown<SettingsWindow>();
         }
     }
 }

@@ -1,18 +1,22 @@
 using System.Linq;
 using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Tasks;
+using GalsaNia.Quatatia.Modules.Tasks.Scripts;
+using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static GalsaNia.Tests.Game.Windows.WindowControls;
 
 namespace GalsaNia.Tests.Game.Tasks
 {
     /// <summary>
-    /// The user's tasks from the server, accepted, progressed and redeemed as the task window's
-    /// buttons do.
+    /// The user's tasks from the server, accepted, progressed and redeemed with the task window's
+    /// finish button.
     /// </summary>
     [Collection("UnityHost")]
     public class TasksTests : GameRun
@@ -35,8 +39,12 @@ namespace GalsaNia.Tests.Game.Tasks
             Assert.True(Of<TaskProgressChangedMessage>().Last().ChangedCondition.Fulfilled);
             Assert.Same(task, Of<TaskFinishableMessage>().Single().Task);
 
-            new RedeemTaskCommand(task, Manager).Execute();
+            // As the main menu's task button (MenuButtons.ShowTaskWindow) opens it.
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(TaskWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            Assert.Equal(task.Name, Text(Shown<TaskWindow>(), "Tasks/Page1/Task(Clone)/Title"));
+            Click(Shown<TaskWindow>(), "FinishTask");
             Assert.Equal(TaskState.Redeemed, task.State);
+            Assert.Null(Shown<TaskWindow>());
             Assert.Equal(500u + 50u + 30u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
 
             SendLazyBatch("redeemTask");

@@ -1,17 +1,21 @@
 using System.Linq;
 using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Tips;
+using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Modules.Tips.Scripts;
+using GalsaNia.Quatatia.Modules.Windows;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GalsaNia.Tests.Game.Windows.WindowControls;
 
 namespace GalsaNia.Tests.Game.Tips
 {
     /// <summary>
     /// A tip of two steps that a trigger shows when the game starts; closing its popup marks it
-    /// read, as TipNotification.Close does.
+    /// read, as TipNotification.Close does. The tip window lists it with its steps.
     /// </summary>
     [Collection("UnityHost")]
     public class TipsTests : GameRun
@@ -33,6 +37,25 @@ namespace GalsaNia.Tests.Game.Tips
             Assert.Equal("tip_watering", (string)_host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "setTipRead")["id"]);
         }
 
+        [Fact]
+        public void The_tip_window_lists_the_tips_and_shows_the_steps_of_the_one_chosen()
+        {
+            AddTip();
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            // From the menu of the task window that the main menu opens.
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(TaskWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            Click(Shown<TaskWindow>(), "WindowMenu/Tips");
+            var window = Shown<TipWindow>();
+
+            Click(window, "TipOverview/Pages/Page1/TipSelection(Clone)");
+
+            Assert.False(window.TipOverview.activeSelf);
+            Assert.Equal("tip_watering_1", window.TipDetail.GetComponentsInChildren<TipViewModel>().Single().Tip.StepId);
+            Click(window, "GoBack");
+            Assert.True(window.TipOverview.activeSelf);
+            Assert.False(window.TipDetail.activeSelf);
+        }
+
         private static ITipManager Tips
         {
             get { return ServiceLocator.Instance.GetService<ITipManager>(); }
@@ -41,11 +64,7 @@ namespace GalsaNia.Tests.Game.Tips
         /// <summary>The tip and the trigger that shows it, then the game up to the trigger's run.</summary>
         private void Start()
         {
-            _host.Server.Data["templates"]["user/getTips"] = new JArray(new JObject
-            {
-                ["_id"] = "tip_watering",
-                ["steps"] = new JArray(new JObject { ["step_id"] = "tip_watering_1" }, new JObject { ["step_id"] = "tip_watering_2" }),
-            });
+            AddTip();
             ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["active_triggers"]).Add(new JObject
             {
                 ["_id"] = "trg_tip",
@@ -53,6 +72,15 @@ namespace GalsaNia.Tests.Game.Tips
                 ["actions"] = new JArray(new JObject { ["type"] = "ShowTipAction", ["tip_id"] = "tip_watering" }),
             });
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any() && Of<ShowPopupMessage>().Any()));
+        }
+
+        private void AddTip()
+        {
+            _host.Server.Data["templates"]["user/getTips"] = new JArray(new JObject
+            {
+                ["_id"] = "tip_watering",
+                ["steps"] = new JArray(new JObject { ["step_id"] = "tip_watering_1" }, new JObject { ["step_id"] = "tip_watering_2" }),
+            });
         }
     }
 }

@@ -6,6 +6,7 @@ using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Upgrades;
+using GalsaNia.Quatatia.Modules.Upgrades.Scripts;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
@@ -15,6 +16,7 @@ using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static GalsaNia.Tests.Game.Windows.WindowControls;
 
 namespace GalsaNia.Tests.Game.Upgrades
 {
@@ -64,6 +66,22 @@ namespace GalsaNia.Tests.Game.Upgrades
             Assert.Equal(1, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             Assert.Null(Sent("startUpgrade"));
             Assert.IsType<ShowErrorMessage>(Of<ShowPopupMessage>().Single());
+        }
+
+        [Fact]
+        public void The_builders_upgrade_window_lists_the_workshops_next_upgrade_and_choosing_it_asks_to_start_it()
+        {
+            var workshop = Start(3);
+            Builder().GetButtonConfig().Single().ClickDelegate(null);
+            var window = Shown<UpgradeWindow>();
+            var entry = window.GetComponentsInChildren<UpgradeViewModel>().Single(v => v.Upgrade != null);
+            Assert.Same(workshop.GetNextPossibleUpgrade(), entry.Upgrade);
+
+            entry.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+            var start = (StartUpgradeNotificationData)Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(StartUpgradeNotification)).Data;
+            Assert.Same(workshop, start.UpgradeModule);
+            Assert.Same(Builder(), start.Builder);
         }
 
         private VillagerBuilderModule Builder()

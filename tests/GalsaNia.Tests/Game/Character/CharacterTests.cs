@@ -1,0 +1,41 @@
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Energy;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.User;
+using GalsaNia.Quatatia.User.Scripts;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static GalsaNia.Tests.Game.Windows.WindowControls;
+
+namespace GalsaNia.Tests.Game.Character
+{
+    /// <summary>The character window that the player's portrait opens: name, energy, level and combat stats.</summary>
+    [Collection("UnityHost")]
+    public class CharacterTests : GameRun
+    {
+        [Fact]
+        public void The_portrait_opens_the_character_window_whose_refill_button_offers_the_energy_spent()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+
+            GameObject.Find("PlayerPortrait").GetComponent<Button>().onClick.Invoke();
+
+            var window = Shown<CharacterWindow>();
+            IUser user = ServiceLocator.Instance.GetService<IUserManager>().User;
+            Assert.Equal(user.Username, window.Title.text);
+            Assert.Equal("20/20", window.LifeProgressBar.FillText.text);
+            Assert.Equal(user.CombatData.Stats.Count(), window.CombatantView.StatsConfig.LayoutGroup.transform.childCount);
+            _published.Clear();
+            Click(window, "RefillEnergy");
+            Assert.Empty(Of<ShowPopupMessage>());
+
+            ServiceLocator.Instance.GetService<IEnergyManager>().ConsumeEnergy(15);
+            Assert.Equal("5/20", window.LifeProgressBar.FillText.text);
+            Click(window, "RefillEnergy");
+            Assert.Single(Of<ShowPopupMessage>());
+        }
+    }
+}
