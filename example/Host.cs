@@ -119,6 +119,7 @@ namespace GalsaNia.Example
             var intro = Child(scene, "IntroLoader", typeof(IntroLoader)).GetComponent<IntroLoader>();
             intro.IntroSceneName = "Intro";
             intro.HideObjects = new[] { hud };
+            Widget(scene, "PlayerPortrait");
             scene.SetActive(true);
         }
 

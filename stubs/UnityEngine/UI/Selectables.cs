@@ -241,16 +241,27 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
         private float _value, _minValue, _maxValue = 1f;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public float minValue { get { return _minValue; } set { _minValue = value; this.value = _value; } }
         public float maxValue { get { return _maxValue; } set { _maxValue = value; this.value = _value; } }
 
-        /// <summary>Kept between minValue and maxValue.</summary>
+        /// <summary>Kept between minValue and maxValue; a change calls onValueChanged.</summary>
         public float value
         {
             get { return _value; }
-            set { _value = Mathf.Clamp(value, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue)); }
+            set
+            {
+                float v = Mathf.Clamp(value, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue));
+                if (v == _value) return;
+                _value = v;
+                onValueChanged.Invoke(v);
+            }
         }
     }
 

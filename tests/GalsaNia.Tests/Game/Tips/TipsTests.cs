@@ -1,17 +1,21 @@
 using System.Linq;
 using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Tips;
+using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Modules.Tips.Scripts;
+using GalsaNia.Quatatia.Modules.Windows;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GalsaNia.Tests.Game.Windows.WindowControls;
 
 namespace GalsaNia.Tests.Game.Tips
 {
     /// <summary>
     /// A tip of two steps that a trigger shows when the game starts; closing its popup marks it
-    /// read, as TipNotification.Close does.
+    /// read, as TipNotification.Close does. The tip window lists it with its steps.
     /// </summary>
     [Collection("UnityHost")]
     public class TipsTests : GameRun
@@ -31,6 +35,24 @@ namespace GalsaNia.Tests.Game.Tips
             RunUntil(() => false, 16, 1f);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "setTipRead")));
             Assert.Equal("tip_watering", (string)_host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "setTipRead")["id"]);
+        }
+
+        [Fact]
+        public void The_tip_window_lists_the_tips_and_shows_the_steps_of_the_one_chosen()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            // From the menu of the task window that the main menu opens.
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(TaskWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            Click(Shown<TaskWindow>(), "WindowMenu/Tips");
+            var window = Shown<TipWindow>();
+
+            Click(window, "TipOverview/Pages/Page1/TipSelection(Clone)");
+
+            Assert.False(window.TipOverview.activeSelf);
+            Assert.Equal("tip_watering_1", window.TipDetail.GetComponentsInChildren<TipViewModel>().Single().Tip.StepId);
+            Click(window, "GoBack");
+            Assert.True(window.TipOverview.activeSelf);
+            Assert.False(window.TipDetail.activeSelf);
         }
 
         private static ITipManager Tips
