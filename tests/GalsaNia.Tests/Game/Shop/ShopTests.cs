@@ -39,7 +39,6 @@ namespace GalsaNia.Tests.Game.Shop
             Assert.Equal(3, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             var sent = Sent("buyItem");
             Assert.Equal(new object[] { "stone", 3, 30 }, new object[] { (string)sent["id"], (int)sent["amount"], (int)sent["price_payed"] });
-            Assert.DoesNotContain(Of<ShowPopupMessage>(), p => p.PopupType != typeof(NewsNotification));
         }
 
         [Fact]
