@@ -102,7 +102,18 @@ namespace GalsaNia.Example
             sound.DefaultAudioSources = new[] { Child(sound.gameObject, "Effects", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>() };
             sound.MasterMixer = new AudioMixer();
             Widget(scene, "UI");
+            LayWorld(scene);
             scene.SetActive(true);
+        }
+
+        /// <summary>
+        /// The world (Scene/World): the main camera under DudeCam, the fight's cameras, the DPad that
+        /// takes taps on the park, the navigation reservations and the render components that give
+        /// the park's entities and agents their GameObjects.
+        /// </summary>
+        private static void LayWorld(GameObject scene)
+        {
+            Widget(scene, "World");
         }
 
         /// <summary>The development build's request panel, closed: UpJsonCall reports each call to it.</summary>

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: animation holders; the Animator keeps its parameters and state times, nothing moves.
+// Stands in for the Unity engine: animation holders; the Animator keeps its parameters and state times and plays the placeholder clips its prefab describes.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -86,13 +86,43 @@ namespace UnityEngine
     }
 
     /// <summary>
+    /// A placeholder clip as a prefab's Animator describes it, by the name of its state or of the
+    /// clip an override controller plays there: its length in seconds, its root motion (metres a
+    /// second forward, times the float parameter RootMotionParameter where it names one) and the
+    /// events it sends to the object's behaviours at their times.
+    /// </summary>
+    [System.Serializable]
+    public class AnimatorStateDescription
+    {
+        public string Name;
+        public float Length = 1f;
+        public float RootMotion;
+        public string RootMotionParameter;
+        public List<AnimatorEventDescription> Events = new List<AnimatorEventDescription>();
+    }
+
+    /// <summary>An animation event: the method called, with its string argument, at Time seconds into the clip.</summary>
+    [System.Serializable]
+    public class AnimatorEventDescription
+    {
+        public float Time;
+        public string Function;
+        public string Argument;
+    }
+
+    /// <summary>
     /// Keeps its parameters (a trigger stays set until reset) and, per layer, the state last played
     /// and its normalized time, which runs on with each frame and Update. A state lasts as long as
-    /// the clip an override controller gives it, else one second. Layer 0 is "Base Layer", layer i
-    /// "Layer i"; layers come into being when played.
+    /// the clip an override controller gives it, else as its description in States says, else one
+    /// second. Layer 0 is "Base Layer", layer i "Layer i"; layers come into being when played.
+    /// Layer 0's described state (the first description where it plays none described) moves the
+    /// object by its root motion, and each layer's described state sends its events as its time
+    /// passes them.
     /// </summary>
     public class Animator : Behaviour
     {
+        public List<AnimatorStateDescription> States = new List<AnimatorStateDescription>();
+
         [System.Serializable]
         private sealed class Layer
         {
@@ -166,10 +196,17 @@ namespace UnityEngine
             return overrides == null || layer.State == null ? null : overrides[layer.State];
         }
 
+        private AnimatorStateDescription Describe(Layer layer)
+        {
+            var clip = ClipOf(layer);
+            return States.FirstOrDefault(s => clip != null && s.Name == clip.name) ?? States.FirstOrDefault(s => s.Name == layer.State);
+        }
+
         private float LengthOf(Layer layer)
         {
             var clip = ClipOf(layer);
-            return clip != null && clip.length > 0f ? clip.length : 1f;
+            var described = Describe(layer);
+            return clip != null && clip.length > 0f ? clip.length : described != null && described.Length > 0f ? described.Length : 1f;
         }
 
         /// <summary>A state name may carry its layer's name in front ("Base Layer.Idle").</summary>
@@ -224,7 +261,21 @@ namespace UnityEngine
         /// <summary>Moves every layer's state on by deltaTime seconds (times speed).</summary>
         public void Update(float deltaTime)
         {
-            foreach (var l in _layers) l.Time += deltaTime * speed / LengthOf(l);
+            foreach (var l in _layers.ToList())
+            {
+                float before = l.Time;
+                l.Time += deltaTime * speed / LengthOf(l);
+                var described = Describe(l);
+                if (described == null || deltaTime <= 0f) continue;
+                foreach (var e in described.Events)
+                    if (e.Time / LengthOf(l) >= before && e.Time / LengthOf(l) < l.Time) Messages.Send(gameObject, e.Function, e.Argument);
+            }
+            var motion = Describe(_layers[0]) ?? States.FirstOrDefault();
+            if (motion != null && motion.RootMotion != 0f)
+            {
+                float rate = string.IsNullOrEmpty(motion.RootMotionParameter) ? 1f : GetFloat(motion.RootMotionParameter);
+                transform.position += transform.forward * (motion.RootMotion * rate * deltaTime * speed);
+            }
         }
 
         public void ForceStateNormalizedTime(float normalizedTime) { _layers[0].Time = normalizedTime; }

@@ -22,6 +22,7 @@ namespace UnityEngine
     ///     &lt;Field name="Slot" prefab="Prefabs/UI/Slot"/&gt;   (another prefab by its resource path)
     ///     &lt;Field name="Icon" asset="icon_gold"/&gt;        (art: a blank placeholder of the field's type)
     ///     &lt;Field name="Items"&gt;&lt;Item ref="A"/&gt;&lt;Item ref="B"/&gt;&lt;/Field&gt;   (an array or List)
+    ///     &lt;Field name="Properties"&gt;&lt;Item key="type"&gt;..&lt;/Item&gt;&lt;/Field&gt;     (a dictionary keyed by strings)
     ///     &lt;Field name="Config"&gt;&lt;Field name="Prefab" ref="Row"/&gt;&lt;/Field&gt; (the fields of a plain class value)
     ///   &lt;/Component&gt;
     ///   &lt;GameObject name="Exchange"&gt;
@@ -130,6 +131,17 @@ namespace UnityEngine
             else if (element.Attribute("prefab") != null)
             {
                 pending.Add(() => set(As(Resources.Load<GameObject>((string)element.Attribute("prefab")), type, (string)element.Attribute("component"))));
+            }
+            else if (typeof(IDictionary).IsAssignableFrom(type))
+            {
+                var dictionary = (IDictionary)(current ?? Activator.CreateInstance(type, true));
+                var itemType = type.GetInterfaces().First(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IDictionary<,>)).GetGenericArguments()[1];
+                foreach (var item in items)
+                {
+                    string key = (string)item.Attribute("key");
+                    Value(item, itemType, null, root, pending, v => dictionary[key] = v);
+                }
+                set(dictionary);
             }
             else if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
             {

@@ -17,6 +17,7 @@ namespace UnityEngine
     public static class Resources
     {
         private const string PrefabExtension = ".prefab";
+        private const string ClipExtension = ".anim";
         private static readonly Dictionary<string, TextAsset> _loaded = new Dictionary<string, TextAsset>();
         private static readonly Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
         private static readonly Dictionary<string, Object> _placeholders = new Dictionary<string, Object>();
@@ -76,7 +77,7 @@ namespace UnityEngine
 
         public static Object[] LoadAll(string path) { return LoadAll<Object>(path); }
 
-        /// <summary>Every file in the folder and its subfolders, or the one file the path names: prefabs and text assets of the type asked.</summary>
+        /// <summary>Every file in the folder and its subfolders, or the one file the path names: prefabs, clips (a blank `.anim` file is a placeholder clip named after it) and text assets of the type asked.</summary>
         public static T[] LoadAll<T>(string path) where T : Object
         {
             if (UnityHost.ResourcesFolder == null) return new T[0];
@@ -90,6 +91,7 @@ namespace UnityEngine
                 .OrderBy(f => f, StringComparer.Ordinal)
                 .Select(f => f.EndsWith(PrefabExtension)
                     ? Load<GameObject>(Path.GetRelativePath(UnityHost.ResourcesFolder, f.Substring(0, f.Length - PrefabExtension.Length)).Replace('\\', '/'))
+                    : f.EndsWith(ClipExtension) ? Placeholder(Path.GetRelativePath(UnityHost.ResourcesFolder, f.Substring(0, f.Length - ClipExtension.Length)), typeof(AnimationClip))
                     : (Object)Asset(f))
                 .OfType<T>().ToArray();
         }

@@ -116,18 +116,13 @@ namespace GalsaNia.Tests.Game.Combat
             return new JObject { ["type"] = type, ["value"] = value };
         }
 
-        /// <summary>The scene's screen fader and the park's and the arena's cameras, which a fight switches between.</summary>
+        /// <summary>The scene's screen fader, which a fight's camera switch fades through (the HUD's, issue 21).</summary>
         private static void LayCombatScene()
         {
             var fader = new GameObject("ScreenFader");
             fader.SetActive(false);
             fader.AddComponent<ScreenFader>().FadeImg = fader.AddComponent<Image>();
             fader.SetActive(true);
-            // DudeCam is internal to the game's assembly.
-            new GameObject("DudeCam").AddComponent(typeof(ScreenFader).Assembly.GetType("DudeCam"));
-            var combatCam = new GameObject("CombatCam");
-            combatCam.AddComponent<Animator>();
-            combatCam.AddComponent<CombatCam>();
             UnityHost.Step();
         }
     }

@@ -35,7 +35,7 @@ namespace GalsaNia.Quatatia.Modules.Animation
         public void ParseXML(string xml)
         {
             Entity entity;
-            AnimationEntityParser.Parse(xml, ref entities, out entity);
+            EntityParser.Parse(xml, ref entities, out entity);
         }
 
         /// <summary>
