@@ -92,10 +92,7 @@ namespace GalsaNia.Tests.Game.Combat
             return SpawnBoar();
         }
 
-        /// <summary>
-        /// The boar enters the park as the park's loading spawns its encounters. (The loading spawns
-        /// them before the player, whom an enemy's attack behaviour needs, so it is added here.)
-        /// </summary>
+        /// <summary>The boar enters the park as the park's loading spawns its encounters.</summary>
         private static EnemyDataProvider SpawnBoar()
         {
             var boar = new JsonDotNetConverter().DeserializeObject<VOEnemy>(new JObject

@@ -10,6 +10,7 @@ using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -40,6 +41,20 @@ namespace GalsaNia.Tests.Game.Containers
             Assert.Equal((string)opened["dropped_random_loot"][0]["_id"], (string)Sent("collectProductInPark")["dropped_product_ids"][0]);
             Assert.Equal(2, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             Assert.Empty(ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>());
+        }
+
+        [Fact]
+        public void A_tapped_crate_is_walked_to_and_kicked_open()
+        {
+            var crate = Start(1);
+            GameEntityComponent view = null;
+            Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == crate.Owner)) != null
+                && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+
+            view.OnClicked(view.transform.position, Vector3.up);
+
+            Assert.True(RunUntil(() => crate.Data.open, 600, 0.05f));
+            Assert.Single(ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>());
         }
 
         /// <summary>Each drop takes one from the table's stock (refilled to its limit each day); an emptied table drops nothing.</summary>
@@ -77,7 +92,7 @@ namespace GalsaNia.Tests.Game.Containers
             var park = data["parks"]["5a0000000000000000000001"];
             park["containers"] = new JArray(new JObject
             {
-                ["_id"] = "5a0000000000000000000601", ["container_id"] = "crate_wood", ["cell_x"] = 25, ["cell_y"] = 24, ["cell_z"] = 0,
+                ["_id"] = "5a0000000000000000000601", ["container_id"] = "crate_wood", ["cell_x"] = 16, ["cell_y"] = 20, ["cell_z"] = 0,
                 ["open"] = false, ["bonus_items"] = new JArray(),
             });
             park["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "crate_loot", ["level"] = 1, ["loot"] = new JObject { ["stone"] = stock } });

@@ -8,7 +8,10 @@ using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Villagers;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Villagers
@@ -32,6 +35,20 @@ namespace GalsaNia.Tests.Game.Villagers
             Assert.Contains(VillagerProfession.Trader, villager.GetModule<VillagerDataProvider>().Data.UnlockedProfessions);
             Buttons(villager).Single().ClickDelegate(null);
             Assert.Equal(typeof(TraderWindow), Of<Navigate>().Single().ScreenType);
+        }
+
+        [Fact]
+        public void A_tapped_villager_is_walked_to_and_talked_to_in_its_context_menu()
+        {
+            var villager = Start();
+            GameEntityComponent view = null;
+            Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == villager)) != null
+                && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+
+            view.OnClicked(view.transform.position, Vector3.up);
+
+            Assert.True(RunUntil(() => Of<ShowContextMenuMessage>().Any(), 600, 0.05f));
+            Assert.Equal(typeof(VillagerContextMenu), Of<ShowContextMenuMessage>().Single().ContextMenu);
         }
 
         /// <summary>Starts the game with the trader villager in the park and returns its entity.</summary>
