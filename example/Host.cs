@@ -120,6 +120,8 @@ namespace GalsaNia.Example
             intro.IntroSceneName = "Intro";
             intro.HideObjects = new[] { hud };
             Widget(scene, "PlayerPortrait");
+            // The world: the cameras, the DPad, the navigation reservations and the entities' render components.
+            Widget(scene, "World");
             scene.SetActive(true);
         }
 

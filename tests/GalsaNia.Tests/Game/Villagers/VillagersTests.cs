@@ -12,7 +12,10 @@ using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Villagers;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Villagers
@@ -63,6 +66,20 @@ namespace GalsaNia.Tests.Game.Villagers
 
             var offer = Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(AcceptTaskNotification));
             Assert.Equal("5a0000000000000000000301", (string)((AcceptTaskNotificationData)offer.Data).Task.Id);
+        }
+
+        [Fact]
+        public void A_tapped_villager_is_walked_to_and_talked_to_in_its_context_menu()
+        {
+            var villager = Start();
+            GameEntityComponent view = null;
+            Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == villager)) != null
+                && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+
+            view.OnClicked(view.transform.position, Vector3.up);
+
+            Assert.True(RunUntil(() => Of<ShowContextMenuMessage>().Any(), 600, 0.05f));
+            Assert.Equal(typeof(VillagerContextMenu), Of<ShowContextMenuMessage>().Single().ContextMenu);
         }
 
         /// <summary>Starts the game with the trader villager in the park and returns its entity.</summary>
