@@ -102,6 +102,7 @@ namespace GalsaNia.Example
             sound.DefaultAudioSources = new[] { Child(sound.gameObject, "Effects", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>() };
             sound.MasterMixer = new AudioMixer();
             Widget(scene, "UI");
+            Widget(scene, "Overlays");
             scene.SetActive(true);
         }
 

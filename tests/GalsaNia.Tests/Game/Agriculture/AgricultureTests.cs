@@ -7,6 +7,7 @@ using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User.Level;
+using GalsaNia.Tests.Game.ContextMenus;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Agriculture
@@ -28,7 +29,7 @@ namespace GalsaNia.Tests.Game.Agriculture
             Assert.Equal(0, field.Data.RequiredWater);
 
             Assert.True(RunUntil(() => field.CompletionTime.GetRemainingSeconds() <= 0, 2000));
-            Assert.True(field.EntityClicked(true));
+            Tap.On(field.Owner);
 
             Assert.Equal(17f, ServiceLocator.Instance.GetService<IEnergyManager>().EnergyData.CurrentEnergy);
             Assert.Equal(6, ServiceLocator.Instance.GetService<IUserLevelProvider>().Level.Xp);

@@ -8,6 +8,7 @@ using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Loot;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User.Level;
+using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -31,7 +32,7 @@ namespace GalsaNia.Tests.Game.Animals
             Assert.False(chicken.Owner.GetModule<AnimalProductionModule>().EntityClicked(true));
 
             Assert.True(RunUntil(() => chicken.Data.CompletionTime.GetRemainingSeconds() <= 0, 2000));
-            Assert.True(chicken.Owner.GetModule<AnimalProductionModule>().EntityClicked(true));
+            Tap.On(chicken.Owner);
 
             Assert.Null(chicken.Data.CompletionTime);
             Assert.Equal(3, ServiceLocator.Instance.GetService<IUserLevelProvider>().Level.Xp);
@@ -44,16 +45,31 @@ namespace GalsaNia.Tests.Game.Animals
             Assert.Equal("egg", (string)Sent("collectAnimal").Single()["loot"][0]["loot_id"]);
         }
 
+        [Fact]
+        public void The_feed_button_of_the_chickens_context_menu_feeds_it_a_corn()
+        {
+            AnimalDataProvider chicken = Start();
+
+            var menu = Tap.On(chicken.Owner);
+            Assert.IsType<AnimalContextMenu>(menu);
+            Tap.Press(menu);
+
+            Assert.Equal(2, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("corn"));
+            Assert.NotNull(chicken.Data.CompletionTime);
+            Assert.True(RunUntil(() => Sent("feedAnimal").Any(), 60, 1f));
+        }
+
         /// <summary>The chicken's templates, its loot table and three corn, then the game with the chicken in its park.</summary>
         private AnimalDataProvider Start()
         {
             JToken templates = _host.Server.Data["templates"];
             var products = (JArray)templates["products/getProducts"]["templates"];
             products.Add(new JObject { ["_id"] = "egg", ["categories"] = new JArray("material"), ["skin"] = "egg", ["max_stack"] = 99, ["may_discard"] = true, ["min_level"] = 1 });
+            products.Add(new JObject { ["_id"] = "chicken", ["categories"] = new JArray("animal"), ["skin"] = "chicken", ["max_stack"] = 99, ["may_discard"] = true, ["min_level"] = 1 });
             products.Add(new JObject { ["_id"] = "corn", ["categories"] = new JArray("material"), ["skin"] = "corn", ["max_stack"] = 99, ["may_discard"] = true, ["min_level"] = 1 });
             ((JArray)templates["park/getGamePrototypes"]["animals"]).Add(new JObject
             {
-                ["_id"] = "animal_chicken", ["needed_space"] = 1,
+                ["_id"] = "animal_chicken", ["needed_space"] = 1, ["product_id"] = "chicken",
                 ["production"] = new JObject { ["duration"] = 2, ["needed_product"] = "corn", ["needed_product_amount"] = 1, ["loot_table_id"] = "lt_chicken", ["finish_xp"] = 3 },
             });
             ((JArray)templates["loot/getLootTables"]).Add(new JObject

@@ -5,10 +5,12 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Decoration;
+using GalsaNia.Quatatia.Modules.Decoration.Scripts;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.WebServices.Batches;
+using GalsaNia.Tests.Game.ContextMenus;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -34,7 +36,9 @@ namespace GalsaNia.Tests.Game.Park
             bench.Spatial.MoveTo(Cell.GetCell(25, 23));
             bench.Spatial.Rotation = 90;
             bench.GetModule<DecorationDataProvider>().CommitUpdate();
-            bench.GetModule<DecorationDataProvider>().GetButtonConfig().Single().ClickDelegate(null);
+            var menu = Tap.On(bench);
+            Assert.IsType<DecorationContextMenu>(menu);
+            Tap.Press(menu);
             Flush();
             Assert.True(RunUntil(() => Sent("collectDecoration") != null));
 
@@ -55,7 +59,7 @@ namespace GalsaNia.Tests.Game.Park
             Start(new JObject { ["product_id"] = "stone", ["count"] = 99 }, new JObject { ["product_id"] = "wood", ["count"] = 99 });
             var bench = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(22, 20));
 
-            bench.GetModule<DecorationDataProvider>().GetButtonConfig().Single().ClickDelegate(null);
+            Tap.Press(Tap.On(bench));
             Flush();
             RunUntil(() => false, 30);
 
