@@ -122,6 +122,7 @@ namespace GalsaNia.Example
             Widget(scene, "PlayerPortrait");
             // The world: the cameras, the DPad, the navigation reservations and the entities' render components.
             Widget(scene, "World");
+            Widget(scene, "Overlays");
             scene.SetActive(true);
         }
 

@@ -8,6 +8,7 @@ using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Loot;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User.Level;
+using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -31,7 +32,7 @@ namespace GalsaNia.Tests.Game.Animals
             Assert.False(chicken.Owner.GetModule<AnimalProductionModule>().EntityClicked(true));
 
             Assert.True(RunUntil(() => chicken.Data.CompletionTime.GetRemainingSeconds() <= 0, 2000));
-            Assert.True(chicken.Owner.GetModule<AnimalProductionModule>().EntityClicked(true));
+            Tap.On(chicken.Owner);
 
             Assert.Null(chicken.Data.CompletionTime);
             Assert.Equal(3, ServiceLocator.Instance.GetService<IUserLevelProvider>().Level.Xp);
@@ -42,6 +43,20 @@ namespace GalsaNia.Tests.Game.Animals
             Assert.True(RunUntil(() => Sent("collectAnimal").Any()));
             Assert.Equal("5a0000000000000000000401", (string)Sent("feedAnimal").Single()["animal_id"]);
             Assert.Equal("egg", (string)Sent("collectAnimal").Single()["loot"][0]["loot_id"]);
+        }
+
+        [Fact]
+        public void The_feed_button_of_the_chickens_context_menu_feeds_it_a_corn()
+        {
+            AnimalDataProvider chicken = Start();
+
+            var menu = Tap.On(chicken.Owner);
+            Assert.IsType<AnimalContextMenu>(menu);
+            Tap.Press(menu);
+
+            Assert.Equal(2, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("corn"));
+            Assert.NotNull(chicken.Data.CompletionTime);
+            Assert.True(RunUntil(() => Sent("feedAnimal").Any(), 60, 1f));
         }
 
         /// <summary>The chicken's templates, its loot table and three corn, then the game with the chicken in its park.</summary>
