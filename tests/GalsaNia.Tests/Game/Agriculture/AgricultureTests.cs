@@ -38,7 +38,7 @@ namespace GalsaNia.Tests.Game.Agriculture
             RunUntil(() => false, 16, 1f);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "removePlant")));
             Assert.Equal(new[] { "createPlant", "waterPlant", "harvestPlant", "removePlant" },
-                _host.Server.ExecutedCommands.Select(c => (string)c["command_name"]).Where(n => n != "updateParkSimulation" && n != "getNotifications"));
+                _host.Server.ExecutedCommands.Select(c => (string)c["command_name"]).Where(n => n != "updateParkSimulation" && n != "getNotifications" && n != "setTriggerExecuted"));
         }
 
         /// <summary>

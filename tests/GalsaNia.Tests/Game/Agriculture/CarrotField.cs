@@ -12,18 +12,15 @@ namespace GalsaNia.Tests.Game.Agriculture
 {
     /// <summary>
     /// A carrot field (grows 1 second after its one watering, 1 energy and 1 XP; harvest costs 2
-    /// energy, gives 5 XP and drops 2 carrots), planted from seeds in the first account's
-    /// inventory; a watering can lies beside them.
+    /// energy, gives 5 XP and drops 2 carrots), planted from the seeds in the first account's
+    /// inventory (the stand-in's data); its watering can lies beside them.
     /// </summary>
     public static class CarrotField
     {
-        /// <summary>The seeds and the watering can in the first account's inventory; the field gives the given harvests.</summary>
-        public static void AddTo(JObject data, int harvests = 1)
+        /// <summary>The data's carrot gives the given harvests.</summary>
+        public static void AddTo(JObject data, int harvests)
         {
             data["templates"]["park/getGamePrototypes"]["plants"][0]["max_harvest"] = harvests;
-            var slots = data["users"]["accounts"][0]["profile"]["inventory"]["slots"];
-            slots[0]["item"] = new JObject { ["product_id"] = "seed_carrot", ["count"] = 2 };
-            slots[1]["item"] = new JObject { ["product_id"] = "watering_can", ["count"] = 1, ["tool_info"] = new JObject { ["durability"] = 10 } };
         }
 
         /// <summary>Places a seed from the inventory on the cell, as the construction mode's drop does.</summary>

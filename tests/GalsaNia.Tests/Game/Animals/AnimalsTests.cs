@@ -36,26 +36,17 @@ namespace GalsaNia.Tests.Game.Animals
             Assert.Null(chicken.Data.CompletionTime);
             Assert.Equal(3, ServiceLocator.Instance.GetService<IUserLevelProvider>().Level.Xp);
             var eggs = ServiceLocator.Instance.GetService<IInstanceManager>().Current.ParkManager.ParkData.ProductsInPark.Single();
-            Assert.Equal(new object[] { "egg", 2, 24, 24 }, new object[] { eggs.ProductId, eggs.Amount, eggs.CellX, eggs.CellY });
-            Assert.Equal(4, ((LootManager)ServiceLocator.Instance.GetService<ILootManager>()).CurrentLootTables.Single().Loot["egg"]);
+            Assert.Equal(new object[] { "egg", 2, 28, 24 }, new object[] { eggs.ProductId, eggs.Amount, eggs.CellX, eggs.CellY });
+            Assert.Equal(4, ((LootManager)ServiceLocator.Instance.GetService<ILootManager>()).CurrentLootTables.Single(t => t.LootTableId == "lt_chicken").Loot["egg"]);
             RunUntil(() => false, 16, 1f);
             Assert.True(RunUntil(() => Sent("collectAnimal").Any()));
             Assert.Equal("5a0000000000000000000401", (string)Sent("feedAnimal").Single()["animal_id"]);
             Assert.Equal("egg", (string)Sent("collectAnimal").Single()["loot"][0]["loot_id"]);
         }
 
-        /// <summary>The chicken's templates, its loot table and three corn, then the game with the chicken in its park.</summary>
+        /// <summary>The game with the data's chicken in its park, its loot table and three corn in the inventory.</summary>
         private AnimalDataProvider Start()
         {
-            JToken profile = _host.Server.Data["users"]["accounts"][0]["profile"];
-            profile["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "lt_chicken", ["level"] = 1, ["loot"] = new JObject { ["egg"] = 5 } });
-            profile["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "corn", ["count"] = 3 };
-            ((JArray)_host.Server.Data["parks"]["5a0000000000000000000001"]["animals"]).Add(new JObject
-            {
-                ["_id"] = "5a0000000000000000000401", ["animal_id"] = "animal_chicken", ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
-                ["scale"] = 1, ["rotation"] = 0, ["patterns"] = new JArray(), ["tamed"] = true, ["enclosure_instance_id"] = "5a0000000000000000000402", ["completion_time"] = null,
-            });
-
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             GameHud.Lay();
             GameEntity chicken = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.ANIMALS).Single();

@@ -71,10 +71,6 @@ namespace GalsaNia.Tests.Game.Combat
 
         private EnemyDataProvider Start()
         {
-            var data = _host.Server.Data;
-            var profile = data["users"]["accounts"][0]["profile"];
-            profile["combat"]["GameObjectId"] = "combatant_Male";
-            profile["statistics"] = new JObject { ["combats_encountered"] = 1 };
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             GameHud.Lay();
             LayCombatScene();

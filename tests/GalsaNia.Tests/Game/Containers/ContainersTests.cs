@@ -25,7 +25,7 @@ namespace GalsaNia.Tests.Game.Containers
         [Fact]
         public void Opening_a_crate_drops_its_loot_which_the_player_picks_up()
         {
-            var crate = Start(3);
+            var crate = Start(1);
 
             crate.OnHit(Vector3.zero);
             var loot = ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Single();
@@ -38,7 +38,7 @@ namespace GalsaNia.Tests.Game.Containers
             Assert.Equal(new object[] { "5a0000000000000000000601", "stone", 2 },
                 new object[] { (string)opened["container_id"], (string)opened["loot"][0]["loot_id"], (int)opened["loot"][0]["amount"] });
             Assert.Equal((string)opened["dropped_random_loot"][0]["_id"], (string)Sent("collectProductInPark")["dropped_product_ids"][0]);
-            Assert.Equal(2, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
+            Assert.Equal(7, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             Assert.Empty(ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>());
         }
 
@@ -53,25 +53,20 @@ namespace GalsaNia.Tests.Game.Containers
             crate.OnHit(Vector3.zero);
 
             var loot = (LootManager)ServiceLocator.Instance.GetService<ILootManager>();
-            Assert.Equal(0, loot.CurrentLootTables.Single().Loot["stone"]);
+            Assert.Equal(0, loot.CurrentLootTables.Single(t => t.LootTableId == "crate_loot").Loot["stone"]);
             Assert.Equal(drops, ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Length);
         }
 
         /// <summary>
-        /// Starts the game with a wooden crate in the park that opens without a key and always
-        /// rolls the park's loot table crate_loot (2 stones a drop, the given stock a day); returns it.
+        /// Starts the game with the data's wooden crate in the park, which opens without a key and
+        /// always rolls the park's loot table crate_loot (2 stones a drop, a stock of 1 a day, here
+        /// the given stock); returns it.
         /// </summary>
         private ContainerDataProvider Start(int stock)
         {
-            var data = _host.Server.Data;
-            var park = data["parks"]["5a0000000000000000000001"];
-            park["containers"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000601", ["container_id"] = "crate_wood", ["cell_x"] = 25, ["cell_y"] = 24, ["cell_z"] = 0,
-                ["open"] = false, ["bonus_items"] = new JArray(),
-            });
+            var park = _host.Server.Data["parks"]["5a0000000000000000000001"];
             park["last_sim_update"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            park["loot_tables"] = new JArray(new JObject { ["loot_table_id"] = "crate_loot", ["level"] = 1, ["loot"] = new JObject { ["stone"] = stock } });
+            park["loot_tables"][0]["loot"]["stone"] = stock;
             Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
             GameHud.Lay();
             InventoryTests.LayInventoryBar();

@@ -68,19 +68,12 @@ namespace GalsaNia.Tests.Game.DailyMap
         }
 
         /// <summary>
-        /// Starts the game with the daily map portal in the player's park, opening at the given
-        /// time (null: not enabled), and a fishing spot in the daily park for the generator to place.
+        /// Starts the game with the data's daily map portal in the player's park, opening at the
+        /// given time (null: not enabled), and the data's fishing spot in the daily park for the
+        /// generator to place.
         /// </summary>
         private void Start(long? portalOpens)
         {
-            _host.Server.Data["parks"]["5a0000000000000000000001"]["portals"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000701", ["portal_id"] = "portal_daily", ["cell_x"] = 16, ["cell_y"] = 24, ["cell_z"] = 0, ["scale"] = 1,
-            });
-            _host.Server.Data["commands"]["getDailyPark"]["park"]["fishing_spots"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000702", ["fishing_spot_id"] = "fishingspot_pond", ["scale"] = 1, ["cooldown_time"] = 1700000000, ["catchables"] = new JArray(),
-            });
             _host.Server.Data["users"]["accounts"][0]["profile"]["next_portal_opens"] = portalOpens;
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             GameHud.Lay();

@@ -11,8 +11,8 @@ using Xunit;
 namespace GalsaNia.Tests.Game.Dialogues
 {
     /// <summary>
-    /// The player's welcome dialogue, which a trigger plays when the game starts; a second trigger
-    /// grants 5 coins once it has been played to its end.
+    /// The player's welcome dialogue; the data's trigger grants 5 coins once it has been played to
+    /// its end.
     /// </summary>
     [Collection("UnityHost")]
     public class DialoguesTests : GameRun
@@ -30,7 +30,7 @@ namespace GalsaNia.Tests.Game.Dialogues
             Assert.True(player.DialogueFinished);
             Assert.False(Manager.InDialogue);
             Assert.Equal("dlg_welcome", (string)Of<DialogueFinishedMessage>().Single().Dialogue.Id);
-            Assert.Equal(2, Of<TriggerExecutedMessage>().Count());
+            Assert.Equal("trg_after_welcome", (string)Of<TriggerExecutedMessage>().Single().Trigger.Id);
             Assert.Equal(505u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
         }
 
@@ -65,21 +65,13 @@ namespace GalsaNia.Tests.Game.Dialogues
             player.StopDialogue(false);
         }
 
-        /// <summary>The dialogue and the two triggers, then the game until the dialogue plays.</summary>
+        /// <summary>The game, then the welcome dialogue played on the player.</summary>
         private void Start()
         {
-            AddTrigger("trg_welcome_dialogue", new JObject { ["type"] = "GameStartedCondition", ["target"] = 1 },
-                new JObject { ["type"] = "PlayDialogueAction", ["dialogue_id"] = "dlg_welcome", ["delay_seconds"] = 0 });
-            AddTrigger("trg_after_welcome", new JObject { ["type"] = "DialogueFinishedCondition", ["dialogue_id"] = "dlg_welcome", ["target"] = 1 },
-                new JObject { ["type"] = "GrantBalanceAction", ["amount"] = 5, ["currency"] = "Default" });
-            Assert.True(RunUntil(() => Of<DialoguePlayerStartedMessage>().Any()));
+            Assert.True(RunUntil(() => Of<GalsaNia.Core.Application.AllInitializedMessage>().Any()));
             GameHud.Lay();
-        }
-
-        private void AddTrigger(string id, JObject condition, JObject action)
-        {
-            ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["active_triggers"]).Add(
-                new JObject { ["_id"] = id, ["conditions"] = new JArray(condition), ["actions"] = new JArray(action) });
+            Manager.StartDialogue(PlayerModule.Instance.Owner, Manager.GetDialogueById("dlg_welcome").text);
+            Assert.True(Of<DialoguePlayerStartedMessage>().Any());
         }
     }
 }

@@ -57,7 +57,6 @@ namespace GalsaNia.Tests.Game.Energy
         /// </summary>
         private void Start(float energy, int secondsAway)
         {
-            CarrotField.AddTo(_host.Server.Data);
             _host.Server.Data["users"]["accounts"][0]["profile"]["energy"]["current_energy"] = energy;
             _host.Server.Data["parks"]["5a0000000000000000000001"]["last_sim_update"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - secondsAway;
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));

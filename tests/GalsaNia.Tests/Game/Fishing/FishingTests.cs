@@ -65,15 +65,10 @@ namespace GalsaNia.Tests.Game.Fishing
             new CatchFishCommand(spot, catchable, rod).Execute();
         }
 
-        /// <summary>Starts the game with a pond holding the given number of trouts and a rod in the inventory.</summary>
+        /// <summary>Starts the game with the data's pond holding the given number of trouts (it holds 2) and the data's rod in the inventory.</summary>
         private FishingSpotDataProvider Start(int trouts)
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "tool_fishing_rod", ["count"] = 1, ["durability"] = 10 };
-            _host.Server.Data["parks"]["5a0000000000000000000001"]["fishing_spots"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000801", ["fishing_spot_id"] = "fishingspot_pond", ["cell_x"] = 14, ["cell_y"] = 14, ["cell_z"] = 0, ["scale"] = 1,
-                ["cooldown_time"] = 1700000000, ["catchables"] = new JArray(new JObject { ["product_id"] = "fish_trout", ["amount"] = trouts }),
-            });
+            _host.Server.Data["parks"]["5a0000000000000000000001"]["fishing_spots"][0]["catchables"][0]["amount"] = trouts;
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             GameHud.Lay();
             _published.Clear();

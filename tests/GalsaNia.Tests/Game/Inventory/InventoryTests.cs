@@ -16,8 +16,9 @@ using Xunit;
 namespace GalsaNia.Tests.Game.Inventory
 {
     /// <summary>
-    /// The player's inventory (two empty slots) and warehouse (one slot with 5 wood); a drop of one
-    /// slot onto another reaches the inventory bar as MoveToAnotherSlot.
+    /// The player's inventory (the data's goods, 97 wood among them, a free slot and a free slot
+    /// for tools) and warehouse (one slot with 5 wood); a drop of one slot onto another reaches
+    /// the inventory bar as MoveToAnotherSlot.
     /// </summary>
     [Collection("UnityHost")]
     public class InventoryTests : GameRun
@@ -27,7 +28,7 @@ namespace GalsaNia.Tests.Game.Inventory
         {
             Start();
             var warehouse = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().GetSlots().First();
-            var slot = Inventory.Inventory.Slots.First();
+            var slot = Inventory.Inventory.Slots.First(s => s.Item == null && !s.Categories.Any());
 
             InventoryWidget.Instance.MoveToAnotherSlot(new SlotDroppedOnSlot { SlotFrom = warehouse, SlotTo = slot });
             Flush();
@@ -37,23 +38,23 @@ namespace GalsaNia.Tests.Game.Inventory
             Assert.Equal("wood", slot.Item.ProductId);
             Assert.Equal(5, slot.Item.Count);
             var sent = Sent("moveItem");
-            Assert.Equal(new[] { "5a0000000000000000000011", "Warehouse", "5a0000000000000000000021", "Inventory" },
+            Assert.Equal(new[] { "5a0000000000000000000011", "Warehouse", "5a0000000000000000000028", "Inventory" },
                 new[] { sent["from_slot_id"], sent["from_slot_type"], sent["to_slot_id"], sent["to_slot_type"] }.Select(t => (string)t));
         }
 
-        /// <summary>A stack takes what fits up to the product's max stack (99); a different product swaps places.</summary>
+        /// <summary>
+        /// The warehouse's 5 wood onto an inventory slot: a stack takes what fits up to the
+        /// product's max stack (99); a different product swaps places.
+        /// </summary>
         [Theory]
-        [InlineData("stone", 97, "stone", 99, "stone", 3)]
-        [InlineData("wood", 7, "stone", 5, "wood", 7)]
-        public void Moving_onto_an_occupied_slot_tops_up_the_stack_or_swaps(string target, int targetCount,
+        [InlineData("wood", "wood", 99, "wood", 3)]
+        [InlineData("stone", "wood", 5, "stone", 5)]
+        public void Moving_onto_an_occupied_slot_tops_up_the_stack_or_swaps(string target,
             string targetAfter, int targetCountAfter, string sourceAfter, int sourceCountAfter)
         {
-            var slots = _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"];
-            slots[0]["item"] = new JObject { ["product_id"] = target, ["count"] = targetCount };
-            slots[1]["item"] = new JObject { ["product_id"] = "stone", ["count"] = 5 };
             Start();
-            var to = Inventory.Inventory.Slots[0];
-            var from = Inventory.Inventory.Slots[1];
+            var to = Inventory.GetSlotForProduct(target);
+            var from = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().GetSlots().First();
 
             Inventory.MoveItem(from, to);
 
@@ -64,16 +65,15 @@ namespace GalsaNia.Tests.Game.Inventory
         [Fact]
         public void A_slot_for_other_categories_refuses_the_item()
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["categories"] = new JArray("tool");
             Start();
             var warehouse = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().GetSlots().First();
-            var slot = Inventory.Inventory.Slots.First();
+            var slot = Inventory.Inventory.Slots.Single(s => s.Categories.Any());
 
             Inventory.MoveItem(warehouse, slot);
             Flush();
             RunUntil(() => false, 30);
 
-            Assert.Null(slot.Item);
+            Assert.Equal("watering_can", slot.Item.ProductId);
             Assert.Equal(5, warehouse.Item.Count);
             Assert.Null(Sent("moveItem"));
             Assert.Single(Of<ShowPopupMessage>());

@@ -11,8 +11,9 @@ using Xunit;
 namespace GalsaNia.Tests.Game.Mailbox
 {
     /// <summary>
-    /// A mail from the user data, its attachments collected through the MailboxManager as the
-    /// mailbox window's collect button does.
+    /// The user data's mails (3 stones; 3 wood and 2 stones; 891 stones), their attachments
+    /// collected through the MailboxManager as the mailbox window's collect button does. The
+    /// inventory holds 5 stones, 97 wood and one free slot.
     /// </summary>
     [Collection("UnityHost")]
     public class MailboxTests : GameRun
@@ -30,54 +31,54 @@ namespace GalsaNia.Tests.Game.Mailbox
         [Fact]
         public void Collecting_a_mails_attachments_puts_them_into_the_inventory_and_removes_the_mail()
         {
-            Start(new JObject { ["product_id"] = "stone", ["amount"] = 3 });
-            var mail = Mailbox.GetMails().Single();
+            Start();
+            var mail = Mail("5a0000000000000000000b01");
 
             Mailbox.CollectAttachedProducts(mail);
 
-            Assert.Equal(3, Inventory.GetProductCount("stone"));
-            Assert.False(Mailbox.UserHasMails);
+            Assert.Equal(8, Inventory.GetProductCount("stone"));
+            Assert.DoesNotContain(mail, Mailbox.GetMails());
             Assert.Single(Of<MailRemovedMessage>());
             Assert.True(RunUntil(() => Command() != null));
-            Assert.Equal("5a0000000000000000000401", (string)Command()["mail_id"]);
+            Assert.Equal("5a0000000000000000000b01", (string)Command()["mail_id"]);
         }
 
         [Fact]
         public void A_product_in_stock_tops_up_its_stack_and_the_rest_takes_a_free_slot()
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "wood", ["count"] = 5 };
-            Start(new JObject { ["product_id"] = "wood", ["amount"] = 3 }, new JObject { ["product_id"] = "stone", ["amount"] = 2 });
-            var woodSlot = Inventory.Inventory.Slots.First();
+            Start();
+            var woodSlot = Inventory.GetSlotForProduct("wood");
+            var mail = Mail("5a0000000000000000000b02");
 
-            Mailbox.CollectAttachedProducts(Mailbox.GetMails().Single());
+            Mailbox.CollectAttachedProducts(mail);
 
-            Assert.Equal(8, woodSlot.Item.Count);
-            Assert.Equal(2, Inventory.GetProductCount("stone"));
-            Assert.False(Mailbox.UserHasMails);
+            Assert.Equal(99, woodSlot.Item.Count);
+            Assert.Equal(1, Inventory.Inventory.Slots.Single(s => s.Item != null && s.Item.ProductId == "wood" && s != woodSlot).Item.Count);
+            Assert.Equal(7, Inventory.GetProductCount("stone"));
+            Assert.DoesNotContain(mail, Mailbox.GetMails());
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Count(c => (string)c["command_name"] == "collectAttachedProducts") == 2));
         }
 
         [Fact]
         public void What_no_slot_takes_waits_in_the_mail_behind_the_inventory_full_popup()
         {
-            Start(new JObject { ["product_id"] = "stone", ["amount"] = 99 * 9 });
-            var mail = Mailbox.GetMails().Single();
+            Start();
+            var mail = Mail("5a0000000000000000000b03");
 
             Mailbox.CollectAttachedProducts(mail);
 
             Assert.IsType<InventoryFullNotificationData>(Of<ShowPopupMessage>().Single().Data);
-            Assert.Equal(0, Inventory.GetProductCount("stone"));
-            Assert.True(Mailbox.UserHasMails);
+            Assert.Equal(99, Inventory.GetProductCount("stone"));
+            Assert.Contains(mail, Mailbox.GetMails());
         }
 
-        /// <summary>Starts the game with a system mail carrying the given attachments.</summary>
-        private void Start(params JObject[] attachments)
+        private IMail Mail(string id)
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["mails"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000401", ["type"] = "system", ["date"] = 1700000000, ["sender"] = "system",
-                ["attached_products"] = new JArray(attachments),
-            });
+            return Mailbox.GetMails().Single(m => (string)m.Id == id);
+        }
+
+        private void Start()
+        {
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             _published.Clear();
         }

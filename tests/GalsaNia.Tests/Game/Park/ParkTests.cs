@@ -26,33 +26,33 @@ namespace GalsaNia.Tests.Game.Park
         [Fact]
         public void A_bench_from_the_inventory_is_placed_moved_rotated_and_stored_again()
         {
-            var slots = Start(new JObject { ["product_id"] = "bench", ["count"] = 1 }, null);
+            var bench = Start(false);
             var construction = ServiceLocator.Instance.GetService<IConstructionManager>();
 
-            construction.ConstructFromInventory(slots[0], construction.GetPlanForObject("deco_bench"), Cell.GetCell(24, 22));
-            var bench = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(24, 22));
-            bench.Spatial.MoveTo(Cell.GetCell(25, 23));
-            bench.Spatial.Rotation = 90;
-            bench.GetModule<DecorationDataProvider>().CommitUpdate();
-            bench.GetModule<DecorationDataProvider>().GetButtonConfig().Single().ClickDelegate(null);
+            construction.ConstructFromInventory(bench, construction.GetPlanForObject("deco_bench"), Cell.GetCell(24, 22));
+            var placed = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(24, 22));
+            placed.Spatial.MoveTo(Cell.GetCell(25, 23));
+            placed.Spatial.Rotation = 90;
+            placed.GetModule<DecorationDataProvider>().CommitUpdate();
+            placed.GetModule<DecorationDataProvider>().GetButtonConfig().Single().ClickDelegate(null);
             Flush();
             Assert.True(RunUntil(() => Sent("collectDecoration") != null));
 
             var created = Sent("createDecoration");
-            Assert.Equal(new object[] { "deco_bench", 24, 22, "5a0000000000000000000021" },
+            Assert.Equal(new object[] { "deco_bench", 24, 22, "5a0000000000000000000026" },
                 new object[] { (string)created["prototype_id"], (int)created["cell_x"], (int)created["cell_y"], (string)created["slot_id"] });
             var updated = Sent("updateDecoration");
             Assert.Equal(new object[] { (string)created["forced_id"], 25, 23, 90f }, 
                 new object[] { (string)updated["instance_id"], (int)updated["cell_x"], (int)updated["cell_y"], (float)updated["rotation"] });
             Assert.Equal((string)created["forced_id"], (string)Sent("collectDecoration")["instance_id"]);
-            Assert.DoesNotContain(bench, Decorations);
-            Assert.Equal(1, slots[0].Item.Count);
+            Assert.DoesNotContain(placed, Decorations);
+            Assert.Equal(10, bench.Item.Count);
         }
 
         [Fact]
         public void A_bench_is_not_stored_while_the_inventory_has_no_room()
         {
-            Start(new JObject { ["product_id"] = "stone", ["count"] = 99 }, new JObject { ["product_id"] = "wood", ["count"] = 99 });
+            Start(true);
             var bench = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(22, 20));
 
             bench.GetModule<DecorationDataProvider>().GetButtonConfig().Single().ClickDelegate(null);
@@ -60,7 +60,7 @@ namespace GalsaNia.Tests.Game.Park
             RunUntil(() => false, 30);
 
             Assert.Contains(bench, Decorations);
-            Assert.Equal(0, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("bench"));
+            Assert.Equal(10, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("bench"));
             Assert.Null(Sent("collectDecoration"));
             Assert.Single(Of<ShowPopupMessage>());
         }
@@ -70,15 +70,22 @@ namespace GalsaNia.Tests.Game.Park
             get { return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.DECORATIONS).ToList(); }
         }
 
-        /// <summary>Starts the game with the two inventory slots holding the given items; returns the slots.</summary>
-        private IInventorySlot[] Start(JObject first, JObject second)
+        /// <summary>
+        /// Starts the game with the data's inventory (a full stack of 10 benches, one free slot
+        /// and a slot for tools); filled up, the warehouse's wood takes the free slot. Returns
+        /// the benches' slot.
+        /// </summary>
+        private IInventorySlot Start(bool filledUp)
         {
-            var slots = _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"];
-            slots[0]["item"] = first;
-            slots[1]["item"] = second;
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             InventoryTests.LayInventoryBar();
-            return ServiceLocator.Instance.GetService<IInventoryManager>().Inventory.Slots;
+            var inventory = ServiceLocator.Instance.GetService<IInventoryManager>();
+            if (filledUp)
+            {
+                inventory.MoveItem(ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Modules.Items.Products.IProductManager>().GetWarehouse().GetSlots().First(),
+                    inventory.Inventory.Slots.First(s => s.Item == null && !s.Categories.Any()));
+            }
+            return inventory.GetSlotForProduct("bench");
         }
 
         private static void Flush()

@@ -29,7 +29,7 @@ namespace GalsaNia.Tests.Game.Shop
             Assert.True(RunUntil(() => Of<PaymentSuccessMessage>().Any()));
 
             Assert.Equal(470u, Balance);
-            Assert.Equal(3, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
+            Assert.Equal(5 + 3, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             var sent = Sent("buyItem");
             Assert.Equal(new object[] { "stone", 3, 30 }, new object[] { (string)sent["id"], (int)sent["amount"], (int)sent["price_payed"] });
             Assert.DoesNotContain(Of<ShowPopupMessage>(), p => p.PopupType != typeof(NewsNotification));
@@ -45,7 +45,7 @@ namespace GalsaNia.Tests.Game.Shop
             RunUntil(() => false, 30);
 
             Assert.Equal(500u, Balance);
-            Assert.Equal(0, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
+            Assert.Equal(5, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             Assert.Null(Sent("buyItem"));
             var alert = (StandardNotificationData)Of<ShowPopupMessage>().Single().Data;
             Assert.Equal(510u, alert.Prices.Single().Amount);

@@ -17,14 +17,13 @@ namespace GalsaNia.Tests.Game.Tasks
     [Collection("UnityHost")]
     public class TasksTests : GameRun
     {
-        private const string TaskId = "5a0000000000000000000301";
+        private const string TaskId = "5a0000000000000000000301", ChallengeId = "5a0000000000000000000302";
 
         [Fact]
         public void A_task_accepted_progresses_to_finishable_and_its_redeem_grants_the_reward()
         {
-            AddTask("Task", 0, null);
             Start();
-            ITask task = Manager.GetTasks().Single();
+            ITask task = Manager.GetTasks().Single(t => (string)t.Id == TaskId);
 
             new AcceptTaskCommand(task).Execute();
             Assert.Equal(TaskState.Started, task.State);
@@ -47,13 +46,13 @@ namespace GalsaNia.Tests.Game.Tasks
         [Fact]
         public void A_started_challenge_past_its_time_fails_and_leaves_the_task_list()
         {
-            AddTask("Challenge", (int)TaskState.Started, 1700000000);
+            _host.Server.Data["users"]["accounts"][0]["profile"]["tasks"][1]["expiration_time"] = 1700000000;
             Start();
 
             RunUntil(() => Of<TaskFailedMessage>().Any(), 3, 1f);
 
-            Assert.Equal(TaskId, (string)Of<TaskFailedMessage>().Single().Task.Id);
-            Assert.Empty(Manager.GetTasks());
+            Assert.Equal(ChallengeId, (string)Of<TaskFailedMessage>().Single().Task.Id);
+            Assert.DoesNotContain(ChallengeId, Manager.GetTasks().Select(t => (string)t.Id));
             SendLazyBatch("failedTask");
         }
 
@@ -62,24 +61,10 @@ namespace GalsaNia.Tests.Game.Tasks
             get { return ServiceLocator.Instance.GetService<ITaskManager>(); }
         }
 
-        /// <summary>The first account's one task: reach level 2, rewarded with 30 coins.</summary>
-        private void AddTask(string type, int state, long? expires)
-        {
-            var task = new JObject
-            {
-                ["_id"] = TaskId,
-                ["task_template_id"] = "task_level_2",
-                ["task_type"] = type,
-                ["State"] = state,
-                ["Flags"] = new JArray(),
-                ["expiration_time"] = expires,
-                ["accept_info"] = new JObject { ["actions"] = new JArray() },
-                ["redeem_info"] = new JObject { ["actions"] = new JArray(new JObject { ["type"] = "GrantBalanceAction", ["amount"] = 30, ["currency"] = "Default" }) },
-                ["Conditions"] = new JArray(new JObject { ["type"] = "LevelReachedCondition", ["target"] = 2 }),
-            };
-            ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["tasks"]).Add(task);
-        }
-
+        /// <summary>
+        /// The game with the data's tasks: a task to reach level 2, rewarded with 30 coins, and a
+        /// started challenge (its time here run out if asked).
+        /// </summary>
         private void Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));

@@ -10,8 +10,8 @@ using Xunit;
 namespace GalsaNia.Tests.Game.Tips
 {
     /// <summary>
-    /// A tip of two steps that a trigger shows when the game starts; closing its popup marks it
-    /// read, as TipNotification.Close does.
+    /// A tip of two steps that the data's trigger shows once a field is planted; closing its popup
+    /// marks it read, as TipNotification.Close does.
     /// </summary>
     [Collection("UnityHost")]
     public class TipsTests : GameRun
@@ -38,16 +38,12 @@ namespace GalsaNia.Tests.Game.Tips
             get { return ServiceLocator.Instance.GetService<ITipManager>(); }
         }
 
-        /// <summary>The tip and the trigger that shows it, then the game up to the trigger's run.</summary>
+        /// <summary>The game, then a field planted and the game up to the trigger's run.</summary>
         private void Start()
         {
-            ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["active_triggers"]).Add(new JObject
-            {
-                ["_id"] = "trg_tip",
-                ["conditions"] = new JArray(new JObject { ["type"] = "GameStartedCondition", ["target"] = 1 }),
-                ["actions"] = new JArray(new JObject { ["type"] = "ShowTipAction", ["tip_id"] = "tip_watering" }),
-            });
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any() && Of<ShowPopupMessage>().Any()));
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            GalsaNia.Tests.Game.Agriculture.CarrotField.Plant(21, 22);
+            Assert.True(RunUntil(() => Of<ShowPopupMessage>().Any()));
         }
     }
 }

@@ -28,7 +28,7 @@ namespace GalsaNia.Tests.Game.Trader
         [Fact]
         public void Accepting_the_merchants_trade_sells_stones_at_its_price_and_lowers_its_demand()
         {
-            Start(stones: 5);
+            Start();
             var trader = ServiceLocator.Instance.GetService<ITraderManager>();
             var trade = trader.GetTrades().Single(t => t.ProductId == "stone");
             var slot = Inventory.GetSlotForProduct("stone");
@@ -47,7 +47,7 @@ namespace GalsaNia.Tests.Game.Trader
         [Fact]
         public void The_merchants_offer_is_bought_at_its_trader_price_up_to_its_amount()
         {
-            Start(stones: 0);
+            Start();
             var trader = ServiceLocator.Instance.GetService<ITraderManager>();
             var offer = trader.GetOffers().Single();
             var item = offer.ProductTemplate.GetExtensionData<IShopItem>();
@@ -63,7 +63,7 @@ namespace GalsaNia.Tests.Game.Trader
             Assert.True(RunUntil(() => Sent("buyItem") != null));
 
             Assert.Equal(474u, Balance);
-            Assert.Equal(2, Inventory.GetProductCount("stone"));
+            Assert.Equal(7, Inventory.GetProductCount("stone"));
             Assert.Equal(3, offer.Amount);
             Assert.Equal(26, (int)Sent("buyItem")["price_payed"]);
         }
@@ -78,12 +78,9 @@ namespace GalsaNia.Tests.Game.Trader
             get { return ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default); }
         }
 
-        private void Start(int stones)
+        /// <summary>The game with the data's 5 stones in the inventory.</summary>
+        private void Start()
         {
-            if (stones > 0)
-            {
-                _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "stone", ["count"] = stones };
-            }
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             InventoryTests.LayInventoryBar();
         }

@@ -18,12 +18,10 @@ namespace GalsaNia.Tests.Game.Triggers
         [Fact]
         public void A_trigger_whose_condition_is_met_runs_its_action_and_reports_it_to_the_server()
         {
-            AddTrigger("trg_welcome", false);
+            Assert.True(StartAndSendLazyBatch(() => Sent("setTriggerExecuted").Any(), true));
 
-            Assert.True(StartAndSendLazyBatch(() => Sent("setTriggerExecuted").Any()));
-
-            Assert.Equal("trg_welcome", (string)Sent("setTriggerExecuted").Single()["trigger_id"]);
-            Assert.Equal("trg_welcome", (string)Of<TriggerExecutedMessage>().Single().Trigger.Id);
+            Assert.Contains("trg_welcome", Sent("setTriggerExecuted").Select(c => (string)c["trigger_id"]));
+            Assert.Single(Of<TriggerExecutedMessage>(), m => (string)m.Trigger.Id == "trg_welcome");
             Assert.Equal(525u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
             Assert.Null(ServiceLocator.Instance.GetService<ITriggerManager>().GetTriggerById("trg_welcome"));
         }
@@ -31,32 +29,25 @@ namespace GalsaNia.Tests.Game.Triggers
         [Fact]
         public void A_blocked_trigger_stays_active_and_never_runs()
         {
-            AddTrigger("trg_blocked", true);
-
-            StartAndSendLazyBatch(() => Sent("setTriggerExecuted").Any());
+            StartAndSendLazyBatch(() => Sent("setTriggerExecuted").Any(), false);
 
             Assert.Empty(Of<TriggerExecutedMessage>());
             Assert.Equal(500u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
             Assert.NotNull(ServiceLocator.Instance.GetService<ITriggerManager>().GetTriggerById("trg_blocked"));
         }
 
-        /// <summary>The first account gets a trigger on the game's start that grants 25 coins.</summary>
-        private void AddTrigger(string id, bool blocked)
-        {
-            var trigger = new JObject
-            {
-                ["_id"] = id,
-                ["blocked"] = blocked,
-                ["conditions"] = new JArray(new JObject { ["type"] = "GameStartedCondition", ["target"] = 1 }),
-                ["actions"] = new JArray(new JObject { ["type"] = "GrantBalanceAction", ["amount"] = 25, ["currency"] = "Default" }),
-            };
-            ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["active_triggers"]).Add(trigger);
-        }
-
-        /// <summary>Starts the game, lets the lazy batch's 15 seconds pass and waits for the server.</summary>
-        private bool StartAndSendLazyBatch(System.Func<bool> received)
+        /// <summary>
+        /// Starts the game with the data's triggers (trg_welcome grants 25 coins once a field is
+        /// planted, trg_blocked the same on the game's start), plants a field if asked, lets the
+        /// lazy batch's 15 seconds pass and waits for the server.
+        /// </summary>
+        private bool StartAndSendLazyBatch(System.Func<bool> received, bool plant)
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            if (plant)
+            {
+                GalsaNia.Tests.Game.Agriculture.CarrotField.Plant(21, 22);
+            }
             RunUntil(() => false, 16, 1f);
             return RunUntil(received);
         }

@@ -28,14 +28,14 @@ namespace GalsaNia.Tests.Game.Upgrades
         [Fact]
         public void The_builder_upgrades_the_workshop_for_its_price_and_finishes_when_the_time_is_up()
         {
-            var workshop = Start(3);
+            var workshop = Start(false);
             var builder = Builder();
 
             workshop.StartUpgrade(workshop.GetNextPossibleUpgrade(), builder);
             Flush();
             Assert.True(RunUntil(() => Sent("startUpgrade") != null));
             Assert.Equal(400u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
-            Assert.Equal(1, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
+            Assert.Equal(3, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             Assert.Equal("workshop_2", builder.AssignedUpgrade);
 
             var pins = workshop.Owner.GetModule<PinModule>();
@@ -52,7 +52,7 @@ namespace GalsaNia.Tests.Game.Upgrades
         [Fact]
         public void Without_the_stones_the_upgrade_is_refused_and_nothing_is_paid()
         {
-            var workshop = Start(1);
+            var workshop = Start(true);
 
             workshop.StartUpgrade(workshop.GetNextPossibleUpgrade(), Builder());
             Flush();
@@ -60,7 +60,7 @@ namespace GalsaNia.Tests.Game.Upgrades
 
             Assert.Null(workshop.GetCurrentUpgrade());
             Assert.Null(Builder().AssignedUpgrade);
-            Assert.Equal(500u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            Assert.Equal(504u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
             Assert.Equal(1, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             Assert.Null(Sent("startUpgrade"));
             Assert.IsType<ShowErrorMessage>(Of<ShowPopupMessage>().Single());
@@ -68,31 +68,25 @@ namespace GalsaNia.Tests.Game.Upgrades
 
         private VillagerBuilderModule Builder()
         {
-            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS).Single()
-                .GetModule<VillagerBuilderModule>();
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
+                .Single(v => v.HasModule<VillagerBuilderModule>()).GetModule<VillagerBuilderModule>();
         }
 
         /// <summary>
-        /// Starts the game with a workshop at stage 1, whose next stage costs 100 coins and 2 stones,
-        /// the builder villager, whose house is the world's spawn point house_builder, and the given
-        /// stones in the inventory; returns the workshop's upgrades.
+        /// Starts the game with the data's workshop at stage 1, whose next stage costs 100 coins and
+        /// 2 stones, the builder villager, whose house is the world's spawn point house_builder, and
+        /// the data's 5 stones in the inventory, of which 4 are sold to the trader if asked; returns
+        /// the workshop's upgrades.
         /// </summary>
-        private UpgradeModule Start(int stones)
+        private UpgradeModule Start(bool sellStones)
         {
-            var data = _host.Server.Data;
-            var park = data["parks"]["5a0000000000000000000001"];
-            park["buildings"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000801", ["building_id"] = "building_workshop", ["cell_x"] = 14, ["cell_y"] = 14, ["cell_z"] = 0,
-                ["upgrade_stage"] = 1, ["upgrades"] = new JArray(), ["production_slots"] = new JArray(),
-            });
-            park["villagers"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000501", ["villager_id"] = "char_builder", ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
-                ["active_dialogues"] = new JArray(), ["unlocked_professions"] = new JArray("Builder"), ["enabled"] = true,
-            });
-            data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "stone", ["count"] = stones };
             Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
+            if (sellStones)
+            {
+                var stones = ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("stone");
+                ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Modules.Trader.ITraderManager>()
+                    .SellItem(stones.Item.ProductTemplate.GetExtensionData<GalsaNia.Quatatia.Modules.Shop.IShopItem>(), 4, stones);
+            }
             GameHud.Lay();
             InventoryTests.LayInventoryBar();
             var workshop = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BUILDINGS).Single();

@@ -34,16 +34,12 @@ namespace GalsaNia.Tests.Game.Villagers
             Assert.Equal(typeof(TraderWindow), Of<Navigate>().Single().ScreenType);
         }
 
-        /// <summary>Starts the game with the trader villager in the park and returns its entity.</summary>
+        /// <summary>Starts the game with the data's villagers in the park and returns the trader's entity.</summary>
         private GameEntity Start()
         {
-            _host.Server.Data["parks"]["5a0000000000000000000001"]["villagers"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000501", ["villager_id"] = "char_trader", ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
-                ["active_dialogues"] = new JArray(), ["unlocked_professions"] = new JArray(), ["enabled"] = true,
-            });
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS).Single();
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
+                .Single(v => v.GetModule<VillagerDataProvider>().Data.TemplateId == "char_trader");
         }
 
         private static IEnumerable<ContextMenuButtonConfig> Buttons(GameEntity villager)
