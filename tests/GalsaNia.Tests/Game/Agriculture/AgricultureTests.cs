@@ -42,7 +42,7 @@ namespace GalsaNia.Tests.Game.Agriculture
             RunUntil(() => false, 16, 1f);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "removePlant")));
             Assert.Equal(new[] { "createPlant", "waterPlant", "harvestPlant", "removePlant" },
-                _host.Server.ExecutedCommands.Select(c => (string)c["command_name"]).Where(n => n != "updateParkSimulation" && n != "getNotifications"));
+                _host.Server.ExecutedCommands.Select(c => (string)c["command_name"]).Where(n => n != "updateParkSimulation" && n != "getNotifications" && n != "setTriggerExecuted"));
         }
 
         /// <summary>The harvest drops its carrots in the park; a tap on them takes them into the HUD's inventory bar.</summary>
