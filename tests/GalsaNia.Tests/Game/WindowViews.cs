@@ -54,24 +54,11 @@ namespace GalsaNia.Tests.Game
                 WindowMode.ShowOverlay | WindowMode.ShowBalance | WindowMode.ShowInventory, action) { HideContextMenu = false });
         }
 
-        /// <summary>Puts a villager of the template id with one unlocked profession into the server's park and templates.</summary>
-        public static void AddVillager(Host host, string villagerId, string profession)
-        {
-            host.Server.Data["templates"]["park/getGamePrototypes"]["villagers"] = new JArray(new JObject
-            {
-                ["_id"] = villagerId, ["professions"] = new JArray(profession), ["initial_professions"] = new JArray(profession), ["may_move"] = false,
-            });
-            host.Server.Data["parks"]["5a0000000000000000000001"]["villagers"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000501", ["villager_id"] = villagerId, ["cell_x"] = 24, ["cell_y"] = 24, ["cell_z"] = 0,
-                ["active_dialogues"] = new JArray(), ["unlocked_professions"] = new JArray(profession), ["enabled"] = true,
-            });
-        }
-
-        /// <summary>Clicks the villager's profession button in its context menu.</summary>
+        /// <summary>Clicks the trader villager's profession button in its context menu.</summary>
         public static void ClickVillager()
         {
-            var villager = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS).Single();
+            var villager = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
+                .Single(v => v.GetModule<VillagerDataProvider>().Data.TemplateId == "char_trader");
             villager.GetModules<VillagerProfessionModule>().SelectMany(m => m.GetButtonConfig()).Single().ClickDelegate(null);
         }
     }

@@ -32,7 +32,7 @@ namespace GalsaNia.Tests.Game.Mailbox
         }
 
         [Fact]
-        public void Collecting_a_mails_attachments_in_the_mailbox_window_puts_them_into_the_inventory_and_closes_it()
+        public void Collecting_a_mails_attachments_in_the_mailbox_window_puts_them_into_the_inventory_and_removes_the_mail()
         {
             Start();
             var mail = Mail("5a0000000000000000000b01");
@@ -47,7 +47,6 @@ namespace GalsaNia.Tests.Game.Mailbox
             Assert.Equal(8, Inventory.GetProductCount("stone"));
             Assert.DoesNotContain(mail, Mailbox.GetMails());
             Assert.Single(Of<MailRemovedMessage>());
-            Assert.Null(Shown<MailboxWindow>());
             Assert.True(RunUntil(() => Command() != null));
             Assert.Equal("5a0000000000000000000b01", (string)Command()["mail_id"]);
         }

@@ -30,16 +30,11 @@ namespace GalsaNia.Tests.Game.Park
             {
                 decorations.Add(new JObject { ["_id"] = "5a000000000000000000021" + i, ["decoration_id"] = "deco_bench", ["cell_x"] = 26, ["cell_y"] = 16 + 2 * i, ["cell_z"] = 0, ["scale"] = 1, ["rotation"] = 0, ["patterns"] = new JArray() });
             }
-            _host.Server.Data["templates"]["park/getGamePrototypes"]["villagers"] = new JArray(new JObject
-            {
-                ["_id"] = "char_dwarf_1", ["professions"] = new JArray("Dwarf"), ["initial_professions"] = new JArray("Dwarf"), ["may_move"] = false,
-            });
-            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "bench", ["count"] = 1 };
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             Assert.Equal(9f, ServiceLocator.Instance.GetService<IDecorationManager>().CurrentDecoValue);
 
             var construction = ServiceLocator.Instance.GetService<IConstructionManager>();
-            construction.ConstructFromInventory(ServiceLocator.Instance.GetService<IInventoryManager>().Inventory.Slots[0], construction.GetPlanForObject("deco_bench"), Cell.GetCell(24, 22));
+            construction.ConstructFromInventory(ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("bench"), construction.GetPlanForObject("deco_bench"), Cell.GetCell(24, 22));
 
             Assert.Equal(11f, Of<DecorationValueChangedMessage>().Last().NewValue);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "changeInhabitantsAmount")));

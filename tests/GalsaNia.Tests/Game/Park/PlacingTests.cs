@@ -25,9 +25,8 @@ namespace GalsaNia.Tests.Game.Park
         [Fact]
         public void A_bench_dragged_onto_an_occupied_cell_shows_the_invalid_cells_and_is_offered_for_discarding()
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "bench", ["count"] = 1 };
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            var slot = Object.FindObjectsOfType<InventorySlotViewModel>().Single(s => s.Slot != null && s.Slot.Item != null);
+            var slot = Object.FindObjectsOfType<InventorySlotViewModel>().First(s => s.Slot == ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("bench"));
             var input = (InputManager)ServiceLocator.Instance.GetService<IInputManager>();
             var drag = ServiceLocator.Instance.GetService<DragDropManager>();
 

@@ -81,6 +81,9 @@ namespace GalsaNia.Tests.Game.Trader
         private void Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            // As a trigger's action makes the trader trade.
+            new GalsaNia.Quatatia.Modules.Triggers.Actions.UnlockVillagerProfessionAction { VillagerId = "char_trader", Profession = GalsaNia.Quatatia.Modules.Villagers.VillagerProfession.Trader }
+                .Execute(new System.Collections.Generic.Dictionary<GalsaNia.Quatatia.Modules.Triggers.Actions.GlobalActionParam, object>());
         }
 
         private static void Flush()
