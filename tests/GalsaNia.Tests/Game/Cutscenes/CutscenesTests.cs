@@ -4,26 +4,28 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cutscenes.Messages;
 using GalsaNia.Quatatia.Modules.Dialogues;
-using UnityEngine;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Cutscenes
 {
     /// <summary>
-    /// The welcome cutscene: the scene's cutscene component plays its prefab, whose dialogue event
-    /// lets the player's stand-in speak, to its end. The cutscene is asked for on the bus as
-    /// StartCutsceneAction asks for it (the action first stops the player's walk, whose controller
-    /// comes with the player's scene object).
+    /// The welcome cutscene, which the data's trigger trg_intro_cutscene starts on the player's
+    /// first game start: StartCutsceneAction stops the player's walk and asks for it, the scene's
+    /// cutscene component plays its prefab, whose dialogue event lets the player's stand-in
+    /// speak, to its end. The first start is announced as IntroManager announces it once the intro
+    /// has been played (the intro's scene is not part of this job).
     /// </summary>
     [Collection("UnityHost")]
     public class CutscenesTests : GameRun
     {
         [Fact]
-        public void A_cutscene_plays_its_dialogue_to_its_end()
+        public void The_first_game_starts_trigger_plays_the_welcome_cutscene_to_its_end()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            Assert.Empty(Of<CutsceneStartedMessage>());
 
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new StartCutsceneMessage("cut_welcome", new Vector3(20, 0, -20), this));
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new GameStartMessage(this, true));
             Assert.Single(Of<CutsceneStartedMessage>());
             var dialogues = ServiceLocator.Instance.GetService<IDialogueManager>();
             Assert.True(RunUntil(() => dialogues.InDialogue, 60, 0.1f));

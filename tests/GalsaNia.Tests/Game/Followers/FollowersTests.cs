@@ -5,6 +5,8 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Follower;
 using GalsaNia.Quatatia.Modules.Follower.Abilities;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Modules.Villagers.Scripts;
+using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -24,7 +26,9 @@ namespace GalsaNia.Tests.Game.Followers
         {
             var dog = Start();
 
-            dog.GetButtonConfig().First().ClickDelegate(null);
+            var menu = Tap.On(dog.Owner);
+            Assert.IsType<VillagerContextMenu>(menu);
+            Tap.Press(menu, "follow_me");
 
             Assert.Same(dog, FollowerDataProvider.ActiveFollower);
             Assert.True(dog.Data.Active);

@@ -6,7 +6,9 @@ using GalsaNia.Quatatia.Modules.Items.Production;
 using GalsaNia.Quatatia.Modules.Items.Production.Notifications;
 using GalsaNia.Quatatia.Modules.Items.Production.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Buildings;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static GalsaNia.Tests.Game.Windows.WindowControls;
@@ -21,8 +23,9 @@ namespace GalsaNia.Tests.Game.Production
         public void A_free_slot_of_the_production_window_offers_the_workshops_products_and_choosing_one_asks_how_many()
         {
             var workshop = Start();
-            // The workshop's context menu button (ProductionBuildingContextMenu) calls this.
-            workshop.ShowProductionWindow();
+            var menu = Tap.On(workshop.Owner);
+            Assert.IsType<ProductionBuildingContextMenu>(menu);
+            Tap.Press(menu, "produktionsfenster");
             var window = Shown<ProductionWindow>();
             Assert.True(RunUntil(() => window.SlotOverview.GetComponentsInChildren<ProductionSlotViewModel>().Any(s => s.Slot != null), 10, 0.1f));
             IProductionSlot slot = window.SlotOverview.GetComponentsInChildren<ProductionSlotViewModel>().Single(s => s.Slot != null).Slot;

@@ -8,10 +8,12 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Upgrades;
 using GalsaNia.Quatatia.Modules.Upgrades.Scripts;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
+using GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.WebServices.Batches;
+using GalsaNia.Tests.Game.ContextMenus;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -69,10 +71,12 @@ namespace GalsaNia.Tests.Game.Upgrades
         }
 
         [Fact]
-        public void The_builders_upgrade_window_lists_the_workshops_next_upgrade_and_choosing_it_asks_to_start_it()
+        public void The_builders_menu_opens_the_upgrade_window_whose_entry_and_popup_start_the_workshops_next_upgrade()
         {
             var workshop = Start(false);
-            Builder().GetButtonConfig().Single().ClickDelegate(null);
+            var menu = Tap.On(Builder().Owner);
+            Assert.IsType<VillagerContextMenu>(menu);
+            Tap.Press(menu, "produktionsfenster");
             var window = Shown<UpgradeWindow>();
             var entry = window.GetComponentsInChildren<UpgradeViewModel>().Single(v => v.Upgrade != null);
             Assert.Same(workshop.GetNextPossibleUpgrade(), entry.Upgrade);
@@ -82,6 +86,11 @@ namespace GalsaNia.Tests.Game.Upgrades
             var start = (StartUpgradeNotificationData)Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(StartUpgradeNotification)).Data;
             Assert.Same(workshop, start.UpgradeModule);
             Assert.Same(Builder(), start.Builder);
+
+            Popups.Click("BuyButton");
+            Flush();
+            Assert.True(RunUntil(() => Sent("startUpgrade") != null));
+            Assert.Equal("workshop_2", Builder().AssignedUpgrade);
         }
 
         private VillagerBuilderModule Builder()

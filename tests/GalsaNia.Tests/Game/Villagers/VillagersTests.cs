@@ -13,6 +13,9 @@ using GalsaNia.Quatatia.Modules.Villagers;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Villagers.Scripts;
+using GalsaNia.Quatatia.Modules.Pins;
+using GalsaNia.Quatatia.Park.EntityModules;
+using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -80,6 +83,33 @@ namespace GalsaNia.Tests.Game.Villagers
 
             Assert.True(RunUntil(() => Of<ShowContextMenuMessage>().Any(), 600, 0.05f));
             Assert.Equal(typeof(VillagerContextMenu), Of<ShowContextMenuMessage>().Single().ContextMenu);
+        }
+
+        /// <summary>
+        /// The trader's unread talk (the data's dlg_trader_talk): its pin shows over the villager
+        /// until the villager's menu opens, whose talk button lets the villager speak it.
+        /// </summary>
+        [Fact]
+        public void The_talk_pin_shows_until_the_villagers_menu_opens_whose_talk_button_plays_the_dialogue()
+        {
+            var villager = Start();
+            Assert.True(RunUntil(() => TalkPinShown(villager)));
+
+            var menu = Tap.On(villager);
+            Assert.IsType<VillagerContextMenu>(menu);
+            Assert.True(RunUntil(() => !TalkPinShown(villager), 60, 0.1f));
+            Tap.Press(menu, "bereden");
+
+            var dialogues = ServiceLocator.Instance.GetService<IDialogueManager>();
+            Assert.Equal("dlg_trader_talk_1_text", dialogues.DialoguePlayer.CurrentDialogueText.text);
+            Assert.Same(villager.GetModule<IDialogueSpeaker>(), dialogues.DialoguePlayer.CurrentSpeaker);
+        }
+
+        /// <summary>Whether the scene's pin layer shows the villager's new-dialogue pin.</summary>
+        private static bool TalkPinShown(GameEntity villager)
+        {
+            return Object.FindObjectsOfType<Pin>().Any(p => p.Config != null && p.PinType == "new_dialogue"
+                && p.Config.PinProvider == villager.GetModule<PinModule>() && p.gameObject.activeInHierarchy);
         }
 
         /// <summary>Starts the game with the data's villagers in the park and returns the trader's entity.</summary>
