@@ -1,8 +1,6 @@
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Example;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
@@ -45,13 +43,13 @@ namespace GalsaNia.Tests.Game
         }
 
         /// <summary>
-        /// Opens a window as a villager's profession button does: the shopkeeper's, repairer's and
-        /// color shop's buttons show only with the advisor, which the stand-in's park does not spawn.
+        /// Clicks the profession button of the villager that has it (the data's merchant: shop, repair,
+        /// color shop); these show only once the advisor is unlocked.
         /// </summary>
-        public static void Open(object sender, System.Type window, BaseWindowAction action = null)
+        public static void ClickProfession<T>() where T : VillagerProfessionModule
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(sender, window, NavigateAction.Show,
-                WindowMode.ShowOverlay | WindowMode.ShowBalance | WindowMode.ShowInventory, action) { HideContextMenu = false });
+            ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
+                .Single(v => v.HasModule<T>()).GetModule<T>().GetButtonConfig().Single().ClickDelegate(null);
         }
 
         /// <summary>Clicks the trader villager's profession button in its context menu.</summary>

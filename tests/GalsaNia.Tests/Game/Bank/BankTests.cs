@@ -49,6 +49,21 @@ namespace GalsaNia.Tests.Game.Bank
             Assert.Null(Shown<BankWindow>());
         }
 
+        [Fact]
+        public void The_bank_offers_no_more_diamonds_than_the_player_holds()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            ClickMenu("Bank");
+            var bank = Shown<BankWindow>();
+
+            Click(bank, "AmountPager/IncreaseByTen");
+            Click(bank, "AmountPager/IncreaseByTen");
+            Click(bank, "AmountPager/IncreaseByTen");
+
+            Assert.Equal("20", Text(bank, "AmountPager/DiamondValue"));
+            Assert.Equal("2000", Text(bank, "GoldValue"));
+        }
+
         private JObject Sent(string command)
         {
             return _host.Server.ExecutedCommands.LastOrDefault(c => (string)c["command_name"] == command);

@@ -79,6 +79,26 @@ namespace GalsaNia.Tests.Game.Inventory
             Assert.Single(Of<ShowPopupMessage>());
         }
 
+        [Fact]
+        public void A_backpack_bought_from_the_inventory_bars_expand_button_adds_its_4_slots_for_50_coins()
+        {
+            Start();
+            int slots = Inventory.GetAllSlots().Count();
+            GameObject.Find("Inventory").transform.Find("ExpandInventory").GetComponent<Button>().onClick.Invoke();
+            var window = UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Modules.Inventory.Scripts.InventoryExpansionWindow>();
+            var backpack = window.GetComponentsInChildren<GalsaNia.Quatatia.Modules.Shop.Scripts.ShopItemViewModel>().Single(i => i.Item != null);
+            Assert.Equal("backpack", backpack.Item.Id);
+
+            backpack.transform.Find("Filled").GetComponent<Button>().onClick.Invoke();
+            Popups.Click("Buy");
+            Flush();
+            Assert.True(RunUntil(() => Sent("createdSubInventory") != null && Sent("buyItem") != null));
+
+            Assert.Equal(slots + 4, Inventory.GetAllSlots().Count());
+            Assert.Equal(450u, ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Payment.IBalanceProvider>().Balance.GetBalance(GalsaNia.Quatatia.Payment.Currency.Default));
+            Assert.Equal(4, ((JArray)Sent("createdSubInventory")["slot_ids"]).Count);
+        }
+
         private IInventoryManager Inventory
         {
             get { return ServiceLocator.Instance.GetService<IInventoryManager>(); }

@@ -1,6 +1,7 @@
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Modules.Items.Patterns.Scripts;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using Xunit;
 using static GalsaNia.Tests.Game.WindowViews;
 
@@ -13,9 +14,9 @@ namespace GalsaNia.Tests.Game.Patterns
         [Fact]
         public void The_pattern_shop_opens_on_patterns_and_its_tab_switches_to_colors()
         {
+            _host.Server.Data["users"]["accounts"][0]["profile"]["advisor"]["unlocked"] = true;
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            // As the color shop villager's button (VillagerColorShopModule) opens it.
-            Open(this, typeof(PatternShopWindow));
+            ClickProfession<VillagerColorShopModule>();
             var shop = Shown<PatternShopWindow>();
             Assert.Equal("pattern_category_pattern_name", Text(shop, "Title"));
 

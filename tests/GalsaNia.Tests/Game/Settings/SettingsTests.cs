@@ -1,12 +1,10 @@
 using System.Linq;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Settings.Messages;
 using GalsaNia.Quatatia.Modules.Settings.Scripts;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
-using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.User;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -42,7 +40,7 @@ namespace GalsaNia.Tests.Game.Settings
         private SettingsWindow Open()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(TaskWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            WindowViews.ClickMenu("Tasks");
             Click(Shown<TaskWindow>(), "WindowMenu/Settings");
             return Shown<SettingsWindow>();
         }

@@ -13,6 +13,7 @@ using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using Xunit;
 using static GalsaNia.Tests.Game.WindowViews;
 
@@ -77,11 +78,12 @@ namespace GalsaNia.Tests.Game.Shop
             return ServiceLocator.Instance.GetService<IShopManager>();
         }
 
-        /// <summary>Opens the merchant's shop as the merchant villager's shop button (VillagerShopModule) does.</summary>
+        /// <summary>Opens the merchant's shop with the merchant villager's shop button; the advisor is unlocked.</summary>
         private void OpenShop()
         {
+            _host.Server.Data["users"]["accounts"][0]["profile"]["advisor"]["unlocked"] = true;
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            Open(this, typeof(ShopWindow), new ShopWindowAction("char_merchant", 0));
+            ClickProfession<VillagerShopModule>();
         }
 
         private static void ClickStone()

@@ -1,10 +1,8 @@
 using System.Linq;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
-using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
 using Newtonsoft.Json.Linq;
@@ -38,8 +36,7 @@ namespace GalsaNia.Tests.Game.Tasks
             Assert.True(Of<TaskProgressChangedMessage>().Last().ChangedCondition.Fulfilled);
             Assert.Same(task, Of<TaskFinishableMessage>().Single().Task);
 
-            // As the main menu's task button (MenuButtons.ShowTaskWindow) opens it.
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(TaskWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            WindowViews.ClickMenu("Tasks");
             Assert.Equal(task.Name, Text(Shown<TaskWindow>(), "Tasks/Page1/Task(Clone)/Title"));
             Click(Shown<TaskWindow>(), "FinishTask");
             Assert.Equal(TaskState.Redeemed, task.State);

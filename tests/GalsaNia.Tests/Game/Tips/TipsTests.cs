@@ -1,12 +1,10 @@
 using System.Linq;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Tips;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Modules.Tips.Scripts;
-using GalsaNia.Quatatia.Modules.Windows;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static GalsaNia.Tests.Game.Windows.WindowControls;
@@ -42,7 +40,7 @@ namespace GalsaNia.Tests.Game.Tips
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             // From the menu of the task window that the main menu opens.
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(TaskWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            WindowViews.ClickMenu("Tasks");
             Click(Shown<TaskWindow>(), "WindowMenu/Tips");
             var window = Shown<TipWindow>();
 

@@ -1,12 +1,9 @@
 using System.Linq;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Messages;
-using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Credits;
 using GalsaNia.Quatatia.Modules.Settings.Scripts;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Modules.Tips.Scripts;
-using GalsaNia.Quatatia.Modules.Windows;
 using UnityEngine.UI;
 using Xunit;
 using static GalsaNia.Tests.Game.Windows.WindowControls;
@@ -21,8 +18,7 @@ namespace GalsaNia.Tests.Game.Windows
         public void The_window_menu_switches_between_tasks_credits_tips_and_settings()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            // As the main menu's task button (MenuButtons.ShowTaskWindow) opens it.
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(TaskWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            WindowViews.ClickMenu("Tasks");
             var tasks = Shown<TaskWindow>();
             Assert.False(tasks.transform.Find("WindowMenu/Tasks").GetComponent<Button>().interactable);
 
