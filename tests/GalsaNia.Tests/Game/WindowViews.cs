@@ -43,13 +43,15 @@ namespace GalsaNia.Tests.Game
         }
 
         /// <summary>
-        /// Clicks the profession button of the villager that has it (the data's merchant: shop, repair,
-        /// color shop); these show only once the advisor is unlocked.
+        /// Taps the villager that has the profession (the data's merchant: shop, repair, color shop) and
+        /// presses its button in the context menu; these show only once the advisor is unlocked.
         /// </summary>
         public static void ClickProfession<T>() where T : VillagerProfessionModule
         {
-            ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
-                .Single(v => v.HasModule<T>()).GetModule<T>().GetButtonConfig().Single().ClickDelegate(null);
+            var menu = ContextMenus.Tap.On(ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager
+                .GetEntitiesOfType(GameEntityTypeStone.VILLAGERS).Single(v => v.HasModule<T>()));
+            var button = menu.GetComponentsInChildren<GalsaNia.Quatatia.Input.Scripts.ContextMenuButton>().Single(b => b.Config.ClickDelegate.Target is T);
+            ((Button)button.Button).onClick.Invoke();
         }
 
         /// <summary>Clicks the trader villager's profession button in its context menu.</summary>

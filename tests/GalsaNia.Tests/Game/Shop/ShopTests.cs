@@ -31,8 +31,9 @@ namespace GalsaNia.Tests.Game.Shop
             var popup = (BuyItemNotificationData)Of<ShowPopupMessage>().Single().Data;
             Assert.Equal(50, popup.MaxBuyAmount);
 
-            // As the buy popup's buy button hands the chosen amount on.
-            ServiceLocator.Instance.GetService<IShopManager>().BuyItem(popup.Item, 3, popup.SellerId, popup.BasicPrice, popup.BuyCommandAddedCallback);
+            Popups.Click("AmountPager/Increase");
+            Popups.Click("AmountPager/Increase");
+            Popups.Click("Buy");
             Flush();
             Assert.True(RunUntil(() => Of<PaymentSuccessMessage>().Any()));
 
