@@ -43,8 +43,8 @@ namespace GalsaNia.Tests.Game
         }
 
         /// <summary>
-        /// Taps the villager that has the profession (the data's merchant: shop, repair, color shop) and
-        /// presses its button in the context menu; these show only once the advisor is unlocked.
+        /// Taps the villager with the profession and presses that profession's button in its context menu
+        /// (the trader's; the data's merchant's shop, repair and color shop show only with the advisor unlocked).
         /// </summary>
         public static void ClickProfession<T>() where T : VillagerProfessionModule
         {
@@ -52,14 +52,6 @@ namespace GalsaNia.Tests.Game
                 .GetEntitiesOfType(GameEntityTypeStone.VILLAGERS).Single(v => v.HasModule<T>()));
             var button = menu.GetComponentsInChildren<GalsaNia.Quatatia.Input.Scripts.ContextMenuButton>().Single(b => b.Config.ClickDelegate.Target is T);
             ((Button)button.Button).onClick.Invoke();
-        }
-
-        /// <summary>Clicks the trader villager's profession button in its context menu.</summary>
-        public static void ClickVillager()
-        {
-            var villager = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
-                .Single(v => v.GetModule<VillagerDataProvider>().Data.TemplateId == "char_trader");
-            villager.GetModules<VillagerProfessionModule>().SelectMany(m => m.GetButtonConfig()).Single().ClickDelegate(null);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace GalsaNia.Tests.Game.Trader
         public void The_merchants_offer_is_bought_in_its_window_at_its_trader_price_up_to_its_amount()
         {
             Start();
-            ClickVillager();
+            ClickProfession<GalsaNia.Quatatia.Modules.Villagers.EntityModules.VillagerTradeModule>();
             var offer = Shown<TraderWindow>().GetComponentsInChildren<TraderItemViewModel>().Single(vm => vm.Item != null);
             Assert.Equal(new[] { "5", "13" }, new[] { Text(offer, "Filled/Count"), Text(offer, "Filled/Prices/Price/Amount") });
 
