@@ -1,8 +1,6 @@
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Example;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
@@ -45,21 +43,15 @@ namespace GalsaNia.Tests.Game
         }
 
         /// <summary>
-        /// Opens a window as a villager's profession button does: the shopkeeper's, repairer's and
-        /// color shop's buttons show only with the advisor, which the stand-in's park does not spawn.
+        /// Taps the villager with the profession and presses that profession's button in its context menu
+        /// (the trader's; the data's merchant's shop, repair and color shop show only with the advisor unlocked).
         /// </summary>
-        public static void Open(object sender, System.Type window, BaseWindowAction action = null)
+        public static void ClickProfession<T>() where T : VillagerProfessionModule
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(sender, window, NavigateAction.Show,
-                WindowMode.ShowOverlay | WindowMode.ShowBalance | WindowMode.ShowInventory, action) { HideContextMenu = false });
-        }
-
-        /// <summary>Clicks the trader villager's profession button in its context menu.</summary>
-        public static void ClickVillager()
-        {
-            var villager = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
-                .Single(v => v.GetModule<VillagerDataProvider>().Data.TemplateId == "char_trader");
-            villager.GetModules<VillagerProfessionModule>().SelectMany(m => m.GetButtonConfig()).Single().ClickDelegate(null);
+            var menu = ContextMenus.Tap.On(ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager
+                .GetEntitiesOfType(GameEntityTypeStone.VILLAGERS).Single(v => v.HasModule<T>()));
+            var button = menu.GetComponentsInChildren<GalsaNia.Quatatia.Input.Scripts.ContextMenuButton>().Single(b => b.Config.ClickDelegate.Target is T);
+            ((Button)button.Button).onClick.Invoke();
         }
     }
 }
