@@ -52,7 +52,7 @@ namespace GameServer
                 { "user/getAllUsers", a => new JArray(Accounts.Select(u => new JObject { ["user_id"] = u["user_id"], ["username"] = u["username"], ["uuid"] = u["identifier"] })) },
                 { "user/getUser", a => Profile() },
                 { "user/deleteUser", a => DeleteAccount(a[0].Type == JTokenType.String ? Accounts.Children<JObject>().FirstOrDefault(each => (string)each["identifier"] == (string)a[0]) : LoggedIn()) },
-                { "user/deleteAccount", a => (string)LoggedIn()["password"] == (string)a[0] && DeleteAccount(_account) },
+                { "user/deleteAccount", a => ((string)LoggedIn()["password"] ?? string.Empty) == (string)a[0] && DeleteAccount(_account) },
                 { "user/changeEmail", a => ChangeEmail((string)a[0], (string)a[1]) },
                 { "user/changePassword", a => ChangePassword((string)a[0], (string)a[1]) },
                 { "user/resendVerificationEmail", a => LoggedIn()["email"] != null },

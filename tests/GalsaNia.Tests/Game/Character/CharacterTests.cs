@@ -1,6 +1,7 @@
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Combat.Equipment;
 using GalsaNia.Quatatia.Modules.Energy;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.User;
@@ -36,6 +37,21 @@ namespace GalsaNia.Tests.Game.Character
             Assert.Equal("5/20", window.LifeProgressBar.FillText.text);
             Click(window, "RefillEnergy");
             Assert.Single(Of<ShowPopupMessage>());
+        }
+
+        [Fact]
+        public void The_equipped_helmet_opens_its_sockets_popup()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            GameObject.Find("PlayerPortrait").GetComponent<Button>().onClick.Invoke();
+
+            Click(Shown<CharacterWindow>(), "Combatant/Head");
+
+            var popup = Assert.IsType<EquipmentSocketNotification>(Popups.Shown);
+            Assert.Equal("helmet_leather", popup.SlotVM.Slot.Item.ProductId);
+            var socket = popup.GetComponentsInChildren<EquipmentSocketViewModel>().Single(s => s.gameObject.activeSelf);
+            Assert.Null(socket.Socket.Item);
+            Assert.Same(popup.SlotVM.Slot.Item.GetExtensionData<IEquipment>(), socket.Socket.Equipment);
         }
     }
 }

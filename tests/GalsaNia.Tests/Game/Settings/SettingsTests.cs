@@ -4,11 +4,13 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Settings.Messages;
+using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Settings.Scripts;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.User;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 using static GalsaNia.Tests.Game.Windows.WindowControls;
 
@@ -36,6 +38,28 @@ namespace GalsaNia.Tests.Game.Settings
             JToken account = ((JArray)_host.Server.Data["users"]["accounts"]).Single(a => (string)a["user_id"] == userId);
             Assert.False((bool)account["profile"]["settings"]["music_enabled"]);
             Assert.True((bool)account["profile"]["settings"]["sound_enabled"]);
+        }
+
+        [Fact]
+        public void Deleting_the_account_with_its_password_removes_it_on_the_server_and_the_game_quits_after_the_ok()
+        {
+            var settings = Open();
+            string userId = ServiceLocator.Instance.GetService<IUserManager>().User.Id;
+            JArray accounts = (JArray)_host.Server.Data["users"]["accounts"];
+            // A device's account has no password of its own: the empty one deletes it.
+            string password = (string)accounts.Single(a => (string)a["user_id"] == userId)["password"] ?? string.Empty;
+
+            Click(settings, "DeleteAccount");
+            var popup = Assert.IsType<DeleteAccountNotification>(Popups.Shown);
+            popup.Password.text = password;
+            Popups.Click(0);
+
+            Assert.Null(Shown<SettingsWindow>());
+            Assert.True(RunUntil(() => Popups.Shown is StandardNotification, 60, 0.1f));
+            Assert.DoesNotContain(accounts, a => (string)a["user_id"] == userId);
+            Assert.False(UnityHost.QuitRequested);
+            Popups.Click(0);
+            Assert.True(UnityHost.QuitRequested);
         }
 
         /// <summary>The settings window, from the menu of the task window that the main menu opens.</summary>

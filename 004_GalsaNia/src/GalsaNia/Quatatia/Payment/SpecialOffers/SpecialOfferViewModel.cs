@@ -41,6 +41,10 @@ namespace GalsaNia.Quatatia.Payment.SpecialOffers
                 // Refresh must run before RefreshTexts, because RefreshTexts reads the _template
                 // that Refresh stores.
                 _data = value; 
+                // A page without an offer (the reset one) hides, as the preview card does.
+                gameObject.SetActive(_data != null);
+                if (_data == null)
+                    return;
                 Refresh();
                 RefreshTexts();
             }

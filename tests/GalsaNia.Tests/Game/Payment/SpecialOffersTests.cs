@@ -1,0 +1,34 @@
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Triggers.Actions;
+using GalsaNia.Quatatia.Payment.SpecialOffers;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Payment
+{
+    /// <summary>The player's special offer, shown by the special offers manager as the trigger's ShowSpecificNotificationAction does.</summary>
+    [Collection("UnityHost")]
+    public class SpecialOffersTests : GameRun
+    {
+        [Fact]
+        public void The_offer_shown_previews_alone_opens_with_its_rewards_when_clicked_and_is_marked_seen()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+
+            ServiceLocator.Instance.GetService<ISpecialOffersManager>().Show();
+
+            var popup = Assert.IsType<SpecialOffersNotification>(Popups.Shown);
+            Assert.False(popup.OffersPreviewList.gameObject.activeSelf);
+            var preview = popup.SingleOffersList.GetComponentsInChildren<SpecialOfferPreviewViewModel>().Single();
+            Assert.Equal("offer_starter", (string)preview.Offer.Id);
+            preview.OnClick();
+            Assert.False(popup.OfferPreview.activeSelf);
+            var offer = popup.OfferList.GetComponentsInChildren<SpecialOfferViewModel>().Single(o => o.gameObject.activeSelf);
+            Assert.Same(preview.Offer, offer.Data);
+            Assert.Equal(100, offer.FeaturedRewardsList.GetComponentsInChildren<ActionViewModel>().Concat(offer.RewardsList.GetComponentsInChildren<ActionViewModel>())
+                .Select(a => ((GrantBalanceAction)a.Action).Amount).Single());
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "markOffersAsSeen")));
+        }
+    }
+}
