@@ -40,6 +40,9 @@ namespace UnityEngine
         {
             var m = Find(target.GetType(), name, 1);
             if (m == null) return false;
+            // Of overloads, the one whose parameter takes the argument.
+            if (arg != null && m.GetParameters().Length == 1 && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))
+                m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsInstanceOfType(arg)) ?? m;
             Invoke(target, m, arg);
             return true;
         }

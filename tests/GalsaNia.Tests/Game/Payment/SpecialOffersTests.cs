@@ -1,6 +1,7 @@
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
 using Xunit;
@@ -12,7 +13,7 @@ namespace GalsaNia.Tests.Game.Payment
     public class SpecialOffersTests : GameRun
     {
         [Fact]
-        public void The_offer_shown_previews_alone_opens_with_its_rewards_when_clicked_and_is_marked_seen()
+        public void The_offer_shown_previews_alone_opens_with_its_rewards_when_clicked_and_is_marked_seen_and_bought_after_a_confirmation()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
 
@@ -29,6 +30,11 @@ namespace GalsaNia.Tests.Game.Payment
             Assert.Equal(100, offer.FeaturedRewardsList.GetComponentsInChildren<ActionViewModel>().Concat(offer.RewardsList.GetComponentsInChildren<ActionViewModel>())
                 .Select(a => ((GrantBalanceAction)a.Action).Amount).Single());
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "markOffersAsSeen")));
+
+            // Its buy button closes the popup and asks to confirm the payment.
+            WindowViews.Click(offer, "Buy");
+            Assert.Contains(Of<ShowPopupMessage>(), p => p.Data.Title == "popup_buy_special_offer_title");
+            Assert.True(RunUntil(() => !(Popups.Shown is SpecialOffersNotification), 60, 0.1f));
         }
     }
 }
