@@ -2,7 +2,9 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Decoration.Scripts;
@@ -13,14 +15,15 @@ using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Tests.Game.ContextMenus;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Park
 {
     /// <summary>
     /// Decorations of the player's park: a bench product from the inventory builds a deco_bench.
-    /// Placing runs below the drag mode (its walk and animation need the player's art), moving
-    /// below the move mode, which the sources do not hold.
+    /// Placing runs below the drag mode (its walk and animation need the player's art); moving
+    /// starts from the bench's menu and ends at the placement buttons.
     /// </summary>
     [Collection("UnityHost")]
     public class ParkTests : GameRun
@@ -33,9 +36,12 @@ namespace GalsaNia.Tests.Game.Park
 
             construction.ConstructFromInventory(bench, construction.GetPlanForObject("deco_bench"), Cell.GetCell(24, 22));
             var placed = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(24, 22));
-            placed.Spatial.MoveTo(Cell.GetCell(25, 23));
-            placed.Spatial.Rotation = 90;
-            placed.GetModule<DecorationDataProvider>().CommitUpdate();
+            Tap.Press(Tap.On(placed), "verschieben");
+            ((InputManager)ServiceLocator.Instance.GetService<IInputManager>()).InjectCurrentCell(Cell.GetCell(25, 23));
+            var buttons = Object.FindObjectOfType<PlacementButtonProvider>();
+            buttons.RotateButton.Button.onClick.Invoke();
+            buttons.ConfirmButton.Button.onClick.Invoke();
+            Assert.IsType<DefaultInputMode>(ServiceLocator.Instance.GetService<IInputManager>().GetCurrentInputMode());
             var menu = Tap.On(placed);
             Assert.IsType<DecorationContextMenu>(menu);
             Tap.Press(menu);

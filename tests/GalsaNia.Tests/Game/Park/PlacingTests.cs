@@ -17,7 +17,7 @@ namespace GalsaNia.Tests.Game.Park
 {
     /// <summary>
     /// A bench dragged from the inventory bar into the park, as the slot's DragObject hands the
-    /// drag to the DragDropManager and the input handler hands it the cell under the pointer.
+    /// drag to the DragDropManager and the drag hands it the cell under the pointer.
     /// </summary>
     [Collection("UnityHost")]
     public class PlacingTests : GameRun
@@ -32,8 +32,8 @@ namespace GalsaNia.Tests.Game.Park
 
             drag.DoDragDrop(slot);
             Assert.IsType<DragDropConstructionMode>(input.GetCurrentInputMode());
-            input.InjectCurrentCell(Cell.GetCell(22, 20));
-            Assert.NotEmpty(Of<ShowInvalidCellsMessage>().Last().Cells);
+            drag.OnDrag(new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(new Vector3(22.5f, 0f, -20.5f)) });
+            Assert.Contains(Cell.GetCell(22, 20), Of<ShowInvalidCellsMessage>().Last().Cells);
             drag.OnEndDrag(new PointerEventData(EventSystem.current));
 
             Assert.Single(Of<NoDropTargetFoundMessage>());

@@ -4,6 +4,7 @@ using GalsaNia.Quatatia.Modules.Animals.Tame;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Scripts.UI;
+using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace GalsaNia.Quatatia.Input.DragDrop
@@ -74,6 +75,15 @@ namespace GalsaNia.Quatatia.Input.DragDrop
             if (_cursor != null && _cursor.DragDropIcon != null)
             {
                 _cursor.DragDropIcon.transform.position = eventData.position;
+            }
+
+            // The running mode follows the cell under the pointer: where the camera's ray through
+            // it meets the ground.
+            var camera = Camera.main;
+            var ray = camera != null ? camera.ScreenPointToRay(eventData.position) : new Ray();
+            if (ray.direction.y < 0)
+            {
+                ((InputManager)_inputManager).InjectCurrentCell(ray.GetPoint(-ray.origin.y / ray.direction.y).ToCell());
             }
 
             var mode = CurrentDragDropMode;

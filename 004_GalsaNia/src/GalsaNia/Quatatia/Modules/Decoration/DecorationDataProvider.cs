@@ -109,6 +109,13 @@ namespace GalsaNia.Quatatia.Modules.Decoration
 				ClickDelegate = OnRemoveDecoration,
 				ToolTip = Loca.Get("collect_decoration")
 			};
+			yield return new ContextMenuButtonConfig
+			{
+				Icon = "verschieben",
+				CloseOnClick = true,
+				ClickDelegate = button => ServiceLocator.Instance.GetService<GalsaNia.Core.Game.Input.IInputManager>().StartInputMode(new MoveConstructionMode(Owner)),
+				ToolTip = Loca.Get("move_decoration")
+			};
 		}
 
 		public override void CreateFromInventory(IInventorySlot inventorySlot)
