@@ -65,13 +65,16 @@ namespace GameServer
             return new JObject { ["batch"] = results, ["batch_id"] = batchId };
         }
 
-        /// <summary>The logged-in user's park moves to the current time; the answer is commands.json's (pending payments, gifts).</summary>
+        /// <summary>The logged-in user's park moves to the current time; the answer is commands.json's (pending payments) with the gifts friends sent since the last one.</summary>
         private JToken UpdateParkSimulation()
         {
             JToken park = Park((string)LoggedIn()["user_id"]);
             park["last_sim_update"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             park["last_sim_tick"] = 0;
-            return Data["commands"]["updateParkSimulation"];
+            JToken answer = Data["commands"]["updateParkSimulation"].DeepClone();
+            answer["gifts_info"] = new JArray(ListOf(LoggedIn(), "gifts"));
+            ListOf(LoggedIn(), "gifts").Clear();
+            return answer;
         }
 
         /// <summary>A payment the server accepts (PaymentResponse).</summary>

@@ -103,7 +103,7 @@ namespace GameServer
                 ["avatar_id"] = profile["settings"]["avatar_id"],
                 ["evolevel"] = profile["current_level"],
                 ["extension_count"] = 0, ["child_count"] = 0, ["teen_count"] = 0, ["adult_count"] = 0, ["old_count"] = 0,
-                ["employee_count"] = 0,
+                ["employee_count"] = profile["employee_count"] ?? 0,
             };
         }
 
@@ -203,7 +203,7 @@ namespace GameServer
             return new JObject { ["success"] = true };
         }
 
-        /// <summary>The jobs done in a friend's park: each grants a friend point and a point of the relation's xp.</summary>
+        /// <summary>The jobs done in a friend's park: each grants a friend point and a point of the relation's xp; the friend sends the helper a gift.</summary>
         private JObject JobDone(string inviteId, int jobs)
         {
             JObject relation = Relations.Children<JObject>().First(each => (string)each["_id"] == inviteId && Side(each, MyId) != null);
@@ -212,6 +212,7 @@ namespace GameServer
             Side(relation, MyId)["collected"] = (int)(Side(relation, MyId)["collected"] ?? 0) + jobs;
             JObject friend = relation["friends"].Children<JObject>().First(side => (string)side["user_id"] != MyId);
             friend["received"] = (int)(friend["received"] ?? 0) + jobs;
+            ListOf(LoggedIn(), "gifts").Add(Account((string)friend["user_id"])["username"]);
             return new JObject { ["granted_points"] = jobs, ["invite_id"] = inviteId };
         }
 

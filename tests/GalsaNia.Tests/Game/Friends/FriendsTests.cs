@@ -113,12 +113,22 @@ namespace GalsaNia.Tests.Game.Friends
             Assert.Equal(InstanceType.Friend, instances.Current.Type);
             Assert.Equal("5a0000000000000000000102", instances.Current.ParkManager.ParkData.Id.Value);
 
-            Friends.Visits.GetVisitingFriend().GoBack();
+            // The friend's 2 employees give 2 jobs at the park's one decoration; a tap on it does them.
+            var visit = Friends.Visits.GetVisitingFriend();
+            Assert.Equal(2, visit.TotalJobs);
+            ContextMenus.Tap.On(instances.Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.DECORATIONS).Single());
+            Assert.Equal(2, visit.JobsDone);
+
+            visit.GoBack();
             Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Count() == 2 && Of<Navigate>().Any()));
             Assert.True(instances.IsMain);
             Assert.Null(instances.Friend);
             Assert.Equal(typeof(FriendsWindow), Of<Navigate>().Single().ScreenType);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "fetchCollectedPoints")));
+            Assert.Equal(2, (int)_host.Server.ExecutedCommands.Last(c => (string)c["command_name"] == "fetchCollectedPoints")["amount"]);
+            // The friend thanks with a gift, which the next park simulation brings.
+            Assert.True(RunUntil(() => Since<ShowPopupMessage>().Any(p => p.Data is FriendGiftReceivedNotificationData)));
+            Assert.Equal("Tester_B", ((FriendGiftReceivedNotificationData)Since<ShowPopupMessage>().Last(p => p.Data is FriendGiftReceivedNotificationData).Data).Gifts.Single().Username);
 
             // The friends window that going back opened visits the friend again from its slot's details.
             FriendViewModel slot = null;

@@ -79,6 +79,22 @@ namespace GalsaNia.Tests.Game.Inventory
             Assert.Single(Of<ShowPopupMessage>());
         }
 
+        [Fact]
+        public void A_locked_slot_of_the_inventory_bar_is_bought_for_5_diamonds()
+        {
+            Start();
+            var locked = UnityEngine.Object.FindObjectsOfType<InventorySlotViewModel>().First(vm => vm.Slot != null && vm.Slot.Locked);
+
+            locked.OnClick();
+            Popups.Click(0);
+            Flush();
+            Assert.True(RunUntil(() => Sent("buyNextInventorySlot") != null));
+
+            Assert.Equal("5a0000000000000000000029", (string)Sent("buyNextInventorySlot")["slot_id"]);
+            Assert.False(locked.Slot.Locked);
+            Assert.Equal(15u, ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Payment.IBalanceProvider>().Balance.GetBalance(GalsaNia.Quatatia.Payment.Currency.Premium));
+        }
+
         private IInventoryManager Inventory
         {
             get { return ServiceLocator.Instance.GetService<IInventoryManager>(); }

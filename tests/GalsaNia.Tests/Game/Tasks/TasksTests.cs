@@ -45,6 +45,8 @@ namespace GalsaNia.Tests.Game.Tasks
             Assert.Equal(TaskState.Redeemed, task.State);
             Assert.Null(Shown<TaskWindow>());
             Assert.Equal(500u + 50u + 10u + 30u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            var logged = ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Modules.SystemLog.ILogManager>().GetEntries(10, 0).First();
+            Assert.Equal(new[] { "task_redeemed", task.Name }, new[] { logged.Type, logged.Params["taskname"] });
 
             SendLazyBatch("redeemTask");
             Assert.Equal(TaskId, (string)Sent("acceptTask").Single()["task_instance_id"]);

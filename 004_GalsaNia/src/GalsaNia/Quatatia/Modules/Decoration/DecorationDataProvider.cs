@@ -19,13 +19,14 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Decoration.Scripts;
+using GalsaNia.Quatatia.Modules.Friends.Visit;
 
 namespace GalsaNia.Quatatia.Modules.Decoration
 {
 	/// <summary>
 	/// Data and context-menu behaviour for a placed decoration.
 	/// </summary>
-	public class DecorationDataProvider : ParkObjectDataProvider<VODecorationTemplate, VODecoration>, IContextMenuProvider, IContextMenuButtonProvider, IEntityClickedModule
+	public class DecorationDataProvider : ParkObjectDataProvider<VODecorationTemplate, VODecoration>, IContextMenuProvider, IContextMenuButtonProvider, IEntityClickedModule, IFriendJobProvider
 	{
 		/// <summary>
 		/// Live instance count, lowered only by the finalizer, so it lags until garbage collection
@@ -116,6 +117,14 @@ namespace GalsaNia.Quatatia.Modules.Decoration
 				ClickDelegate = button => ServiceLocator.Instance.GetService<GalsaNia.Core.Game.Input.IInputManager>().StartInputMode(new MoveConstructionMode(Owner)),
 				ToolTip = Loca.Get("move_decoration")
 			};
+		}
+
+		/// <summary>
+		/// In a friend's park the visitor's job at a decoration is one click on it.
+		/// </summary>
+		public IEnumerable<IFriendTask> GetPotentialFriendJobs()
+		{
+			yield return new ClickFriendTask(ServiceLocator.Instance.GetService<IMessageBus>(), Owner);
 		}
 
 		public override void CreateFromInventory(IInventorySlot inventorySlot)

@@ -124,6 +124,7 @@ namespace GalsaNia.Quatatia.Modules.Friends
 			_messages.Initialize();
 
 			AddSubscribtionForCleanup(_bus.Subscribe<SimTickMessage>(OnSimTick));
+			AddSubscribtionForCleanup(_bus.Subscribe<GalsaNia.Quatatia.Park.Simulation.ParkBackendSimulationMessage>(OnParkSimulation));
 
 			RefreshFriends();
 		}
@@ -189,6 +190,25 @@ namespace GalsaNia.Quatatia.Modules.Friends
 		{
 		    _service.GetFriendNews();
 		}
+
+        /// <summary>
+        /// The gifts that friends sent since the last simulation show in one popup naming the
+        /// senders.
+        /// </summary>
+        private void OnParkSimulation(GalsaNia.Quatatia.Park.Simulation.ParkBackendSimulationMessage message)
+        {
+            var usernames = message.Simulation.GiftsInfo;
+            if (usernames != null && usernames.Any())
+            {
+                _bus.Publish(new ShowPopupMessage(this, typeof(FriendGiftReceivedNotification), null, new FriendGiftReceivedNotificationData
+                {
+                    Title = _loca.GetString("popup_friend_gift_received_title"),
+                    ContentTitle = ConcatUsernames(usernames.ToArray()),
+                    Content = _loca.GetString("popup_friend_gift_received_text"),
+                    Gifts = usernames.Select(each => new FriendGift(each)).ToList()
+                }));
+            }
+        }
 
         private void ShowGenericError()
         {

@@ -307,9 +307,10 @@ namespace GalsaNia.Quatatia.Modules.Inventory
         private int TryAddToSlot(ProductToAdd product, IInventorySlot slot, int amountToAdd, bool findEmpty, List<InventorySlotUpdateInfo> updates, List<MongoId> blackList = null)
         {
             // In the stacking pass only slots already holding this product qualify; in the empty
-            // pass only empty slots do. The two passes never overlap for one slot.
+            // pass only empty slots do, as long as they are not locked. The two passes never
+            // overlap for one slot.
             if ((!findEmpty && slot.Item != null && slot.Item.ProductId == product.ProductId) ||
-                    (findEmpty && slot.Item == null))
+                    (findEmpty && slot.Item == null && !slot.Locked))
             {
                 int spaceInSlot = slot.GetSpaceForProduct(product.Product);
                 // Example: a slot with room for 5 and 12 still to place takes 5, leaving 7 for the

@@ -14,6 +14,7 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Messages;
+using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using UnityEngine;
@@ -103,9 +104,15 @@ namespace GalsaNia.Quatatia.Modules.Inventory
 		public void SlotClicked(IInventorySlot slot)
 		{
             // The order of checks sets priority: an item matching several kinds gets only the
-            // first action. The caller has already skipped hidden slots; an empty slot's null Item
-            // is not guarded here.
-            if (slot.Item.ProductTemplate.HasExtensionData<ConvertibleProductExtension>())
+            // first action. The caller has already skipped hidden slots; a locked slot is offered
+            // for sale at the premium slot price; an empty slot's null Item is not guarded here.
+            if (slot.Locked)
+            {
+                var request = new BuyInventorySlotRequest(slot, slot.Inventory, new VOPrice { Currency = Currency.Premium, Amount = (uint)_serviceLocator.GetService<IGameConstants>().GetNumber("inventory_premium_slot_level_price") });
+                request.ShowConfirmationPopup(Loca.Get("popup_buy_inventory_slot_title"), Loca.Get("popup_buy_inventory_slot_content"),
+                    notification => _serviceLocator.GetService<IPaymentManager>().ExecuteRequest(request), "icon_currency_premium");
+            }
+            else if (slot.Item.ProductTemplate.HasExtensionData<ConvertibleProductExtension>())
             {
                 this._productConverter.ConvertProduct(slot);
             }

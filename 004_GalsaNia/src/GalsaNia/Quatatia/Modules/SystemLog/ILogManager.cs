@@ -13,5 +13,6 @@ namespace GalsaNia.Quatatia.Modules.SystemLog
         /// Uses the same count and offset paging as GetEntries.
         /// </summary>
         void RetrieveNotifications(int count, int offset);
+        void AddEntry(ILogEntry entry);
     }
 }

@@ -57,6 +57,16 @@ namespace GalsaNia.Quatatia.Modules.SystemLog
             return _notifications;
         }
         
+        /// <summary>
+        /// Puts an entry of the game's own at the top of the page received last.
+        /// </summary>
+        public void AddEntry(ILogEntry entry)
+        {
+            _notifications = new[] { entry }.Concat(_notifications ?? Enumerable.Empty<ILogEntry>()).ToList();
+            TotalMessages++;
+            _bus.Publish(new SystemNotificationsReceivedMessage(this));
+        }
+
         private void getSystemNotifications_OnComplete(GetSystemNotificationsResponse response)
 		{
 			TotalMessages = response.Total;

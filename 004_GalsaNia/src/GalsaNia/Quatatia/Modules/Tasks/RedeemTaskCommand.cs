@@ -67,6 +67,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
             }
 
             ServiceLocator.Instance.GetService<ISoundManager>().PlaySound("quest_complete");
+            _taskManager.CreateLogEntry(_task);
             _messageBus.Publish(new TaskRedeemedMessage(this, _task));
 
             // A finished count is kept per provider, e.g. provider "x" increments

@@ -1,5 +1,6 @@
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Mongo;
@@ -102,7 +103,16 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 			}
 		}
 
-		public void CreateLogEntry(ITask task) {}
+		/// <summary>
+		/// Adds a "task_redeemed" entry naming the task to the event log.
+		/// </summary>
+		public void CreateLogEntry(ITask task) {
+			ServiceLocator.Instance.GetService<SystemLog.ILogManager>().AddEntry(new SystemLog.VOSystemNotification {
+				Created = DateTime.UtcNow,
+				Type = "task_redeemed",
+				Params = new Dictionary<string, string> { { "taskname", task.Name } }
+			});
+		}
 
 		public ITask GetTaskByTemplateId(MongoId taskTemplateId) {
 			return _tasks.FirstOrDefault(t => t.TaskTemplateId == taskTemplateId);
