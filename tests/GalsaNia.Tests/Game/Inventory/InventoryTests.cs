@@ -79,6 +79,22 @@ namespace GalsaNia.Tests.Game.Inventory
             Assert.Single(Of<ShowPopupMessage>());
         }
 
+        [Fact]
+        public void A_tapped_apple_is_eaten_when_the_players_eat_clip_ends()
+        {
+            Start();
+            var apple = Inventory.GetSlotForProduct("apple");
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+
+            InventoryWidget.Instance.SlotClicked(apple);
+            Flush();
+            Assert.Null(Sent("consumeProduct"));
+            Assert.True(RunUntil(() => { Flush(); return Sent("consumeProduct") != null; }, 600, 0.05f));
+
+            Assert.Equal("5a0000000000000000000029", (string)Sent("consumeProduct")["slot_id"]);
+            Assert.Null(apple.Item);
+        }
+
         private IInventoryManager Inventory
         {
             get { return ServiceLocator.Instance.GetService<IInventoryManager>(); }

@@ -69,6 +69,22 @@ namespace GalsaNia.Tests.Game.Park
             Assert.Single(Of<ShowPopupMessage>());
         }
 
+        [Fact]
+        public void A_tapped_bench_is_walked_to_and_opens_its_context_menu()
+        {
+            Start(false);
+            var bench = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(22, 20));
+            GameEntityComponent view = null;
+            Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == bench)) != null
+                && UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+
+            int before = _published.Count;
+            view.OnClicked(view.transform.position, UnityEngine.Vector3.up);
+
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DecorationContextMenu>() != null, 600, 0.05f));
+            Assert.Contains(_published.Skip(before), m => m.GetType().Name == "DudeMovedMessage");
+        }
+
         private static System.Collections.Generic.IEnumerable<GameEntity> Decorations
         {
             get { return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.DECORATIONS).ToList(); }

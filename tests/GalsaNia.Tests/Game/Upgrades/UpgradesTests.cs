@@ -36,6 +36,8 @@ namespace GalsaNia.Tests.Game.Upgrades
             workshop.StartUpgrade(workshop.GetNextPossibleUpgrade(), builder);
             Flush();
             Assert.True(RunUntil(() => Sent("startUpgrade") != null));
+            var started = Sent("startUpgrade");
+            Assert.Equal(new[] { 14, 13 }, new[] { (int)started["cell_x"], (int)started["cell_y"] });
             Assert.Equal(400u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
             Assert.Equal(3, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             Assert.Equal("workshop_2", builder.AssignedUpgrade);
@@ -106,10 +108,8 @@ namespace GalsaNia.Tests.Game.Upgrades
                     .SellItem(stones.Item.ProductTemplate.GetExtensionData<GalsaNia.Quatatia.Modules.Shop.IShopItem>(), 4, stones);
             }
             var workshop = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BUILDINGS).Single();
-            // The workshop's prefab (art) marks where the builder stands while working.
-            var point = new GameObject("InteractionPoint").AddComponent<InteractionPoint>();
-            point.transform.position = Cell.GetCell(14, 16).ToWorldPos();
-            workshop.GetModule<EntityInteractionModule>().InteractionPoints = new[] { point };
+            // The workshop's prefab marks where the builder stands while working.
+            Assert.True(RunUntil(() => workshop.GetModule<EntityInteractionModule>().InteractionPoints != null));
             return workshop.GetModule<UpgradeModule>();
         }
 
