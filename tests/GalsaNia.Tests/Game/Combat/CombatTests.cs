@@ -72,7 +72,6 @@ namespace GalsaNia.Tests.Game.Combat
         private EnemyDataProvider Start()
         {
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            LayCombatScene();
             _published.Clear();
             return SpawnBoar();
         }
@@ -96,16 +95,6 @@ namespace GalsaNia.Tests.Game.Combat
         private static JObject Stat(string type, int value)
         {
             return new JObject { ["type"] = type, ["value"] = value };
-        }
-
-        /// <summary>The scene's screen fader, which a fight's camera switch fades through (the HUD's, issue 21).</summary>
-        private static void LayCombatScene()
-        {
-            var fader = new GameObject("ScreenFader");
-            fader.SetActive(false);
-            fader.AddComponent<ScreenFader>().FadeImg = fader.AddComponent<Image>();
-            fader.SetActive(true);
-            UnityHost.Step();
         }
     }
 }

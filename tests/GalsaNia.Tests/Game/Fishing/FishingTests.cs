@@ -4,6 +4,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Fishing;
 using GalsaNia.Quatatia.Modules.Fishing.Commands;
 using GalsaNia.Quatatia.Modules.Fishing.Messages;
+using GalsaNia.Quatatia.Modules.Fishing.Notifications;
 using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Park;
@@ -15,9 +16,9 @@ namespace GalsaNia.Tests.Game.Fishing
 {
     /// <summary>
     /// A fishing spot in the player's park and a fishing rod in the inventory. Casting the rod and
-    /// the catch popup's timing bar need the rod's and the popup's art; the catch they end in runs
-    /// as the popup runs it on a hit or a miss: a CatchFishCommand with the spot, the fish (none
-    /// on a miss) and the rod's slot.
+    /// the catch popup's timing bar play on the rod's prefab and the player's clips; the catch they
+    /// end in runs as the popup runs it on a hit or a miss: a CatchFishCommand with the spot, the
+    /// fish (none on a miss) and the rod's slot.
     /// </summary>
     [Collection("UnityHost")]
     public class FishingTests : GameRun
@@ -55,6 +56,32 @@ namespace GalsaNia.Tests.Game.Fishing
             Assert.Empty(ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark);
             Assert.Equal(fish - 1, spot.Data.Catchables.Sum(c => c.Amount));
             Assert.Equal(coolsDown, spot.Data.CooldownTime.GetRemainingSeconds() > 0);
+        }
+
+        [Fact]
+        public void A_tapped_spot_is_walked_to_the_rod_cast_and_a_fish_is_caught_in_the_catch_popup()
+        {
+            var spot = Start(2);
+            GameEntityComponent view = null;
+            Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == spot.Owner)) != null
+                && UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+
+            view.OnClicked(view.transform.position, UnityEngine.Vector3.up);
+
+            Assert.True(RunUntil(() => _published.OfType<GalsaNia.Quatatia.Modules.Notifications.Messages.ShowPopupMessage>()
+                .Any(p => p.PopupType == typeof(CatchFishNotification)), 600, 0.05f));
+            Assert.True(RunUntil(() => Popups.Shown is CatchFishNotification));
+            Popups.Click("StartFishingButton");
+            Popups.Click("StopFishingButton");
+
+            Assert.Equal(1, spot.Data.Catchables.Single().Amount);
+            Assert.True(RunUntil(() => Of<FishingDoneMessage>().Any() && PlayerAAC().CurrentStateName == "defaultTwoHanded", 600, 0.05f));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "catchFish")));
+        }
+
+        private static GalsaNia.Animations.AutoAnimationController PlayerAAC()
+        {
+            return UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().GetComponent<GalsaNia.Animations.AutoAnimationController>();
         }
 
         /// <summary>Runs the catch as the catch popup does, with the rod the game picks for fishing.</summary>
