@@ -3,6 +3,7 @@ using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling;
+using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Messages;
 using GalsaNia.Quatatia.Payment;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -46,20 +47,27 @@ namespace GalsaNia.Tests.Game.MiniGames
             Assert.Equal(currency == Currency.Premium, RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateGamblePrice"), 60, 1f));
         }
 
-        /// <summary>The gambler's chest building in the park asks the triggers whether this is the first round as the park spawns.</summary>
+        /// <summary>
+        /// The gambler's chest building in the park asks the triggers whether this is the first
+        /// round as the park spawns; a started round shuffles the chests of its prefab and then
+        /// waits for the player's pick.
+        /// </summary>
         [Fact]
-        public void A_park_with_the_gamblers_building_starts()
+        public void The_gamblers_building_shuffles_its_chests_when_a_round_starts()
         {
-            _host.Server.Data["templates"]["park/getGamePrototypes"]["buildings"] = new JArray(new JObject { ["_id"] = "building_workshop", ["building_type"] = "gamble" });
-            _host.Server.Data["parks"]["5a0000000000000000000001"]["buildings"] = new JArray(new JObject
+            ((JArray)_host.Server.Data["templates"]["park/getGamePrototypes"]["buildings"]).Add(new JObject { ["_id"] = "building_gamble", ["building_type"] = "gamble" });
+            ((JArray)_host.Server.Data["parks"]["5a0000000000000000000001"]["buildings"]).Add(new JObject
             {
-                ["_id"] = "5a0000000000000000000801", ["building_id"] = "building_workshop", ["cell_x"] = 14, ["cell_y"] = 14, ["cell_z"] = 0,
+                ["_id"] = "5a0000000000000000000803", ["building_id"] = "building_gamble", ["cell_x"] = 18, ["cell_y"] = 14, ["cell_z"] = 0,
                 ["upgrades"] = new JArray(), ["production_slots"] = new JArray(),
             });
-
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            var gamble = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntities().Single(e => e.HasModule<GambleModule>());
+            Assert.True(RunUntil(() => gamble.HasModule<GalsaNia.Quatatia.Modules.Animation.SyncedAnimationModule>()));
 
-            Assert.Single(ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntities(), e => e.HasModule<GambleModule>());
+            ServiceLocator.Instance.GetService<GalsaNia.Core.Messages.IMessageBus>().Publish(new StartGambleMessage(this));
+
+            Assert.True(RunUntil(() => Of<GambleStateChangedMessage>().Any(m => m.State == GambleModule.GambleState.Selection), 600, 0.05f));
         }
 
         /// <summary>Starts the game with the player at level 1 (level 2 rewards 50) and the given premium balance and premium cooldown.</summary>

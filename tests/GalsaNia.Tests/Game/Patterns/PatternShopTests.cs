@@ -1,5 +1,12 @@
 using System.Linq;
 using GalsaNia.Core.Application;
+using GalsaNia.Core.Game;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Patterns;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Quatatia.Modules.Items.Patterns.Scripts;
 using Xunit;
 using static GalsaNia.Tests.Game.WindowViews;
@@ -23,6 +30,28 @@ namespace GalsaNia.Tests.Game.Patterns
 
             Assert.Equal("pattern_category_color_name", Text(shop, "Title"));
             Assert.False(shop.transform.Find("Toggles/Pattern").GetComponent<UnityEngine.UI.Toggle>().isOn);
+        }
+
+        /// <summary>
+        /// A pattern dropped on the bench's first pattern area and confirmed (the drop's raycast on
+        /// the mesh is physics) textures the bench's mesh and is sent.
+        /// </summary>
+        [Fact]
+        public void A_pattern_confirmed_on_the_bench_textures_its_mesh()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            var bench = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.DECORATIONS)
+                .Single(e => e.Spatial.Cell == Cell.GetCell(22, 20));
+            Assert.True(RunUntil(() => (bench.Renderer as MeshRenderModule).PrefabInstance != null));
+            var pattern = ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("pattern_stripes");
+
+            ServiceLocator.Instance.GetService<IPatternManager>().ChangeParkObjectPattern(bench.GetModule<ParkObjectDataProvider>(), pattern, "_PatternTex1");
+
+            var mesh = (bench.Renderer as MeshRenderModule).PrefabInstance.GetComponentInChildren<UnityEngine.MeshRenderer>();
+            Assert.NotNull(mesh.material.GetTexture("_PatternTex1"));
+            Assert.Equal("stripes", bench.GetModule<ParkObjectDataProvider>().Data.Patterns.Single().PatternTexture);
+            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "changePattern")));
         }
     }
 }
