@@ -16,6 +16,7 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Terrain = GalsaNia.Quatatia.Terrain.Terrain;
 
 namespace GalsaNia.Example
@@ -119,11 +120,23 @@ namespace GalsaNia.Example
             var intro = Child(scene, "IntroLoader", typeof(IntroLoader)).GetComponent<IntroLoader>();
             intro.IntroSceneName = "Intro";
             intro.HideObjects = new[] { hud };
+            LayIntroWhenLoaded();
             Widget(scene, "PlayerPortrait");
             // The world: the cameras, the DPad, the navigation reservations and the entities' render components.
             Widget(scene, "World");
             Widget(scene, "Overlays");
             scene.SetActive(true);
+        }
+
+        /// <summary>
+        /// The Intro scene, which IntroLoader loads for a new player: its widget tree Scene/Intro
+        /// (IntroController with the characters, CharacterSelection), taken away when it unloads.
+        /// </summary>
+        private static void LayIntroWhenLoaded()
+        {
+            GameObject intro = null;
+            SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Intro") intro = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scene/Intro")); };
+            SceneManager.sceneUnloaded += scene => { if (scene.name == "Intro") UnityEngine.Object.DestroyImmediate(intro); };
         }
 
         /// <summary>A widget tree of the scene, instantiated from its prefab file Scene/&lt;name&gt; in the game's resources.</summary>

@@ -43,6 +43,8 @@ namespace UnityEngine
 
         /// <summary>Queues the object for destruction after the current frame's updates, or t seconds later.</summary>
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        /// <summary>At once, as Unity's synchronous scene unload destroys the scene's objects.</summary>
+        public static void DestroyImmediate(Object obj) { UnityHost.DestroyNow(obj); }
         public static void Destroy(Object obj, float t)
         {
             if (!IsNull(obj)) UnityHost.QueueDestroy(obj, Time.time + t);

@@ -1,6 +1,7 @@
-// Stands in for the Unity engine: SceneManager; the stand-in has no scene files, so a loaded scene is empty.
+// Stands in for the Unity engine: SceneManager; the stand-in has no scene files, so a loaded scene is empty until the host lays it (sceneLoaded).
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -25,11 +26,15 @@ namespace UnityEngine.SceneManagement
 
     /// <summary>
     /// Loading a scene adds an empty scene; a Single load first destroys the root objects not kept
-    /// by DontDestroyOnLoad. The player starts in the scene of build index 0.
+    /// by DontDestroyOnLoad. The player starts in the scene of build index 0. The host lays a
+    /// loaded scene's objects on sceneLoaded and takes them away on sceneUnloaded.
     /// </summary>
     public static class SceneManager
     {
         internal static readonly List<Scene> Loaded = new List<Scene>();
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
 
         static SceneManager() { Reset(); }
 
@@ -51,10 +56,18 @@ namespace UnityEngine.SceneManagement
                 foreach (var go in UnityHost.GameObjects().Where(g => g.transform.parent == null && !g._keptOnLoad)) Object.Destroy(go);
                 Loaded.Clear();
             }
-            if (!Loaded.Any(s => s.name == scene.name && s.buildIndex == scene.buildIndex)) Loaded.Add(scene);
+            if (Loaded.Any(s => s.name == scene.name && s.buildIndex == scene.buildIndex)) return;
+            Loaded.Add(scene);
+            if (sceneLoaded != null) sceneLoaded(scene, mode);
         }
 
-        public static bool UnloadScene(string sceneName) { return Loaded.RemoveAll(s => s.name == sceneName) > 0; }
+        public static bool UnloadScene(string sceneName)
+        {
+            var scene = GetSceneByName(sceneName);
+            if (Loaded.RemoveAll(s => s.name == sceneName) == 0) return false;
+            if (sceneUnloaded != null) sceneUnloaded(scene);
+            return true;
+        }
 
         public static Scene GetSceneByName(string name) { return Loaded.FirstOrDefault(s => s.name == name); }
 
@@ -65,6 +78,8 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
+            sceneLoaded = null;
+            sceneUnloaded = null;
             Loaded.Clear();
             Loaded.Add(new Scene(null, 0));
         }

@@ -36,8 +36,8 @@ namespace GalsaNia.Tests.Game.Mailbox
         {
             Start();
             var mail = Mail("5a0000000000000000000b01");
-            // As the mailbox in the park (Mailbox.OpenMailBox) opens it.
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(MailboxWindow), NavigateAction.Show));
+            // A tap on the mailbox in the park (an atmo object of the Village world).
+            UnityEngine.Object.FindObjectOfType<Quatatia.Modules.Mailbox.Scripts.Mailbox>().OnClicked(UnityEngine.Vector3.zero, UnityEngine.Vector3.zero);
             var window = Shown<MailboxWindow>();
             Assert.Same(mail, window.MailView.Mail);
             Assert.Equal("3x", Text(window, "Mail/Attachments/Attachment(Clone)/Count"));

@@ -39,10 +39,10 @@ namespace GalsaNia.Quatatia.Modules.Settings
 			_loca = loca;
 			_soundManager = soundManager;
 			_musicManager = musicManager;
-			// Defaults when no value is stored: music -12, effects 0, standard camera. Each setter
-			// writes the value back to PlayerPrefs and pushes it to the audio manager.
-			MusicVolume = PlayerPrefs.HasKey ("music_volume")? PlayerPrefs.GetFloat ("music_volume") :-12;
-			SFXVolume = PlayerPrefs.HasKey ("sfx_volume")? PlayerPrefs.GetFloat ("sfx_volume"): 0;
+			// Defaults when no value is stored: music -12, effects 0, standard camera. The volumes
+			// reach the audio managers in SoundConfig.Start, once it has handed them the mixer.
+			_musicVolume = PlayerPrefs.HasKey ("music_volume")? PlayerPrefs.GetFloat ("music_volume") :-12;
+			_sfxVolume = PlayerPrefs.HasKey ("sfx_volume")? PlayerPrefs.GetFloat ("sfx_volume"): 0;
 			// The value is stored as bool.ToString() text, so bool.Parse reads it back. Any other
 			// stored text throws.
 			UseAlternativeCamera = PlayerPrefs.HasKey("alt_camera")? bool.Parse(PlayerPrefs.GetString("alt_camera")) : false;

@@ -1,0 +1,68 @@
+using System.Linq;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Dialogues;
+using GalsaNia.Quatatia.Modules.Intro;
+using GalsaNia.Quatatia.User;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace GalsaNia.Tests.Game.Intro
+{
+    /// <summary>
+    /// A new player: IntroLoader loads the Intro scene, the player picks the boy and a name, the
+    /// intro's dialogues are clicked through, and the game starts once introFinished is sent.
+    /// </summary>
+    [Collection("UnityHost")]
+    public class IntroTests : GameRun
+    {
+        [Fact]
+        public void A_new_player_goes_through_the_intro_to_the_game()
+        {
+            // The test's device is registered at login as a copy of the first account (its
+            // identifier is a hash of the machine), and every other test needs that copy past the
+            // intro; so this test alone marks it unfinished.
+            _host.Server.Data["users"]["accounts"][0]["profile"]["finished_intro"] = false;
+
+            CharacterSelection selection = null;
+            Assert.True(RunUntil(() =>
+            {
+                ClickThrough();
+                return (selection = Object.FindObjectOfType<CharacterSelection>()) != null && selection.Welcome.gameObject.activeInHierarchy;
+            }, 900));
+            Assert.False(Of<AllInitializedMessage>().Any());
+            Object.FindObjectOfType<IntroController>().Male.OnPointerClick(null);
+            Assert.True(selection.Selection.gameObject.activeInHierarchy);
+            Assert.False(selection.ButtonConfirm.interactable);
+            selection.NameInput.text = "Hero";
+            Assert.True(selection.ButtonConfirm.interactable);
+            WindowViews.Click(selection, "Name/Confirm");
+
+            Assert.True(RunUntil(() =>
+            {
+                ClickThrough();
+                return Of<AllInitializedMessage>().Any();
+            }, 900));
+            var sent = _host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "introFinished");
+            Assert.Equal("male", (string)sent["gender"]);
+            Assert.Equal("Hero", (string)sent["player_name"]);
+            Assert.True(ServiceLocator.Instance.GetService<IUserManager>().User.FinishedIntro);
+            Assert.Null(Object.FindObjectOfType<IntroController>());
+        }
+
+        /// <summary>The player's clicks on a shown bubble until no text follows, then the bubble closes, as the dialogue UI does.</summary>
+        private static void ClickThrough()
+        {
+            DialoguePlayer player = ServiceLocator.Instance.GetService<IDialogueManager>().DialoguePlayer;
+            if (player == null || player.DialogueFinished)
+            {
+                return;
+            }
+            while (player.ProgressDialogue(false, true))
+            {
+            }
+            player.StopDialogue(false);
+        }
+    }
+}
