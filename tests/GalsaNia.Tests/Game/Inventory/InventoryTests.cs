@@ -127,7 +127,7 @@ namespace GalsaNia.Tests.Game.Inventory
             Assert.Null(Sent("consumeProduct"));
             Assert.True(RunUntil(() => { Flush(); return Sent("consumeProduct") != null; }, 600, 0.05f));
 
-            Assert.Equal("5a0000000000000000000029", (string)Sent("consumeProduct")["slot_id"]);
+            Assert.Equal("5a000000000000000000002a", (string)Sent("consumeProduct")["slot_id"]);
             Assert.Null(apple.Item);
         }
 
