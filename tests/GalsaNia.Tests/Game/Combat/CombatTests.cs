@@ -74,28 +74,7 @@ namespace GalsaNia.Tests.Game.Combat
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             LayCombatScene();
             _published.Clear();
-            return SpawnBoar();
-        }
-
-        /// <summary>The boar enters the park as the park's loading spawns its encounters.</summary>
-        private static EnemyDataProvider SpawnBoar()
-        {
-            var boar = new JsonDotNetConverter().DeserializeObject<VOEnemy>(new JObject
-            {
-                ["_id"] = "5a0000000000000000000a01", ["cell_x"] = 25, ["cell_y"] = 14, ["cell_z"] = 0, ["scale"] = 1,
-                ["combat_data"] = new JArray(new JObject { ["enemy_template_id"] = "enemy_boar", ["faction"] = "Enemy", ["stats"] = new JArray(Stat("Attack", 3), Stat("Health", 10)) }),
-                ["victory_info"] = new JObject { ["granted_xp"] = 20, ["granted_default"] = 15, ["granted_products"] = new JArray(new JObject { ["product_id"] = "stone", ["amount"] = 2 }) },
-            }.ToString());
-            var main = ServiceLocator.Instance.GetService<IInstanceManager>().Main;
-            main.ParkManager.ParkData.Encounters.Add(boar);
-            var entity = ServiceLocator.Instance.GetService<IFactoryManager>().CreateEntity(boar);
-            main.EntityManager.AddEntity(entity);
-            return entity.GetModule<EnemyDataProvider>();
-        }
-
-        private static JObject Stat(string type, int value)
-        {
-            return new JObject { ["type"] = type, ["value"] = value };
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.ENEMIES).Single().GetModule<EnemyDataProvider>();
         }
 
         /// <summary>The scene's screen fader, which a fight's camera switch fades through (the HUD's, issue 21).</summary>
