@@ -45,7 +45,7 @@ namespace GameServer
             ExecutedCommands = new ConcurrentQueue<JObject>();
             _methods = new Dictionary<string, Func<JArray, JToken>>(StringComparer.OrdinalIgnoreCase)
             {
-                { "util/getLastRecacheDate", a => Data["server"]["last_recache_date"] },
+                { "util/getLastRecacheDate", a => new DateTimeOffset(File.GetLastWriteTimeUtc(Path.Combine(dataFolder, "templates.json"))).ToUnixTimeSeconds() },
                 { "user/validateVersion", a => ValidateVersion((string)a[0], (string)a[2]) },
                 { "user/loginAction", a => LoginWithIdentifier((string)a[0]) },
                 { "user/validateLogin", a => LoginWithPassword((string)a[0], (string)a[1]) },

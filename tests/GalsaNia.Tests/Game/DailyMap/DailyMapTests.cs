@@ -83,7 +83,7 @@ namespace GalsaNia.Tests.Game.DailyMap
 
         private static PortalModule Portal(Instance instance)
         {
-            return instance.EntityManager.GetEntitiesOfType(GameEntityTypeStone.PORTALS).Single().GetModule<PortalModule>();
+            return instance.EntityManager.GetEntitiesOfType(GameEntityTypeStone.PORTALS).Select(e => e.GetModule<PortalModule>()).Single(p => p != null);
         }
 
         /// <summary>Clicks the portal and the given button of the popup it shows.</summary>

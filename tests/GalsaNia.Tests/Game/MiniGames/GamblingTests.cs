@@ -46,17 +46,10 @@ namespace GalsaNia.Tests.Game.MiniGames
             Assert.Equal(currency == Currency.Premium, RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateGamblePrice"), 60, 1f));
         }
 
-        /// <summary>The gambler's chest building in the park asks the triggers whether this is the first round as the park spawns.</summary>
+        /// <summary>The data's gambler's chest building in the park asks the triggers whether this is the first round as the park spawns.</summary>
         [Fact]
         public void A_park_with_the_gamblers_building_starts()
         {
-            _host.Server.Data["templates"]["park/getGamePrototypes"]["buildings"] = new JArray(new JObject { ["_id"] = "building_workshop", ["building_type"] = "gamble" });
-            _host.Server.Data["parks"]["5a0000000000000000000001"]["buildings"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000801", ["building_id"] = "building_workshop", ["cell_x"] = 14, ["cell_y"] = 14, ["cell_z"] = 0,
-                ["upgrades"] = new JArray(), ["production_slots"] = new JArray(),
-            });
-
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
 
             Assert.Single(ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntities(), e => e.HasModule<GambleModule>());
