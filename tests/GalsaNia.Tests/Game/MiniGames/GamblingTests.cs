@@ -55,12 +55,6 @@ namespace GalsaNia.Tests.Game.MiniGames
         [Fact]
         public void The_gamblers_building_shuffles_its_chests_when_a_round_starts()
         {
-            ((JArray)_host.Server.Data["templates"]["park/getGamePrototypes"]["buildings"]).Add(new JObject { ["_id"] = "building_gamble", ["building_type"] = "gamble" });
-            ((JArray)_host.Server.Data["parks"]["5a0000000000000000000001"]["buildings"]).Add(new JObject
-            {
-                ["_id"] = "5a0000000000000000000803", ["building_id"] = "building_gamble", ["cell_x"] = 18, ["cell_y"] = 14, ["cell_z"] = 0,
-                ["upgrades"] = new JArray(), ["production_slots"] = new JArray(),
-            });
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             var gamble = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntities().Single(e => e.HasModule<GambleModule>());
             Assert.True(RunUntil(() => gamble.HasModule<GalsaNia.Quatatia.Modules.Animation.SyncedAnimationModule>()));
