@@ -30,6 +30,26 @@ namespace GalsaNia.Tests
 
         protected GameRun()
         {
+            // A fresh install: no PlayerPrefs or cache of an earlier game.
+            string persistent = System.IO.Path.Combine(AppContext.BaseDirectory, "persistent");
+            if (System.IO.Directory.Exists(persistent))
+            {
+                System.IO.Directory.Delete(persistent, true);
+            }
+            StartGame();
+        }
+
+        /// <summary>Quits the game and starts it again on the same install, as a player's next start.</summary>
+        protected void Restart()
+        {
+            _host.Stop();
+            UnityHost.Reset();
+            _published.Clear();
+            StartGame();
+        }
+
+        private void StartGame()
+        {
             // Statics that a fresh player process starts without.
             ProductsInParkManager.Instance = null;
             ModuleManager.UnregisterAllModules();
@@ -40,12 +60,6 @@ namespace GalsaNia.Tests
                 {
                     service.SetValue(null, null);
                 }
-            }
-            // A fresh install: no PlayerPrefs or cache of an earlier game.
-            string persistent = System.IO.Path.Combine(AppContext.BaseDirectory, "persistent");
-            if (System.IO.Directory.Exists(persistent))
-            {
-                System.IO.Directory.Delete(persistent, true);
             }
             _host.Start(FreeUrl(), false);
             ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<IMessage>(_published.Add);

@@ -34,6 +34,21 @@ namespace GalsaNia.Tests.Game.Dialogues
             Assert.Equal(505u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
         }
 
+        /// <summary>The next start reads the dialogues from the template cache: they play as the server's do.</summary>
+        [Fact]
+        public void A_dialogue_from_the_template_cache_of_an_earlier_start_plays()
+        {
+            Assert.True(RunUntil(() => Of<GalsaNia.Core.Application.AllInitializedMessage>().Any()));
+            // The cache writes one table a frame.
+            RunUntil(() => false, 60);
+            Restart();
+            Start();
+
+            Assert.Equal("player", Manager.DialoguePlayer.CurrentSpeaker.SpeakerName);
+            ClickThrough(Manager.DialoguePlayer);
+            Assert.Equal("dlg_welcome", (string)Of<DialogueFinishedMessage>().Single().Dialogue.Id);
+        }
+
         /// <summary>
         /// While a dialogue plays, a nonessential one may not interrupt it; an essential one takes
         /// over, and the interrupted dialogue counts as finished.

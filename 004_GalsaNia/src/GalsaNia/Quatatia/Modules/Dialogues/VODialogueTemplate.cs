@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.Serialization;
 
 namespace GalsaNia.Quatatia.Modules.Dialogues
 {
@@ -54,6 +55,27 @@ namespace GalsaNia.Quatatia.Modules.Dialogues
     [Description("Set this on true to mark this dialogue as non essential, meaning it may be interrupted and may not interrupt other dialogues")]
     [DisplayName("nonessential")]
     public bool NonEssential {get;set;}
+
+    /// <summary>
+    /// The texts read from the cache carry neither their template nor their parent
+    /// (VODialogueText.GetObjectData): both are rebuilt here.
+    /// </summary>
+    [OnDeserialized]
+    private void OnDeserialized(StreamingContext context)
+    {
+      SetTemplate(text, null);
+    }
+
+    private void SetTemplate(VODialogueText node, VODialogueText parent)
+    {
+      if (node == null)
+        return;
+      node.DialogueTemplate = this;
+      node.parent = parent;
+      if (node.texts != null)
+        foreach (VODialogueText child in node.texts)
+          SetTemplate(child, node);
+    }
   }
 
   /// <summary>
