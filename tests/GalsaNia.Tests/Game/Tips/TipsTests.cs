@@ -36,6 +36,20 @@ namespace GalsaNia.Tests.Game.Tips
         }
 
         [Fact]
+        public void The_tip_popup_paged_to_its_last_step_is_closed_with_its_close_button()
+        {
+            Start();
+            var popup = (TipNotification)Popups.Shown;
+            Assert.False(popup.CloseButton.interactable);
+
+            Popups.Click("NextStep");
+
+            Assert.True(popup.CloseButton.interactable);
+            Popups.Click("Close");
+            Assert.True(Tips.UserKnowsTip("tip_watering"));
+        }
+
+        [Fact]
         public void The_tip_window_lists_the_tips_and_shows_the_steps_of_the_one_chosen()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));

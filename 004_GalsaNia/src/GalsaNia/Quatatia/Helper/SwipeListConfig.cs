@@ -45,6 +45,14 @@ namespace GalsaNia.Quatatia.Helper
             RefreshPages();
         }
 
+        /// <summary>
+        /// The page after the current one, for a pager's next button.
+        /// </summary>
+        public void NextPage()
+        {
+            _provider.NextPage();
+        }
+
         private void OnProviderChanged(object sender, EventArgs e)
         {
             RefreshPages();

@@ -53,6 +53,7 @@ namespace GalsaNia.Quatatia.Modules.Tips.Scripts
         {
             base.Init();
             _pageContentProvider.OnSubsetChanged += OnPageChanged;
+            OnPageChanged(this, EventArgs.Empty);
         }
 
         protected override void DeInit()
