@@ -63,9 +63,9 @@ namespace GalsaNia.Quatatia.Park.MaterialSupplier
             return materialSupplier;
         }
 
-        protected override void ModifyData(VOMaterialSupplierTemplate template, VOMaterialSupplier data)
+        protected override void ModifyEntity(GameEntity entity, VOMaterialSupplier data)
         {
-            base.ModifyData(template, data);
+            base.ModifyEntity(entity, data);
 
             // A null list from saved data is replaced by an empty one, so later code can add to it
             // without a null check.
