@@ -100,15 +100,13 @@ namespace GalsaNia.Quatatia.Park{
 		}
 		
 		/// <summary>
-		/// Clears entities and factory definitions, then resets state so the next Load fetches the
-		/// park again.
+		/// Clears entities, then resets state so the next Load fetches the park again; the shared
+		/// templates stay for the other parks (InstanceManager clears them at its teardown).
 		/// </summary>
 		public virtual void DeInitialize() {
 			_entityManager.RemoveEntities( _entityManager.GetEntities() );	
 			_currentInitializeCallback = null;
 		
-			ServiceLocator.Instance.GetService<IInitializableFactoryManager>().DeInitialize();
-			
 			_parkData = null;
 			_parkResponse = null;
 			_isInitialized = false;

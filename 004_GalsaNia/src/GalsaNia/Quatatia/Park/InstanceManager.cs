@@ -308,11 +308,12 @@ namespace GalsaNia.Quatatia.Park
 
         /// <summary>
         /// The main park is deinitialized but kept; friend and daily parks are disposed, and
-        /// current falls back to main.
+        /// current falls back to main. The templates, fetched at login, are cleared only here.
         /// </summary>
         public void DeInitialize()
         {
             _own.ParkManager.DeInitialize();
+            ServiceLocator.Instance.GetService<IInitializableFactoryManager>().DeInitialize();
 
             if (_dailyMap != null)
             {
