@@ -66,20 +66,12 @@ namespace GalsaNia.Tests.Game.Followers
             Assert.Null(Command("dropTreasure"));
         }
 
-        /// <summary>
-        /// Starts the game with the player's dog at home and the data's loot table of five stones.
-        /// (A follower in the data's profile would stop a friend's visit from going back: the
-        /// visited park's teardown clears the follower templates before the own park respawns it.)
-        /// </summary>
+        /// <summary>Starts the game with the data's dog at home and its loot table of five stones.</summary>
         private FollowerDataProvider Start()
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["followers"] = new JArray(new JObject
-            {
-                ["_id"] = "5a0000000000000000000901", ["follower_id"] = "follower_dog", ["active"] = false, ["cell_x"] = 20, ["cell_y"] = 22, ["cell_z"] = 0, ["scale"] = 1,
-                ["treasure_data"] = new JObject { ["loot_table_id"] = "loot_dog", ["completion_time"] = null },
-            });
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.FOLLOWER).Single().GetModule<FollowerDataProvider>();
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.FOLLOWER)
+                .Select(e => e.GetModule<FollowerDataProvider>()).Single(f => f.Data.FollowerId == "follower_dog");
         }
 
         private JObject Command(string name)
