@@ -2,19 +2,20 @@ namespace GalsaNia.Core.Game.Entities
 {
     /// <summary>
     /// Lifecycle state of a GameEntity; modules that implement IGameEntityStateListener hear each
-    /// change.
+    /// change. The factories' creation states (idle, Active, Transfer) are one state, the one in
+    /// which agents advance their jobs.
     /// </summary>
     public enum GameEntityState
     {
         Undefined,
         Placed,
         Active,
-        idle,
         appear,
         Hidden,
-        Transfer,
         mirrored,
         DECORATED,
-        Building
+        Building,
+        idle = Active,
+        Transfer = Active
     }
 }

@@ -3,7 +3,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Combat;
-using GalsaNia.Quatatia.Modules.Combat.Commands;
 using GalsaNia.Quatatia.Modules.Combat.Messages;
 using GalsaNia.Quatatia.Modules.Combat.Notifications;
 using GalsaNia.Quatatia.Modules.Combat.Scripts;
@@ -22,8 +21,8 @@ namespace GalsaNia.Tests.Game.Combat
 {
     /// <summary>
     /// A boar in the player's park, met and fought in the combat arena. The fighters' moves (run,
-    /// strike, jump back) play on their animated prefabs, which are art; a skill's effect is what
-    /// its hit applies, and the fight's end is what the closing sequence settles.
+    /// strike, jump back) play on their animated prefabs as the job of the chosen skill, whose hit
+    /// applies the skill's effect; the fight's end is what the closing sequence settles.
     /// </summary>
     [Collection("UnityHost")]
     public class CombatTests : GameRun
@@ -40,22 +39,18 @@ namespace GalsaNia.Tests.Game.Combat
             var encounter = (CombatEncounterNotificationData)Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(CombatEncounterNotification)).Data;
             combat.StartCombat(encounter.EncounteredEnemy);
             Assert.True(RunUntil(() => Of<ToggleSkillSelectionUIMessage>().Any(m => m.Visible), 300, 0.1f));
+            uint gold = ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default);
 
-            // The player's turn: the skill chosen hits the boar as the strike's hit applies it.
-            var player = Of<ToggleSkillSelectionUIMessage>().First(m => m.Visible).Combatant;
+            // The player's turn: the skill and target chosen go to the fighter's job, whose strike hits the boar.
+            var turn = Of<ToggleSkillSelectionUIMessage>().First(m => m.Visible);
+            var player = turn.Combatant;
             var enemy = combat.GetCurrentCombatEntities().Select(e => e.GetModule<ICombatant>()).Single(c => c.Data.Faction == CombatFaction.Enemy);
             Assert.Equal(10, enemy.Data.CurrentHealth);
-            var skill = player.GetSkills().First();
-            Assert.True(skill.IsValidTarget(player, enemy));
-            foreach (var action in skill.Actions)
-            {
-                action.Execute(player, new[] { enemy }, skill);
-            }
-            Assert.Equal(0, enemy.Data.CurrentHealth);
+            turn.OnSelectionDone(player.GetSkills().First(), enemy);
+            Assert.True(RunUntil(() => enemy.Data.CurrentHealth == 0, 600, 0.05f));
 
             // The closing sequence settles the won fight.
-            uint gold = ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default);
-            new CombatFinishedCommand(boar, new[] { player }, Enumerable.Empty<GalsaNia.Quatatia.Modules.Inventory.Commands.InventorySlotUpdateData>(), 0).Execute();
+            Assert.True(RunUntil(() => Of<CombatFinishedMessage>().Any(m => m.Victory), 600, 0.05f));
 
             Assert.Equal(gold + 15, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
             Assert.Equal("stone", ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark.Single().ProductId);
@@ -64,7 +59,7 @@ namespace GalsaNia.Tests.Game.Combat
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "combatFinished")));
             var finished = _host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "combatFinished");
             Assert.Equal("5a0000000000000000000a01", (string)finished["enemy_instance_id"]);
-            Assert.Equal(50, (int)finished["left_health"]);
+            Assert.Equal(80, (int)finished["left_health"]); // the player's 50 and the advisor's 30
         }
 
         private EnemyDataProvider Start()
