@@ -6,6 +6,7 @@ using System.Xml;
 using Alvario.Modules.Payment;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Atmo;
+using GalsaNia.Quatatia.Modules.Combat.Scripts;
 using GalsaNia.Quatatia.Modules.Extension.Scripts;
 using GalsaNia.Quatatia.Modules.Intro;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
@@ -125,6 +126,10 @@ namespace GalsaNia.Example
             // The world: the cameras, the DPad, the navigation reservations and the entities' render components.
             Widget(scene, "World");
             Widget(scene, "Overlays");
+            // The combat HUD (party rows, the turn's skill choice); it hides the park's bars and menu while it shows.
+            var combat = Widget(scene, "Combat");
+            combat.GetComponentInChildren<CombatUIControl>(true).ToHide = new[] { scene.transform.Find("Menu").gameObject,
+                hud.transform.Find("LevelBar").gameObject, hud.transform.Find("EnergyBar").gameObject, hud.transform.Find("Inventory").gameObject };
             scene.SetActive(true);
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
@@ -9,11 +10,14 @@ using GalsaNia.Quatatia.Modules.Combat.Scripts;
 using GalsaNia.Quatatia.Modules.Enemies;
 using GalsaNia.Quatatia.Modules.Enemies.Park;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.UI;
 using Xunit;
 
@@ -41,12 +45,18 @@ namespace GalsaNia.Tests.Game.Combat
             Assert.True(RunUntil(() => Of<ToggleSkillSelectionUIMessage>().Any(m => m.Visible), 300, 0.1f));
             uint gold = ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default);
 
-            // The player's turn: the skill and target chosen go to the fighter's job, whose strike hits the boar.
-            var turn = Of<ToggleSkillSelectionUIMessage>().First(m => m.Visible);
-            var player = turn.Combatant;
+            // The player's turn: the skill chosen from the shown skill buttons and the target from its pin go to the
+            // fighter's job, whose strike hits the boar.
+            var player = Of<ToggleSkillSelectionUIMessage>().First(m => m.Visible).Combatant;
             var enemy = combat.GetCurrentCombatEntities().Select(e => e.GetModule<ICombatant>()).Single(c => c.Data.Faction == CombatFaction.Enemy);
             Assert.Equal(10, enemy.Data.CurrentHealth);
-            turn.OnSelectionDone(player.GetSkills().First(), enemy);
+            Assert.True(RunUntil(() => GameObject.Find("CombatCharacterSelectionEffect") != null)); // the fighter whose turn it is
+            var skills = Object.FindObjectOfType<ChooseSkillUI>().GetComponentsInChildren<SkillSelectionViewModel>();
+            skills.First(s => s.Skill == player.GetSkills().First()).GetComponent<Button>().onClick.Invoke();
+            Func<Pin> targetPin = () => Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.PinType == "choose_skill_target"
+                && p.Config.PinProvider == enemy.Owner.GetModule<PinModule>() && p.gameObject.activeInHierarchy);
+            Assert.True(RunUntil(() => targetPin() != null, 60, 0.1f));
+            targetPin().GetComponent<Button>().onClick.Invoke();
             Assert.True(RunUntil(() => enemy.Data.CurrentHealth == 0, 600, 0.05f));
 
             // The closing sequence settles the won fight.
