@@ -39,14 +39,15 @@ namespace GalsaNia.Example
 
         /// <summary>
         /// A development build (debugBuild) carries the debug panel and prints the game's Logger
-        /// through UnityLogger; a release build prints Debug.Log only.
+        /// through UnityLogger; a release build prints Debug.Log only. debugSwitches names the
+        /// config's debug switches that are on (showlogin, getServerLogins...); the others are off.
         /// </summary>
-        public void Start(string serverUrl, bool debugBuild = true)
+        public void Start(string serverUrl, bool debugBuild = true, params string[] debugSwitches)
         {
             UnityHost.Reset();
             UnityHost.DebugBuild = debugBuild;
             UnityHost.ResourcesFolder = ResourcesFolder;
-            WriteConfig(serverUrl);
+            WriteConfig(serverUrl, debugSwitches);
             Server = new StandInServer(StandInServer.DefaultDataFolder, serverUrl);
             Server.Start();
             LayScene(debugBuild);
@@ -70,13 +71,17 @@ namespace GalsaNia.Example
             Server.Dispose();
         }
 
-        private static void WriteConfig(string serverUrl)
+        private static void WriteConfig(string serverUrl, string[] debugSwitches)
         {
             string file = Path.Combine(ResourcesFolder, "config.xml");
             var config = new XmlDocument();
             config.Load(file);
             config.SelectSingleNode("config/server/url").InnerText = serverUrl;
             config.SelectSingleNode("config/cdn/baseurl").InnerText = serverUrl + "cdn/";
+            foreach (XmlNode setting in config.SelectNodes("config/debug/*[.='true' or .='false']"))
+            {
+                setting.InnerText = Array.IndexOf(debugSwitches, setting.Name) >= 0 ? "true" : "false";
+            }
             config.Save(file);
         }
 

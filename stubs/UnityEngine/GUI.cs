@@ -1,4 +1,5 @@
-// Stands in for the Unity engine: the immediate-mode GUI; nothing is drawn, no button is pressed, fields keep their values.
+// Stands in for the Unity engine: the immediate-mode GUI; nothing is drawn, a tester's click on a control (by its label) or text typed into a field (by the label before it) is answered the frame that control is drawn.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -60,8 +61,43 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
 
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        /// <summary>The tester's clicks (Value null) and typed texts, by label, answered one after another.</summary>
+        private static readonly List<KeyValuePair<string, string>> _events = new List<KeyValuePair<string, string>>();
+        private static string _lastLabel;
+
+        public static void Label(Rect position, string text) { _lastLabel = text; }
+        public static void Label(Rect position, string text, GUIStyle style) { _lastLabel = text; }
+
+        internal static void Click(string label) { _events.Add(new KeyValuePair<string, string>(label, null)); }
+        internal static void Type(string label, string text) { _events.Add(new KeyValuePair<string, string>(label, text)); }
+
+        /// <summary>Before the frame's OnGUI: no label is drawn yet.</summary>
+        internal static void BeginFrame() { _lastLabel = null; }
+
+        internal static void Reset()
+        {
+            _events.Clear();
+            _lastLabel = null;
+        }
+
+        internal static void Labelled(string text) { _lastLabel = text; }
+
+        /// <summary>Whether the next click is on the control with this text, which takes it.</summary>
+        internal static bool Clicked(string text)
+        {
+            if (_events.Count == 0 || _events[0].Value != null || _events[0].Key != text) return false;
+            _events.RemoveAt(0);
+            return true;
+        }
+
+        /// <summary>The field's text: the next typed text if it goes into the field after the last label drawn.</summary>
+        internal static string Typed(string text)
+        {
+            if (_events.Count == 0 || _events[0].Value == null || _events[0].Key != _lastLabel) return text;
+            string typed = _events[0].Value;
+            _events.RemoveAt(0);
+            return typed;
+        }
     }
 
     public static class GUILayout
@@ -69,12 +105,12 @@ namespace UnityEngine
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.Labelled(text); }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Labelled(text); }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Clicked(text); }
+        public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Typed(text); }
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Clicked(text) ? !value : value; }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
         public static void FlexibleSpace() { }
 

@@ -54,6 +54,7 @@ namespace UnityEngine
         public static void Step(float deltaSeconds)
         {
             Time.Advance(deltaSeconds);
+            Input.NextFrame();
             foreach (var mb in _pendingStart.ToList())
             {
                 if (mb._destroyed) _pendingStart.Remove(mb);
@@ -81,6 +82,7 @@ namespace UnityEngine
             ResumeCoroutines(Coroutine.Phase.Update);
             CallAll("LateUpdate");
             UI.CanvasUpdateRegistry.PerformUpdate();
+            GUI.BeginFrame();
             CallAll("OnGUI");
             ResumeCoroutines(Coroutine.Phase.EndOfFrame);
             foreach (var entry in _destroyQueue.ToList())
@@ -112,6 +114,21 @@ namespace UnityEngine
             return frames;
         }
 
+        /// <summary>A tester's tap on a key: Input.GetKeyDown answers it the next frame, GetKeyUp the frame after.</summary>
+        public static void PressKey(KeyCode key) { Input.Press(key); }
+
+        /// <summary>The tester's fingers on the screen from the next frame on (fingerId by place), until the next call; none lifts them.</summary>
+        public static void TouchScreen(params Vector2[] fingers) { Input.Hold(fingers); }
+
+        /// <summary>The mouse at a screen position from the next frame on, holding these buttons (none: released).</summary>
+        public static void Mouse(Vector3 position, params int[] heldButtons) { Input.MoveMouse(position, heldButtons); }
+
+        /// <summary>A click on the IMGUI button or toggle with this label, answered the frame it is drawn.</summary>
+        public static void ClickGUI(string label) { GUI.Click(label); }
+
+        /// <summary>Text typed into the IMGUI text field drawn after this label, answered the frame it is drawn.</summary>
+        public static void TypeGUI(string label, string text) { GUI.Type(label, text); }
+
         /// <summary>Drops every object, coroutine and setting, as a fresh start of the player.</summary>
         public static void Reset()
         {
@@ -136,6 +153,8 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             UI.CanvasUpdateRegistry.Reset();
             Animator.Reset();
+            Input.Reset();
+            GUI.Reset();
             Random.InitState(Environment.TickCount);
         }
 

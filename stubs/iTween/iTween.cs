@@ -8,8 +8,8 @@ using Random = UnityEngine.Random;
 
 /// <summary>
 /// Each tween adds an iTween component to its object: it runs while the object is active, over
-/// "time" seconds (1 unless given) of scaled game time, and removes itself at the end. A new tween
-/// of the same kind on an object replaces the one running there.
+/// "time" seconds (1 unless given) of scaled game time, and removes itself at the end. A new shake
+/// on an object replaces the one running there; value tweens run side by side.
 /// </summary>
 public class iTween : MonoBehaviour
 {
@@ -93,7 +93,7 @@ public class iTween : MonoBehaviour
 
     private static iTween Launch(GameObject target, Kind kind, Hashtable args)
     {
-        foreach (var old in Running(target).Where(t => t._kind == kind))
+        foreach (var old in Running(target).Where(t => t._kind == kind && kind != Kind.Value))
         {
             old.Finish();
         }

@@ -28,8 +28,18 @@ namespace GalsaNia.Tests
         protected readonly Host _host = new Host();
         protected readonly List<IMessage> _published = new List<IMessage>();
 
-        protected GameRun()
+        private readonly bool _debugBuild;
+        private readonly string[] _debugSwitches;
+
+        protected GameRun() : this(false)
         {
+        }
+
+        /// <summary>The development build (debugBuild) carries the tester's tools; debugSwitches turns on the config's debug switches.</summary>
+        protected GameRun(bool debugBuild, params string[] debugSwitches)
+        {
+            _debugBuild = debugBuild;
+            _debugSwitches = debugSwitches;
             // A fresh install: no PlayerPrefs or cache of an earlier game.
             string persistent = System.IO.Path.Combine(AppContext.BaseDirectory, "persistent");
             if (System.IO.Directory.Exists(persistent))
@@ -61,7 +71,7 @@ namespace GalsaNia.Tests
                     service.SetValue(null, null);
                 }
             }
-            _host.Start(FreeUrl(), false);
+            _host.Start(FreeUrl(), _debugBuild, _debugSwitches);
             ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<IMessage>(_published.Add);
         }
 
