@@ -62,6 +62,7 @@ namespace GalsaNia.Tests
         {
             // Statics that a fresh player process starts without.
             ProductsInParkManager.Instance = null;
+            ServiceLocator.Instance = null;
             ModuleManager.UnregisterAllModules();
             // Services that the game's statics look up once and would keep from the previous game.
             foreach (Type type in LazyServiceHolders)
@@ -70,6 +71,11 @@ namespace GalsaNia.Tests
                 {
                     service.SetValue(null, null);
                 }
+            }
+            // The log listeners that an earlier development build's UnityLogger left on the game's Logger.
+            foreach (FieldInfo listener in typeof(GalsaNia.Core.Utils.Logger).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+            {
+                listener.SetValue(null, null);
             }
             _host.Start(FreeUrl(), _debugBuild, _debugSwitches);
             ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<IMessage>(_published.Add);
