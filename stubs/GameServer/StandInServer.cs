@@ -29,12 +29,14 @@ namespace GameServer
         private readonly Dictionary<string, Func<JArray, JToken>> _methods;
         private readonly Dictionary<string, JObject> _sessions = new Dictionary<string, JObject>();
         private readonly List<HttpListenerContext> _held = new List<HttpListenerContext>();
+        private readonly string _dataFolder;
         private JObject _account;
         private string _newSession;
 
         public StandInServer(string dataFolder, string prefix)
         {
             _listener.Prefixes.Add(prefix);
+            _dataFolder = dataFolder;
             Data = new JObject();
             foreach (string file in Directory.GetFiles(dataFolder, "*.json"))
             {
@@ -151,6 +153,11 @@ namespace GameServer
                     }
                     continue;
                 }
+                if (context.Request.Url.AbsolutePath.StartsWith("/cdn/"))
+                {
+                    WriteFile(context);
+                    continue;
+                }
                 try
                 {
                     string reply;
@@ -207,6 +214,23 @@ namespace GameServer
                 reply["error"] = new JObject { ["code"] = InternalError, ["message"] = name + ": " + e.Message };
             }
             return reply.ToString(Formatting.None);
+        }
+
+        /// <summary>A file the client asks of the CDN (cdn/ in the data folder: blank images), or 404 where there is none.</summary>
+        private void WriteFile(HttpListenerContext context)
+        {
+            string file = Path.Combine(_dataFolder, "cdn", context.Request.Url.AbsolutePath.Substring("/cdn/".Length).TrimStart('/'));
+            if (File.Exists(file))
+            {
+                byte[] bytes = File.ReadAllBytes(file);
+                context.Response.ContentLength64 = bytes.Length;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            }
+            else
+            {
+                context.Response.StatusCode = 404;
+            }
+            context.Response.Close();
         }
 
         /// <summary>The reply goes out gzipped when the client accepts it, as the client's WebRequest asks.</summary>

@@ -70,7 +70,7 @@ namespace GalsaNia.Tests.Game.Notifications
         }
 
         [Fact]
-        public void A_news_from_the_server_shows_once_and_is_marked_fetched_when_closed()
+        public void A_news_with_a_picture_from_the_server_shows_once_and_is_marked_fetched_when_closed()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
 
@@ -78,6 +78,10 @@ namespace GalsaNia.Tests.Game.Notifications
             Assert.True(RunUntil(() => _popups.ActivePopup != null));
             var news = (NewsData)_popups.ActivePopup.Data;
             Assert.Equal(new[] { "Harvest festival", "Double carrots today" }, new[] { news.Title, news.Content });
+            // Its picture comes from the CDN through the scene's TextureLoader.
+            var shown = (NewsNotification)_popups.ActiveNotification();
+            Assert.True(RunUntil(() => shown.BackgroundTexture.texture != null, 60, 0.1f));
+            Assert.Equal(512, shown.BackgroundTexture.texture.width);
 
             ClickOk();
             ServiceLocator.Instance.GetService<IBackendNotificationManager>().RefreshNotifications();
