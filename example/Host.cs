@@ -7,6 +7,7 @@ using Alvario.Modules.Payment;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Atmo;
 using GalsaNia.Quatatia.Modules.Combat.Scripts;
+using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
 using GalsaNia.Quatatia.Modules.Extension.Scripts;
 using GalsaNia.Quatatia.Modules.Intro;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
@@ -124,8 +125,9 @@ namespace GalsaNia.Example
             LayIntroWhenLoaded();
             Widget(scene, "PlayerPortrait");
             // The world: the cameras, the DPad, the navigation reservations and the entities' render components.
-            Widget(scene, "World");
-            Widget(scene, "Overlays");
+            var world = Widget(scene, "World");
+            var overlays = Widget(scene, "Overlays");
+            world.GetComponentInChildren<DPad>(true).DialogueVM = overlays.GetComponentInChildren<DialogueViewModel>(true);
             // The combat HUD (party rows, the turn's skill choice); it hides the park's bars and menu while it shows.
             var combat = Widget(scene, "Combat");
             combat.GetComponentInChildren<CombatUIControl>(true).ToHide = new[] { scene.transform.Find("Menu").gameObject,

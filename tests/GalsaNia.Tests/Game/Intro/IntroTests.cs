@@ -1,7 +1,7 @@
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Dialogues;
+using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
 using GalsaNia.Quatatia.Modules.Intro;
 using GalsaNia.Quatatia.User;
 using UnityEngine;
@@ -51,18 +51,14 @@ namespace GalsaNia.Tests.Game.Intro
             Assert.Null(Object.FindObjectOfType<IntroController>());
         }
 
-        /// <summary>The player's clicks on a shown bubble until no text follows, then the bubble closes, as the dialogue UI does.</summary>
+        /// <summary>The player's tap on the dialogue bubble's click area while it shows.</summary>
         private static void ClickThrough()
         {
-            DialoguePlayer player = ServiceLocator.Instance.GetService<IDialogueManager>().DialoguePlayer;
-            if (player == null || player.DialogueFinished)
+            GameObject clickArea = Object.FindObjectOfType<DialogueViewModel>().ClickArea;
+            if (clickArea.activeInHierarchy)
             {
-                return;
+                clickArea.GetComponent<Button>().onClick.Invoke();
             }
-            while (player.ProgressDialogue(false, true))
-            {
-            }
-            player.StopDialogue(false);
         }
     }
 }
