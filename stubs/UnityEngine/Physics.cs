@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: physics holders; there is no physics world, so a raycast hits nothing.
+// Stands in for the Unity engine: physics holders; a raycast hits the live colliders (a mesh collider's triangles, a box collider's box), no other physics runs.
 namespace UnityEngine
 {
     public struct Ray
@@ -59,10 +59,108 @@ namespace UnityEngine
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, -1); }
 
+        /// <summary>The nearest hit within maxDistance among the live, enabled colliders on the layers of layerMask.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
-            return false;
+            bool any = false;
+            foreach (var collider in Object.FindObjectsOfType<Collider>())
+            {
+                float distance;
+                Vector3 normal;
+                if (collider.enabled && (layerMask & (1 << collider.gameObject.layer)) != 0 && Hit(collider, ray, out distance, out normal) && distance <= maxDistance)
+                {
+                    maxDistance = distance;
+                    any = true;
+                    hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = Vector3.Dot(normal, ray.direction) > 0f ? -normal : normal, collider = collider };
+                }
+            }
+            return any;
+        }
+
+        private static bool Hit(Collider collider, Ray ray, out float distance, out Vector3 normal)
+        {
+            distance = Mathf.Infinity;
+            normal = Vector3.zero;
+            var meshCollider = collider as MeshCollider;
+            if (meshCollider != null && meshCollider.sharedMesh != null)
+            {
+                var vertices = meshCollider.sharedMesh.vertices;
+                var triangles = meshCollider.sharedMesh.triangles;
+                for (int i = 0; i + 2 < triangles.Length; i += 3)
+                {
+                    Vector3 a = collider.transform.TransformPoint(vertices[triangles[i]]);
+                    Vector3 b = collider.transform.TransformPoint(vertices[triangles[i + 1]]);
+                    Vector3 c = collider.transform.TransformPoint(vertices[triangles[i + 2]]);
+                    float d;
+                    if (HitTriangle(ray, a, b, c, out d) && d < distance)
+                    {
+                        distance = d;
+                        normal = Vector3.Cross(b - a, c - a).normalized;
+                    }
+                }
+                return distance < Mathf.Infinity;
+            }
+            var box = collider as BoxCollider;
+            return box != null && HitBox(ray, box.bounds, out distance, out normal);
+        }
+
+        /// <summary>Möller-Trumbore, from either side.</summary>
+        private static bool HitTriangle(Ray ray, Vector3 a, Vector3 b, Vector3 c, out float distance)
+        {
+            distance = 0f;
+            Vector3 e1 = b - a, e2 = c - a;
+            Vector3 p = Vector3.Cross(ray.direction, e2);
+            float det = Vector3.Dot(e1, p);
+            if (Mathf.Abs(det) < 1e-7f) return false;
+            Vector3 t = ray.origin - a;
+            float u = Vector3.Dot(t, p) / det;
+            if (u < 0f || u > 1f) return false;
+            Vector3 q = Vector3.Cross(t, e1);
+            float v = Vector3.Dot(ray.direction, q) / det;
+            if (v < 0f || u + v > 1f) return false;
+            distance = Vector3.Dot(e2, q) / det;
+            return distance >= 0f;
+        }
+
+        /// <summary>The slab test; the normal is that of the face the ray enters by.</summary>
+        private static bool HitBox(Ray ray, Bounds bounds, out float distance, out Vector3 normal)
+        {
+            float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z }, direction = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] min = { bounds.min.x, bounds.min.y, bounds.min.z }, max = { bounds.max.x, bounds.max.y, bounds.max.z };
+            float near = 0f, far = Mathf.Infinity;
+            int enter = -1;
+            normal = Vector3.zero;
+            distance = 0f;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Mathf.Abs(direction[axis]) < 1e-7f)
+                {
+                    if (origin[axis] < min[axis] || origin[axis] > max[axis]) return false;
+                    continue;
+                }
+                float t1 = (min[axis] - origin[axis]) / direction[axis], t2 = (max[axis] - origin[axis]) / direction[axis];
+                if (t1 > t2)
+                {
+                    float swap = t1;
+                    t1 = t2;
+                    t2 = swap;
+                }
+                if (t1 > near)
+                {
+                    near = t1;
+                    enter = axis;
+                }
+                far = Mathf.Min(far, t2);
+                if (near > far) return false;
+            }
+            if (enter >= 0)
+            {
+                float side = -Mathf.Sign(direction[enter]);
+                normal = enter == 0 ? new Vector3(side, 0f, 0f) : enter == 1 ? new Vector3(0f, side, 0f) : new Vector3(0f, 0f, side);
+            }
+            distance = near;
+            return true;
         }
     }
 }

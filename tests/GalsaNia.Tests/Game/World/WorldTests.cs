@@ -2,7 +2,10 @@ using System.Linq;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Dude;
 using GalsaNia.Quatatia.Terrain;
+using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Terrain = GalsaNia.Quatatia.Terrain.Terrain;
 using Xunit;
 
@@ -26,6 +29,47 @@ namespace GalsaNia.Tests.Game.World
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == start.X + 4 && !dude.Moving, 600, 0.05f));
             Assert.Equal(4, _published.Count(m => m.GetType().Name == "DudeMovedMessage"));
             Assert.Equal(start.Z, dude.ActualNavigationNode.Z);
+        }
+
+        [Fact]
+        public void A_tap_on_the_ground_and_a_drag_up_on_the_pad_walk_the_player()
+        {
+            var dude = StartDude();
+            var pad = Object.FindObjectOfType<DPad>();
+            TapThroughDialogue();
+            var start = dude.ActualNavigationNode;
+
+            var tap = Pointer(Camera.main.WorldToScreenPoint(start.Center + new Vector3(-3f, 0f, 0f)));
+            pad.OnPointerDown(tap);
+            pad.OnPointerUp(tap);
+            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == start.X - 3 && !dude.Moving, 600, 0.05f));
+
+            // Up on the screen is away from the camera, across the ground.
+            float z = dude.transform.position.z;
+            var drag = Pointer(new Vector2(512f, 384f));
+            pad.OnPointerDown(drag);
+            drag.position += new Vector2(0f, 100f);
+            RunUntil(() => false, 30, 0.05f);
+            pad.OnPointerUp(drag);
+            Assert.True(dude.transform.position.z > z + 1f);
+            Assert.Equal(start.Center.y, dude.transform.position.y, 1);
+        }
+
+        private static PointerEventData Pointer(Vector2 position)
+        {
+            return new PointerEventData(EventSystem.current) { position = position };
+        }
+
+        /// <summary>The player's taps on the dialogue bubble (the welcome dialogue) until it closes.</summary>
+        private void TapThroughDialogue()
+        {
+            GameObject clickArea = Object.FindObjectOfType<DialogueViewModel>().ClickArea;
+            RunUntil(() => clickArea.activeInHierarchy, 60);
+            while (clickArea.activeInHierarchy)
+            {
+                clickArea.GetComponent<Button>().onClick.Invoke();
+                RunUntil(() => false, 2);
+            }
         }
 
         /// <summary>Starts the game and runs until the player's Dude has started at its spawn point.</summary>
