@@ -124,7 +124,8 @@ namespace GalsaNia.Example
             intro.HideObjects = new[] { hud };
             LayIntroWhenLoaded();
             Widget(scene, "PlayerPortrait");
-            // The world: the cameras, the DPad, the navigation reservations and the entities' render components.
+            // The world: the cameras, the DPad (which hands its taps to the Overlays' dialogue bubble while a dialogue plays),
+            // the navigation reservations and the entities' render components.
             var world = Widget(scene, "World");
             var overlays = Widget(scene, "Overlays");
             world.GetComponentInChildren<DPad>(true).DialogueVM = overlays.GetComponentInChildren<DialogueViewModel>(true);

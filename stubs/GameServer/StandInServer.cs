@@ -1,4 +1,4 @@
-// Stands in for the game's JSON-RPC server: an HttpListener on 127.0.0.1 answering the client's calls from its data folder.
+// Stands in for the game's JSON-RPC server: an HttpListener on 127.0.0.1 answering the client's calls from its data folder and serving its CDN files (data/cdn).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -153,13 +153,13 @@ namespace GameServer
                     }
                     continue;
                 }
-                if (context.Request.Url.AbsolutePath.StartsWith("/cdn/"))
-                {
-                    WriteFile(context);
-                    continue;
-                }
                 try
                 {
+                    if (context.Request.Url.AbsolutePath.StartsWith("/cdn/"))
+                    {
+                        WriteFile(context);
+                        continue;
+                    }
                     string reply;
                     lock (Data)
                     {
