@@ -1,4 +1,5 @@
 using System.Linq;
+using Alvario.Stonies.Tracking.CrossPromotion;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
@@ -70,7 +71,7 @@ namespace GalsaNia.Tests.Game.Notifications
         }
 
         [Fact]
-        public void A_news_with_a_picture_from_the_server_shows_once_and_is_marked_fetched_when_closed()
+        public void A_news_and_an_advert_with_their_pictures_from_the_server_show_once_and_are_marked_fetched_when_closed()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
 
@@ -84,12 +85,15 @@ namespace GalsaNia.Tests.Game.Notifications
             Assert.Equal(512, shown.BackgroundTexture.texture.width);
 
             ClickOk();
+            // Then the advert, its banner from the CDN too; its close button closes it.
+            var advert = (CrossPromotionNotification)_popups.ActiveNotification();
+            Assert.True(RunUntil(() => advert.BackgroundTexture.texture != null, 60, 0.1f));
+            WindowViews.Click(advert, "CloseButton");
             ServiceLocator.Instance.GetService<IBackendNotificationManager>().RefreshNotifications();
             RunUntil(() => false, 16, 1f);
-            Assert.True(RunUntil(() => Sent("setNotificationFetched").Any()));
+            Assert.True(RunUntil(() => Sent("setNotificationFetched").Select(c => (string)c["notification_id"]).Distinct().Count() == 2));
 
-            Assert.Equal("5a0000000000000000000501", Sent("setNotificationFetched").Select(c => (string)c["notification_id"]).Distinct().Single());
-            Assert.Single(Of<ShowPopupMessage>());
+            Assert.Equal(2, Of<ShowPopupMessage>().Count());
             Assert.Null(_popups.ActivePopup);
         }
 
