@@ -1,58 +1,53 @@
 using System.Linq;
-using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Dude;
-using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Terrain = GalsaNia.Quatatia.Terrain.Terrain;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.World
 {
     /// <summary>
     /// The park's world: the player is a GameObject with its Dude, which the clips' root motion
-    /// walks along the path to a tapped node.
+    /// walks along the path to a tapped node or the way the DPad is dragged; the taps and drags
+    /// reach the scene's DPad as the EventSystem hands them on.
     /// </summary>
     [Collection("UnityHost")]
     public class WorldTests : GameRun
     {
         [Fact]
-        public void A_tap_on_a_node_four_cells_away_walks_the_player_there()
+        public void A_tap_on_the_ground_four_cells_away_walks_the_player_there()
         {
             var dude = StartDude();
+            TapThroughDialogue();
             var start = dude.ActualNavigationNode;
 
-            ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(start.Center + new Vector3(4f, 0f, 0f), Vector3.up);
+            var tap = Pointer(Camera.main.WorldToScreenPoint(start.Center + new Vector3(4f, 0f, 0f)));
+            Object.FindObjectOfType<DPad>().OnPointerDown(tap);
+            Object.FindObjectOfType<DPad>().OnPointerUp(tap);
 
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == start.X + 4 && !dude.Moving, 600, 0.05f));
             Assert.Equal(4, _published.Count(m => m.GetType().Name == "DudeMovedMessage"));
             Assert.Equal(start.Z, dude.ActualNavigationNode.Z);
         }
 
+        /// <summary>Up on the screen is away from the camera, across the ground.</summary>
         [Fact]
-        public void A_tap_on_the_ground_and_a_drag_up_on_the_pad_walk_the_player()
+        public void A_drag_up_on_the_pad_walks_the_player_away_from_the_camera()
         {
             var dude = StartDude();
-            var pad = Object.FindObjectOfType<DPad>();
             TapThroughDialogue();
-            var start = dude.ActualNavigationNode;
+            Vector3 start = dude.transform.position;
 
-            var tap = Pointer(Camera.main.WorldToScreenPoint(start.Center + new Vector3(-3f, 0f, 0f)));
-            pad.OnPointerDown(tap);
-            pad.OnPointerUp(tap);
-            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == start.X - 3 && !dude.Moving, 600, 0.05f));
-
-            // Up on the screen is away from the camera, across the ground.
-            float z = dude.transform.position.z;
             var drag = Pointer(new Vector2(512f, 384f));
-            pad.OnPointerDown(drag);
+            Object.FindObjectOfType<DPad>().OnPointerDown(drag);
             drag.position += new Vector2(0f, 100f);
             RunUntil(() => false, 30, 0.05f);
-            pad.OnPointerUp(drag);
-            Assert.True(dude.transform.position.z > z + 1f);
-            Assert.Equal(start.Center.y, dude.transform.position.y, 1);
+            Object.FindObjectOfType<DPad>().OnPointerUp(drag);
+
+            Assert.True(dude.transform.position.z > start.z + 1f);
+            Assert.Equal(start.y, dude.transform.position.y, 1);
         }
 
         private static PointerEventData Pointer(Vector2 position)
