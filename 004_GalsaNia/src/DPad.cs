@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 [RequireComponent(typeof(RTRaycaster))]
-public class DPad : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
+public class DPad : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler {
 	public float DeadZoneNormalized = 0.1f;
 	public float SaturationNormalized = 0.1f;
 	public float ClickTime = 1.5f;
@@ -237,6 +237,16 @@ public class DPad : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
 	public void OnPointerUp(PointerEventData eventData) {
 		foreach (Touch touch in _touches) {
 			touch.OnPointerUp(eventData);
+		}
+	}
+
+	/// <summary>
+	/// While a placed object is moved, it follows the drag on the park as an item dragged from
+	/// the inventory does.
+	/// </summary>
+	public void OnDrag(PointerEventData eventData) {
+		if (ServiceLocator.Instance.GetService<GalsaNia.Core.Game.Input.IInputManager>().GetCurrentInputMode() is GalsaNia.Quatatia.Input.Scripts.IPlacementInputMode) {
+			ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Input.DragDrop.DragDropManager>().OnDrag(eventData);
 		}
 	}
 

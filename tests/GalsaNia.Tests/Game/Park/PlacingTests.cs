@@ -1,45 +1,70 @@
 using System.Linq;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.DragDrop;
-using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Tests.Game.Inventory;
+using GalsaNia.Quatatia.WebServices.Batches;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Park
 {
     /// <summary>
-    /// A bench dragged from the inventory bar into the park, as the slot's DragObject hands the
-    /// drag to the DragDropManager and the drag hands it the cell under the pointer.
+    /// Benches dragged from the inventory bar (10 benches) into the park: the slot's DragObject
+    /// starts the construction mode, the drag hands it the cell under the pointer.
     /// </summary>
     [Collection("UnityHost")]
     public class PlacingTests : GameRun
     {
         [Fact]
-        public void A_bench_dragged_onto_an_occupied_cell_shows_the_invalid_cells_and_is_offered_for_discarding()
+        public void Two_benches_dragged_onto_free_cells_are_built_there()
         {
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            var slot = Object.FindObjectsOfType<InventorySlotViewModel>().First(s => s.Slot == ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("bench"));
-            var input = (InputManager)ServiceLocator.Instance.GetService<IInputManager>();
-            var drag = ServiceLocator.Instance.GetService<DragDropManager>();
+            var slot = Start();
 
-            drag.DoDragDrop(slot);
-            Assert.IsType<DragDropConstructionMode>(input.GetCurrentInputMode());
-            drag.OnDrag(new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(new Vector3(22.5f, 0f, -20.5f)) });
-            Assert.Contains(Cell.GetCell(22, 20), Of<ShowInvalidCellsMessage>().Last().Cells);
-            drag.OnEndDrag(new PointerEventData(EventSystem.current));
+            Drag.ToPark(slot, Point(24, 22));
+            Assert.True(RunUntil(() => Created().Count() == 1, 600, 0.05f));
+            Drag.ToPark(slot, Point(26, 24));
+            Assert.True(RunUntil(() => Created().Count() == 2, 600, 0.05f));
 
+            Assert.Equal(new[] { "24,22", "26,24" }, Created().Select(c => c["cell_x"] + "," + c["cell_y"]));
+            Assert.Equal(8, slot.Slot.Item.Count);
+        }
+
+        [Fact]
+        public void A_bench_dragged_onto_an_occupied_cell_is_not_built_and_is_offered_for_discarding()
+        {
+            var slot = Start();
+
+            Drag.ToPark(slot, Point(22, 20));
+            RunUntil(() => false, 30);
+
+            Assert.Empty(Created());
             Assert.Single(Of<NoDropTargetFoundMessage>());
             Assert.Single(Of<ShowPopupMessage>());
-            Assert.IsType<DefaultInputMode>(input.GetCurrentInputMode());
-            Assert.Empty(Of<ShowInvalidCellsMessage>().Last().Cells);
+            Assert.IsType<DefaultInputMode>(ServiceLocator.Instance.GetService<IInputManager>().GetCurrentInputMode());
+            Assert.Equal(10, slot.Slot.Item.Count);
+        }
+
+        /// <summary>The park's point at the middle of the cell.</summary>
+        public static Vector3 Point(int x, int y)
+        {
+            return new Vector3(x + 0.5f, 0f, -y - 0.5f);
+        }
+
+        private InventorySlotViewModel Start()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            var bench = ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("bench");
+            return InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == bench);
+        }
+
+        private System.Collections.Generic.IEnumerable<JObject> Created()
+        {
+            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
+            return _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == "createDecoration");
         }
     }
 }

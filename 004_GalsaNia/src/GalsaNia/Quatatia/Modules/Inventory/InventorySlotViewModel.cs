@@ -181,9 +181,9 @@ namespace GalsaNia.Quatatia.Modules.Inventory
 			
 			if(Button != null)
 			{
-				// The button is enabled exactly when the toggle is hidden, so each slot offers a
-				// single control.
-				Button.interactable = disabled;
+				// The button is enabled when the toggle is hidden, so each slot offers a single
+				// control, and on a locked slot, which is clicked to buy it.
+				Button.interactable = disabled || Slot.Locked;
 
 				if (ButtonBackground != null)
 				{
