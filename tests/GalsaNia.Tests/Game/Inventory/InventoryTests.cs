@@ -6,6 +6,7 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.WebServices.Batches;
 using Newtonsoft.Json.Linq;
@@ -17,8 +18,8 @@ namespace GalsaNia.Tests.Game.Inventory
 {
     /// <summary>
     /// The player's inventory (the data's goods, 97 wood among them, a free slot and a free slot
-    /// for tools) and warehouse (one slot with 5 wood); a drop of one slot onto another reaches
-    /// the inventory bar as MoveToAnotherSlot.
+    /// for tools) and warehouse (one slot with 5 wood); a slot dragged onto another moves its
+    /// item there.
     /// </summary>
     [Collection("UnityHost")]
     public class InventoryTests : GameRun
@@ -27,10 +28,13 @@ namespace GalsaNia.Tests.Game.Inventory
         public void Wood_dragged_from_the_warehouse_onto_an_inventory_slot_moves_there_and_is_sent_as_moveItem()
         {
             Start();
-            var warehouse = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().GetSlots().First();
-            var slot = Inventory.Inventory.Slots.First(s => s.Item == null && !s.Categories.Any());
+            WindowViews.ClickMenu("Warehouse");
+            var from = WindowViews.Shown<WarehouseWindow>().GetComponentsInChildren<WarehouseSlotViewModel>().First(s => s.Slot != null && s.Slot.Item != null);
+            var warehouse = from.Slot;
+            var to = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().First(s => s.Slot.Item == null && !s.Slot.Categories.Any());
+            var slot = to.Slot;
 
-            InventoryWidget.Instance.MoveToAnotherSlot(new SlotDroppedOnSlot { SlotFrom = warehouse, SlotTo = slot });
+            Drag.Onto(from, to);
             Flush();
             Assert.True(RunUntil(() => Sent("moveItem") != null));
 
@@ -103,9 +107,10 @@ namespace GalsaNia.Tests.Game.Inventory
         public void A_locked_slot_of_the_inventory_bar_is_bought_for_5_diamonds()
         {
             Start();
-            var locked = UnityEngine.Object.FindObjectsOfType<InventorySlotViewModel>().First(vm => vm.Slot != null && vm.Slot.Locked);
+            var locked = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().First(vm => vm.Slot.Locked);
 
-            locked.OnClick();
+            Assert.True(locked.Button.interactable);
+            locked.Button.onClick.Invoke();
             Popups.Click(0);
             Flush();
             Assert.True(RunUntil(() => Sent("buyNextInventorySlot") != null));

@@ -21,9 +21,9 @@ using Xunit;
 namespace GalsaNia.Tests.Game.Park
 {
     /// <summary>
-    /// Decorations of the player's park: a bench product from the inventory builds a deco_bench.
-    /// Placing runs below the drag mode (its walk and animation need the player's art); moving
-    /// starts from the bench's menu and ends at the placement buttons.
+    /// Decorations of the player's park: a bench product dragged from the inventory bar builds a
+    /// deco_bench. Moving starts from the bench's menu, follows a drag on the park and ends at the
+    /// placement buttons.
     /// </summary>
     [Collection("UnityHost")]
     public class ParkTests : GameRun
@@ -32,12 +32,12 @@ namespace GalsaNia.Tests.Game.Park
         public void A_bench_from_the_inventory_is_placed_moved_rotated_and_stored_again()
         {
             var bench = Start(false);
-            var construction = ServiceLocator.Instance.GetService<IConstructionManager>();
 
-            construction.ConstructFromInventory(bench, construction.GetPlanForObject("deco_bench"), Cell.GetCell(24, 22));
+            Drag.ToPark(InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == bench), PlacingTests.Point(24, 22));
+            Assert.True(RunUntil(() => Decorations.Any(e => e.Spatial.Cell == Cell.GetCell(24, 22)), 600, 0.05f));
             var placed = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(24, 22));
             Tap.Press(Tap.On(placed), "verschieben");
-            ((InputManager)ServiceLocator.Instance.GetService<IInputManager>()).InjectCurrentCell(Cell.GetCell(25, 23));
+            Drag.ToPark(Object.FindObjectOfType<DPad>(), PlacingTests.Point(25, 23));
             var buttons = Object.FindObjectOfType<PlacementButtonProvider>();
             buttons.RotateButton.Button.onClick.Invoke();
             buttons.ConfirmButton.Button.onClick.Invoke();
