@@ -121,6 +121,22 @@ namespace GalsaNia.Tests.Game.Inventory
         }
 
         [Fact]
+        public void The_axe_is_equipped_by_its_slots_toggle_and_taken_off_again()
+        {
+            Start();
+            var axe = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot.Item != null && s.Slot.Item.ProductId == "tool_axe");
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+            axe.Toggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            Assert.True(axe.Slot.Equipped);
+            Assert.Same(axe.Slot, Of<GalsaNia.Quatatia.Modules.Items.Equipment.EquippedMessage>().Single().Slot);
+            RunUntil(() => false, 60, 0.05f);
+
+            axe.Toggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            Assert.True(RunUntil(() => !axe.Slot.Equipped, 600, 0.05f));
+            Assert.Same(axe.Slot, Of<GalsaNia.Quatatia.Modules.Items.Equipment.UnequippedMessage>().Single().PrevSlot);
+        }
+
+        [Fact]
         public void A_tapped_apple_is_eaten_when_the_players_eat_clip_ends()
         {
             Start();
