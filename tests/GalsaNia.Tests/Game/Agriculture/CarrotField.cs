@@ -3,7 +3,6 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Agriculture.Park;
-using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Park;
 using Newtonsoft.Json.Linq;
@@ -13,7 +12,8 @@ namespace GalsaNia.Tests.Game.Agriculture
     /// <summary>
     /// A carrot field (grows 1 second after its one watering, 1 energy and 1 XP; harvest costs 2
     /// energy, gives 5 XP and drops 2 carrots), planted from the seeds in the first account's
-    /// inventory (the stand-in's data); its watering can lies beside them.
+    /// inventory (the stand-in's data) on the park's ploughed field at 21,22; its watering can lies
+    /// beside them.
     /// </summary>
     public static class CarrotField
     {
@@ -23,12 +23,16 @@ namespace GalsaNia.Tests.Game.Agriculture
             data["templates"]["park/getGamePrototypes"]["plants"][0]["max_harvest"] = harvests;
         }
 
-        /// <summary>Places a seed from the inventory on the cell, as the construction mode's drop does.</summary>
+        /// <summary>Drags a seed from the inventory bar onto the cell; the player walks there and plants it.</summary>
         public static PlantDataProvider Plant(int x, int y)
         {
-            var construction = ServiceLocator.Instance.GetService<IConstructionManager>();
             IInventorySlot seeds = ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("seed_carrot");
-            construction.ConstructFromInventory(seeds, construction.GetPlanForObject("plant_carrot"), Cell.GetCell(x, y, 0));
+            int before = Fields.Count();
+            Drag.ToPark(InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == seeds), Park.PlacingTests.Point(x, y));
+            for (int frame = 0; frame < 600 && Fields.Count() == before; frame++)
+            {
+                UnityEngine.UnityHost.Step(0.05f);
+            }
             return Fields.Last().GetModule<PlantDataProvider>();
         }
 
