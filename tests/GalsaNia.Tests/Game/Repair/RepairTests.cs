@@ -2,32 +2,47 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Equipment.Tools;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using Newtonsoft.Json.Linq;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using Xunit;
 using static GalsaNia.Tests.Game.WindowViews;
 
 namespace GalsaNia.Tests.Game.Repair
 {
-    /// <summary>The repair window; the player's inventory holds wood, which wears not.</summary>
+    /// <summary>
+    /// The merchant's repair window (shown with the advisor unlocked): an item of the inventory bar
+    /// dragged into its repair slot; the watering can (worn to 4 of 10) costs 20 coins.
+    /// </summary>
     [Collection("UnityHost")]
     public class RepairTests : GameRun
     {
         [Fact]
+        public void A_worn_watering_can_dragged_into_the_repair_slot_is_repaired_for_20_coins()
+        {
+            var repair = Start(500);
+
+            Drag.Onto(Slot("watering_can"), repair.RepairSlot);
+            Assert.True(repair.PriceButtonWithIcon.GetComponent<GalsaNia.Scripts.UI.ButtonWithGraphic>().interactable);
+            Click(repair, "RepairButton");
+            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "repairItem")));
+
+            Assert.Equal(10f, Slot("watering_can").Slot.Item.GetExtensionData<IRepearable>().Durability);
+            Assert.Equal(480u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+        }
+
+        [Fact]
         public void An_item_that_does_not_wear_is_refused_by_the_repair_window()
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][0]["item"] = new JObject { ["product_id"] = "wood", ["count"] = 3 };
-            _host.Server.Data["users"]["accounts"][0]["profile"]["advisor"]["unlocked"] = true;
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            ClickProfession<VillagerRepairModule>();
-            var repair = Shown<RepairWindow>();
+            var repair = Start(500);
             Assert.Equal("add_item_to_repair", Text(repair, "Description"));
 
-            // As the repair slot's drop handler (DropToolHandler, action SetItemToRepair) hands the dropped slot on.
-            repair.SetItemToRepair(ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("wood"));
+            Drag.Onto(Slot("wood"), repair.RepairSlot);
 
             Assert.Equal("item_not_repairable", ((StandardNotificationData)Of<ShowPopupMessage>().Single().Data).Content);
             Assert.False(repair.PriceButtonWithIcon.activeSelf);
@@ -36,19 +51,29 @@ namespace GalsaNia.Tests.Game.Repair
         [Fact]
         public void A_worn_watering_can_whose_repair_the_coins_do_not_pay_is_not_offered_for_repair()
         {
-            var profile = _host.Server.Data["users"]["accounts"][0]["profile"];
-            profile["advisor"]["unlocked"] = true;
-            profile["balance"]["balance_default"] = 10;
-            profile["inventory"]["slots"][2]["item"]["tool_info"]["durability"] = 4;
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            ClickProfession<VillagerRepairModule>();
-            var repair = Shown<RepairWindow>();
+            var repair = Start(10);
 
-            repair.SetItemToRepair(ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("watering_can"));
+            Drag.Onto(Slot("watering_can"), repair.RepairSlot);
 
             Assert.True(repair.PriceButtonWithIcon.activeSelf);
             Assert.Equal("cant_afford_gold_repair", Text(repair, "Description"));
             Assert.False(repair.PriceButtonWithIcon.GetComponent<GalsaNia.Scripts.UI.ButtonWithGraphic>().interactable);
+        }
+
+        private RepairWindow Start(int coins)
+        {
+            var profile = _host.Server.Data["users"]["accounts"][0]["profile"];
+            profile["advisor"]["unlocked"] = true;
+            profile["balance"]["balance_default"] = coins;
+            profile["inventory"]["slots"][2]["item"]["tool_info"]["durability"] = 4;
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            ClickProfession<VillagerRepairModule>();
+            return Shown<RepairWindow>();
+        }
+
+        private static InventorySlotViewModel Slot(string product)
+        {
+            return InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot.Item != null && s.Slot.Item.ProductId == product);
         }
     }
 }
