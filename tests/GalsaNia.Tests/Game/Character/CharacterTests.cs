@@ -53,5 +53,26 @@ namespace GalsaNia.Tests.Game.Character
             Assert.Null(socket.Socket.Item);
             Assert.Same(popup.SlotVM.Slot.Item.GetExtensionData<IEquipment>(), socket.Socket.Equipment);
         }
+
+        [Fact]
+        public void A_skill_dragged_from_the_inventory_bar_into_the_helmets_socket_is_socketed()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            GameObject.Find("PlayerPortrait").GetComponent<Button>().onClick.Invoke();
+            Click(Shown<CharacterWindow>(), "Combatant/Head");
+            var socket = Popups.Shown.GetComponentsInChildren<EquipmentSocketViewModel>().Single(s => s.gameObject.activeSelf);
+            var skill = GalsaNia.Quatatia.Modules.Inventory.InventoryWidget.Instance.GetComponentsInChildren<GalsaNia.Quatatia.Modules.Inventory.InventorySlotViewModel>()
+                .Single(s => s.Slot.Item != null && s.Slot.Item.ProductId == "skill_strike");
+            var from = skill.Slot;
+
+            Drag.Onto(skill, socket);
+            Popups.Click(0);
+
+            ServiceLocator.Instance.GetService<GalsaNia.Quatatia.WebServices.Batches.IBatchManager>().LazyBatch.Execute();
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "socketEquipment")));
+
+            Assert.Equal("skill_strike", socket.Socket.Item.ProductId);
+            Assert.Null(from.Item);
+        }
     }
 }
