@@ -73,6 +73,21 @@ namespace GalsaNia.Tests.Game.Shop
             Assert.Equal(510u, alert.Prices.Single().Amount);
         }
 
+        [Fact]
+        public void A_stone_dragged_from_the_inventory_bar_onto_the_shops_sell_area_is_sold_for_2_coins()
+        {
+            OpenShop();
+            var stone = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot.Item != null && s.Slot.Item.ProductId == "stone");
+
+            Drag.Onto(stone, Shown<ShopWindow>().transform.Find("SellArea"));
+            Popups.Click("Sell");
+            Flush();
+            Assert.True(RunUntil(() => Sent("sellItem") != null));
+
+            Assert.Equal(502u, Balance);
+            Assert.Equal(4, stone.Slot.Item.Count);
+        }
+
         private IShopManager Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
