@@ -143,7 +143,9 @@ namespace GalsaNia.Tests.Game.Inventory
             var apple = Inventory.GetSlotForProduct("apple");
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
 
-            InventoryWidget.Instance.SlotClicked(apple);
+            var button = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == apple).Button;
+            Assert.True(button.interactable);
+            button.onClick.Invoke();
             Flush();
             Assert.Null(Sent("consumeProduct"));
             Assert.True(RunUntil(() => { Flush(); return Sent("consumeProduct") != null; }, 600, 0.05f));
