@@ -229,8 +229,8 @@ public class PopupManager : MonoBehaviour
       else
       {
         // A higher priority request pushes the active popup back into the queue and replaces it,
-        // unless the active popup carries DontReEnque.
-        if (_activePopup != null && _activePopup.Data.Priority < message.Data.Priority && !_activePopup.DontReenqueue())
+        // unless the active popup carries DontReEnque or is already closing.
+        if (_activePopup != null && _activePopup.Data.Priority < message.Data.Priority && !_activePopup.DontReenqueue() && _activePopupGameObject.GetComponent<Animator>().GetBool("IsOpen"))
         {
           //there is already a popup visible, with smaller priority
           //add the current one again into the queue to show it later and open the new one

@@ -130,6 +130,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
             }
 
             DeInit();
+            this.gameObject.SetActive(false);
             Destroy(this.gameObject);
         }
 

@@ -43,6 +43,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 			_bus.Subscribe<RefreshContextMenuMessage>(OnRefreshContextMenu);
 			_bus.Subscribe<Navigate>(OnNavigate);
 			_bus.Subscribe<DeInitializeApplicationMessage>(OnDeInitializeApp);
+			_bus.Subscribe<GalsaNia.Quatatia.Park.Messages.ParkSwitchingMessage>(msg => Hide());
 			
 			_bus.Subscribe<SetContextMenuVisibilityMessage>(OnSetContextMenuVisiblity);
 			

@@ -74,14 +74,11 @@ namespace GalsaNia.Quatatia.Modules.Grounds.Commands
             }
         }
 
-		/// <summary>
-		/// The slot is read here even when no tool was used.
-		/// </summary>
 		protected override void AddTransferData (Dictionary<string, object> data)
 		{
 			data.Add ("ground_id", _ground.Id);
 			data.Add ("ground_type", _newType);
-			data.Add ("inventory_slot_id", _slot.Id);
+			data.Add ("inventory_slot_id", _slot != null ? _slot.Id : null);
 		}
 	}
 }
