@@ -68,6 +68,7 @@ namespace UnityEngine
                     if (component == null || !typeof(Transform).IsAssignableFrom(type)) component = go.AddComponent(type);
                     var behaviour = component as Behaviour;
                     if (behaviour != null && (string)child.Attribute("enabled") == "false") behaviour.SetEnabledSilently(false);
+                    Instantiate(component, 0);
                     SetFields(component, child, root, pending);
                 }
                 else if (child.Name == "GameObject")
@@ -77,6 +78,25 @@ namespace UnityEngine
                     childGo._activeSelf = (string)child.Attribute("active") != "false";
                     Build(childGo, child, root, pending);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Gives each serialized field of a plain [Serializable] class that is still null a new
+        /// instance, as the engine's serializer does: such a field is never null on a loaded component.
+        /// </summary>
+        private static void Instantiate(object target, int depth)
+        {
+            if (depth > 7) return;
+            foreach (var field in target.GetType().GetFields(Members))
+            {
+                var type = field.FieldType;
+                if ((!field.IsPublic && !field.IsDefined(typeof(SerializeField), true)) || field.IsInitOnly || field.IsNotSerialized || field.GetValue(target) != null) continue;
+                if (!type.IsClass || type.IsAbstract || type.IsArray || type.IsGenericType || !type.IsSerializable || typeof(Object).IsAssignableFrom(type)
+                    || typeof(Delegate).IsAssignableFrom(type) || type.Assembly == typeof(object).Assembly || type.GetConstructor(Members, null, Type.EmptyTypes, null) == null) continue;
+                var value = Activator.CreateInstance(type, true);
+                field.SetValue(target, value);
+                Instantiate(value, depth + 1);
             }
         }
 
