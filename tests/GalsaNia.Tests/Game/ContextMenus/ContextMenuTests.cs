@@ -38,11 +38,15 @@ namespace GalsaNia.Tests.Game.ContextMenus
             Assert.IsType<DecorationContextMenu>(Tap.On(Decoration(Cell.GetCell(18, 22))));
         }
 
-        /// <summary>The friend's decoration does the visit's jobs and shows its menu; the OK of the star popup goes back with it open.</summary>
+        /// <summary>
+        /// The friend is visited with the bench's menu open; the friend's decoration does the visit's
+        /// jobs and shows its menu, and the OK of the star popup goes back with it open.
+        /// </summary>
         [Fact]
-        public void The_menu_open_at_a_friends_park_is_closed_on_going_back()
+        public void A_friend_visited_and_left_with_a_menu_open_closes_it_and_shows_no_error()
         {
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            Tap.On(Decoration(Cell.GetCell(22, 20)));
             var friends = ServiceLocator.Instance.GetService<IFriendsManager>();
             friends.Visits.VisitFriend(Of<FriendsChangedMessage>().Last().Friends.Single(f => f.Name == "Tester_B"));
             Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Any()));
@@ -54,6 +58,7 @@ namespace GalsaNia.Tests.Game.ContextMenus
 
             Assert.True(Instances.IsMain);
             Assert.Null(Object.FindObjectOfType<ContextMenuBase>());
+            Assert.DoesNotContain(Of<ShowPopupMessage>(), p => p.PopupType == typeof(ErrorNotification));
             Assert.IsType<DecorationContextMenu>(Tap.On(Decoration(Cell.GetCell(22, 20))));
         }
 
