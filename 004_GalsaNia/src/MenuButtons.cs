@@ -8,6 +8,8 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Settings.Scripts;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
+using GalsaNia.Quatatia.Modules.Friends.Scripts;
+using GalsaNia.Quatatia.Modules.SystemLog.Scripts;
 
 /// <summary>
 /// Button handlers that open game windows by publishing Navigate messages on the message bus
@@ -41,6 +43,14 @@ public class MenuButtons : MonoBehaviour {
 
     public void ShowMiniMap() {
         ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(MinimapWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+    }
+
+    public void ShowFriends() {
+        ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(FriendsWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+    }
+
+    public void ShowSystemLog() {
+        ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(SystemLogWindow), NavigateAction.Show, WindowMode.ShowOverlay));
     }
 
     public void ShowImprint() {

@@ -14,7 +14,7 @@ namespace GalsaNia.Tests.Game
     /// <summary>The scene's menu, the villagers' shop buttons and the windows the Navigator shows, as a player uses them.</summary>
     public static class WindowViews
     {
-        /// <summary>Clicks a button of the scene's menu (Scene/Menu: Bank, Warehouse, Tasks, MiniMap, Imprint).</summary>
+        /// <summary>Clicks a button of the scene's menu (Scene/Menu: Bank, Warehouse, Tasks, MiniMap, Imprint, Friends, SystemLog).</summary>
         public static void ClickMenu(string button)
         {
             GameObject.Find("Menu").transform.Find(button).GetComponent<Button>().onClick.Invoke();
