@@ -60,6 +60,18 @@ namespace GalsaNia.Tests.Game.Settings
             Assert.True(UnityHost.QuitRequested);
         }
 
+        [Fact]
+        public void The_imprint_from_the_menu_closes_by_its_close_button()
+        {
+            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            WindowViews.ClickMenu("Imprint");
+            Assert.True(RunUntil(() => Popups.Shown is ImprintNotification));
+
+            Popups.Click("Close");
+
+            Assert.True(RunUntil(() => Popups.Shown == null, 60, 0.1f));
+        }
+
         /// <summary>The settings window, from the menu of the task window that the main menu opens.</summary>
         private SettingsWindow Open()
         {
