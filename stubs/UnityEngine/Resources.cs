@@ -12,20 +12,21 @@ namespace UnityEngine
     /// ("config" finds config.xml). A GameObject, or a component of its root, comes from the prefab
     /// file `<path>.prefab` (see PrefabFile); other files are TextAssets. Art is not stored there:
     /// a sprite, texture, material, sound, font, mesh or clip loads as a blank placeholder named
-    /// after the path.
+    /// after the path. A blank sound file (.wav, .ogg, .mp3) is an AudioClip where the path names it.
     /// </summary>
     public static class Resources
     {
         private const string PrefabExtension = ".prefab";
         private const string ClipExtension = ".anim";
+        private static readonly string[] SoundExtensions = { ".wav", ".ogg", ".mp3" };
         private static readonly Dictionary<string, TextAsset> _loaded = new Dictionary<string, TextAsset>();
         private static readonly Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
         private static readonly Dictionary<string, Object> _placeholders = new Dictionary<string, Object>();
 
-        /// <summary>The prefab where the path names one, else the text asset.</summary>
+        /// <summary>The prefab where the path names one, else the sound or text asset.</summary>
         public static Object Load(string path)
         {
-            return (Object)Load<GameObject>(path) ?? Load<TextAsset>(path);
+            return (Object)Load<GameObject>(path) ?? Load<Object>(path);
         }
 
         public static T Load<T>(string path) where T : Object
@@ -39,6 +40,10 @@ namespace UnityEngine
             if (typeof(T) == typeof(Object) || typeof(T) == typeof(TextAsset))
             {
                 var file = Files(path).FirstOrDefault(f => !f.EndsWith(PrefabExtension));
+                if (file != null && SoundExtensions.Contains(Path.GetExtension(file)))
+                {
+                    return typeof(T) == typeof(Object) ? (T)Placeholder(path, typeof(AudioClip)) : null;
+                }
                 return file == null ? null : (T)(Object)Asset(file);
             }
             return (T)Placeholder(path, typeof(T));

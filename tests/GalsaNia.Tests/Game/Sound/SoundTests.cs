@@ -1,6 +1,5 @@
 using System.Linq;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Resources;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Sound;
@@ -13,21 +12,12 @@ using Xunit;
 namespace GalsaNia.Tests.Game.Sound
 {
     /// <summary>
-    /// The village's music loop ("dorf"), whose clip the resource loader has handed to the
-    /// game's sound handler, through the scene's music source.
+    /// The village's music loop ("dorf"), whose clip the game's resource path (manifest_all,
+    /// Resources/Sounds) loads on its first play, through the scene's music source.
     /// </summary>
     [Collection("UnityHost")]
     public class SoundTests : GameRun
     {
-        public SoundTests()
-        {
-            var clip = new AudioClip { name = "dorf" };
-            var loaded = new SoundResourceTypeHandler(ServiceLocator.Instance.GetService<SoundRepository>()).Handle(new ResourceDefinition { name = "dorf", type = "sound" }, clip);
-            while (loaded.MoveNext())
-            {
-            }
-        }
-
         [Fact]
         public void The_music_starts_once_the_loading_screen_hides_and_fades_in()
         {
