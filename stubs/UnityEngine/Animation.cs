@@ -99,6 +99,45 @@ namespace UnityEngine
         public float RootMotion;
         public string RootMotionParameter;
         public List<AnimatorEventDescription> Events = new List<AnimatorEventDescription>();
+        /// <summary>Whether the clip starts over at its end (its time loops) rather than holding its last frame.</summary>
+        public bool Loop;
+        public List<AnimatorCurveDescription> Curves = new List<AnimatorCurveDescription>();
+    }
+
+    /// <summary>
+    /// A property the clip animates: on the object at Path below the animator's (its own where
+    /// empty), the component of type Type, its Property ("anchoredPosition.x": a member of a value
+    /// property), linear between the Keys (x: seconds into the clip, y: the value), held before the
+    /// first key and after the last.
+    /// </summary>
+    [System.Serializable]
+    public class AnimatorCurveDescription
+    {
+        public string Path;
+        public string Type;
+        public string Property;
+        public List<Vector2> Keys = new List<Vector2>();
+
+        internal void Sample(Transform root, float time)
+        {
+            if (Keys.Count == 0) return;
+            int next = Keys.FindIndex(k => k.x > time);
+            float value = next < 0 ? Keys[Keys.Count - 1].y : next == 0 ? Keys[0].y
+                : Keys[next - 1].y + (Keys[next].y - Keys[next - 1].y) / (Keys[next].x - Keys[next - 1].x) * (time - Keys[next - 1].x);
+            var target = string.IsNullOrEmpty(Path) ? root : root.Find(Path);
+            var component = target == null ? null : target.GetComponent(Type);
+            if (component == null) return;
+            string[] names = Property.Split('.');
+            var property = component.GetType().GetProperty(names[0]);
+            if (names.Length == 1)
+            {
+                property.SetValue(component, value);
+                return;
+            }
+            object holder = property.GetValue(component);
+            holder.GetType().GetField(names[1]).SetValue(holder, value);
+            property.SetValue(component, holder);
+        }
     }
 
     /// <summary>An animation event: the method called, with its string argument, at Time seconds into the clip.</summary>
@@ -117,7 +156,7 @@ namespace UnityEngine
     /// second. Layer 0 is "Base Layer", layer i "Layer i"; layers come into being when played.
     /// Layer 0's described state (the first description where it plays none described) moves the
     /// object by its root motion, and each layer's described state sends its events as its time
-    /// passes them.
+    /// passes them and sets the properties its curves animate.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -290,6 +329,9 @@ namespace UnityEngine
                 var state = BoolStates.FirstOrDefault(b => b.State == l.State && b.Event != null);
                 if (state != null && before < 1f && l.Time >= 1f) Messages.Send(gameObject, state.Event, null);
                 var described = Describe(l);
+                if (described != null)
+                    foreach (var curve in described.Curves)
+                        curve.Sample(transform, (described.Loop ? l.Time - Mathf.Floor(l.Time) : Mathf.Min(l.Time, 1f)) * LengthOf(l));
                 if (described == null || deltaTime <= 0f) continue;
                 foreach (var e in described.Events)
                     if (e.Time / LengthOf(l) >= before && e.Time / LengthOf(l) < l.Time) Messages.Send(gameObject, e.Function, e.Argument);
