@@ -252,7 +252,7 @@ namespace GameServer
             return Convert.ToHexString(MD5.HashData(Encoding.ASCII.GetBytes(text))).ToLowerInvariant();
         }
 
-        /// <summary>An unknown device gets an account of its own (a copy of the first one, with its park and friends) while users.json allows it.</summary>
+        /// <summary>An unknown device gets an account of its own (a copy of the first one, with its park and friends, under a name the player has yet to validate) while users.json allows it.</summary>
         private int LoginWithIdentifier(string identifier)
         {
             JObject account = Accounts.Children<JObject>().FirstOrDefault(each => (string)each["identifier"] == identifier);
@@ -288,6 +288,7 @@ namespace GameServer
             account["identifier"] = identifier;
             account["username"] = "Player_" + Accounts.Count;
             account["password"] = null;
+            account["profile"]["settings"]["username_validated"] = false;
             Accounts.Add(account);
             var park = (JObject)Data["parks"][(string)first["user_id"]].DeepClone();
             park["_id"] = NewId();

@@ -1,36 +1,48 @@
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Friends.Scripts;
+using GalsaNia.Quatatia.Modules.News;
+using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.User.Messages;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.User
 {
     /// <summary>
-    /// The player's new name goes to the server, which keeps it; a name another player has, or an
-    /// empty one, is refused with the state the friends window shows.
+    /// A new device's account has a name the player has yet to choose, so the friends window asks
+    /// for one; the server keeps the new name, and refuses a name another player has, or an empty
+    /// one, for which the window asks again.
     /// </summary>
     [Collection("UnityHost")]
     public class UserNameTests : GameRun
     {
         [Theory]
-        [InlineData("Gardener_Ann", true, null)]
-        [InlineData("Tester_B", false, "user_exists")]
-        [InlineData("", false, "same_name")]
-        public void A_new_name_is_kept_by_the_server_unless_it_is_taken_or_empty(string name, bool success, string refusal)
+        [InlineData("Gardener_Ann", true, "popup_name_changed_successful_title")]
+        [InlineData("Tester_B", false, "popup_name_already_exists_title")]
+        [InlineData("", false, "popup_name_same_name_title")]
+        public void A_new_name_is_kept_by_the_server_unless_it_is_taken_or_empty(string name, bool success, string answer)
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            var user = (UserManager)ServiceLocator.Instance.GetService<IUserManager>();
-            string kept = success ? name : user.User.Username;
+            var user = ServiceLocator.Instance.GetService<IUserManager>().User;
+            string kept = success ? name : user.Username;
 
-            user.ChangeUserName(name);
-            Assert.True(RunUntil(() => Of<UserNameChangedMessage>().Any()));
+            WindowViews.ClickMenu("Friends");
+            Assert.True(RunUntil(() => Popups.Shown is ChangeUserNameNotification));
+            ((ChangeUserNameNotification)Popups.Shown).Input.text = name;
+            Popups.Click(0);
 
-            var response = Of<UserNameChangedMessage>().Single().Response;
-            Assert.Equal(success, response.Success);
-            Assert.Equal(refusal ?? response.State, response.State);
-            Assert.Equal(kept, user.User.Username);
+            // The command goes with the next batch; the news the game shows meanwhile is closed by its OK.
+            Assert.True(RunUntil(() =>
+            {
+                if (Popups.Shown is NewsNotification)
+                {
+                    Popups.Click(0);
+                }
+                return Popups.Shown != null && ((StandardNotificationData)((INotification)Popups.Shown).GetData()).Title == answer;
+            }, 300, 0.1f));
+            Assert.Equal(!success, Popups.Shown is ChangeUserNameNotification);
+            Assert.Equal(kept, user.Username);
             // The start's device has an account of its own, the last one.
             Assert.Equal(kept, (string)_host.Server.Data["users"]["accounts"].Last()["username"]);
         }
