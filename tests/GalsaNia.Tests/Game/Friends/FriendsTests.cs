@@ -16,43 +16,36 @@ using Xunit;
 namespace GalsaNia.Tests.Game.Friends
 {
     /// <summary>
-    /// The friend list, invites and visits through the FriendsManager, against the server's
-    /// friends.json: Tester_B is the player's friend, Tester_C has invited the player, Tester_D
-    /// knows no one.
+    /// The friends window, opened from the menu (a new account first names itself there), against
+    /// the server's friends.json: Tester_B is the player's friend, Tester_C has invited the player,
+    /// Tester_D knows no one.
     /// </summary>
     [Collection("UnityHost")]
     public class FriendsTests : GameRun
     {
         private int _started;
-
-        private IFriendsManager Friends
-        {
-            get { return ServiceLocator.Instance.GetService<IFriendsManager>(); }
-        }
+        private FriendsWindow _window;
 
         [Fact]
-        public void The_friend_list_arrives_at_start_with_each_relations_state_and_level()
+        public void The_friend_list_shows_each_relations_state_and_level()
         {
-            Start();
+            Open();
 
-            Assert.Equal(2, Friends.CurrentFriendCount);
-            Assert.Equal(FriendState.Accepted, Friend("Tester_B").State);
-            Assert.Equal(2, Friend("Tester_B").FriendLevel);
-            Assert.Equal(FriendState.FriendInvited, Friend("Tester_C").State);
+            Assert.Equal(FriendState.Accepted, Slot("Tester_B").FriendSlot.Friend.State);
+            Assert.Equal(2, Slot("Tester_B").FriendSlot.Friend.FriendLevel);
+            Assert.Equal(FriendState.FriendInvited, Slot("Tester_C").FriendSlot.Friend.State);
         }
 
         [Fact]
         public void An_invite_by_name_is_kept_by_the_server_and_lists_the_user_as_invited()
         {
-            Start();
+            Open();
 
-            Friends.Invites.CreateInvite("Tester_D");
-            Assert.True(RunUntil(() => Of<FriendInvitedMessage>().Any()));
+            Invite("Tester_D");
+
             Assert.Empty(Since<ShowPopupMessage>());
-
-            Friends.RefreshFriends();
-            Assert.True(RunUntil(() => Since<FriendsChangedMessage>().Any()));
-            Assert.Equal(FriendState.UserInvited, Friend("Tester_D").State);
+            Assert.True(RunUntil(() => Slot("Tester_D") != null));
+            Assert.Equal(FriendState.UserInvited, Slot("Tester_D").FriendSlot.Friend.State);
         }
 
         /// <summary>A refused invite names its reason; only an unknown name offers the invite dialog again.</summary>
@@ -62,41 +55,50 @@ namespace GalsaNia.Tests.Game.Friends
         [InlineData("Tester_C", "friend_invite_view_model_already_in_list", false)]
         public void A_refused_invite_shows_why(string name, string content, bool okInvitesAgain)
         {
-            Start();
+            Open();
 
-            Friends.Invites.CreateInvite(name);
-            Assert.True(RunUntil(() => Of<FriendInvitedMessage>().Any()));
+            Invite(name);
 
             var popup = Since<ShowPopupMessage>().Single();
             Assert.Equal(content, ((StandardNotificationData)popup.Data).Content);
-            Popups.Click(0);
+            Press(0);
             Assert.Equal(okInvitesAgain, Since<ShowPopupMessage>().Any(p => p.PopupType == typeof(FriendInviteNotification)));
         }
 
         [Fact]
         public void Accepting_an_invite_makes_the_inviter_a_friend()
         {
-            Start();
+            Open();
 
-            Friends.Invites.AcceptInvite(Friend("Tester_C"));
-            Popups.Click(0);
+            Slot("Tester_C").AcceptButton.onClick.Invoke();
+            Press(0);
+
             Assert.True(RunUntil(() => Since<FriendInvitesReceivedMessage>().Any()));
-
             Assert.All(Relation("Tester_C")["friends"], side => Assert.Equal("Accepted", (string)side["state"]));
-            Friends.RefreshFriends();
-            Assert.True(RunUntil(() => Since<FriendsChangedMessage>().Any()));
-            Assert.Equal(FriendState.Accepted, Friend("Tester_C").State);
+            Assert.True(RunUntil(() => Slot("Tester_C").FriendSlot.Friend.State == FriendState.Accepted));
+        }
+
+        [Fact]
+        public void Declining_an_invite_by_its_delete_button_deletes_it_on_the_server()
+        {
+            Open();
+
+            WindowViews.Click(Slot("Tester_C"), "AcceptButton/DeleteInviteButton");
+            Press(0);
+
+            Assert.True(RunUntil(() => Since<FriendRemovedMessage>().Any()));
+            Assert.Contains(Relation("Tester_C")["friends"], side => (string)side["state"] == "Deleted");
+            Assert.True(RunUntil(() => Slot("Tester_C") == null));
         }
 
         [Fact]
         public void Accepting_an_invite_the_inviter_took_back_shows_that_it_was_returned()
         {
-            Start();
-            var invite = Friend("Tester_C");
+            Open();
             Relation("Tester_C")["friends"][0]["state"] = "Deleted";
 
-            Friends.Invites.AcceptInvite(invite);
-            Popups.Click(0);
+            Slot("Tester_C").AcceptButton.onClick.Invoke();
+            Press(0);
             Assert.True(RunUntil(() => Since<ShowPopupMessage>().Count() == 2));
 
             Assert.Equal("friends_invite_returned_text", ((StandardNotificationData)Since<ShowPopupMessage>().Last().Data).Content);
@@ -105,58 +107,85 @@ namespace GalsaNia.Tests.Game.Friends
         [Fact]
         public void Visiting_a_friend_loads_their_park_and_going_back_reloads_the_own_one()
         {
-            Start();
+            Open();
             var instances = ServiceLocator.Instance.GetService<IInstanceManager>();
 
-            Friends.Visits.VisitFriend(Friend("Tester_B"));
+            Slot("Tester_B").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            WindowViews.Click(_window, "Details/Infos/FriendLevel/VisitFriendButton");
             Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Any()));
             Assert.Equal(InstanceType.Friend, instances.Current.Type);
             Assert.Equal("5a0000000000000000000102", instances.Current.ParkManager.ParkData.Id.Value);
+            Assert.Null(WindowViews.Shown<FriendsWindow>());
 
-            // The friend's 2 employees give 2 jobs at the park's one decoration; a tap on it does them.
-            var visit = Friends.Visits.GetVisitingFriend();
+            // The friend's 2 employees give 2 jobs at the park's one decoration; a tap on it does
+            // them, and the popup's OK goes back.
+            var visit = ServiceLocator.Instance.GetService<IFriendsManager>().Visits.GetVisitingFriend();
             Assert.Equal(2, visit.TotalJobs);
             ContextMenus.Tap.On(instances.Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.DECORATIONS).Single());
             Assert.Equal(2, visit.JobsDone);
+            Press(0);
 
-            visit.GoBack();
-            Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Count() == 2 && Of<Navigate>().Any()));
+            Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Count() == 2 && WindowViews.Shown<FriendsWindow>() != null, 600, 0.1f));
             Assert.True(instances.IsMain);
             Assert.Null(instances.Friend);
-            Assert.Equal(typeof(FriendsWindow), Of<Navigate>().Single().ScreenType);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "fetchCollectedPoints")));
             Assert.Equal(2, (int)_host.Server.ExecutedCommands.Last(c => (string)c["command_name"] == "fetchCollectedPoints")["amount"]);
             // The friend thanks with a gift, which the next park simulation brings.
             Assert.True(RunUntil(() => Since<ShowPopupMessage>().Any(p => p.Data is FriendGiftReceivedNotificationData)));
             Assert.Equal("Tester_B", ((FriendGiftReceivedNotificationData)Since<ShowPopupMessage>().Last(p => p.Data is FriendGiftReceivedNotificationData).Data).Gifts.Single().Username);
-
-            // The friends window that going back opened visits the friend again from its slot's details.
-            FriendViewModel slot = null;
-            Assert.True(RunUntil(() => (slot = WindowViews.Shown<FriendsWindow>().GetComponentsInChildren<FriendViewModel>()
-                .FirstOrDefault(vm => vm.FriendSlot.Friend != null && vm.FriendSlot.Friend.Name == "Tester_B")) != null));
-            slot.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            WindowViews.Click(WindowViews.Shown<FriendsWindow>(), "Details/Infos/FriendLevel/VisitFriendButton");
-            Assert.Equal(2, Of<SwitchToFriendParkMessage>().Count());
-            Assert.True(RunUntil(() => instances.Current.Type == InstanceType.Friend));
-            Assert.Null(WindowViews.Shown<FriendsWindow>());
         }
 
-        private void Start()
+        /// <summary>Opens the friends window from the menu, names the new account in the popup it asks with, and waits for the list.</summary>
+        private void Open()
         {
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            WindowViews.ClickMenu("Friends");
+            _window = WindowViews.Shown<FriendsWindow>();
+            Assert.True(RunUntil(() => Popups.Shown is ChangeUserNameNotification));
+            ((ChangeUserNameNotification)Popups.Shown).Input.text = "Gardener_Ann";
+            Popups.Click(0);
+            // The name goes with the next batch; the news the game shows meanwhile is closed by its OK.
+            Assert.True(RunUntil(() =>
+            {
+                if (Popups.Shown is GalsaNia.Quatatia.Modules.News.NewsNotification)
+                {
+                    Popups.Click(0);
+                }
+                return Popups.Shown is StandardNotification;
+            }, 300, 0.1f));
+            Popups.Click(0);
+            Assert.True(RunUntil(() => Slot("Tester_B") != null && Popups.Shown == null));
             _started = _published.Count;
         }
 
-        /// <summary>The messages published since the game started.</summary>
+        /// <summary>Presses the button at the given place of the next popup, once it is shown and no other closes.</summary>
+        private void Press(int button)
+        {
+            Assert.True(RunUntil(() => Popups.Shown is StandardNotification && Popups.Shown.transform.Find("Buttons").childCount > button));
+            Popups.Click(button);
+        }
+
+        /// <summary>Presses an open slot and sends the invite dialog with the name typed in.</summary>
+        private void Invite(string name)
+        {
+            _window.GetComponentsInChildren<FriendViewModel>().First(vm => vm.FriendSlot.State == FriendSlotState.Open).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunUntil(() => Popups.Shown is FriendInviteNotification));
+            ((FriendInviteNotification)Popups.Shown).InputField.text = name;
+            _started = _published.Count;
+            Popups.Click(0);
+            Assert.True(RunUntil(() => Since<FriendInvitedMessage>().Any()));
+        }
+
+        /// <summary>The window's slot that shows the named user, or null.</summary>
+        private FriendViewModel Slot(string name)
+        {
+            return _window.GetComponentsInChildren<FriendViewModel>().FirstOrDefault(vm => vm.FriendSlot.Friend != null && vm.FriendSlot.Friend.Name == name);
+        }
+
+        /// <summary>The messages published since the window opened (or the last invite was sent).</summary>
         private IEnumerable<T> Since<T>()
         {
             return _published.Skip(_started).OfType<T>();
-        }
-
-        /// <summary>The friend of that name in the last friend list the game received.</summary>
-        private IFriend Friend(string name)
-        {
-            return Of<FriendsChangedMessage>().Last().Friends.Single(f => f.Name == name);
         }
 
         /// <summary>The server's relation between the player (the account the game registered) and the named user.</summary>
