@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: physics holders; a raycast hits the live colliders (a mesh collider's triangles, a box collider's box), no other physics runs.
+// Stands in for the Unity engine: physics holders; a raycast hits the live colliders (a mesh collider's triangles, with the texture coordinate there, a box collider's box), no other physics runs.
 namespace UnityEngine
 {
     public struct Ray
@@ -68,35 +68,43 @@ namespace UnityEngine
             {
                 float distance;
                 Vector3 normal;
-                if (collider.enabled && (layerMask & (1 << collider.gameObject.layer)) != 0 && Hit(collider, ray, out distance, out normal) && distance <= maxDistance)
+                Vector2 uv;
+                if (collider.enabled && (layerMask & (1 << collider.gameObject.layer)) != 0 && Hit(collider, ray, out distance, out normal, out uv) && distance <= maxDistance)
                 {
                     maxDistance = distance;
                     any = true;
-                    hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = Vector3.Dot(normal, ray.direction) > 0f ? -normal : normal, collider = collider };
+                    hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = Vector3.Dot(normal, ray.direction) > 0f ? -normal : normal, textureCoord = uv, collider = collider };
                 }
             }
             return any;
         }
 
-        private static bool Hit(Collider collider, Ray ray, out float distance, out Vector3 normal)
+        /// <summary>A mesh's hit gives the texture coordinate there, from its vertices' uv.</summary>
+        private static bool Hit(Collider collider, Ray ray, out float distance, out Vector3 normal, out Vector2 textureCoord)
         {
             distance = Mathf.Infinity;
             normal = Vector3.zero;
+            textureCoord = Vector2.zero;
             var meshCollider = collider as MeshCollider;
             if (meshCollider != null && meshCollider.sharedMesh != null)
             {
                 var vertices = meshCollider.sharedMesh.vertices;
                 var triangles = meshCollider.sharedMesh.triangles;
+                var uvs = meshCollider.sharedMesh.uv;
                 for (int i = 0; i + 2 < triangles.Length; i += 3)
                 {
                     Vector3 a = collider.transform.TransformPoint(vertices[triangles[i]]);
                     Vector3 b = collider.transform.TransformPoint(vertices[triangles[i + 1]]);
                     Vector3 c = collider.transform.TransformPoint(vertices[triangles[i + 2]]);
-                    float d;
-                    if (HitTriangle(ray, a, b, c, out d) && d < distance)
+                    float d, u, v;
+                    if (HitTriangle(ray, a, b, c, out d, out u, out v) && d < distance)
                     {
                         distance = d;
                         normal = Vector3.Cross(b - a, c - a).normalized;
+                        if (uvs.Length == vertices.Length)
+                        {
+                            textureCoord = uvs[triangles[i]] * (1f - u - v) + uvs[triangles[i + 1]] * u + uvs[triangles[i + 2]] * v;
+                        }
                     }
                 }
                 return distance < Mathf.Infinity;
@@ -105,19 +113,20 @@ namespace UnityEngine
             return box != null && HitBox(ray, box.bounds, out distance, out normal);
         }
 
-        /// <summary>Möller-Trumbore, from either side.</summary>
-        private static bool HitTriangle(Ray ray, Vector3 a, Vector3 b, Vector3 c, out float distance)
+        /// <summary>Möller-Trumbore, from either side; u and v weigh b and c at the hit.</summary>
+        private static bool HitTriangle(Ray ray, Vector3 a, Vector3 b, Vector3 c, out float distance, out float u, out float v)
         {
             distance = 0f;
+            u = v = 0f;
             Vector3 e1 = b - a, e2 = c - a;
             Vector3 p = Vector3.Cross(ray.direction, e2);
             float det = Vector3.Dot(e1, p);
             if (Mathf.Abs(det) < 1e-7f) return false;
             Vector3 t = ray.origin - a;
-            float u = Vector3.Dot(t, p) / det;
+            u = Vector3.Dot(t, p) / det;
             if (u < 0f || u > 1f) return false;
             Vector3 q = Vector3.Cross(t, e1);
-            float v = Vector3.Dot(ray.direction, q) / det;
+            v = Vector3.Dot(ray.direction, q) / det;
             if (v < 0f || u + v > 1f) return false;
             distance = Vector3.Dot(e2, q) / det;
             return distance >= 0f;

@@ -116,8 +116,9 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps its pixels. A loaded PNG or JPEG gives the size but is not decoded (its pixels are
-    /// clear); encoding gives the loaded bytes back while no pixel has been set, else a PNG of the pixels.
+    /// Keeps its pixels. A loaded PNG of 8-bit channels, not interlaced, gives its pixels; other
+    /// PNGs and JPEGs give the size only (their pixels are clear); encoding gives the loaded bytes
+    /// back while no pixel has been set, else a PNG of the pixels.
     /// </summary>
     public class Texture2D : Texture
     {
@@ -155,6 +156,7 @@ namespace UnityEngine
             int w, h;
             if (!ImageCodec.TryReadSize(data, out w, out h)) return false;
             Resize(w, h);
+            ImageCodec.ReadPng(data, _pixels);
             _encoded = data;
             return true;
         }
@@ -206,12 +208,13 @@ namespace UnityEngine
                     SetPixel(x + i, y + j, colors[j * blockWidth + i]);
         }
 
-        /// <summary>Render textures hold no pixels, so what is read is clear.</summary>
+        /// <summary>Reads the active render texture's pixels (what was blitted to it); the screen's are clear.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
+            var active = RenderTexture.active;
             for (int j = 0; j < (int)source.height; j++)
                 for (int i = 0; i < (int)source.width; i++)
-                    SetPixel(destX + i, destY + j, Color.clear);
+                    SetPixel(destX + i, destY + j, active == null ? Color.clear : active.GetPixel((int)source.x + i, (int)source.y + j));
         }
 
         public void Apply(bool updateMipmaps = true) { }
@@ -253,6 +256,50 @@ namespace UnityEngine
                 i += 2 + length;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Fills the pixels (bottom row first) from a PNG of 8-bit grey, grey and alpha, RGB or RGBA
+        /// channels, not interlaced; leaves them as they are for any other image.
+        /// </summary>
+        internal static void ReadPng(byte[] d, Color[] pixels)
+        {
+            int width, height;
+            if (!TryReadSize(d, out width, out height) || d[0] != 0x89 || d[24] != 8 || d[28] != 0) return;
+            int channels = d[25] == 0 ? 1 : d[25] == 2 ? 3 : d[25] == 4 ? 2 : d[25] == 6 ? 4 : 0;
+            if (channels == 0) return;
+            var packed = new MemoryStream();
+            for (int i = 8; i + 8 <= d.Length;)
+            {
+                int length = (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3];
+                if (System.Text.Encoding.ASCII.GetString(d, i + 4, 4) == "IDAT") packed.Write(d, i + 8, length);
+                i += 12 + length;
+            }
+            packed.Position = 0;
+            var raw = new MemoryStream();
+            using (var z = new ZLibStream(packed, CompressionMode.Decompress)) z.CopyTo(raw);
+            byte[] data = raw.ToArray();
+            int stride = width * channels;
+            var previous = new byte[stride];
+            for (int y = 0; y < height; y++)
+            {
+                var row = new byte[stride];
+                int filter = data[y * (stride + 1)];
+                for (int x = 0; x < stride; x++)
+                {
+                    int a = x >= channels ? row[x - channels] : 0, b = previous[x], c = x >= channels ? previous[x - channels] : 0;
+                    int p = a + b - c, pa = System.Math.Abs(p - a), pb = System.Math.Abs(p - b), pc = System.Math.Abs(p - c);
+                    int predictor = filter == 1 ? a : filter == 2 ? b : filter == 3 ? (a + b) / 2 : filter == 4 ? (pa <= pb && pa <= pc ? a : pb <= pc ? b : c) : 0;
+                    row[x] = (byte)(data[y * (stride + 1) + 1 + x] + predictor);
+                }
+                for (int x = 0; x < width; x++)
+                {
+                    int at = x * channels;
+                    byte grey = row[at], alpha = channels == 2 ? row[at + 1] : channels == 4 ? row[at + 3] : (byte)255;
+                    pixels[(height - 1 - y) * width + x] = channels < 3 ? new Color32(grey, grey, grey, alpha) : new Color32(row[at], row[at + 1], row[at + 2], alpha);
+                }
+                previous = row;
+            }
         }
 
         /// <summary>An 8-bit RGBA PNG; rows go top down, so the texture's bottom row comes last.</summary>
@@ -340,6 +387,14 @@ namespace UnityEngine
         }
 
         public static void ReleaseTemporary(RenderTexture temp) { }
+
+        /// <summary>The texture Graphics.Blit drew here, read back scaled to this size; clear while there is none.</summary>
+        internal Texture2D Pixels { get; set; }
+
+        internal Color GetPixel(int x, int y)
+        {
+            return Pixels == null || width == 0 || height == 0 ? Color.clear : Pixels.GetPixel(x * Pixels.width / width, y * Pixels.height / height);
+        }
     }
 
     /// <summary>A part of a texture; only made, never drawn.</summary>
@@ -467,7 +522,8 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
+        /// <summary>Copies a texture's pixels into the render texture; other sources draw nothing.</summary>
+        public static void Blit(Texture source, RenderTexture dest) { dest.Pixels = source as Texture2D; }
     }
 }
 

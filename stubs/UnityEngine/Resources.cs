@@ -61,14 +61,15 @@ namespace UnityEngine
             return file == null ? null : PrefabFile.Read(file, path, (p, go) => _prefabs[p] = go);
         }
 
-        /// <summary>A blank asset of the art type, one per path.</summary>
+        /// <summary>A blank asset of the art type, one per path; a texture whose PNG or JPEG file is at the path has its image.</summary>
         internal static Object Placeholder(string path, Type type)
         {
             Object asset;
             string key = type.FullName + ":" + path;
             if (!_placeholders.TryGetValue(key, out asset))
             {
-                asset = (Object)Activator.CreateInstance(type, true);
+                var image = type.IsAssignableFrom(typeof(Texture2D)) ? Files(path).FirstOrDefault(f => f.EndsWith(".png") || f.EndsWith(".jpg")) : null;
+                asset = image != null ? Texture2D.FromImage(File.ReadAllBytes(image)) : (Object)Activator.CreateInstance(type, true);
                 asset.name = Path.GetFileName(path);
                 _placeholders[key] = asset;
             }

@@ -18,9 +18,14 @@ namespace GalsaNia.Tests.Game
             Run(from.gameObject, target.gameObject, Vector2.zero);
         }
 
-        /// <summary>Drags the view (an inventory slot, or the park's DPad) to the park's point.</summary>
+        /// <summary>
+        /// Drags the view (an inventory slot, or the park's DPad) to the park's point; the mouse
+        /// position follows the pointer there, as Unity's does.
+        /// </summary>
         public static void ToPark(Component from, Vector3 point)
         {
+            UnityHost.Mouse(Camera.main.WorldToScreenPoint(point));
+            UnityHost.Step();
             Run(from.gameObject, GameObject.Find("DPad"), Camera.main.WorldToScreenPoint(point));
         }
 

@@ -4,9 +4,9 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
-using GalsaNia.Quatatia.Modules.Items.Patterns;
+using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.WebServices.Batches;
+using GalsaNia.Tests.Game.Park;
 using GalsaNia.Quatatia.Modules.Items.Patterns.Scripts;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using Xunit;
@@ -34,11 +34,11 @@ namespace GalsaNia.Tests.Game.Patterns
         }
 
         /// <summary>
-        /// A pattern dropped on the bench's first pattern area and confirmed (the drop's raycast on
-        /// the mesh is physics) textures the bench's mesh and is sent.
+        /// A pattern dragged from the inventory bar onto the bench (its placeholder texture marks the
+        /// first pattern area) and confirmed textures the bench's mesh and is sent.
         /// </summary>
         [Fact]
-        public void A_pattern_confirmed_on_the_bench_textures_its_mesh()
+        public void A_pattern_dragged_onto_the_bench_and_confirmed_textures_its_mesh()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             var bench = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.DECORATIONS)
@@ -46,13 +46,14 @@ namespace GalsaNia.Tests.Game.Patterns
             Assert.True(RunUntil(() => (bench.Renderer as MeshRenderModule).PrefabInstance != null));
             var pattern = ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("pattern_stripes");
 
-            ServiceLocator.Instance.GetService<IPatternManager>().ChangeParkObjectPattern(bench.GetModule<ParkObjectDataProvider>(), pattern, "_PatternTex1");
+            Drag.ToPark(InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == pattern), PlacingTests.Point(22, 20));
+            Assert.True(RunUntil(() => Popups.Shown is StandardNotification, 60, 0.1f));
+            Popups.Click(0);
 
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "changePattern"), 600, 0.1f));
             var mesh = (bench.Renderer as MeshRenderModule).PrefabInstance.GetComponentInChildren<UnityEngine.MeshRenderer>();
             Assert.NotNull(mesh.material.GetTexture("_PatternTex1"));
             Assert.Equal("stripes", bench.GetModule<ParkObjectDataProvider>().Data.Patterns.Single().PatternTexture);
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "changePattern")));
         }
     }
 }

@@ -3,6 +3,7 @@ using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Services;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -12,10 +13,10 @@ namespace GalsaNia.Quatatia.Input.DragDrop
     /// <summary>
     /// Drag of an inventory slot out into the scene: follows the cell under the pointer, tells the
     /// scene drop handler under the pointer when the drag enters or leaves it, and commits when
-    /// the drag ends. The plain commit hands the slot to the scene drop handler under the pointer;
-    /// subclasses build from it instead.
+    /// the drag ends. The plain commit hands the slot to the scene drop handler under the pointer
+    /// (a pattern to the park object); subclasses build from it instead.
     /// </summary>
-    public abstract class DragDropDragMode : DragDropInputMode
+    public class DragDropDragMode : DragDropInputMode
     {
         protected readonly Image _cursor;
         protected PointerEventData _draggedEventData;
@@ -23,7 +24,7 @@ namespace GalsaNia.Quatatia.Input.DragDrop
 
         private ISceneDropHandler _hoveredDropHandler;
 
-        protected DragDropDragMode(DragDropManager manager, IMessageBus messageBus, IInventorySlot draggedObject, Image cursor, DragDropControle controle) : base(controle)
+        public DragDropDragMode(DragDropManager manager, IMessageBus messageBus, IInventorySlot draggedObject, Image cursor, DragDropControle controle) : base(controle)
         {
             _manager = manager;
             _messageBus = messageBus;
@@ -123,7 +124,10 @@ namespace GalsaNia.Quatatia.Input.DragDrop
         /// <summary>
         /// Text shown when the dragged item is thrown away.
         /// </summary>
-        protected abstract string GetErrorMessage();
+        protected virtual string GetErrorMessage()
+        {
+            return Loca.Get("popup_text_discard_item");
+        }
 
         /// <summary>
         /// Offers the drop to the scene drop handler under the pointer; true if it took it, else

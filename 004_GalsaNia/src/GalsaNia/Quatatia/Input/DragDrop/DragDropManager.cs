@@ -3,6 +3,7 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Animals.Tame;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Patterns;
 using GalsaNia.Scripts.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,8 +13,8 @@ namespace GalsaNia.Quatatia.Input.DragDrop
     /// <summary>
     /// Runs the drag of a UI object: holds the dragged item while the drag lasts, moves the cursor
     /// icon with the pointer, starts the drag-and-drop input mode of an inventory item that builds a
-    /// park object, hands the pointer events on to it and announces the start and end of each drag
-    /// on the bus.
+    /// park object or is a pattern, hands the pointer events on to it and announces the start and
+    /// end of each drag on the bus.
     /// </summary>
     public class DragDropManager
     {
@@ -58,15 +59,20 @@ namespace GalsaNia.Quatatia.Input.DragDrop
 
             _messageBus.Publish(new BeginDragMessage(this));
 
-            // An inventory item that builds a park object is dragged into the scene by its mode.
+            // An inventory item that builds a park object is dragged into the scene by its mode; a
+            // pattern by the plain mode, which hands it to the park object under the pointer.
             var slot = data.DragSource as IInventorySlot;
             var plan = slot != null ? slot.Item.ProductTemplate.GetExtensionData<IConstructionPlan>() : null;
+            var icon = _cursor != null ? _cursor.DragDropIcon : null;
             if (plan != null)
             {
-                var icon = _cursor != null ? _cursor.DragDropIcon : null;
                 _inputManager.StartInputMode(plan.Category == ConstructionCategory.Animal
                     ? new DragDropAnimalMode(this, _messageBus, slot, icon, data.DragControle)
                     : new DragDropConstructionMode(this, _messageBus, slot, icon, data.DragControle));
+            }
+            else if (slot != null && slot.Item.ProductTemplate.HasExtensionData<IPatternTemplate>())
+            {
+                _inputManager.StartInputMode(new DragDropDragMode(this, _messageBus, slot, icon, data.DragControle));
             }
         }
 
