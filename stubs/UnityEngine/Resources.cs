@@ -12,7 +12,7 @@ namespace UnityEngine
     /// ("config" finds config.xml). A GameObject, or a component of its root, comes from the prefab
     /// file `<path>.prefab` (see PrefabFile); other files are TextAssets. Art is not stored there:
     /// a sprite, texture, material, sound, font, mesh or clip loads as a blank placeholder named
-    /// after the path.
+    /// after the path (a texture with the image of a placeholder PNG or JPEG file there).
     /// </summary>
     public static class Resources
     {
@@ -61,7 +61,7 @@ namespace UnityEngine
             return file == null ? null : PrefabFile.Read(file, path, (p, go) => _prefabs[p] = go);
         }
 
-        /// <summary>A blank asset of the art type, one per path; a texture whose PNG or JPEG file is at the path has its image.</summary>
+        /// <summary>A blank asset of the art type, one per path; a texture has the image of a PNG or JPEG file at the path.</summary>
         internal static Object Placeholder(string path, Type type)
         {
             Object asset;
