@@ -12,7 +12,8 @@ namespace UnityEngine
     /// ("config" finds config.xml). A GameObject, or a component of its root, comes from the prefab
     /// file `<path>.prefab` (see PrefabFile); other files are TextAssets. Art is not stored there:
     /// a sprite, texture, material, sound, font, mesh or clip loads as a blank placeholder named
-    /// after the path. A blank sound file (.wav, .ogg, .mp3) is an AudioClip where the path names it.
+    /// after the path (a texture with the image of a placeholder PNG or JPEG file there). A blank
+    /// sound file (.wav, .ogg, .mp3) is an AudioClip where the path names it.
     /// </summary>
     public static class Resources
     {
@@ -66,14 +67,15 @@ namespace UnityEngine
             return file == null ? null : PrefabFile.Read(file, path, (p, go) => _prefabs[p] = go);
         }
 
-        /// <summary>A blank asset of the art type, one per path.</summary>
+        /// <summary>A blank asset of the art type, one per path; a texture has the image of a PNG or JPEG file at the path.</summary>
         internal static Object Placeholder(string path, Type type)
         {
             Object asset;
             string key = type.FullName + ":" + path;
             if (!_placeholders.TryGetValue(key, out asset))
             {
-                asset = (Object)Activator.CreateInstance(type, true);
+                var image = type.IsAssignableFrom(typeof(Texture2D)) ? Files(path).FirstOrDefault(f => f.EndsWith(".png") || f.EndsWith(".jpg")) : null;
+                asset = image != null ? Texture2D.FromImage(File.ReadAllBytes(image)) : (Object)Activator.CreateInstance(type, true);
                 asset.name = Path.GetFileName(path);
                 _placeholders[key] = asset;
             }
