@@ -26,6 +26,7 @@ namespace GameServer
             _commands["changeUserName"] = c => ChangeUserName((string)c["new_name"]);
             _commands["introFinished"] = c => IntroFinished((string)c["gender"], (string)c["player_name"]);
             _commands["removeTrigger"] = c => RemoveFrom((JArray)MyProfile["active_triggers"], "_id", (string)c["trigger_id"]);
+            _commands["setTriggerExecuted"] = c => RemoveFrom((JArray)MyProfile["active_triggers"], "_id", (string)c["trigger_id"]);
             _commands["setTipRead"] = c => AddTo((JArray)MyProfile["known_tips"], c["id"]);
             _commands["dialogueRead"] = c => AddTo(ListOf(LoggedIn(), "read_dialogues"), c["dialogue_id"]);
             _commands["dialogueFinished"] = c => AddTo(ListOf(LoggedIn(), "read_dialogues"), c["dialogue_id"]);

@@ -55,7 +55,6 @@ namespace GameServer
                 { "user/deleteAccount", a => ((string)LoggedIn()["password"] ?? string.Empty) == (string)a[0] && DeleteAccount(_account) },
                 { "user/changeEmail", a => ChangeEmail((string)a[0], (string)a[1]) },
                 { "user/changePassword", a => ChangePassword((string)a[0], (string)a[1]) },
-                { "user/resendVerificationEmail", a => LoggedIn()["email"] != null },
                 { "user/changeUserName", a => ChangeUserName((string)a[0]) },
                 { "user/getPaymentConfig", a => Fixed("templates", "Payment/getPaymentPrototypes")["payment_configs"] },
                 { "user/getSystemNotifications", a => SystemNotifications((int)a[0], (int)a[1]) },

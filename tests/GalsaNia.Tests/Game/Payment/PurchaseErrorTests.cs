@@ -4,7 +4,10 @@ using Alvario.Modules.Payment;
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Windows;
+using GalsaNia.Quatatia.Payment.Premium;
 using Xunit;
+using static GalsaNia.Tests.Game.WindowViews;
 
 namespace GalsaNia.Tests.Game.Payment
 {
@@ -12,16 +15,18 @@ namespace GalsaNia.Tests.Game.Payment
     [Collection("UnityHost")]
     public class PurchaseErrorTests : GameRun
     {
-        /// <summary>A package the store does not offer (the server configures premium_small) fails at once; the next purchase still goes to the store, whose decline the player is told.</summary>
+        /// <summary>The premium shop, opened from the bank, lists the server's premium_small with its 30 diamonds; the store declines its purchase and the player is told.</summary>
         [Fact]
-        public void A_declined_purchase_tells_the_player_and_the_next_one_is_tried()
+        public void A_package_bought_in_the_premium_shop_is_declined_and_the_player_is_told()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            var module = ModuleManager.GetModule<PaymentModule>();
-            Assert.True(RunUntil(() => module.IsInitialized));
+            Assert.True(RunUntil(() => ModuleManager.GetModule<PaymentModule>().IsInitialized));
+            ClickMenu("Bank");
+            Click(Shown<BankWindow>(), "DiamondShopButton");
+            var package = Shown<PremiumShopWindow>().GetComponentsInChildren<PaymentItemViewModel>().Single(i => i.PaymentConfig != null);
+            Assert.StartsWith("30 ", Text(package, "CompleteValue"));
 
-            module.Purchase("premium_unknown");
-            module.Purchase("premium_small");
+            Click(package, "BuyButton");
             RunUntil(() => Of<ShowPopupMessage>().Any(p => p.Data is StandardNotificationData), 60);
 
             var told = Of<ShowPopupMessage>().Select(p => p.Data).OfType<StandardNotificationData>().Single();
