@@ -26,7 +26,7 @@ namespace GameServer
             _commands["changeUserName"] = c => ChangeUserName((string)c["new_name"]);
             _commands["introFinished"] = c => IntroFinished((string)c["gender"], (string)c["player_name"]);
             _commands["removeTrigger"] = c => RemoveFrom((JArray)MyProfile["active_triggers"], "_id", (string)c["trigger_id"]);
-            _commands["setTriggerExecuted"] = c => RemoveFrom((JArray)MyProfile["active_triggers"], "_id", (string)c["trigger_id"]);
+            _commands["setTriggerExecuted"] = c => TriggerExecuted((string)c["trigger_id"]);
             _commands["setTipRead"] = c => AddTo((JArray)MyProfile["known_tips"], c["id"]);
             _commands["dialogueRead"] = c => AddTo(ListOf(LoggedIn(), "read_dialogues"), c["dialogue_id"]);
             _commands["dialogueFinished"] = c => AddTo(ListOf(LoggedIn(), "read_dialogues"), c["dialogue_id"]);
@@ -114,6 +114,13 @@ namespace GameServer
         private static JToken RemoveFrom(JArray list, string key, string id)
         {
             list.Where(each => (string)each[key] == id).ToList().ForEach(each => each.Remove());
+            return null;
+        }
+
+        /// <summary>An executed trigger leaves the active ones, unless it repeats.</summary>
+        private JToken TriggerExecuted(string id)
+        {
+            MyProfile["active_triggers"].Where(each => (string)each["_id"] == id && !(bool)(each["repeating"] ?? false)).ToList().ForEach(each => each.Remove());
             return null;
         }
 

@@ -36,6 +36,8 @@ namespace GalsaNia.Tests.Game.Park
 
             construction.ConstructFromInventory(bench, construction.GetPlanForObject("deco_bench"), Cell.GetCell(24, 22));
             var placed = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(24, 22));
+            // The bench brings the first dwarf (the park's value reaches 11), who is shown before the next tap.
+            RunUntil(() => false, 30);
             Tap.Press(Tap.On(placed), "verschieben");
             ((InputManager)ServiceLocator.Instance.GetService<IInputManager>()).InjectCurrentCell(Cell.GetCell(25, 23));
             var buttons = Object.FindObjectOfType<PlacementButtonProvider>();
