@@ -5,7 +5,13 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Messages;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Modules.Dialogues.Messages;
+using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
+using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Scripts;
+using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.MiniGames
@@ -48,20 +54,43 @@ namespace GalsaNia.Tests.Game.MiniGames
         }
 
         /// <summary>
-        /// The gambler's chest building in the park asks the triggers whether this is the first
-        /// round as the park spawns; a started round shuffles the chests of its prefab and then
-        /// waits for the player's pick.
+        /// The gambler's talk (the data's dlg_gambler, whose trigger's StartGamblingAction starts a
+        /// round) shuffles the chests of the building; a tapped chest is confirmed, paid (100 coins)
+        /// and opened.
         /// </summary>
         [Fact]
-        public void The_gamblers_building_shuffles_its_chests_when_a_round_starts()
+        public void The_gamblers_talk_starts_a_round_and_a_tapped_chest_is_chosen()
         {
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            var gamble = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntities().Single(e => e.HasModule<GambleModule>());
+            Start(0, null);
+            var entities = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager;
+            var gamble = entities.GetEntities().Single(e => e.HasModule<GambleModule>());
+            var gambler = entities.GetEntities().Single(e => e.HasModule<GamblerModule>());
             Assert.True(RunUntil(() => gamble.HasModule<GalsaNia.Quatatia.Modules.Animation.SyncedAnimationModule>()));
 
-            ServiceLocator.Instance.GetService<GalsaNia.Core.Messages.IMessageBus>().Publish(new StartGambleMessage(this));
-
+            Tap.Press(Tap.On(gambler), "bereden");
+            ClickThrough(Object.FindObjectOfType<DialogueViewModel>());
             Assert.True(RunUntil(() => Of<GambleStateChangedMessage>().Any(m => m.State == GambleModule.GambleState.Selection), 600, 0.05f));
+
+            var chest = Object.FindObjectsOfType<SelectorComponent>().First();
+            chest.OnClicked(chest.transform.position, Vector3.up);
+            Popups.Click(0);
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "chooseCrate")));
+            Assert.True(RunUntil(() => Of<GambleFinishedMessage>().Any(), 600, 0.05f));
+            Assert.Equal(400u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+        }
+
+        /// <summary>The player's clicks on the dialogue's bubble while it shows, until the dialogue has finished.</summary>
+        private void ClickThrough(DialogueViewModel bubble)
+        {
+            var click = bubble.transform.Find("ClickArea");
+            Assert.True(RunUntil(() =>
+            {
+                if (click.gameObject.activeInHierarchy)
+                {
+                    click.GetComponent<Button>().onClick.Invoke();
+                }
+                return Of<DialogueFinishedMessage>().Any();
+            }, 60, 0.1f));
         }
 
         /// <summary>Starts the game with the player at level 1 (level 2 rewards 50) and the given premium balance and premium cooldown.</summary>
