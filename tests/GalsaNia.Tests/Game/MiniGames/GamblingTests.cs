@@ -6,12 +6,10 @@ using GalsaNia.Quatatia.Modules.MiniGames.Gambling;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Dialogues.Messages;
-using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Scripts;
 using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.MiniGames
@@ -68,7 +66,7 @@ namespace GalsaNia.Tests.Game.MiniGames
             Assert.True(RunUntil(() => gamble.HasModule<GalsaNia.Quatatia.Modules.Animation.SyncedAnimationModule>()));
 
             Tap.Press(Tap.On(gambler), "bereden");
-            ClickThrough(Object.FindObjectOfType<DialogueViewModel>());
+            Assert.True(RunUntil(() => { Dialogues.Bubble.Click(); return Of<DialogueFinishedMessage>().Any(); }, 60, 0.1f));
             Assert.True(RunUntil(() => Of<GambleStateChangedMessage>().Any(m => m.State == GambleModule.GambleState.Selection), 600, 0.05f));
 
             var chest = Object.FindObjectsOfType<SelectorComponent>().First();
@@ -77,20 +75,6 @@ namespace GalsaNia.Tests.Game.MiniGames
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "chooseCrate")));
             Assert.True(RunUntil(() => Of<GambleFinishedMessage>().Any(), 600, 0.05f));
             Assert.Equal(400u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
-        }
-
-        /// <summary>The player's clicks on the dialogue's bubble while it shows, until the dialogue has finished.</summary>
-        private void ClickThrough(DialogueViewModel bubble)
-        {
-            var click = bubble.transform.Find("ClickArea");
-            Assert.True(RunUntil(() =>
-            {
-                if (click.gameObject.activeInHierarchy)
-                {
-                    click.GetComponent<Button>().onClick.Invoke();
-                }
-                return Of<DialogueFinishedMessage>().Any();
-            }, 60, 0.1f));
         }
 
         /// <summary>Starts the game with the player at level 1 (level 2 rewards 50) and the given premium balance and premium cooldown.</summary>

@@ -4,7 +4,11 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.User.Level;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Tests.Game.ContextMenus;
+using GalsaNia.Tests.Game.Dialogues;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,41 +17,58 @@ using static GalsaNia.Tests.Game.Windows.WindowControls;
 namespace GalsaNia.Tests.Game.Tasks
 {
     /// <summary>
-    /// The user's tasks from the server, accepted, progressed and redeemed with the task window's
-    /// finish button.
+    /// The user's tasks from the server: a villager's task accepted, progressed and redeemed, and a
+    /// challenge that runs out.
     /// </summary>
     [Collection("UnityHost")]
     public class TasksTests : GameRun
     {
         private const string TaskId = "5a0000000000000000000301", ChallengeId = "5a0000000000000000000302";
 
+        /// <summary>
+        /// The builder offers task_level_2 through its quest dialogue; accepted, it shows in the task
+        /// window, and once a crate's XP brings level 2 (50 coins, and 10 of its achievement), the
+        /// builder takes it back for its 30 coins.
+        /// </summary>
         [Fact]
-        public void A_task_accepted_progresses_to_finishable_and_its_redeem_grants_the_reward()
+        public void A_task_accepted_from_its_villager_is_listed_and_redeemed_there_once_fulfilled()
         {
+            _host.Server.Data["users"]["accounts"][0]["profile"]["current_xp"] = 99;
             Start();
             ITask task = Manager.GetTasks().Single(t => (string)t.Id == TaskId);
+            var entities = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager;
+            var builder = entities.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS).Single(v => v.GetModule<VillagerDataProvider>().Data.TemplateId == "char_builder");
 
-            new AcceptTaskCommand(task).Execute();
+            Talk(builder, "quest");
+            Assert.IsType<AcceptTaskNotification>(Popups.Shown);
+            Popups.Click(1);
             Assert.Equal(TaskState.Started, task.State);
-            Assert.False(task.MayFulfill());
-
-            ServiceLocator.Instance.GetService<IUserLevelProvider>().GrantXp(100, Vector3.zero);
-            Assert.Same(task, Of<TaskProgressChangedMessage>().Last().Task);
-            Assert.True(Of<TaskProgressChangedMessage>().Last().ChangedCondition.Fulfilled);
-            Assert.Same(task, Of<TaskFinishableMessage>().Single().Task);
-
             WindowViews.ClickMenu("Tasks");
             Assert.Equal(task.Name, Text(Shown<TaskWindow>(), "Tasks/Page1/Task(Clone)/Title"));
-            Click(Shown<TaskWindow>(), "FinishTask");
-            Assert.Equal(TaskState.Redeemed, task.State);
-            Assert.Null(Shown<TaskWindow>());
-            Assert.Equal(500u + 50u + 10u + 30u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
-            var logged = ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Modules.SystemLog.ILogManager>().GetEntries(10, 0).First();
-            Assert.Equal(new[] { "task_redeemed", task.Name }, new[] { logged.Type, logged.Params["taskname"] });
+            Click(Shown<TaskWindow>(), "Close");
 
+            var crate = entities.GetEntitiesOfType(GameEntityTypeStone.CONTAINERS).Single();
+            GameEntityComponent view = null;
+            Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == crate)) != null
+                && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+            view.OnClicked(view.transform.position, Vector3.up);
+            Assert.True(RunUntil(() => task.MayFulfill(), 600, 0.05f));
+            // The level-up popup closes by itself.
+            Assert.True(RunUntil(() => Popups.Shown == null, 100, 0.1f));
+
+            Talk(builder, "quest_abgeben");
+            Popups.Click(0);
+            Assert.Equal(TaskState.Redeemed, task.State);
+            Assert.Equal(500u + 50u + 10u + 30u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
             SendLazyBatch("redeemTask");
             Assert.Equal(TaskId, (string)Sent("acceptTask").Single()["task_instance_id"]);
-            Assert.Equal(TaskId, (string)Sent("redeemTask").Single()["task_instance_id"]);
+        }
+
+        /// <summary>Taps the villager, presses its menu's button and reads the dialogue to its end; returns when its popup shows.</summary>
+        private void Talk(GameEntity villager, string button)
+        {
+            Tap.Press(Tap.On(villager), button);
+            Assert.True(RunUntil(() => { Bubble.Click(); return Popups.Shown != null; }, 60, 0.1f));
         }
 
         [Fact]

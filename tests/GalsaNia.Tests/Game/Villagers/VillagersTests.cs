@@ -44,33 +44,6 @@ namespace GalsaNia.Tests.Game.Villagers
             Assert.Equal(typeof(TraderWindow), Of<Navigate>().Single().ScreenType);
         }
 
-        /// <summary>A task whose provider is the villager: its quest button plays the task's dialogue, after which the task is offered.</summary>
-        [Fact]
-        public void A_villager_gives_its_quest_through_the_quest_dialogue()
-        {
-            ((JArray)_host.Server.Data["templates"]["dialogues/getDialogues"]["dialogues"]).Add(
-                new JObject { ["_id"] = "dlg_quest", ["type"] = "Talk", ["text"] = new JObject { ["speaker"] = "player" } });
-            ((JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["tasks"]).Add(new JObject
-            {
-                ["_id"] = "5a0000000000000000000301", ["task_template_id"] = "task_level_2", ["provider_id"] = "char_trader", ["task_type"] = "Task",
-                ["State"] = 0, ["Flags"] = new JArray(), ["accept_info"] = new JObject { ["actions"] = new JArray(), ["dialogue_id"] = "dlg_quest" },
-                ["redeem_info"] = new JObject { ["actions"] = new JArray() }, ["Conditions"] = new JArray(),
-            });
-            var villager = Start();
-
-            var quest = villager.GetModule<EntityTaskModule>().GetButtonConfig().Single();
-            Assert.Equal("quest", quest.Icon);
-            quest.ClickDelegate(null);
-            var player = ServiceLocator.Instance.GetService<IDialogueManager>().DialoguePlayer;
-            while (player.ProgressDialogue(false, true))
-            {
-            }
-            player.StopDialogue(false);
-
-            var offer = Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(AcceptTaskNotification));
-            Assert.Equal("5a0000000000000000000301", (string)((AcceptTaskNotificationData)offer.Data).Task.Id);
-        }
-
         [Fact]
         public void A_tapped_villager_is_walked_to_and_talked_to_in_its_context_menu()
         {
