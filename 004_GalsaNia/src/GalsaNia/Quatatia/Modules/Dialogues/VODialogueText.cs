@@ -57,9 +57,7 @@ namespace GalsaNia.Quatatia.Modules.Dialogues {
     [Browsable(false)]
     public string icon {get;set;}
 
-    [NonSerialized]
     [Browsable(false)]
-    [JsonIgnore]
     public List<VODialogueText> texts = null;
 
     [JsonIgnore]
