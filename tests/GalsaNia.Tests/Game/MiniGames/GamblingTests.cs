@@ -15,10 +15,10 @@ using Xunit;
 namespace GalsaNia.Tests.Game.MiniGames
 {
     /// <summary>
-    /// The gambler's chest game as the GambleManager prices it and fills its three chests. Picking
-    /// a chest clicks the selectors of the gambler's prefab and its opening waits for the chest's
-    /// animation, which are art; the puzzles come with the daily map's puzzle tiles, which the
-    /// Meadow tiles have none of, and the game has no raffle or eye-spy module.
+    /// The gambler's chest game as the GambleManager prices it and fills its three chests, started
+    /// from the gambler's talk and played on the chests of the gambler's building; the puzzles come
+    /// with the daily map's puzzle tiles, which the Meadow tiles have none of, and the game has no
+    /// raffle or eye-spy module.
     /// </summary>
     [Collection("UnityHost")]
     public class GamblingTests : GameRun

@@ -184,7 +184,9 @@ namespace GalsaNia.Quatatia.Modules.Pins
                         }
                         indicator.transform.SetParent(layer, false);
                         indicator.transform.localScale = Vector3.one;
-                        pin = indicator.GetComponentInChildren<Pin>();
+                        // The layer is inactive while a context menu is open, so the search includes
+                        // inactive objects.
+                        pin = indicator.GetComponentInChildren<Pin>(true);
                         // The Pin may sit on a child of the instantiated indicator; its parent
                         // must carry the EntityInfoComponent read below.
                         _providers[Config.PinProvider].Add(pin);
