@@ -5,16 +5,20 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Messages;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Modules.Dialogues.Messages;
+using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Scripts;
+using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.MiniGames
 {
     /// <summary>
-    /// The gambler's chest game as the GambleManager prices it and fills its three chests. Picking
-    /// a chest clicks the selectors of the gambler's prefab and its opening waits for the chest's
-    /// animation, which are art; the puzzles come with the daily map's puzzle tiles, which the
-    /// Meadow tiles have none of, and the game has no raffle or eye-spy module.
+    /// The gambler's chest game as the GambleManager prices it and fills its three chests, started
+    /// from the gambler's talk and played on the chests of the gambler's building; the puzzles come
+    /// with the daily map's puzzle tiles, which the Meadow tiles have none of, and the game has no
+    /// raffle or eye-spy module.
     /// </summary>
     [Collection("UnityHost")]
     public class GamblingTests : GameRun
@@ -48,20 +52,29 @@ namespace GalsaNia.Tests.Game.MiniGames
         }
 
         /// <summary>
-        /// The gambler's chest building in the park asks the triggers whether this is the first
-        /// round as the park spawns; a started round shuffles the chests of its prefab and then
-        /// waits for the player's pick.
+        /// The gambler's talk (the data's dlg_gambler, whose trigger's StartGamblingAction starts a
+        /// round) shuffles the chests of the building; a tapped chest is confirmed, paid (100 coins)
+        /// and opened.
         /// </summary>
         [Fact]
-        public void The_gamblers_building_shuffles_its_chests_when_a_round_starts()
+        public void The_gamblers_talk_starts_a_round_and_a_tapped_chest_is_chosen()
         {
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            var gamble = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntities().Single(e => e.HasModule<GambleModule>());
+            Start(0, null);
+            var entities = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager;
+            var gamble = entities.GetEntities().Single(e => e.HasModule<GambleModule>());
+            var gambler = entities.GetEntities().Single(e => e.HasModule<GamblerModule>());
             Assert.True(RunUntil(() => gamble.HasModule<GalsaNia.Quatatia.Modules.Animation.SyncedAnimationModule>()));
 
-            ServiceLocator.Instance.GetService<GalsaNia.Core.Messages.IMessageBus>().Publish(new StartGambleMessage(this));
-
+            Tap.Press(Tap.On(gambler), "bereden");
+            Assert.True(RunUntil(() => { Dialogues.Bubble.Click(); return Of<DialogueFinishedMessage>().Any(); }, 60, 0.1f));
             Assert.True(RunUntil(() => Of<GambleStateChangedMessage>().Any(m => m.State == GambleModule.GambleState.Selection), 600, 0.05f));
+
+            var chest = Object.FindObjectsOfType<SelectorComponent>().First();
+            chest.OnClicked(chest.transform.position, Vector3.up);
+            Popups.Click(0);
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "chooseCrate")));
+            Assert.True(RunUntil(() => Of<GambleFinishedMessage>().Any(), 600, 0.05f));
+            Assert.Equal(400u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
         }
 
         /// <summary>Starts the game with the player at level 1 (level 2 rewards 50) and the given premium balance and premium cooldown.</summary>
