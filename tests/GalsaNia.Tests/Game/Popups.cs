@@ -17,6 +17,23 @@ namespace GalsaNia.Tests.Game
             Shown.transform.Find(name).GetComponent<Button>().onClick.Invoke();
         }
 
+        /// <summary>Closes the start's news or advert, where one has opened (with its picture), by its own button.</summary>
+        public static void CloseNews()
+        {
+            if (Shown == null || !Shown.GetComponent<Animator>().GetBool("IsOpen"))
+            {
+                return;
+            }
+            if (Shown is GalsaNia.Quatatia.Modules.News.NewsNotification)
+            {
+                Click(0);
+            }
+            else if (Shown is Alvario.Stonies.Tracking.CrossPromotion.CrossPromotionNotification)
+            {
+                Click("CloseButton");
+            }
+        }
+
         /// <summary>Clicks the button at the given place among those its ShowPopupMessage gave.</summary>
         public static void Click(int button)
         {

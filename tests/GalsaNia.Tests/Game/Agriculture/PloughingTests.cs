@@ -23,7 +23,8 @@ namespace GalsaNia.Tests.Game.Agriculture
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             var plots = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager
-                .GetEntitiesOfType(GameEntityTypeStone.GROUNDS).Select(g => g.GetModule<GroundDataProvider>()).ToList();
+                .GetEntitiesOfType(GameEntityTypeStone.GROUNDS).Select(g => g.GetModule<GroundDataProvider>())
+                .Where(p => p.CurrentType == GroundType.None).ToList();
             float energy = ServiceLocator.Instance.GetService<IEnergyManager>().EnergyData.CurrentEnergy;
 
             foreach (var plot in plots)

@@ -141,16 +141,17 @@ namespace GalsaNia.Tests.Game.Friends
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             WindowViews.ClickMenu("Friends");
             _window = WindowViews.Shown<FriendsWindow>();
-            Assert.True(RunUntil(() => Popups.Shown is ChangeUserNameNotification));
-            ((ChangeUserNameNotification)Popups.Shown).Input.text = "Gardener_Ann";
-            Popups.Click(0);
-            // The name goes with the next batch; the news the game shows meanwhile is closed by its OK.
             Assert.True(RunUntil(() =>
             {
-                if (Popups.Shown is GalsaNia.Quatatia.Modules.News.NewsNotification)
-                {
-                    Popups.Click(0);
-                }
+                Popups.CloseNews();
+                return Popups.Shown is ChangeUserNameNotification;
+            }));
+            ((ChangeUserNameNotification)Popups.Shown).Input.text = "Gardener_Ann";
+            Popups.Click(0);
+            // The name goes with the next batch; the news and advert the game shows meanwhile are closed by their buttons.
+            Assert.True(RunUntil(() =>
+            {
+                Popups.CloseNews();
                 return Popups.Shown is StandardNotification;
             }, 300, 0.1f));
             Popups.Click(0);

@@ -2,7 +2,6 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
-using GalsaNia.Quatatia.Modules.News;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.User;
 using Xunit;
@@ -28,17 +27,18 @@ namespace GalsaNia.Tests.Game.User
             string kept = success ? name : user.Username;
 
             WindowViews.ClickMenu("Friends");
-            Assert.True(RunUntil(() => Popups.Shown is ChangeUserNameNotification));
+            Assert.True(RunUntil(() =>
+            {
+                Popups.CloseNews();
+                return Popups.Shown is ChangeUserNameNotification;
+            }));
             ((ChangeUserNameNotification)Popups.Shown).Input.text = name;
             Popups.Click(0);
 
-            // The command goes with the next batch; the news the game shows meanwhile is closed by its OK.
+            // The command goes with the next batch; the news and advert the game shows meanwhile are closed by their buttons.
             Assert.True(RunUntil(() =>
             {
-                if (Popups.Shown is NewsNotification)
-                {
-                    Popups.Click(0);
-                }
+                Popups.CloseNews();
                 return Popups.Shown != null && ((StandardNotificationData)((INotification)Popups.Shown).GetData()).Title == answer;
             }, 300, 0.1f));
             Assert.Equal(!success, Popups.Shown is ChangeUserNameNotification);
