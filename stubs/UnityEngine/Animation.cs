@@ -89,12 +89,14 @@ namespace UnityEngine
     /// A placeholder clip as a prefab's Animator describes it, by the name of its state or of the
     /// clip an override controller plays there: its length in seconds, its root motion (metres a
     /// second forward, times the float parameter RootMotionParameter where it names one) and the
-    /// events it sends to the object's behaviours at their times.
+    /// events it sends to the object's behaviours at their times; a controller's state may name
+    /// Next, the state its exit transition leads to when it has played to its end.
     /// </summary>
     [System.Serializable]
     public class AnimatorStateDescription
     {
         public string Name;
+        public string Next;
         public float Length = 1f;
         public float RootMotion;
         public string RootMotionParameter;
@@ -290,9 +292,11 @@ namespace UnityEngine
                 var state = BoolStates.FirstOrDefault(b => b.State == l.State && b.Event != null);
                 if (state != null && before < 1f && l.Time >= 1f) Messages.Send(gameObject, state.Event, null);
                 var described = Describe(l);
-                if (described == null || deltaTime <= 0f) continue;
-                foreach (var e in described.Events)
-                    if (e.Time / LengthOf(l) >= before && e.Time / LengthOf(l) < l.Time) Messages.Send(gameObject, e.Function, e.Argument);
+                if (described != null && deltaTime > 0f)
+                    foreach (var e in described.Events)
+                        if (e.Time / LengthOf(l) >= before && e.Time / LengthOf(l) < l.Time) Messages.Send(gameObject, e.Function, e.Argument);
+                var exit = States.FirstOrDefault(s => s.Name == l.State && s.Next != null);
+                if (exit != null && l.Time >= 1f) Play(exit.Next, _layers.IndexOf(l), 0f);
             }
             var motion = Describe(_layers[0]) ?? States.FirstOrDefault();
             if (motion != null && motion.RootMotion != 0f)
