@@ -7,42 +7,51 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.MaterialSupplier;
 using GalsaNia.Quatatia.Park.MaterialSupplier.EntityModules;
 using GalsaNia.Quatatia.WebServices.Batches;
-using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.EventSystems;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.MaterialSuppliers
 {
     /// <summary>
-    /// The data's tree in the park, chopped with the axe from the player's inventory: the tap selects
-    /// the axe, the chop animation's event lands the hit (OnHit), and the wood drops into the park.
+    /// The data's tree and rock in the park: a tap walks the player there and selects the fitting
+    /// tool from his inventory (the axe, the pickaxe), whose chop or mine animation's event lands
+    /// the hit, and the material drops into the park, where a click picks it up.
     /// </summary>
     [Collection("UnityHost")]
     public class MaterialSuppliersTests : GameRun
     {
         [Fact]
-        public void Chopping_the_tree_with_the_axe_drops_wood_which_the_player_picks_up()
+        public void The_tapped_tree_is_chopped_and_the_rock_mined_and_their_materials_picked_up()
         {
             Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
-            var tree = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.MATERIAL_SUPPLIER)
-                .Select(e => e.GetModule<MaterialSupplierDataProvider>()).Single(s => s.Template.Id == "supplier_tree");
-
             var inventory = ServiceLocator.Instance.GetService<IInventoryManager>();
-            int woodBefore = inventory.GetProductCount("wood");
+            int wood = inventory.GetProductCount("wood"), stone = inventory.GetProductCount("stone");
 
-            Tap.On(tree.Owner);
-            tree.Owner.GetModule<HarvestMaterialSupplierModule>().OnHit(Vector3.zero);
-            var wood = ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Single();
-            ProductsInParkManager.Instance.OnPointerClick(new PointerEventData(null) { pointerEnter = wood.gameObject });
+            var tree = Harvest("supplier_tree");
+            var rock = Harvest("supplier_rock");
+
+            Assert.Equal(new[] { 2, 2 }, new[] { tree.QuarriesLeft, rock.QuarriesLeft });
+            Assert.Equal(new[] { "5a0000000000000000000c01 5a000000000000000000002c", "5a0000000000000000000c02 5a000000000000000000002d" },
+                _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == "harvestMaterialSupplier").Select(c => (string)c["instance_id"] + " " + (string)c["used_tool"]));
+            Assert.Equal(new[] { wood + 2, stone + 2 }, new[] { inventory.GetProductCount("wood"), inventory.GetProductCount("stone") });
+        }
+
+        /// <summary>Taps the supplier's view, runs until the hit has dropped its material and picks that up.</summary>
+        private MaterialSupplierDataProvider Harvest(string id)
+        {
+            var supplier = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.MATERIAL_SUPPLIER)
+                .Select(e => e.GetModule<MaterialSupplierDataProvider>()).Single(s => s.Template.Id == id);
+            var view = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == supplier.Owner);
+            view.OnClicked(view.transform.position, Vector3.up);
+            ProductInPark drop = null;
+            Assert.True(RunUntil(() => (drop = ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().FirstOrDefault()) != null, 600, 0.05f));
+            ProductsInParkManager.Instance.OnPointerClick(new PointerEventData(null) { pointerEnter = drop.gameObject });
             ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
-            Assert.True(RunUntil(() => Sent("harvestMaterialSupplier") != null));
-
-            Assert.Equal(2, tree.QuarriesLeft);
-            var harvested = Sent("harvestMaterialSupplier");
-            Assert.Equal(new object[] { "5a0000000000000000000c01", "5a000000000000000000002c" }, new object[] { (string)harvested["instance_id"], (string)harvested["used_tool"] });
-            Assert.Equal(woodBefore + 2, inventory.GetProductCount("wood"));
+            Assert.True(RunUntil(() => Sent("harvestMaterialSupplier") != null && !ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Any()));
+            return supplier;
         }
 
         private JObject Sent(string command)

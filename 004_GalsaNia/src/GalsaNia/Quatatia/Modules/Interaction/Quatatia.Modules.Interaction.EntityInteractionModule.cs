@@ -78,7 +78,7 @@ namespace GalsaNia.Quatatia.Modules.Interaction
 			{
 				Vector3 entityPosition = Vector3.zero;
 				// Simple spatial entities and agents take their position from the rendered prefab;
-				// grid entities use the barycenter of their occupied cells.
+				// grid entities use the centre of their occupied cells, as the prefab is placed.
 				if (Owner.Spatial is SimpleSpatialModule || Owner.HasModule<AgentModule>())
 				{
 					entityPosition = (Owner.Renderer as MeshRenderModule).PrefabInstance.transform.position;
@@ -87,8 +87,9 @@ namespace GalsaNia.Quatatia.Modules.Interaction
 				{
 					float x, y;
 					Owner.Spatial.OccupiedCells.CalcBarycenter(out x, out y);
-					// Grid Y maps to negative world Z and the height is half the spatial Z.
-					entityPosition = new Vector3(x, Owner.Spatial.Z / 2f, -y);
+					// Grid Y maps to negative world Z and the height is half the spatial Z; a cell's
+					// centre is half a unit in from its corner.
+					entityPosition = new Vector3(x + 0.5f, Owner.Spatial.Z / 2f, -y - 0.5f);
 				}
 				var nearestCellMessage = new GetNearestCellToDudeMessage (this, Owner);
 				_messageBus.Publish (nearestCellMessage);
