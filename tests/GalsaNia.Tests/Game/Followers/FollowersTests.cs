@@ -8,12 +8,17 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
+using GalsaNia.Quatatia.Modules.Player;
+using GalsaNia.Quatatia.Terrain;
+using UnityEngine;
+using Terrain = GalsaNia.Quatatia.Terrain.Terrain;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Followers
 {
     /// <summary>
-    /// The player's treasure-hunting dog, chosen through the follow button of its context menu.
+    /// The player's treasure-hunting dog, chosen through the follow button of its context menu,
+    /// walks after the walking player.
     /// Walking to the treasure and digging needs the dog's animated prefab (its agent controller
     /// is art); the dig ends in the treasure module's DropLoot, which runs here as the behaviour
     /// calls it.
@@ -34,6 +39,13 @@ namespace GalsaNia.Tests.Game.Followers
             Assert.True(dog.Data.Active);
             Assert.True(RunUntil(() => Command("selectFollower") != null));
             Assert.Equal("5a0000000000000000000901", (string)Command("selectFollower")["follower_instance_id"]);
+
+            // The player walks to a tapped node six cells away; the dog walks after him.
+            GalsaNia.Quatatia.Dude.Dude dude = null;
+            Assert.True(RunUntil(() => (dude = UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>()) != null && dude.Initialized));
+            ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(dude.ActualNavigationNode.Center + new Vector3(6f, 0f, 0f), Vector3.up);
+            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 26 && !dude.Moving
+                && dog.Owner.Spatial.Cell.Distance(PlayerModule.Instance.Owner.Spatial.Cell) <= 2, 600, 0.05f));
 
             // Choosing it starts the hunt's cooldown; once it has run out the dog digs.
             Assert.InRange(dog.Data.TreasureData.CompletionTime.GetRemainingSeconds(), 3590, 3600);
