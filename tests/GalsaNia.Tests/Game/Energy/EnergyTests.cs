@@ -5,6 +5,10 @@ using GalsaNia.Quatatia.Modules.Agriculture.Park;
 using GalsaNia.Quatatia.Modules.Dialogues.Messages;
 using GalsaNia.Quatatia.Modules.Energy;
 using GalsaNia.Tests.Game.Agriculture;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.MaterialSupplier;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Energy
@@ -44,6 +48,37 @@ namespace GalsaNia.Tests.Game.Energy
             Assert.Single(Of<EntityHitWithoutEnergyMessage>());
             Assert.Single(Of<DialoguePlayerStartedMessage>());
             Assert.Equal(0f, Energy.CurrentEnergy);
+        }
+
+        /// <summary>
+        /// At no energy the tapped rock is not mined; the apple tapped in the inventory bar gives
+        /// 5, and a chop of the tapped tree then takes its 1.
+        /// </summary>
+        [Fact]
+        public void An_apple_gives_energy_which_a_chop_takes_and_without_energy_mining_is_refused()
+        {
+            Start(0f, 0);
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null
+                && UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+
+            Tap("supplier_rock");
+            Assert.True(RunUntil(() => Of<EntityHitWithoutEnergyMessage>().Any(), 600, 0.05f));
+            InventoryWidget.Instance.SlotClicked(ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("apple"));
+            Assert.True(RunUntil(() => Energy.CurrentEnergy == 5f, 600, 0.05f));
+            var tree = Tap("supplier_tree");
+            Assert.True(RunUntil(() => tree.QuarriesLeft == 2, 600, 0.05f));
+
+            Assert.Equal(4f, Energy.CurrentEnergy);
+        }
+
+        /// <summary>Taps the view of the park's material supplier of that template.</summary>
+        private static MaterialSupplierDataProvider Tap(string id)
+        {
+            var supplier = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.MATERIAL_SUPPLIER)
+                .Select(e => e.GetModule<MaterialSupplierDataProvider>()).Single(s => s.Template.Id == id);
+            var view = UnityEngine.Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == supplier.Owner);
+            view.OnClicked(view.transform.position, UnityEngine.Vector3.up);
+            return supplier;
         }
 
         private static IEnergy Energy

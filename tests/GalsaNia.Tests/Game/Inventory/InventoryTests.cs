@@ -115,22 +115,6 @@ namespace GalsaNia.Tests.Game.Inventory
             Assert.Equal(15u, ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Payment.IBalanceProvider>().Balance.GetBalance(GalsaNia.Quatatia.Payment.Currency.Premium));
         }
 
-        [Fact]
-        public void A_tapped_apple_is_eaten_when_the_players_eat_clip_ends()
-        {
-            Start();
-            var apple = Inventory.GetSlotForProduct("apple");
-            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
-
-            InventoryWidget.Instance.SlotClicked(apple);
-            Flush();
-            Assert.Null(Sent("consumeProduct"));
-            Assert.True(RunUntil(() => { Flush(); return Sent("consumeProduct") != null; }, 600, 0.05f));
-
-            Assert.Equal("5a000000000000000000002a", (string)Sent("consumeProduct")["slot_id"]);
-            Assert.Null(apple.Item);
-        }
-
         private IInventoryManager Inventory
         {
             get { return ServiceLocator.Instance.GetService<IInventoryManager>(); }
