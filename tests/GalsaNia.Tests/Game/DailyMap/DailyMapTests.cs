@@ -6,6 +6,7 @@ using GalsaNia.Quatatia.Modules.DailyMap.Portal;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal.Scripts;
 using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Fishing;
+using GalsaNia.Quatatia.Modules.Fishing.Notifications;
 using GalsaNia.Quatatia.Modules.LevelGeneration;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Statistics;
@@ -52,6 +53,31 @@ namespace GalsaNia.Tests.Game.DailyMap
             Click(Portal(Instances.Current), 1);
             Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Count() == 2));
             Assert.True(Instances.IsMain);
+        }
+
+        [Fact]
+        public void The_daily_maps_fishing_spot_is_walked_to_by_a_tap_and_fished()
+        {
+            Start(1700000000);
+            Click(Portal(Instances.Main), 1);
+            Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Any() && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null
+                && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized, 600, 0.05f));
+            var spot = Instances.Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.FISHING_SPOTS).Single().GetModule<FishingSpotDataProvider>();
+            GameEntityComponent view = null;
+            Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == spot.Owner)) != null));
+
+            // The spot lies beyond one walk's reach (the path finder's window): the player walks east first.
+            var d = Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>();
+            int x = d.ActualNavigationNode.X;
+            ((GalsaNia.Quatatia.Terrain.Terrain)ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Terrain.ITerrain>()).OnClicked(d.ActualNavigationNode.Center + new Vector3(8f, 0f, 0f), Vector3.up);
+            Assert.True(RunUntil(() => d.ActualNavigationNode.X == x + 8 && !d.Moving, 600, 0.05f));
+            view.OnClicked(view.transform.position, Vector3.up);
+            Assert.True(RunUntil(() => Popups.Shown is CatchFishNotification, 600, 0.05f));
+            Popups.Click("StartFishingButton");
+            Popups.Click("StopFishingButton");
+
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "catchFish"), 600, 0.05f));
+            Assert.Equal(1, spot.Data.Catchables.Single().Amount);
         }
 
         /// <summary>A portal not enabled yet ignores the click; one still cooling down only shows when it opens.</summary>
