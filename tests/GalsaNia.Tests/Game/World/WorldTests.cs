@@ -4,6 +4,13 @@ using GalsaNia.Quatatia.Dude;
 using GalsaNia.Quatatia.Terrain;
 using UnityEngine;
 using Terrain = GalsaNia.Quatatia.Terrain.Terrain;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Quatatia.Input.Scripts;
+using GalsaNia.Quatatia.Modules.Extension.Scripts;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
+using GalsaNia.Quatatia.Park;
+using Object = UnityEngine.Object;
+using GalsaNia.Quatatia.Modules.News;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.World
@@ -26,6 +33,39 @@ namespace GalsaNia.Tests.Game.World
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == start.X + 4 && !dude.Moving, 600, 0.05f));
             Assert.Equal(4, _published.Count(m => m.GetType().Name == "DudeMovedMessage"));
             Assert.Equal(start.Z, dude.ActualNavigationNode.Z);
+        }
+
+        /// <summary>
+        /// The merchant at the park's north-east and, beyond one walk's reach, the locked extension's
+        /// point at its eastern edge: a tap on the merchant walks the player next to him and shows his
+        /// menu; after a tapped walk east a tap on the point walks him onto it and its bought.
+        /// </summary>
+        [Fact]
+        public void The_merchant_and_the_extension_point_are_walked_to_by_taps_and_the_extension_bought()
+        {
+            var dude = StartDude();
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            var merchant = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
+                .Single(e => e.GetModule<VillagerDataProvider>().Template.Id == "char_merchant");
+            var view = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == merchant);
+
+            view.OnClicked(view.transform.position, Vector3.up);
+            Assert.True(RunUntil(() => Object.FindObjectOfType<ContextMenuBase>() != null, 600, 0.05f));
+            Assert.Equal(1, dude.Entity.Spatial.Cell.Distance(merchant.Spatial.Cell));
+
+            ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(new Vector3(30.5f, 0f, -20.5f), Vector3.up);
+            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
+            Object.FindObjectsOfType<ExtensionPoint>().Single(p => p.Extension.id == "ext_east").OnClicked(Vector3.zero, Vector3.up);
+            // The day's news, when it shows on the way, is closed by its button.
+            Assert.True(RunUntil(() =>
+            {
+                if (Popups.Shown is NewsNotification) Popups.Click(0);
+                return Popups.Shown != null && !(Popups.Shown is NewsNotification);
+            }, 600, 0.05f));
+            Popups.Click(0);
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "buyExtension")));
+
+            Assert.Equal(new[] { 36, 20 }, new[] { dude.Entity.Spatial.Cell.X, dude.Entity.Spatial.Cell.Y });
         }
 
         /// <summary>Starts the game and runs until the player's Dude has started at its spawn point.</summary>
