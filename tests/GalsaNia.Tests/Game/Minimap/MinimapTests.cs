@@ -6,7 +6,7 @@ using static GalsaNia.Tests.Game.WindowViews;
 
 namespace GalsaNia.Tests.Game.Minimap
 {
-    /// <summary>The minimap, opened from the menu in the village, whose park holds one unopened chest.</summary>
+    /// <summary>The minimap, opened from the menu in the village, whose park holds two unopened chests.</summary>
     [Collection("UnityHost")]
     public class MinimapTests : GameRun
     {
@@ -18,7 +18,7 @@ namespace GalsaNia.Tests.Game.Minimap
             var minimap = Shown<MinimapWindow>();
 
             Assert.Equal("minimap_title_village", Text(minimap, "Title"));
-            Assert.Equal("0/1", Text(minimap, "MapLootPercent/Text"));
+            Assert.Equal("0/2", Text(minimap, "MapLootPercent/Text"));
         }
     }
 }
