@@ -19,6 +19,7 @@ using GalsaNia.Quatatia.Payment;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UnityEngine.UI;
+using GalsaNia.Quatatia.Modules.News;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Combat
@@ -34,14 +35,24 @@ namespace GalsaNia.Tests.Game.Combat
         [Fact]
         public void A_met_enemy_is_fought_in_the_arena_and_a_won_fight_pays_its_victory()
         {
-            var boar = Start();
-            var bus = ServiceLocator.Instance.GetService<IMessageBus>();
+            Start();
             var combat = ServiceLocator.Instance.GetService<ICombatManager>();
 
-            // The boar's attack behaviour meets the player; the encounter popup's fight button starts the fight.
-            bus.Publish(new EnemyEncounteredMessage(this, boar));
-            var encounter = (CombatEncounterNotificationData)Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(CombatEncounterNotification)).Data;
-            combat.StartCombat(encounter.EncounteredEnemy);
+            // The player walks by taps to the park's dark eastern edge, where the boar, which shuns the light, comes to
+            // him; the encounter popup's fight button starts the fight.
+            var dude = Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>();
+            var terrain = (GalsaNia.Quatatia.Terrain.Terrain)ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Terrain.ITerrain>();
+            terrain.OnClicked(new Vector3(30.5f, 0f, -20.5f), Vector3.up);
+            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
+            terrain.OnClicked(new Vector3(36.5f, 0f, -20.5f), Vector3.up);
+            Assert.True(RunUntil(() =>
+            {
+                // The day's news, when it shows on the way, is closed by its button (an open popup keeps enemies off).
+                if (Popups.Shown is NewsNotification) Popups.Click(0);
+                return Of<ShowPopupMessage>().Any(p => p.PopupType == typeof(CombatEncounterNotification));
+            }, 1200, 0.05f));
+            Assert.True(RunUntil(() => Popups.Shown is CombatEncounterNotification));
+            Popups.Click("Fight");
             Assert.True(RunUntil(() => Of<ToggleSkillSelectionUIMessage>().Any(m => m.Visible), 300, 0.1f));
             uint gold = ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default);
 
@@ -74,7 +85,8 @@ namespace GalsaNia.Tests.Game.Combat
 
         private EnemyDataProvider Start()
         {
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")
+                && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
             _published.Clear();
             return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.ENEMIES).Single().GetModule<EnemyDataProvider>();
         }
