@@ -131,6 +131,19 @@ namespace UnityEngine
                 result = copy;
                 return true;
             }
+            var dictionary = value as IDictionary;
+            if (dictionary != null && type.Assembly != typeof(object).Assembly)
+            {
+                // A prefab's keyed collection (PrefabFile reads them): each value copied, else shared.
+                var copy = (IDictionary)Activator.CreateInstance(type, true);
+                foreach (DictionaryEntry each in dictionary)
+                {
+                    object item;
+                    copy[each.Key] = each.Value != null && TryCopy(each.Value, each.Value.GetType(), map, depth + 1, engineOwned, out item) ? item : each.Value;
+                }
+                result = copy;
+                return true;
+            }
             if (type.IsSerializable && type.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(type))
             {
                 var copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null

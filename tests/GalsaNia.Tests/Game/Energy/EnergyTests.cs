@@ -51,17 +51,17 @@ namespace GalsaNia.Tests.Game.Energy
         }
 
         /// <summary>
-        /// At no energy the tapped rock is not mined; the apple tapped in the inventory bar gives
-        /// 5, and a chop of the tapped tree then takes its 1.
+        /// At no energy the tapped tree is not chopped; the apple tapped in the inventory bar gives
+        /// 5, and the chop of the tree tapped again then takes its 1.
         /// </summary>
         [Fact]
-        public void An_apple_gives_energy_which_a_chop_takes_and_without_energy_mining_is_refused()
+        public void An_apple_gives_energy_which_a_chop_takes_and_without_energy_the_chop_is_refused()
         {
             Start(0f, 0);
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null
                 && UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
 
-            Tap("supplier_rock");
+            Tap("supplier_tree");
             Assert.True(RunUntil(() => Of<EntityHitWithoutEnergyMessage>().Any(), 600, 0.05f));
             InventoryWidget.Instance.SlotClicked(ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("apple"));
             Assert.True(RunUntil(() => Energy.CurrentEnergy == 5f, 600, 0.05f));

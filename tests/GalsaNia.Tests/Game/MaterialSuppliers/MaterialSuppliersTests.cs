@@ -26,7 +26,7 @@ namespace GalsaNia.Tests.Game.MaterialSuppliers
         [Fact]
         public void The_tapped_tree_is_chopped_and_the_rock_mined_and_their_materials_picked_up()
         {
-            Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             var inventory = ServiceLocator.Instance.GetService<IInventoryManager>();
             int wood = inventory.GetProductCount("wood"), stone = inventory.GetProductCount("stone");
 
@@ -35,7 +35,7 @@ namespace GalsaNia.Tests.Game.MaterialSuppliers
 
             Assert.Equal(new[] { 2, 2 }, new[] { tree.QuarriesLeft, rock.QuarriesLeft });
             Assert.Equal(new[] { "5a0000000000000000000c01 5a000000000000000000002c", "5a0000000000000000000c02 5a000000000000000000002d" },
-                _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == "harvestMaterialSupplier").Select(c => (string)c["instance_id"] + " " + (string)c["used_tool"]));
+                Harvested().Select(c => (string)c["instance_id"] + " " + (string)c["used_tool"]));
             Assert.Equal(new[] { wood + 2, stone + 2 }, new[] { inventory.GetProductCount("wood"), inventory.GetProductCount("stone") });
         }
 
@@ -45,18 +45,19 @@ namespace GalsaNia.Tests.Game.MaterialSuppliers
             var supplier = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.MATERIAL_SUPPLIER)
                 .Select(e => e.GetModule<MaterialSupplierDataProvider>()).Single(s => s.Template.Id == id);
             var view = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == supplier.Owner);
+            int harvested = Harvested().Count();
             view.OnClicked(view.transform.position, Vector3.up);
             ProductInPark drop = null;
             Assert.True(RunUntil(() => (drop = ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().FirstOrDefault()) != null, 600, 0.05f));
             ProductsInParkManager.Instance.OnPointerClick(new PointerEventData(null) { pointerEnter = drop.gameObject });
             ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
-            Assert.True(RunUntil(() => Sent("harvestMaterialSupplier") != null && !ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Any()));
+            Assert.True(RunUntil(() => Harvested().Count() > harvested && !ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Any()));
             return supplier;
         }
 
-        private JObject Sent(string command)
+        private System.Collections.Generic.IEnumerable<JObject> Harvested()
         {
-            return _host.Server.ExecutedCommands.LastOrDefault(c => (string)c["command_name"] == command);
+            return _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == "harvestMaterialSupplier");
         }
     }
 }
