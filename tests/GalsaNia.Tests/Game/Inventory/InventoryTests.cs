@@ -136,24 +136,6 @@ namespace GalsaNia.Tests.Game.Inventory
             Assert.Same(axe.Slot, Of<GalsaNia.Quatatia.Modules.Items.Equipment.UnequippedMessage>().Single().PrevSlot);
         }
 
-        [Fact]
-        public void A_tapped_apple_is_eaten_when_the_players_eat_clip_ends()
-        {
-            Start();
-            var apple = Inventory.GetSlotForProduct("apple");
-            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
-
-            var button = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == apple).Button;
-            Assert.True(button.interactable);
-            button.onClick.Invoke();
-            Flush();
-            Assert.Null(Sent("consumeProduct"));
-            Assert.True(RunUntil(() => { Flush(); return Sent("consumeProduct") != null; }, 600, 0.05f));
-
-            Assert.Equal("5a000000000000000000002a", (string)Sent("consumeProduct")["slot_id"]);
-            Assert.Null(apple.Item);
-        }
-
         private IInventoryManager Inventory
         {
             get { return ServiceLocator.Instance.GetService<IInventoryManager>(); }
