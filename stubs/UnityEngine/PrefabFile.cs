@@ -15,7 +15,7 @@ namespace UnityEngine
     /// <code>
     /// &lt;GameObject name="BankWindow" active="true"&gt;
     ///   &lt;Component type="CanvasGroup"/&gt;
-    ///   &lt;Component type="BankWindow"&gt;                    (short or full type name; enabled="false" disables)
+    ///   &lt;Component type="BankWindow"&gt;                    (short or full type name)
     ///     &lt;Field name="MaxRows" value="5"/&gt;              (numbers, bool, string, enum, "x,y,z" vectors, "r,g,b,a" colours)
     ///     &lt;Field name="GoldValue" ref="Gold"/&gt;           (an object of this prefab by its child path, "." the root;
     ///                                                     the field's type picks the GameObject, Transform or component)
@@ -27,14 +27,14 @@ namespace UnityEngine
     ///   &lt;/Component&gt;
     ///   &lt;GameObject name="Exchange"&gt;
     ///     &lt;Component type="Button"&gt;
-    ///       &lt;Field name="onClick"&gt;&lt;Listener ref="." component="BankWindow" method="Exchange" arg="5"/&gt;&lt;/Field&gt;
+    ///       &lt;Field name="onClick"&gt;&lt;Listener ref="." component="BankWindow" method="Exchange"/&gt;&lt;/Field&gt;
     ///       (argref="Tab" hands an object of this prefab, or its component of the parameter's type, as the argument)
     ///     &lt;/Component&gt;
     ///   &lt;/GameObject&gt;
     /// &lt;/GameObject&gt;
     /// </code>
     /// A listener calls the public method on the component (or the GameObject) that it names, with its
-    /// arg, or with the event's own value where it gives none; listeners are kept by Instantiate.
+    /// argref, or with the event's own value where it gives none; listeners are kept by Instantiate.
     /// The asset is neither in the scene nor awoken: Instantiate makes the live copies.
     /// </summary>
     internal static class PrefabFile
@@ -66,8 +66,6 @@ namespace UnityEngine
                     var type = ComponentType((string)child.Attribute("type"));
                     var component = go.GetComponent(type);
                     if (component == null || !typeof(Transform).IsAssignableFrom(type)) component = go.AddComponent(type);
-                    var behaviour = component as Behaviour;
-                    if (behaviour != null && (string)child.Attribute("enabled") == "false") behaviour.SetEnabledSilently(false);
                     Instantiate(component, 0);
                     SetFields(component, child, root, pending);
                 }
@@ -118,7 +116,7 @@ namespace UnityEngine
                     set(unityEvent);
                     foreach (var listener in element.Elements("Listener"))
                     {
-                        var call = new PersistentCall { Method = (string)listener.Attribute("method"), Argument = (string)listener.Attribute("arg") };
+                        var call = new PersistentCall { Method = (string)listener.Attribute("method") };
                         unityEvent.AddPersistent(call);
                         var l = listener;
                         pending.Add(() => call.Target = (string)l.Attribute("component") == null
@@ -148,11 +146,11 @@ namespace UnityEngine
             }
             else if (element.Attribute("ref") != null)
             {
-                pending.Add(() => set(As(Find(root, (string)element.Attribute("ref")), type, (string)element.Attribute("component"))));
+                pending.Add(() => set(As(Find(root, (string)element.Attribute("ref")), type)));
             }
             else if (element.Attribute("prefab") != null)
             {
-                pending.Add(() => set(As(Resources.Load<GameObject>((string)element.Attribute("prefab")), type, (string)element.Attribute("component"))));
+                pending.Add(() => set(As(Resources.Load<GameObject>((string)element.Attribute("prefab")), type)));
             }
             else if (typeof(IDictionary).IsAssignableFrom(type))
             {
@@ -212,11 +210,11 @@ namespace UnityEngine
         }
 
         /// <summary>The object itself, its Transform, or its component of the wanted type.</summary>
-        private static object As(GameObject go, Type type, string component)
+        private static object As(GameObject go, Type type)
         {
             if (go == null || type.IsInstanceOfType(go)) return go;
-            var c = go.GetComponent(component != null ? ComponentType(component) : type);
-            if (c == null) throw new Exception("Prefab: " + go.name + " has no " + (component ?? type.Name));
+            var c = go.GetComponent(type);
+            if (c == null) throw new Exception("Prefab: " + go.name + " has no " + type.Name);
             return c;
         }
 
@@ -225,20 +223,12 @@ namespace UnityEngine
             if (type == typeof(string) || type == typeof(object)) return text;
             var nullable = Nullable.GetUnderlyingType(type);
             if (nullable != null) return Parse(text, nullable);
-            if (type.IsEnum) return Enum.Parse(type, text.Replace('|', ','), true);
+            if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type.IsPrimitive) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
             if (typeof(Object).IsAssignableFrom(type)) return Resources.Placeholder(text, type);
-            if (type == typeof(Color) && text.StartsWith("#"))
-            {
-                Color hex;
-                ColorUtility.TryParseHtmlString(text, out hex);
-                return hex;
-            }
             var parts = text.Split(',').Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToArray();
             if (type == typeof(Vector2)) return new Vector2(parts[0], parts[1]);
             if (type == typeof(Vector3)) return new Vector3(parts[0], parts[1], parts[2]);
-            if (type == typeof(Vector4)) return new Vector4(parts[0], parts[1], parts[2], parts[3]);
-            if (type == typeof(Quaternion)) return new Quaternion(parts[0], parts[1], parts[2], parts[3]);
             if (type == typeof(Color)) return new Color(parts[0], parts[1], parts[2], parts.Length > 3 ? parts[3] : 1f);
             throw new Exception("Prefab: no value of type " + type.Name + " from " + text);
         }

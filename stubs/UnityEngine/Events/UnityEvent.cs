@@ -35,13 +35,12 @@ namespace UnityEngine.Events
         private List<Delegate> Listeners { get { return _listeners ?? (_listeners = new List<Delegate>()); } }
     }
 
-    /// <summary>A listener wired in the editor: a public method of an object, with a fixed argument or the event's own.</summary>
+    /// <summary>A listener wired in the editor: a public method of an object, with an object of its prefab as argument or the event's own.</summary>
     [Serializable]
     internal class PersistentCall
     {
         public Object Target;
         public string Method;
-        public string Argument;
         public GameObject ObjectArgument;
 
         internal void Invoke(object[] args)
@@ -49,12 +48,12 @@ namespace UnityEngine.Events
             if (Target == null) return;
             var method = Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .Where(m => m.Name == Method && m.GetParameters().Length <= 1)
-                .OrderByDescending(m => m.GetParameters().Length == (Argument != null || ObjectArgument != null ? 1 : args.Length) ? 1 : 0).FirstOrDefault();
+                .OrderByDescending(m => m.GetParameters().Length == (ObjectArgument != null ? 1 : args.Length) ? 1 : 0).FirstOrDefault();
             if (method == null) throw new MissingMethodException(Target.GetType().Name, Method);
             var parameters = method.GetParameters();
             object[] values = parameters.Length == 0 ? new object[0]
                 : ObjectArgument != null ? new[] { parameters[0].ParameterType.IsInstanceOfType(ObjectArgument) ? ObjectArgument : (object)ObjectArgument.GetComponent(parameters[0].ParameterType) }
-                : Argument != null ? new[] { PrefabFile.Parse(Argument, parameters[0].ParameterType) } : args;
+                : args;
             method.Invoke(Target, values);
         }
     }
