@@ -47,8 +47,8 @@ namespace GalsaNia.Tests.Game.Combat
             terrain.OnClicked(new Vector3(36.5f, 0f, -20.5f), Vector3.up);
             Assert.True(RunUntil(() =>
             {
-                // The day's news, when it shows on the way, is closed by its button (an open popup keeps enemies off).
-                if (Popups.Shown is NewsNotification) Popups.Click(0);
+                // The start's news and advert, when they show on the way, are closed by their buttons (an open popup keeps enemies off).
+                Popups.CloseNews();
                 return Of<ShowPopupMessage>().Any(p => p.PopupType == typeof(CombatEncounterNotification));
             }, 1200, 0.05f));
             Assert.True(RunUntil(() => Popups.Shown is CombatEncounterNotification));

@@ -65,7 +65,7 @@ namespace GalsaNia.Tests.Game.World
             return new PointerEventData(EventSystem.current) { position = position };
         }
 
-        /// <summary>The player's taps on the dialogue bubble (the welcome dialogue) until it closes.</summary>
+        /// <summary>The player's taps on the dialogue bubble (the welcome dialogue, a farewell) until it closes.</summary>
         private void TapThroughDialogue()
         {
             GameObject clickArea = Object.FindObjectOfType<DialogueViewModel>().ClickArea;
@@ -97,8 +97,9 @@ namespace GalsaNia.Tests.Game.World
 
             ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(new Vector3(30.5f, 0f, -20.5f), Vector3.up);
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
+            TapThroughDialogue(); // the merchant's farewell, said as the walk closed his menu
             Object.FindObjectsOfType<ExtensionPoint>().Single(p => p.Extension.id == "ext_east").OnClicked(Vector3.zero, Vector3.up);
-            // The day's news, when it shows on the way, is closed by its button.
+            // The start's news and advert, when they show on the way, are closed by their buttons.
             Assert.True(RunUntil(() =>
             {
                 Popups.CloseNews();
