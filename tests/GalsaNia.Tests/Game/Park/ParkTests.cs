@@ -36,8 +36,10 @@ namespace GalsaNia.Tests.Game.Park
             Drag.ToPark(InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == bench), PlacingTests.Point(24, 22));
             Assert.True(RunUntil(() => Decorations.Any(e => e.Spatial.Cell == Cell.GetCell(24, 22)), 600, 0.05f));
             var placed = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(24, 22));
-            // The bench brings the first dwarf (the park's value reaches 11), who is shown before the next tap.
-            RunUntil(() => false, 30);
+            // The bench brings the first dwarf (the park's value reaches 11): the camera shows him and comes back to the player before the next tap.
+            var dude = Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().transform;
+            Assert.True(RunUntil(() => Vector3.Distance(Camera.main.transform.parent.position, dude.position) > 1f, 100, 0.1f));
+            Assert.True(RunUntil(() => Vector3.Distance(Camera.main.transform.parent.position, dude.position) < 0.5f, 100, 0.1f));
             Tap.Press(Tap.On(placed), "verschieben");
             Drag.ToPark(Object.FindObjectOfType<DPad>(), PlacingTests.Point(25, 23));
             var buttons = Object.FindObjectOfType<PlacementButtonProvider>();

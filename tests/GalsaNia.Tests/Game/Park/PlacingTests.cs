@@ -26,10 +26,10 @@ namespace GalsaNia.Tests.Game.Park
 
             Drag.ToPark(slot, Point(24, 22));
             Assert.True(RunUntil(() => Created().Count() == 1, 600, 0.05f));
-            Drag.ToPark(slot, Point(26, 24));
+            Drag.ToPark(slot, Point(24, 26));
             Assert.True(RunUntil(() => Created().Count() == 2, 600, 0.05f));
 
-            Assert.Equal(new[] { "24,22", "26,24" }, Created().Select(c => c["cell_x"] + "," + c["cell_y"]));
+            Assert.Equal(new[] { "24,22", "24,26" }, Created().Select(c => c["cell_x"] + "," + c["cell_y"]));
             Assert.Equal(8, slot.Slot.Item.Count);
         }
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Containers;
 using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Payment;
@@ -47,7 +48,7 @@ namespace GalsaNia.Tests.Game.Tasks
             Assert.Equal(task.Name, Text(Shown<TaskWindow>(), "Tasks/Page1/Task(Clone)/Title"));
             Click(Shown<TaskWindow>(), "Close");
 
-            var crate = entities.GetEntitiesOfType(GameEntityTypeStone.CONTAINERS).Single();
+            var crate = entities.GetEntitiesOfType(GameEntityTypeStone.CONTAINERS).Single(c => (string)c.GetModule<ContainerDataProvider>().Id == "5a0000000000000000000601");
             GameEntityComponent view = null;
             Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == crate)) != null
                 && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
