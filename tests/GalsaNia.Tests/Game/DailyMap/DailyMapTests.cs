@@ -4,7 +4,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.DailyMap;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal.Scripts;
-using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Fishing;
 using GalsaNia.Quatatia.Modules.Fishing.Notifications;
 using GalsaNia.Quatatia.Modules.LevelGeneration;
@@ -21,8 +20,6 @@ namespace GalsaNia.Tests.Game.DailyMap
     /// <summary>
     /// The daily map portal in the player's park, entered through its popup: the server's daily
     /// park (commands.json getDailyPark) is laid out by the level generator from the Meadow tiles.
-    /// The player's character has no agent controller without its prefab (art), so moving it onto
-    /// the portal after each switch fails; everything before runs.
     /// </summary>
     [Collection("UnityHost")]
     public class DailyMapTests : GameRun
@@ -115,11 +112,12 @@ namespace GalsaNia.Tests.Game.DailyMap
         /// <summary>Clicks the portal and the given button of the popup it shows.</summary>
         private void Click(PortalModule portal, int button)
         {
-            if (Popups.Shown is ErrorNotification)
+            // The start's news and advert, which come with the park's notifications, are closed by their buttons first.
+            Assert.True(RunUntil(() =>
             {
-                // The error of the move onto the portal (see above) is put aside unanswered: its answer ends the game.
-                Object.FindObjectOfType<PopupManager>().CloseCurrentPopup();
-            }
+                Popups.CloseNews();
+                return Popups.Shown == null;
+            }));
             Assert.True(portal.EntityClicked(true));
             Assert.IsType<EnterPortalNotification>(Popups.Shown);
             Popups.Click(button);
