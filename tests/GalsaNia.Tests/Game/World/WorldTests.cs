@@ -13,7 +13,8 @@ using GalsaNia.Quatatia.Modules.Extension.Scripts;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
 using Object = UnityEngine.Object;
-using GalsaNia.Quatatia.Modules.News;
+using GalsaNia.Quatatia.Modules.Combat.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.World
@@ -98,13 +99,21 @@ namespace GalsaNia.Tests.Game.World
             ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(new Vector3(30.5f, 0f, -20.5f), Vector3.up);
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
             TapThroughDialogue(); // the merchant's farewell, said as the walk closed his menu
-            Object.FindObjectsOfType<ExtensionPoint>().Single(p => p.Extension.id == "ext_east").OnClicked(Vector3.zero, Vector3.up);
-            // The start's news and advert, when they show on the way, are closed by their buttons.
+            var point = Object.FindObjectsOfType<ExtensionPoint>().Single(p => p.Extension.id == "ext_east");
+            point.OnClicked(Vector3.zero, Vector3.up);
+            // The start's news and advert, when they show on the way, are closed by their buttons; the
+            // boar that meets the player at the dark edge is fled from, and the point tapped again.
             Assert.True(RunUntil(() =>
             {
                 Popups.CloseNews();
-                return Popups.Shown != null && !(Popups.Shown is NewsNotification) && !(Popups.Shown is Alvario.Stonies.Tracking.CrossPromotion.CrossPromotionNotification);
-            }, 600, 0.05f));
+                if (Popups.Shown is CombatEncounterNotification && Popups.Shown.GetComponent<Animator>().GetBool("IsOpen"))
+                {
+                    Popups.Click("Flee");
+                    RunUntil(() => Popups.Shown == null, 60, 0.05f);
+                    point.OnClicked(Vector3.zero, Vector3.up);
+                }
+                return Popups.Shown is StandardNotification;
+            }, 1200, 0.05f));
             Popups.Click(0);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "buyExtension")));
 
