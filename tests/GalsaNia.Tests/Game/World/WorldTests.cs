@@ -120,6 +120,32 @@ namespace GalsaNia.Tests.Game.World
             Assert.Equal(new[] { 36, 20 }, new[] { dude.Entity.Spatial.Cell.X, dude.Entity.Spatial.Cell.Y });
         }
 
+        /// <summary>
+        /// The log barricade at the park's south-east, beyond one walk's reach: after a tapped walk
+        /// towards it a tap on it walks the player next to it and asks; confirmed, it is bought.
+        /// </summary>
+        [Fact]
+        public void The_barricade_is_walked_to_by_a_tap_and_bought()
+        {
+            var dude = StartDude();
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            var barricade = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BARRICADES).Single();
+            var view = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == barricade);
+
+            ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(new Vector3(30.5f, 0f, -26.5f), Vector3.up);
+            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
+            view.OnClicked(view.transform.position, Vector3.up);
+            Assert.True(RunUntil(() =>
+            {
+                Popups.CloseNews();
+                return Popups.Shown is StandardNotification;
+            }, 1200, 0.05f));
+            Popups.Click(0);
+
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "unlockObject")));
+            Assert.Equal(1, dude.Entity.Spatial.Cell.Distance(barricade.Spatial.Cell));
+        }
+
         /// <summary>Starts the game and runs until the player's Dude has started at its spawn point.</summary>
         private Dude StartDude()
         {
