@@ -13,7 +13,9 @@ using GalsaNia.Quatatia.Modules.Extension.Scripts;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
 using Object = UnityEngine.Object;
+using GalsaNia.Quatatia.Modules.Barricades;
 using GalsaNia.Quatatia.Modules.Combat.Notifications;
+using GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Modules;
 using GalsaNia.Quatatia.Modules.Notifications;
 using Xunit;
 
@@ -143,7 +145,32 @@ namespace GalsaNia.Tests.Game.World
             Popups.Click(0);
 
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "unlockObject")));
+            Assert.False(barricade.GetModule<BarricadeDataProvider>().Locked);
             Assert.Equal(1, dude.Entity.Spatial.Cell.Distance(barricade.Spatial.Cell));
+        }
+
+        /// <summary>
+        /// The lever puzzle at the park's south-west: after a tapped walk towards it a tap on the
+        /// lever walks the player to it and he pulls it; the server hears of it and the gate opens.
+        /// </summary>
+        [Fact]
+        public void The_puzzle_is_solved_by_its_lever_pulled_by_a_tap()
+        {
+            var dude = StartDude();
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            var views = Object.FindObjectsOfType<GameEntityComponent>();
+            var lever = views.Single(c => c.GameEntity.HasModule<SwitchDataProvider>());
+            var gate = views.Single(c => c.GameEntity.HasModule<TriggerableDataProvider>()).GameEntity.GetModule<TriggerableDataProvider>();
+            Assert.True(gate.HasVisualState("default"));
+
+            ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(new Vector3(12.5f, 0f, -26.5f), Vector3.up);
+            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 12 && !dude.Moving, 600, 0.05f));
+            lever.OnClicked(lever.transform.position, Vector3.up);
+
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updatePuzzlePart"), 600, 0.05f));
+            Assert.True(lever.GameEntity.GetModule<SwitchDataProvider>().IsActivated());
+            Assert.True(gate.HasVisualState("triggered"));
+            Assert.Equal(1, dude.Entity.Spatial.Cell.Distance(lever.GameEntity.Spatial.Cell));
         }
 
         /// <summary>Starts the game and runs until the player's Dude has started at its spawn point.</summary>
