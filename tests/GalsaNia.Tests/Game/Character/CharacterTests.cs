@@ -68,8 +68,7 @@ namespace GalsaNia.Tests.Game.Character
             Drag.Onto(skill, socket);
             Popups.Click(0);
 
-            ServiceLocator.Instance.GetService<GalsaNia.Quatatia.WebServices.Batches.IBatchManager>().LazyBatch.Execute();
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "socketEquipment")));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "socketEquipment"), 600, 0.1f));
 
             Assert.Equal("skill_strike", socket.Socket.Item.ProductId);
             Assert.Null(from.Item);

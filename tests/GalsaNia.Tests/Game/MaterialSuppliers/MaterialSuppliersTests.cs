@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.MaterialSupplier;
 using GalsaNia.Quatatia.Park.MaterialSupplier.EntityModules;
-using GalsaNia.Quatatia.WebServices.Batches;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -50,8 +49,7 @@ namespace GalsaNia.Tests.Game.MaterialSuppliers
             ProductInPark drop = null;
             Assert.True(RunUntil(() => (drop = ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().FirstOrDefault()) != null, 600, 0.05f));
             ProductsInParkManager.Instance.OnPointerClick(new PointerEventData(null) { pointerEnter = drop.gameObject });
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
-            Assert.True(RunUntil(() => Harvested().Count() > harvested && !ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Any()));
+            Assert.True(RunUntil(() => Harvested().Count() > harvested && !ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Any(), 600, 0.1f));
             return supplier;
         }
 

@@ -3,7 +3,6 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Decoration.Messages;
 using GalsaNia.Quatatia.Modules.Inventory;
@@ -11,7 +10,6 @@ using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Tests.Game.Inventory;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Park
@@ -30,11 +28,7 @@ namespace GalsaNia.Tests.Game.Park
             Assert.Equal(9f, ServiceLocator.Instance.GetService<IDecorationManager>().CurrentDecoValue);
 
             var slot = Object.FindObjectsOfType<InventorySlotViewModel>().First(s => s.Slot == ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("bench"));
-            var drag = ServiceLocator.Instance.GetService<DragDropManager>();
-            var onDPad = new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(new Vector3(24.5f, 0f, -22.5f)), pointerEnter = GameObject.Find("DPad") };
-            drag.DoDragDrop(slot);
-            drag.OnDrag(onDPad);
-            drag.OnEndDrag(onDPad);
+            Drag.ToPark(slot, PlacingTests.Point(24, 22));
 
             Assert.True(RunUntil(() => Of<DecorationValueChangedMessage>().Any(m => m.NewValue == 11f), 600, 0.05f));
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "changeInhabitantsAmount")));
