@@ -44,7 +44,7 @@ namespace GalsaNia.Tests.Game
 
         /// <summary>
         /// Taps the villager with the profession and presses that profession's button in its context menu
-        /// (the trader's; the data's merchant's shop, repair and color shop show only with the advisor unlocked).
+        /// (the trader's trade; the merchant's shop, repair and color shop).
         /// </summary>
         public static void ClickProfession<T>() where T : VillagerProfessionModule
         {

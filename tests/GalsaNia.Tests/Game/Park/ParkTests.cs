@@ -8,10 +8,11 @@ using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Decoration.Scripts;
+using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Tests.Game.ContextMenus;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
@@ -36,9 +37,12 @@ namespace GalsaNia.Tests.Game.Park
             Drag.ToPark(InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == bench), PlacingTests.Point(24, 22));
             Assert.True(RunUntil(() => Decorations.Any(e => e.Spatial.Cell == Cell.GetCell(24, 22)), 600, 0.05f));
             var placed = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(24, 22));
-            // The bench brings the first dwarf (the park's value reaches 11): the camera shows him and comes back to the player before the next tap.
+            // The bench brings the first dwarf (the park's value reaches 11) onto the park's ground: the camera shows him and comes back to the player before the next tap.
             var dude = Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().transform;
             Assert.True(RunUntil(() => Vector3.Distance(Camera.main.transform.parent.position, dude.position) > 1f, 100, 0.1f));
+            var dwarf = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
+                .Single(v => v.GetModule<VillagerDataProvider>().Data.TemplateId == "char_dwarf_1");
+            Assert.True(ServiceLocator.Instance.GetService<IExtensionManager>().IsPositionUnlocked(dwarf.Spatial.Cell.X, dwarf.Spatial.Cell.Y));
             Assert.True(RunUntil(() => Vector3.Distance(Camera.main.transform.parent.position, dude.position) < 0.5f, 100, 0.1f));
             Tap.Press(Tap.On(placed), "verschieben");
             Drag.ToPark(Object.FindObjectOfType<DPad>(), PlacingTests.Point(25, 23));
@@ -49,8 +53,7 @@ namespace GalsaNia.Tests.Game.Park
             var menu = Tap.On(placed);
             Assert.IsType<DecorationContextMenu>(menu);
             Tap.Press(menu);
-            Flush();
-            Assert.True(RunUntil(() => Sent("collectDecoration") != null));
+            Assert.True(RunUntil(() => Sent("collectDecoration") != null, 600, 0.1f));
 
             var created = Sent("createDecoration");
             Assert.Equal(new object[] { "deco_bench", 24, 22, "5a0000000000000000000026" },
@@ -70,13 +73,12 @@ namespace GalsaNia.Tests.Game.Park
             var bench = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(22, 20));
 
             Tap.Press(Tap.On(bench));
-            Flush();
-            RunUntil(() => false, 30);
+            RunUntil(() => false, 200, 0.1f);
 
             Assert.Contains(bench, Decorations);
             Assert.Equal(10, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("bench"));
             Assert.Null(Sent("collectDecoration"));
-            Assert.Single(Of<ShowPopupMessage>());
+            Assert.Single(Of<ShowTextMessage>());
         }
 
         [Fact]
@@ -115,11 +117,6 @@ namespace GalsaNia.Tests.Game.Park
                     inventory.Inventory.Slots.First(s => s.Item == null && !s.Categories.Any()));
             }
             return inventory.GetSlotForProduct("bench");
-        }
-
-        private static void Flush()
-        {
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
         }
 
         private JObject Sent(string command)

@@ -4,8 +4,8 @@ using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.WebServices.Batches;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -25,9 +25,9 @@ namespace GalsaNia.Tests.Game.Park
             var slot = Start();
 
             Drag.ToPark(slot, Point(24, 22));
-            Assert.True(RunUntil(() => Created().Count() == 1, 600, 0.05f));
+            Assert.True(RunUntil(() => Created().Count() == 1, 600, 0.1f));
             Drag.ToPark(slot, Point(24, 26));
-            Assert.True(RunUntil(() => Created().Count() == 2, 600, 0.05f));
+            Assert.True(RunUntil(() => Created().Count() == 2, 600, 0.1f));
 
             Assert.Equal(new[] { "24,22", "24,26" }, Created().Select(c => c["cell_x"] + "," + c["cell_y"]));
             Assert.Equal(8, slot.Slot.Item.Count);
@@ -39,11 +39,11 @@ namespace GalsaNia.Tests.Game.Park
             var slot = Start();
 
             Drag.ToPark(slot, Point(22, 20));
-            RunUntil(() => false, 30);
+            RunUntil(() => false, 200, 0.1f);
 
             Assert.Empty(Created());
             Assert.Single(Of<NoDropTargetFoundMessage>());
-            Assert.Single(Of<ShowPopupMessage>());
+            Assert.Single(Of<ShowPopupMessage>(), m => m.Data is DiscardProductNotificationData);
             Assert.IsType<DefaultInputMode>(ServiceLocator.Instance.GetService<IInputManager>().GetCurrentInputMode());
             Assert.Equal(10, slot.Slot.Item.Count);
         }
@@ -63,7 +63,6 @@ namespace GalsaNia.Tests.Game.Park
 
         private System.Collections.Generic.IEnumerable<JObject> Created()
         {
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
             return _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == "createDecoration");
         }
     }

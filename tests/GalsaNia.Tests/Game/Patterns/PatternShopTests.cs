@@ -21,7 +21,6 @@ namespace GalsaNia.Tests.Game.Patterns
         [Fact]
         public void The_pattern_shop_opens_on_patterns_and_its_tab_switches_to_colors()
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["advisor"]["unlocked"] = true;
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             ClickProfession<VillagerColorShopModule>();
             var shop = Shown<PatternShopWindow>();

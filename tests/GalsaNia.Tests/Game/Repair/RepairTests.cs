@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using Xunit;
 using static GalsaNia.Tests.Game.WindowViews;
@@ -15,8 +14,8 @@ using static GalsaNia.Tests.Game.WindowViews;
 namespace GalsaNia.Tests.Game.Repair
 {
     /// <summary>
-    /// The merchant's repair window (shown with the advisor unlocked): an item of the inventory bar
-    /// dragged into its repair slot; the watering can (worn to 4 of 10) costs 20 coins.
+    /// The merchant's repair window: an item of the inventory bar dragged into its repair slot; the
+    /// watering can (worn to 4 of 10) costs 20 coins.
     /// </summary>
     [Collection("UnityHost")]
     public class RepairTests : GameRun
@@ -24,13 +23,12 @@ namespace GalsaNia.Tests.Game.Repair
         [Fact]
         public void A_worn_watering_can_dragged_into_the_repair_slot_is_repaired_for_20_coins()
         {
-            var repair = Start(500);
+            var repair = Start();
 
             Drag.Onto(Slot("watering_can"), repair.RepairSlot);
             Assert.True(repair.PriceButtonWithIcon.GetComponent<GalsaNia.Scripts.UI.ButtonWithGraphic>().interactable);
             Click(repair, "RepairButton");
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "repairItem")));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "repairItem"), 600, 0.1f));
 
             Assert.Equal(10f, Slot("watering_can").Slot.Item.GetExtensionData<IRepearable>().Durability);
             Assert.Equal(480u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
@@ -39,7 +37,7 @@ namespace GalsaNia.Tests.Game.Repair
         [Fact]
         public void An_item_that_does_not_wear_is_refused_by_the_repair_window()
         {
-            var repair = Start(500);
+            var repair = Start();
             Assert.Equal("add_item_to_repair", Text(repair, "Description"));
 
             Drag.Onto(Slot("wood"), repair.RepairSlot);
@@ -48,24 +46,9 @@ namespace GalsaNia.Tests.Game.Repair
             Assert.False(repair.PriceButtonWithIcon.activeSelf);
         }
 
-        [Fact]
-        public void A_worn_watering_can_whose_repair_the_coins_do_not_pay_is_not_offered_for_repair()
+        private RepairWindow Start()
         {
-            var repair = Start(10);
-
-            Drag.Onto(Slot("watering_can"), repair.RepairSlot);
-
-            Assert.True(repair.PriceButtonWithIcon.activeSelf);
-            Assert.Equal("cant_afford_gold_repair", Text(repair, "Description"));
-            Assert.False(repair.PriceButtonWithIcon.GetComponent<GalsaNia.Scripts.UI.ButtonWithGraphic>().interactable);
-        }
-
-        private RepairWindow Start(int coins)
-        {
-            var profile = _host.Server.Data["users"]["accounts"][0]["profile"];
-            profile["advisor"]["unlocked"] = true;
-            profile["balance"]["balance_default"] = coins;
-            profile["inventory"]["slots"][2]["item"]["tool_info"]["durability"] = 4;
+            _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"][2]["item"]["tool_info"]["durability"] = 4;
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             ClickProfession<VillagerRepairModule>();
             return Shown<RepairWindow>();

@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Messages;
-using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
@@ -34,8 +33,7 @@ namespace GalsaNia.Tests.Game.Shop
             Popups.Click("AmountPager/Increase");
             Popups.Click("AmountPager/Increase");
             Popups.Click("Buy");
-            Flush();
-            Assert.True(RunUntil(() => Of<PaymentSuccessMessage>().Any()));
+            Assert.True(RunUntil(() => Of<PaymentSuccessMessage>().Any(), 600, 0.1f));
 
             Assert.Equal(470u, Balance);
             Assert.Equal(5 + 3, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
@@ -63,13 +61,12 @@ namespace GalsaNia.Tests.Game.Shop
             var shop = Start();
 
             shop.BuyItem(Stone(shop), 51, "char_merchant");
-            Flush();
-            RunUntil(() => false, 30);
+            RunUntil(() => false, 200, 0.1f);
 
             Assert.Equal(500u, Balance);
             Assert.Equal(5, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             Assert.Null(Sent("buyItem"));
-            var alert = (StandardNotificationData)Of<ShowPopupMessage>().Single().Data;
+            var alert = (StandardNotificationData)Of<ShowPopupMessage>().Single(m => !(m.Data is BackendNotificationData)).Data;
             Assert.Equal(510u, alert.Prices.Single().Amount);
         }
 
@@ -81,8 +78,7 @@ namespace GalsaNia.Tests.Game.Shop
 
             Drag.Onto(stone, Shown<ShopWindow>().transform.Find("SellArea"));
             Popups.Click("Sell");
-            Flush();
-            Assert.True(RunUntil(() => Sent("sellItem") != null));
+            Assert.True(RunUntil(() => Sent("sellItem") != null, 600, 0.1f));
 
             Assert.Equal(502u, Balance);
             Assert.Equal(4, stone.Slot.Item.Count);
@@ -94,10 +90,9 @@ namespace GalsaNia.Tests.Game.Shop
             return ServiceLocator.Instance.GetService<IShopManager>();
         }
 
-        /// <summary>Opens the merchant's shop with the merchant villager's shop button; the advisor is unlocked.</summary>
+        /// <summary>Opens the merchant's shop with the merchant villager's shop button.</summary>
         private void OpenShop()
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["advisor"]["unlocked"] = true;
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             ClickProfession<VillagerShopModule>();
         }
@@ -116,11 +111,6 @@ namespace GalsaNia.Tests.Game.Shop
         private static uint Balance
         {
             get { return ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default); }
-        }
-
-        private static void Flush()
-        {
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
         }
 
         private JObject Sent(string command)

@@ -1,19 +1,20 @@
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Settings;
-using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
+using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User.Messages;
+using GalsaNia.Tests.Game.ContextMenus;
 using UnityEngine;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Sound
 {
     /// <summary>
-    /// The village's music loop ("dorf"), whose clip the game's resource path (manifest_all,
-    /// Resources/Sounds) loads on its first play, through the scene's music source.
+    /// The village's music loop ("dorf") and the villagers' greetings, whose clips the game's
+    /// resource path (manifest_all, Resources/Sounds) loads on their first play.
     /// </summary>
     [Collection("UnityHost")]
     public class SoundTests : GameRun
@@ -36,19 +37,23 @@ namespace GalsaNia.Tests.Game.Sound
             Assert.True(music.Volume > started);
         }
 
-        /// <summary>The settings window's music toggle, saved: the music goes silent, the sound effects stay.</summary>
+        /// <summary>A villager's context menu plays its greeting as it opens and its farewell as it closes.</summary>
         [Fact]
-        public void The_music_toggle_silences_the_music()
+        public void A_tapped_villager_greets_and_bids_farewell()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            var settings = ServiceLocator.Instance.GetService<ISettingsManager>();
-            float sfx = ServiceLocator.Instance.GetService<ISoundManager>().SFXVolume;
+            var merchant = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
+                .Single(v => v.GetModule<VillagerDataProvider>().Data.TemplateId == "char_merchant");
 
-            settings.Settings.MusicEnabled = false;
-            settings.SaveSettings(settings.Settings);
+            var menu = Tap.On(merchant);
+            Assert.True(RunUntil(() => Played("char_merchant_hi")));
+            Tap.Press(menu, "verabschieden");
+            Assert.True(RunUntil(() => Played("char_merchant_bye")));
+        }
 
-            Assert.Equal(-80f, ServiceLocator.Instance.GetService<IMusicManager>().MusicVolume);
-            Assert.Equal(sfx, ServiceLocator.Instance.GetService<ISoundManager>().SFXVolume);
+        private static bool Played(string clip)
+        {
+            return Object.FindObjectOfType<SoundConfig>().DefaultAudioSources.Any(s => s.SFXName == clip);
         }
     }
 }

@@ -10,7 +10,6 @@ using GalsaNia.Quatatia.Modules.Shop.Commands;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
 using GalsaNia.Quatatia.Modules.Trader;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Quatatia.Modules.Trader.Scripts;
@@ -36,8 +35,7 @@ namespace GalsaNia.Tests.Game.Trader
             var slot = Inventory.GetSlotForProduct("stone");
 
             trader.SellItem(slot.Item.ProductTemplate.GetExtensionData<IShopItem>(), 3, slot);
-            Flush();
-            Assert.True(RunUntil(() => Sent("sellItemToTrader") != null));
+            Assert.True(RunUntil(() => Sent("sellItemToTrader") != null, 600, 0.1f));
 
             Assert.Equal(503u, Balance);
             Assert.Equal(2, Inventory.GetProductCount("stone"));
@@ -58,8 +56,7 @@ namespace GalsaNia.Tests.Game.Trader
             Assert.Equal(5, ((BuyItemNotificationData)Of<ShowPopupMessage>().Single().Data).MaxBuyAmount);
             Popups.Click("AmountPager/Increase");
             Popups.Click("Buy");
-            Flush();
-            Assert.True(RunUntil(() => Sent("buyItem") != null));
+            Assert.True(RunUntil(() => Sent("buyItem") != null, 600, 0.1f));
 
             Assert.Equal(474u, Balance);
             Assert.Equal(7, Inventory.GetProductCount("stone"));
@@ -81,14 +78,6 @@ namespace GalsaNia.Tests.Game.Trader
         private void Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            // As a trigger's action makes the trader trade.
-            new GalsaNia.Quatatia.Modules.Triggers.Actions.UnlockVillagerProfessionAction { VillagerId = "char_trader", Profession = GalsaNia.Quatatia.Modules.Villagers.VillagerProfession.Trader }
-                .Execute(new System.Collections.Generic.Dictionary<GalsaNia.Quatatia.Modules.Triggers.Actions.GlobalActionParam, object>());
-        }
-
-        private static void Flush()
-        {
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
         }
 
         private JObject Sent(string command)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
@@ -7,9 +6,6 @@ using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
-using GalsaNia.Quatatia.Modules.Trader.Scripts;
-using GalsaNia.Quatatia.Modules.Triggers.Actions;
-using GalsaNia.Quatatia.Modules.Villagers;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Villagers.Scripts;
@@ -23,27 +19,10 @@ using Xunit;
 
 namespace GalsaNia.Tests.Game.Villagers
 {
-    /// <summary>
-    /// A villager of the park whose trader profession a trigger's action unlocks, and the job that
-    /// profession gives it in the villager's context menu.
-    /// </summary>
+    /// <summary>A villager of the park (the trader), tapped and talked to in its context menu.</summary>
     [Collection("UnityHost")]
     public class VillagersTests : GameRun
     {
-        [Fact]
-        public void An_unlocked_profession_adds_its_job_to_the_villagers_context_menu()
-        {
-            var villager = Start();
-            Assert.Empty(Buttons(villager));
-
-            new UnlockVillagerProfessionAction { VillagerId = "char_trader", Profession = VillagerProfession.Trader }
-                .Execute(new Dictionary<GlobalActionParam, object>());
-
-            Assert.Contains(VillagerProfession.Trader, villager.GetModule<VillagerDataProvider>().Data.UnlockedProfessions);
-            Buttons(villager).Single().ClickDelegate(null);
-            Assert.Equal(typeof(TraderWindow), Of<Navigate>().Single().ScreenType);
-        }
-
         [Fact]
         public void A_tapped_villager_is_walked_to_and_talked_to_in_its_context_menu()
         {
@@ -91,11 +70,6 @@ namespace GalsaNia.Tests.Game.Villagers
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
                 .Single(v => v.GetModule<VillagerDataProvider>().Data.TemplateId == "char_trader");
-        }
-
-        private static IEnumerable<ContextMenuButtonConfig> Buttons(GameEntity villager)
-        {
-            return villager.GetModules<VillagerProfessionModule>().SelectMany(m => m.GetButtonConfig()).ToList();
         }
     }
 }

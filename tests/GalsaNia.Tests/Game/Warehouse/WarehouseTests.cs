@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.WebServices.Batches;
 using Xunit;
 using static GalsaNia.Tests.Game.WindowViews;
 
@@ -30,8 +29,7 @@ namespace GalsaNia.Tests.Game.Warehouse
 
             slots[4].Toggle.isOn = true;
             Popups.Click(0);
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "expandWarehouse")));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "expandWarehouse"), 600, 0.1f));
 
             Assert.Equal(10u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Premium));
             Assert.Equal(5, ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().Slots.Count());
