@@ -6,7 +6,8 @@ namespace GalsaNia.Animations
     /// <summary>
     /// Plays the queued items one at a time through the "SpecialA" state of the Animator below
     /// it, swapping each clip in with an override controller. An item's time is counted here, at
-    /// the Animator's speed, so it ends after its clip's length.
+    /// the Animator's speed, so it ends after its clip's length: the length of the state that
+    /// plays it where an Animator does (a placeholder clip's as the Animator describes it).
     /// </summary>
     public class SimpleMecanimAnimationPlayer : MonoBehaviour, IAnimationPlayer
     {
@@ -19,10 +20,11 @@ namespace GalsaNia.Animations
         private AutoAnimationPlaybackItem _currentAnimation;
 
         /// <summary>
-        /// Seconds of the current clip played, and the second at which it ends.
+        /// Seconds of the current clip played, the second at which it ends, and its length.
         /// </summary>
         private float _time;
         private float _endTime;
+        private float _length;
 
         public AutoAnimationPlaybackItem CurrentAnimation
         {
@@ -99,7 +101,7 @@ namespace GalsaNia.Animations
             if (_currentAnimation == null)
                 return;
 
-            float end = _time + fadeTime * _currentAnimation.Clip.length;
+            float end = _time + fadeTime * _length;
             if (end < _endTime)
                 _endTime = end;
 
@@ -127,7 +129,7 @@ namespace GalsaNia.Animations
 
         private float NormalizedTime
         {
-            get { return _currentAnimation.Clip.length > 0 ? _time / _currentAnimation.Clip.length : 1f; }
+            get { return _length > 0 ? _time / _length : 1f; }
         }
 
         /// <summary>
@@ -153,7 +155,7 @@ namespace GalsaNia.Animations
 
             _currentAnimation = item;
             _time = 0f;
-            _endTime = item.Clip.length;
+            _length = item.Clip.length;
 
             if (HasOverrideState)
             {
@@ -163,7 +165,9 @@ namespace GalsaNia.Animations
                 _animator.runtimeAnimatorController = overrideController;
                 _animator.Play(SPECIAL_STATE, BASE_LAYER, 0f);
                 _animator.Update(0f);
+                _length = _animator.GetCurrentAnimatorStateInfo(BASE_LAYER).length;
             }
+            _endTime = _length;
 
             item.Start();
         }
