@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
 using GalsaNia.Quatatia.Modules.Intro;
 using GalsaNia.Quatatia.User;
@@ -12,7 +14,8 @@ namespace GalsaNia.Tests.Game.Intro
 {
     /// <summary>
     /// A new player: IntroLoader loads the Intro scene, the player picks the boy and a name, the
-    /// intro's dialogues are clicked through, and the game starts once introFinished is sent.
+    /// intro's dialogues are clicked through (the chosen boy's lines while the intro camera's
+    /// clips play), and the game starts once introFinished is sent.
     /// </summary>
     [Collection("UnityHost")]
     public class IntroTests : GameRun
@@ -22,9 +25,10 @@ namespace GalsaNia.Tests.Game.Intro
         {
             // The test's device is registered at login as a copy of the first account (its
             // identifier is a hash of the machine), and every other test needs that copy past the
-            // intro; so this test alone marks it unfinished.
+            // intro; so the intro's tests alone mark it unfinished.
             _host.Server.Data["users"]["accounts"][0]["profile"]["finished_intro"] = false;
 
+            var lines = new List<string>();
             CharacterSelection selection = null;
             Assert.True(RunUntil(() =>
             {
@@ -41,9 +45,11 @@ namespace GalsaNia.Tests.Game.Intro
 
             Assert.True(RunUntil(() =>
             {
-                ClickThrough();
+                lines.Add(ClickThrough());
                 return Of<AllInitializedMessage>().Any();
             }, 900));
+            Assert.Equal(Enumerable.Range(1, 5).Select(i => "cutscene_male_chosen_" + i + "_1_text by intro_male"),
+                lines.Where(line => line != null && line.StartsWith("cutscene_male_chosen")).Distinct());
             var sent = _host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "introFinished");
             Assert.Equal("male", (string)sent["gender"]);
             Assert.Equal("Hero", (string)sent["player_name"]);
@@ -51,14 +57,21 @@ namespace GalsaNia.Tests.Game.Intro
             Assert.Null(Object.FindObjectOfType<IntroController>());
         }
 
-        /// <summary>The player's tap on the dialogue bubble's click area while it shows.</summary>
-        private static void ClickThrough()
+        /// <summary>
+        /// The player's tap on the dialogue bubble's click area while it shows; the line tapped and
+        /// its speaker ("text by speaker"), or null.
+        /// </summary>
+        internal static string ClickThrough()
         {
             GameObject clickArea = Object.FindObjectOfType<DialogueViewModel>().ClickArea;
-            if (clickArea.activeInHierarchy)
+            if (!clickArea.activeInHierarchy)
             {
-                clickArea.GetComponent<Button>().onClick.Invoke();
+                return null;
             }
+            DialoguePlayer player = ServiceLocator.Instance.GetService<IDialogueManager>().DialoguePlayer;
+            string line = player.CurrentDialogueText.text + " by " + (player.CurrentSpeaker != null ? player.CurrentSpeaker.SpeakerName : null);
+            clickArea.GetComponent<Button>().onClick.Invoke();
+            return line;
         }
     }
 }
