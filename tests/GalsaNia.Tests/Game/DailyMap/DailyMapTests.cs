@@ -4,6 +4,8 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.DailyMap;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal.Scripts;
+using GalsaNia.Quatatia.Modules.DailyMap.Scripts;
+using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Fishing;
 using GalsaNia.Quatatia.Modules.Fishing.Notifications;
 using GalsaNia.Quatatia.Modules.LevelGeneration;
@@ -13,6 +15,7 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.DailyMap
@@ -32,7 +35,7 @@ namespace GalsaNia.Tests.Game.DailyMap
         [Fact]
         public void Entering_the_open_portal_generates_the_daily_map_and_its_portal_leads_back()
         {
-            Start(1700000000);
+            Start();
 
             Click(Portal(Instances.Main), 1);
             Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Any()));
@@ -55,7 +58,7 @@ namespace GalsaNia.Tests.Game.DailyMap
         [Fact]
         public void The_daily_maps_fishing_spot_is_walked_to_by_a_tap_and_fished()
         {
-            Start(1700000000);
+            Start();
             Click(Portal(Instances.Main), 1);
             Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Any() && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null
                 && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized, 600, 0.05f));
@@ -66,7 +69,9 @@ namespace GalsaNia.Tests.Game.DailyMap
             // The spot lies beyond one walk's reach (the path finder's window): the player walks east first.
             var d = Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>();
             int x = d.ActualNavigationNode.X;
-            ((GalsaNia.Quatatia.Terrain.Terrain)ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Terrain.ITerrain>()).OnClicked(d.ActualNavigationNode.Center + new Vector3(8f, 0f, 0f), Vector3.up);
+            var tap = new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(d.ActualNavigationNode.Center + new Vector3(8f, 0f, 0f)) };
+            Object.FindObjectOfType<DPad>().OnPointerDown(tap);
+            Object.FindObjectOfType<DPad>().OnPointerUp(tap);
             Assert.True(RunUntil(() => d.ActualNavigationNode.X == x + 8 && !d.Moving, 600, 0.05f));
             view.OnClicked(view.transform.position, Vector3.up);
             Assert.True(RunUntil(() => Popups.Shown is CatchFishNotification, 600, 0.05f));
@@ -77,29 +82,43 @@ namespace GalsaNia.Tests.Game.DailyMap
             Assert.Equal(1, spot.Data.Catchables.Single().Amount);
         }
 
-        /// <summary>A portal not enabled yet ignores the click; one still cooling down only shows when it opens.</summary>
-        [Theory]
-        [InlineData(false, null)]
-        [InlineData(true, typeof(PortalClosedNotification))]
-        public void A_portal_that_is_not_open_does_not_lead_to_the_daily_map(bool enabled, System.Type popup)
+        /// <summary>The open portal closed from its popup: the result popup waits for the server's result; the closed portal's countdown follows and closes by its button.</summary>
+        [Fact]
+        public void Closing_the_portal_shows_its_result_and_then_its_countdown()
         {
-            Start(enabled ? System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600 : (long?)null);
+            Start();
+            Click(Portal(Instances.Main), 0);
 
-            Assert.Equal(enabled, Portal(Instances.Main).EntityClicked(true));
+            Assert.True(RunUntil(() => Popups.Shown is DailyMapResultNotification, 60, 0.1f));
+            var result = (DailyMapResultNotification)Popups.Shown;
+            Assert.True(RunUntil(() => result.CloseButton.gameObject.activeSelf, 120, 0.25f));
+            Assert.DoesNotContain(Of<ShowPopupMessage>(), p => p.PopupType == typeof(ErrorNotification));
+            Popups.Click("CloseButton");
+            Assert.True(RunUntil(() => Popups.Shown is PortalClosedNotification, 60, 0.1f));
+            Assert.Matches(@"^2:\d\d h$", WindowViews.Text(Popups.Shown, "Time"));
+            Popups.Click("CloseButton");
+            Assert.True(RunUntil(() => !(Popups.Shown is PortalClosedNotification)));
+        }
 
-            Assert.Equal(popup, Of<ShowPopupMessage>().Select(p => p.PopupType).SingleOrDefault());
-            RunUntil(() => false, 30);
+        /// <summary>A portal not enabled yet ignores the tap; one still cooling down only shows when it opens.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void A_portal_that_is_not_open_does_not_lead_to_the_daily_map(bool enabled)
+        {
+            _host.Server.Data["users"]["accounts"][0]["profile"]["next_portal_opens"] = enabled ? System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600 : (long?)null;
+            Start();
+
+            Assert.Equal(enabled, Tap<PortalClosedNotification>(Portal(Instances.Main)));
             Assert.Empty(_host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == "getDailyPark"));
         }
 
         /// <summary>
-        /// Starts the game with the data's daily map portal in the player's park, opening at the
-        /// given time (null: not enabled), and the data's fishing spot in the daily park for the
-        /// generator to place.
+        /// Starts the game with the data's daily map portal in the player's park and the data's
+        /// fishing spot in the daily park for the generator to place.
         /// </summary>
-        private void Start(long? portalOpens)
+        private void Start()
         {
-            _host.Server.Data["users"]["accounts"][0]["profile"]["next_portal_opens"] = portalOpens;
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             _published.Clear();
         }
@@ -109,18 +128,27 @@ namespace GalsaNia.Tests.Game.DailyMap
             return instance.EntityManager.GetEntitiesOfType(GameEntityTypeStone.PORTALS).Select(e => e.GetModule<PortalModule>()).Single(p => p != null);
         }
 
-        /// <summary>Clicks the portal and the given button of the popup it shows.</summary>
+        /// <summary>Taps the portal and clicks the given button of the popup it shows.</summary>
         private void Click(PortalModule portal, int button)
         {
-            // The start's news and advert, which come with the park's notifications, are closed by their buttons first.
-            Assert.True(RunUntil(() =>
+            Assert.True(Tap<EnterPortalNotification>(portal));
+            Popups.Click(button);
+        }
+
+        /// <summary>
+        /// Taps the portal's view; true once the popup T shows. The start's news and advert, which
+        /// come with the park's notifications, are closed by their buttons when they show on the way.
+        /// </summary>
+        private bool Tap<T>(PortalModule portal)
+        {
+            GameEntityComponent view = null;
+            Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == portal.Owner)) != null));
+            view.OnClicked(view.transform.position, Vector3.up);
+            return RunUntil(() =>
             {
                 Popups.CloseNews();
-                return Popups.Shown == null;
-            }));
-            Assert.True(portal.EntityClicked(true));
-            Assert.IsType<EnterPortalNotification>(Popups.Shown);
-            Popups.Click(button);
+                return Popups.Shown is T;
+            }, 1200, 0.05f);
         }
     }
 }
