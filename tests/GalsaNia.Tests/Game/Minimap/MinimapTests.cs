@@ -23,7 +23,7 @@ namespace GalsaNia.Tests.Game.Minimap
             Assert.Equal("0/2", Text(minimap, "MapLootPercent/Text"));
         }
 
-        /// <summary>The map's overlay marks the park's chest and fishing spot where the map draws their cells.</summary>
+        /// <summary>The village's map shows without fog; its overlay marks the park's chest and fishing spot where the map draws their cells.</summary>
         [Fact]
         public void The_minimap_marks_the_parks_chest_and_fishing_spot()
         {
@@ -32,6 +32,7 @@ namespace GalsaNia.Tests.Game.Minimap
             var map = Shown<MinimapWindow>().Minimap;
 
             Assert.True(RunUntil(() => map.IsInitialized && map.Overlay.MarkerNode.GetComponentsInChildren<MiniMapMarker>().Any()));
+            Assert.False(map.FogOfWar.gameObject.activeSelf);
             var marked = map.Overlay.MarkerNode.GetComponentsInChildren<MiniMapMarker>().Where(m => m.MarkedEntity != null).ToList();
             Assert.Contains(marked, m => m.MarkedEntity.HasModule<ContainerDataProvider>());
             var spot = marked.Single(m => m.MarkedEntity.HasModule<FishingSpotDataProvider>());
