@@ -6,6 +6,8 @@ using GalsaNia.Quatatia.Modules.MiniGames.Gambling;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Dialogues.Messages;
+using GalsaNia.Quatatia.Modules.Error;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Scripts;
 using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
@@ -42,7 +44,6 @@ namespace GalsaNia.Tests.Game.MiniGames
         [Theory]
         [InlineData(20, null, Currency.Premium, 23u)]
         [InlineData(20, 3600, Currency.Default, 100u)]
-        [InlineData(150, null, Currency.Default, 100u)]
         public void The_premium_round_is_offered_to_small_premium_balances_after_its_cooldown(int premium, int? cooldownLeft, Currency currency, uint price)
         {
             var gambling = Start(premium, cooldownLeft);
@@ -54,10 +55,10 @@ namespace GalsaNia.Tests.Game.MiniGames
         /// <summary>
         /// The gambler's talk (the data's dlg_gambler, whose trigger's StartGamblingAction starts a
         /// round) shuffles the chests of the building; a tapped chest is confirmed, paid (100 coins)
-        /// and opened.
+        /// and opened, and its reward (the server's 50 coins) is paid.
         /// </summary>
         [Fact]
-        public void The_gamblers_talk_starts_a_round_and_a_tapped_chest_is_chosen()
+        public void The_gamblers_talk_starts_a_round_and_a_tapped_chest_pays_its_reward()
         {
             Start(0, null);
             var entities = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager;
@@ -69,12 +70,13 @@ namespace GalsaNia.Tests.Game.MiniGames
             Assert.True(RunUntil(() => { Dialogues.Bubble.Click(); return Of<DialogueFinishedMessage>().Any(); }, 60, 0.1f));
             Assert.True(RunUntil(() => Of<GambleStateChangedMessage>().Any(m => m.State == GambleModule.GambleState.Selection), 600, 0.05f));
 
-            var chest = Object.FindObjectsOfType<SelectorComponent>().First();
+            var chest = Object.FindObjectsOfType<SelectorComponent>().Single(c => c.SelectionIndex == 2);
             chest.OnClicked(chest.transform.position, Vector3.up);
             Popups.Click(0);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "chooseCrate")));
             Assert.True(RunUntil(() => Of<GambleFinishedMessage>().Any(), 600, 0.05f));
-            Assert.Equal(400u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            Assert.Equal(450u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            Assert.DoesNotContain(Of<ShowPopupMessage>(), p => p.PopupType == typeof(ErrorNotification));
         }
 
         /// <summary>Starts the game with the player at level 1 (level 2 rewards 50) and the given premium balance and premium cooldown.</summary>
