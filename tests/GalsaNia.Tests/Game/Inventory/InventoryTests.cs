@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.WebServices.Batches;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,8 +34,7 @@ namespace GalsaNia.Tests.Game.Inventory
             var slot = to.Slot;
 
             Drag.Onto(from, to);
-            Flush();
-            Assert.True(RunUntil(() => Sent("moveItem") != null));
+            Assert.True(RunUntil(() => Sent("moveItem") != null, 600, 0.1f));
 
             Assert.Null(warehouse.Item);
             Assert.Equal("wood", slot.Item.ProductId);
@@ -74,13 +72,12 @@ namespace GalsaNia.Tests.Game.Inventory
             var slot = Inventory.Inventory.Slots.Single(s => s.Categories.Any());
 
             Inventory.MoveItem(warehouse, slot);
-            Flush();
-            RunUntil(() => false, 30);
+            Assert.Single(Of<ShowPopupMessage>());
+            RunUntil(() => false, 200, 0.1f);
 
             Assert.Equal("watering_can", slot.Item.ProductId);
             Assert.Equal(5, warehouse.Item.Count);
             Assert.Null(Sent("moveItem"));
-            Assert.Single(Of<ShowPopupMessage>());
         }
 
         [Fact]
@@ -95,8 +92,7 @@ namespace GalsaNia.Tests.Game.Inventory
 
             backpack.transform.Find("Filled").GetComponent<Button>().onClick.Invoke();
             Popups.Click("Buy");
-            Flush();
-            Assert.True(RunUntil(() => Sent("createdSubInventory") != null && Sent("buyItem") != null));
+            Assert.True(RunUntil(() => Sent("createdSubInventory") != null && Sent("buyItem") != null, 600, 0.1f));
 
             Assert.Equal(slots + 4, Inventory.GetAllSlots().Count());
             Assert.Equal(450u, ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Payment.IBalanceProvider>().Balance.GetBalance(GalsaNia.Quatatia.Payment.Currency.Default));
@@ -112,28 +108,32 @@ namespace GalsaNia.Tests.Game.Inventory
             Assert.True(locked.Button.interactable);
             locked.Button.onClick.Invoke();
             Popups.Click(0);
-            Flush();
-            Assert.True(RunUntil(() => Sent("buyNextInventorySlot") != null));
+            Assert.True(RunUntil(() => Sent("buyNextInventorySlot") != null, 600, 0.1f));
 
             Assert.Equal("5a0000000000000000000029", (string)Sent("buyNextInventorySlot")["slot_id"]);
             Assert.False(locked.Slot.Locked);
             Assert.Equal(15u, ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Payment.IBalanceProvider>().Balance.GetBalance(GalsaNia.Quatatia.Payment.Currency.Premium));
         }
 
+        /// <summary>The one-handed equip clip's attachment event puts the axe's model into the player's hand.</summary>
         [Fact]
-        public void The_axe_is_equipped_by_its_slots_toggle_and_taken_off_again()
+        public void The_axe_equipped_by_its_slots_toggle_shows_in_the_hand_and_is_taken_off_again()
         {
             Start();
             var axe = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot.Item != null && s.Slot.Item.ProductId == "tool_axe");
-            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
+            var dude = UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>();
+            Assert.True(RunUntil(() => dude.Initialized));
+            var hand = dude.transform.Find("RightHand");
             axe.Toggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             Assert.True(axe.Slot.Equipped);
             Assert.Same(axe.Slot, Of<GalsaNia.Quatatia.Modules.Items.Equipment.EquippedMessage>().Single().Slot);
             RunUntil(() => false, 60, 0.05f);
+            Assert.NotNull(hand.Find("tool_axe"));
 
             axe.Toggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             Assert.True(RunUntil(() => !axe.Slot.Equipped, 600, 0.05f));
             Assert.Same(axe.Slot, Of<GalsaNia.Quatatia.Modules.Items.Equipment.UnequippedMessage>().Single().PrevSlot);
+            Assert.Null(hand.Find("tool_axe"));
         }
 
         private IInventoryManager Inventory
@@ -144,11 +144,6 @@ namespace GalsaNia.Tests.Game.Inventory
         private void Start()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-        }
-
-        private static void Flush()
-        {
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
         }
 
         private JObject Sent(string command)
