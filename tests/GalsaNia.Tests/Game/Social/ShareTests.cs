@@ -12,13 +12,14 @@ namespace GalsaNia.Tests.Game.Social
 {
     /// <summary>
     /// The Facebook share from the HUD's camera: the shutter takes the picture, the share popup
-    /// shows it, and its Share asks Facebook, whose sign-in the stand-in refuses.
+    /// shows it, and its Share asks Facebook, whose sign-in the stand-in refuses; the next picture
+    /// is offered again.
     /// </summary>
     [Collection("UnityHost")]
     public class ShareTests : GameRun
     {
         [Fact]
-        public void A_picture_taken_with_the_shutter_is_offered_to_share_and_the_refused_sign_in_is_told()
+        public void Each_picture_taken_with_the_shutter_is_offered_to_share_and_the_refused_sign_in_is_told()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             var camera = Object.FindObjectOfType<ScreenshotUtil>();
@@ -34,6 +35,12 @@ namespace GalsaNia.Tests.Game.Social
             Popups.Click("Share");
             Assert.True(RunUntil(() => Popups.Shown is StandardNotification, 60, 0.1f));
             Assert.Equal(Loca.Get("general_error"), Of<ShowPopupMessage>().Last().Data.Title);
+
+            Popups.Click(0);
+            Assert.True(RunUntil(() => Popups.Shown == null, 60, 0.1f));
+            WindowViews.Click(camera, "Open");
+            WindowViews.Click(camera, "Overlay/Shutter");
+            Assert.True(RunUntil(() => Popups.Shown is FacebookShareNotification, 60, 0.1f));
         }
     }
 }
