@@ -48,6 +48,8 @@ namespace GalsaNia.Example
             UnityHost.Reset();
             UnityHost.DebugBuild = debugBuild;
             UnityHost.ResourcesFolder = ResourcesFolder;
+            // The maker's promotion service, which the cross-promotion's menus ask, is answered by the server stand-in.
+            UnityHost.Redirects["https://m.alvario.example/"] = serverUrl;
             WriteConfig(serverUrl, debugSwitches);
             Server = new StandInServer(StandInServer.DefaultDataFolder, serverUrl);
             Server.Start();

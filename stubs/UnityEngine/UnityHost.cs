@@ -41,6 +41,12 @@ namespace UnityEngine
         /// <summary>What Debug.isDebugBuild answers; false, as in a release player, unless the host sets it.</summary>
         public static bool DebugBuild { get; set; }
 
+        /// <summary>
+        /// Addresses the host sends elsewhere, as a device's proxy would: a web request (WWW,
+        /// UnityWebRequest) whose URL starts with a key goes to its value followed by the rest of the URL.
+        /// </summary>
+        public static readonly Dictionary<string, string> Redirects = new Dictionary<string, string>();
+
         /// <summary>Game seconds per frame: 1 / Application.targetFrameRate, or 1/30 when that is not set.</summary>
         public static float FrameSeconds
         {
@@ -146,6 +152,7 @@ namespace UnityEngine
             PersistentDataPath = null;
             QuitRequested = false;
             DebugBuild = false;
+            Redirects.Clear();
             Time.Reset();
             Application.Reset();
             PlayerPrefs.Reset();

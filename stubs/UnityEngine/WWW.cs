@@ -14,6 +14,7 @@ namespace UnityEngine
     /// <summary>
     /// Starts the request at once and completes in the background; a coroutine that yields it
     /// resumes once isDone. A POST is made when there is data to send. file:// URLs read the file.
+    /// A URL that the host redirects (UnityHost.Redirects) is fetched from where it points; url keeps it.
     /// </summary>
     public partial class WWW : IDisposable
     {
@@ -65,6 +66,8 @@ namespace UnityEngine
         internal static async Task<Response> Send(string url, string method, byte[] body, Dictionary<string, string> headers, CancellationToken cancel = default(CancellationToken))
         {
             var response = new Response();
+            foreach (var redirect in UnityHost.Redirects)
+                if (url.StartsWith(redirect.Key, StringComparison.OrdinalIgnoreCase)) url = redirect.Value + url.Substring(redirect.Key.Length);
             try
             {
                 var uri = new Uri(url);
