@@ -1,4 +1,4 @@
-// Stands in for the game's JSON-RPC server: an HttpListener on 127.0.0.1 answering the client's calls from its data folder and serving its CDN files (data/cdn).
+// Stands in for the game's JSON-RPC server: an HttpListener on 127.0.0.1 answering the client's calls from its data folder and serving its CDN files (data/cdn) and the maker's promotion lists.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,7 +18,9 @@ namespace GameServer
     /// Answers each POSTed call {method, id, source, params} with {id, result, error}. The data
     /// folder's files (data/*.json) are read into Data, one entry per file name, and kept in
     /// memory: logins, registrations and batch commands change them there. Calls without logic of
-    /// their own are answered from answers.json, template requests from templates.json.
+    /// their own are answered from answers.json, template requests from templates.json. A request
+    /// whose path names a list of promotion.json (crosspromo, mobilenews) gets that list, as the
+    /// maker's promotion service answers the cross-promotion's menus.
     /// </summary>
     public partial class StandInServer : IDisposable
     {
@@ -157,6 +159,16 @@ namespace GameServer
                     if (context.Request.Url.AbsolutePath.StartsWith("/cdn/"))
                     {
                         WriteFile(context);
+                        continue;
+                    }
+                    JToken promotion;
+                    lock (Data)
+                    {
+                        promotion = Data["promotion"][context.Request.Url.AbsolutePath.Trim('/')];
+                    }
+                    if (promotion != null)
+                    {
+                        Write(context, promotion.ToString(Formatting.None));
                         continue;
                     }
                     string reply;
