@@ -2,16 +2,15 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
-using GalsaNia.Quatatia.Modules.News;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Messages;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
+using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using Xunit;
 using static GalsaNia.Tests.Game.WindowViews;
@@ -56,18 +55,17 @@ namespace GalsaNia.Tests.Game.Shop
         }
 
         [Fact]
-        public void A_purchase_the_balance_cannot_pay_is_refused_with_the_bank_alert()
+        public void A_stone_the_balance_cannot_pay_is_refused_and_OK_opens_the_bank()
         {
-            var shop = Start();
+            _host.Server.Data["users"]["accounts"][0]["profile"]["balance"]["balance_default"] = 5;
+            OpenShop();
+            ClickStone();
 
-            shop.BuyItem(Stone(shop), 51, "char_merchant");
-            RunUntil(() => false, 200, 0.1f);
-
-            Assert.Equal(500u, Balance);
-            Assert.Equal(5, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
+            Assert.Equal("popup_insufficient_balance_text", ((StandardNotificationData)Of<ShowPopupMessage>().Single().Data).Content);
+            Popups.Click(0);
+            Assert.NotNull(Shown<BankWindow>());
+            Assert.Equal(5u, Balance);
             Assert.Null(Sent("buyItem"));
-            var alert = (StandardNotificationData)Of<ShowPopupMessage>().Single(m => !(m.Data is BackendNotificationData)).Data;
-            Assert.Equal(510u, alert.Prices.Single().Amount);
         }
 
         [Fact]
@@ -84,12 +82,6 @@ namespace GalsaNia.Tests.Game.Shop
             Assert.Equal(4, stone.Slot.Item.Count);
         }
 
-        private IShopManager Start()
-        {
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            return ServiceLocator.Instance.GetService<IShopManager>();
-        }
-
         /// <summary>Opens the merchant's shop with the merchant villager's shop button.</summary>
         private void OpenShop()
         {
@@ -101,11 +93,6 @@ namespace GalsaNia.Tests.Game.Shop
         {
             var stone = Shown<ShopWindow>().GetComponentsInChildren<ShopItemViewModel>().Single(i => i.Item != null && i.Item.Id == "stone");
             Click(stone, "Filled");
-        }
-
-        private static IShopItem Stone(IShopManager shop)
-        {
-            return shop.GetItems().Single(i => i.Id == "stone");
         }
 
         private static uint Balance

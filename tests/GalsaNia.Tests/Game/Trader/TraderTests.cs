@@ -5,14 +5,13 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Commands;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
-using GalsaNia.Quatatia.Modules.Trader;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Quatatia.Modules.Trader.Scripts;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using Xunit;
 using static GalsaNia.Tests.Game.WindowViews;
 
@@ -21,25 +20,28 @@ namespace GalsaNia.Tests.Game.Trader
     /// <summary>
     /// The merchant's store: it buys up to 10 stones at its trade price (half the sell price of 2,
     /// rounded up: 1 coin) and offers 5 stones at its offer price (the shop's 10 times 1.25,
-    /// rounded up: 13 coins). The trader window (the trader villager's button) shows the offer; the popups are answered as their buttons do.
+    /// rounded up: 13 coins). The trader window (the trader villager's button) shows the offer and, on its trades tab, the trade; the popups are answered as their buttons do.
     /// </summary>
     [Collection("UnityHost")]
     public class TraderTests : GameRun
     {
         [Fact]
-        public void Accepting_the_merchants_trade_sells_stones_at_its_price_and_lowers_its_demand()
+        public void Stones_sold_in_the_trades_tab_pay_the_merchants_price_and_lower_its_demand()
         {
             Start();
-            var trader = ServiceLocator.Instance.GetService<ITraderManager>();
-            var trade = trader.GetTrades().Single(t => t.ProductId == "stone");
-            var slot = Inventory.GetSlotForProduct("stone");
+            ClickProfession<VillagerTradeModule>();
+            Click(Shown<TraderWindow>(), "TabTrades");
+            var trade = Shown<TraderWindow>().GetComponentsInChildren<TraderItemViewModel>().Single(vm => vm.Item != null);
 
-            trader.SellItem(slot.Item.ProductTemplate.GetExtensionData<IShopItem>(), 3, slot);
+            Click(trade, "Filled");
+            Popups.Click("AmountPager/Increase");
+            Popups.Click("AmountPager/Increase");
+            Popups.Click("Sell");
             Assert.True(RunUntil(() => Sent("sellItemToTrader") != null, 600, 0.1f));
 
             Assert.Equal(503u, Balance);
             Assert.Equal(2, Inventory.GetProductCount("stone"));
-            Assert.Equal(7, trade.Amount);
+            Assert.Equal("7", Text(trade, "Filled/Count"));
             var sold = Sent("sellItemToTrader")["items"][0];
             Assert.Equal(new object[] { "stone", 3, "5a0000000000000000000021" }, new object[] { (string)sold["id"], (int)sold["amount"], (string)sold["slot_id"] });
         }
@@ -48,7 +50,7 @@ namespace GalsaNia.Tests.Game.Trader
         public void The_merchants_offer_is_bought_in_its_window_at_its_trader_price_up_to_its_amount()
         {
             Start();
-            ClickProfession<GalsaNia.Quatatia.Modules.Villagers.EntityModules.VillagerTradeModule>();
+            ClickProfession<VillagerTradeModule>();
             var offer = Shown<TraderWindow>().GetComponentsInChildren<TraderItemViewModel>().Single(vm => vm.Item != null);
             Assert.Equal(new[] { "5", "13" }, new[] { Text(offer, "Filled/Count"), Text(offer, "Filled/Prices/Price/Amount") });
 
