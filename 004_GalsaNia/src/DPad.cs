@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Input.DragDrop;
+using GalsaNia.Quatatia.Input.Scripts;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -245,8 +248,8 @@ public class DPad : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDrag
 	/// the inventory does.
 	/// </summary>
 	public void OnDrag(PointerEventData eventData) {
-		if (ServiceLocator.Instance.GetService<GalsaNia.Core.Game.Input.IInputManager>().GetCurrentInputMode() is GalsaNia.Quatatia.Input.Scripts.IPlacementInputMode) {
-			ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Input.DragDrop.DragDropManager>().OnDrag(eventData);
+		if (ServiceLocator.Instance.GetService<IInputManager>().GetCurrentInputMode() is IPlacementInputMode) {
+			ServiceLocator.Instance.GetService<DragDropManager>().OnDrag(eventData);
 		}
 	}
 

@@ -22,6 +22,7 @@ using GalsaNia.Quatatia.Modules.DailyMap;
 using GalsaNia.Quatatia.Modules.DailyMap.Messages;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal.Messages;
 using GalsaNia.Quatatia.Modules.Follower;
+using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Games.ZooMobile;
 
@@ -234,7 +235,7 @@ namespace GalsaNia.Quatatia.Park
         IEnumerator WaitAndShowFriends(float delay)
         {
             yield return new UnityEngine.WaitForSeconds(delay);
-            _messageBus.Publish(new Navigate(this, typeof(GalsaNia.Quatatia.Modules.Friends.Scripts.FriendsWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            _messageBus.Publish(new Navigate(this, typeof(FriendsWindow), NavigateAction.Show, WindowMode.ShowOverlay));
         }
 
         private void OnSwitchToFriendPark(SwitchToFriendParkMessage m)

@@ -9,6 +9,7 @@ using GalsaNia.Quatatia.Dude;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Player;
+using GalsaNia.Quatatia.Park.Messages;
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Modules.Sound;
@@ -43,7 +44,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 			_bus.Subscribe<RefreshContextMenuMessage>(OnRefreshContextMenu);
 			_bus.Subscribe<Navigate>(OnNavigate);
 			_bus.Subscribe<DeInitializeApplicationMessage>(OnDeInitializeApp);
-			_bus.Subscribe<GalsaNia.Quatatia.Park.Messages.ParkSwitchingMessage>(msg => Hide());
+			_bus.Subscribe<ParkSwitchingMessage>(OnParkSwitching);
 			
 			_bus.Subscribe<SetContextMenuVisibilityMessage>(OnSetContextMenuVisiblity);
 			
@@ -188,6 +189,11 @@ namespace GalsaNia.Quatatia.Input.Scripts
 			{
 				Hide();
 			}
+		}
+
+		private void OnParkSwitching(ParkSwitchingMessage msg)
+		{
+			Hide();
 		}
 
 		/// <summary>

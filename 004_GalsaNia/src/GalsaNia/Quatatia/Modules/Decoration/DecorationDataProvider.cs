@@ -15,6 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
@@ -114,7 +115,7 @@ namespace GalsaNia.Quatatia.Modules.Decoration
 			{
 				Icon = "verschieben",
 				CloseOnClick = true,
-				ClickDelegate = button => ServiceLocator.Instance.GetService<GalsaNia.Core.Game.Input.IInputManager>().StartInputMode(new MoveConstructionMode(Owner)),
+				ClickDelegate = OnMoveDecoration,
 				ToolTip = Loca.Get("move_decoration")
 			};
 		}
@@ -135,6 +136,11 @@ namespace GalsaNia.Quatatia.Modules.Decoration
 			// Adds this decoration's value to the park total; CollectDecorationCommand takes it
 			// away again.
 			_decorations.ChangeDecorationValue(Template.DecorationValue);
+		}
+
+		private void OnMoveDecoration(ContextMenuButton button)
+		{
+			ServiceLocator.Instance.GetService<IInputManager>().StartInputMode(new MoveConstructionMode(Owner));
 		}
 
 		private void OnRemoveDecoration(ContextMenuButton button)

@@ -14,6 +14,7 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
+using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Level;
@@ -124,7 +125,7 @@ namespace GalsaNia.Quatatia.Modules.Friends
 			_messages.Initialize();
 
 			AddSubscribtionForCleanup(_bus.Subscribe<SimTickMessage>(OnSimTick));
-			AddSubscribtionForCleanup(_bus.Subscribe<GalsaNia.Quatatia.Park.Simulation.ParkBackendSimulationMessage>(OnParkSimulation));
+			AddSubscribtionForCleanup(_bus.Subscribe<ParkBackendSimulationMessage>(OnParkSimulation));
 
 			RefreshFriends();
 		}
@@ -195,7 +196,7 @@ namespace GalsaNia.Quatatia.Modules.Friends
         /// The gifts that friends sent since the last simulation show in one popup naming the
         /// senders.
         /// </summary>
-        private void OnParkSimulation(GalsaNia.Quatatia.Park.Simulation.ParkBackendSimulationMessage message)
+        private void OnParkSimulation(ParkBackendSimulationMessage message)
         {
             var usernames = message.Simulation.GiftsInfo;
             if (usernames != null && usernames.Any())

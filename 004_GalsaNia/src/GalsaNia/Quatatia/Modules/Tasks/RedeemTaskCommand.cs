@@ -99,7 +99,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
                 } else if (action is IBalanceAction) {
                     IBalanceAction balanceAction = (IBalanceAction)action;
                     var screenPos = WorldGUIUtils.World2UIPosition(Player.PlayerModule.Instance.Owner.Spatial.Cell.ToWorldPos(), "UI_Ingame");
-                    var effect = new CollectEffect(IconUtils.GetIcon(GalsaNia.Quatatia.Modules.Notifications.Icons.GetIconForCurrency(balanceAction.Currency)), screenPos, BalanceWidget.Instance.GetDropLocationForCurrency(balanceAction.Currency), balanceAction.Amount);
+                    var effect = new CollectEffect(IconUtils.GetIcon(Quatatia.Modules.Notifications.Icons.GetIconForCurrency(balanceAction.Currency)), screenPos, BalanceWidget.Instance.GetDropLocationForCurrency(balanceAction.Currency), balanceAction.Amount);
                     _messageBus.Publish(new EffectMessage(this, effect));
                 }
             }

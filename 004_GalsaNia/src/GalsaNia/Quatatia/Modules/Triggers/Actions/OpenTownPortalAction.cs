@@ -43,7 +43,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
 				dailyTp.GetModule<TownPortalModule>().Close();
 				yield return new WaitForSeconds(0.5f);
 			}
-			var animationModule = dailyTp.GetModule<GalsaNia.Quatatia.Modules.Agents.AnimationModule>();
+			var animationModule = dailyTp.GetModule<Quatatia.Modules.Agents.AnimationModule>();
 
 			// The player's cell at the time of the move is kept for AddParams; before that it
 			// holds the default Cell.
@@ -54,7 +54,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
 			dailyTp.CurrentState = GameEntityState.appear;
 			dailyTp.Spatial.MoveTo(_dailyMapPosition);
 			dailyTp.CurrentState = GameEntityState.idle;	
-			ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Modules.Sound.ISoundManager>().PlaySound("portal_open");
+			ServiceLocator.Instance.GetService<Quatatia.Modules.Sound.ISoundManager>().PlaySound("portal_open");
 
 			dailyTp.GetModule<TownPortalModule>().Open();
 		}
@@ -72,7 +72,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
 		public override bool MayExecute(out string reason) {
 			reason = "open_town_portal_action_reason";
 
-			var instanceManager = ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Park.IInstanceManager>();
+			var instanceManager = ServiceLocator.Instance.GetService<Quatatia.Park.IInstanceManager>();
 			if (instanceManager.Current.IsDaily) {
 				return true;
 			}
