@@ -9,8 +9,8 @@ namespace GalsaNia.Tests.Game.ContextMenus
 {
     /// <summary>
     /// The player's tap on an entity of the park and on the buttons of the context menu it shows.
-    /// The tap enters at the entity's interaction module as the player's walk ends in it (the walk
-    /// and the entity's GameObject need the entities' scene objects); the menu and its buttons are
+    /// The tap enters at the entity's interaction module as the click that ends the player's walk
+    /// to it (GameEntityComponent.OnClicked walks first), with no walk; the menu and its buttons are
     /// the live ones that the scene's ContextMenuManager laid from their prefabs.
     /// </summary>
     public static class Tap

@@ -36,8 +36,7 @@ namespace GalsaNia.Quatatia.Modules.Dialogues {
       play_speaker_hi = info.GetBoolean("play_speaker_hi");
       read = info.GetBoolean("read");
 
-      // Child nodes travel through ISerializable even though the field is NonSerialized and
-      // ignored by JSON.
+      // Child nodes travel through ISerializable, as they do through JSON.
       texts = (List<VODialogueText>)info.GetValue("texts", typeof(List<VODialogueText>));
     }
 
