@@ -1,11 +1,13 @@
 using System.Linq;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Agriculture.Park;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Park;
-using Newtonsoft.Json.Linq;
+using GalsaNia.Quatatia.User.Messages;
+using UnityEngine;
 
 namespace GalsaNia.Tests.Game.Agriculture
 {
@@ -17,12 +19,6 @@ namespace GalsaNia.Tests.Game.Agriculture
     /// </summary>
     public static class CarrotField
     {
-        /// <summary>The data's carrot gives the given harvests.</summary>
-        public static void AddTo(JObject data, int harvests)
-        {
-            data["templates"]["park/getGamePrototypes"]["plants"][0]["max_harvest"] = harvests;
-        }
-
         /// <summary>Drags a seed from the inventory bar onto the cell; the player walks there and plants it.</summary>
         public static PlantDataProvider Plant(int x, int y)
         {
@@ -31,17 +27,30 @@ namespace GalsaNia.Tests.Game.Agriculture
             Drag.ToPark(InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == seeds), Park.PlacingTests.Point(x, y));
             for (int frame = 0; frame < 600 && Fields.Count() == before; frame++)
             {
-                UnityEngine.UnityHost.Step(0.05f);
+                UnityHost.Step(0.05f);
             }
             return Fields.Last().GetModule<PlantDataProvider>();
         }
 
-        /// <summary>The player's click on the field takes up the watering can; its hit waters it.</summary>
+        /// <summary>
+        /// The player's tap on the field's view, once it shows: the player walks to it and takes up
+        /// the watering can, whose clip's hit event waters the field (or is refused without energy).
+        /// </summary>
         public static void Water(PlantDataProvider field)
         {
-            var water = field.Owner.GetModule<PlantWaterModule>();
-            water.EntityClicked(true);
-            water.OnHit(UnityEngine.Vector3.zero);
+            var bus = ServiceLocator.Instance.GetService<IMessageBus>();
+            bool hit = false;
+            var token = bus.Subscribe<HitEventMessage>(m => hit = true);
+            GameEntityComponent view = null;
+            for (int frame = 0; frame < 600 && !hit; frame++)
+            {
+                if (view == null && (view = Object.FindObjectsOfType<GameEntityComponent>().FirstOrDefault(c => c.GameEntity == field.Owner)) != null)
+                {
+                    view.OnClicked(view.transform.position, Vector3.up);
+                }
+                UnityHost.Step(0.05f);
+            }
+            bus.Unsubscribe(token);
         }
 
         public static System.Collections.Generic.IEnumerable<GameEntity> Fields

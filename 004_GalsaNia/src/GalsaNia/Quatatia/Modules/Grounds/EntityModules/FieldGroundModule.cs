@@ -155,7 +155,7 @@ namespace GalsaNia.Quatatia.Modules.Grounds.EntityModules
 
             if (transition != null)
             {
-                if (!Owner.GetModule<EnergyEntityModule>().EnoughEnergy(transition.NeededEnergy))
+                if (!Owner.GetModule<EnergyEntityModule>().EnoughEnergy(transition.NeededEnergy, false))
                     return false;
 
                 IToolsManager tm = ServiceLocator.Instance.GetService<IToolsManager>();
