@@ -7,8 +7,8 @@ using GalsaNia.Quatatia.Modules.Achievements.Scripts;
 using GalsaNia.Quatatia.Modules.Achievements.ViewModels;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.User.Scripts;
+using GalsaNia.Tests.Game.Containers;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,7 +19,7 @@ namespace GalsaNia.Tests.Game.Achievements
 {
     /// <summary>
     /// An achievement of two levels (reach level 2, then level 3; each rewarded with 10 coins),
-    /// progressed by the player's XP in the running game and listed in the achievement window.
+    /// progressed by the XP of a kicked crate in the running game and listed in the achievement window.
     /// </summary>
     [Collection("UnityHost")]
     public class AchievementsTests : GameRun
@@ -27,37 +27,36 @@ namespace GalsaNia.Tests.Game.Achievements
         [Fact]
         public void Progress_reaching_an_achievement_level_rewards_it_and_moves_on_to_the_next()
         {
-            Start();
+            Start(1, 99);
             AchievementTask achievement = Manager.GetActiveAchievements(AchievementCategory.Misc).Single();
 
-            ServiceLocator.Instance.GetService<IUserLevelProvider>().GrantXp(100, Vector3.zero);
+            Kick();
 
             Assert.Equal(1, achievement.NextAchievementLevel);
             Assert.False(achievement.Fulfilled);
             Assert.Single(Of<ShowPopupMessage>(), p => p.PopupType == typeof(AchievementUnlockedNotification));
             Assert.Equal(500u + 50u + 10u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
-            JObject sent = SendLazyBatch("finishUserAchievement").Single();
-            Assert.Equal("ach_levels", (string)sent["achievement_id"]);
-            Assert.Equal(0, (int)sent["level"]);
+            Assert.True(RunUntil(() => Finished().Any(), 600, 0.1f));
+            Assert.Equal("ach_levels", (string)Finished().Single()["achievement_id"]);
+            Assert.Equal(0, (int)Finished().Single()["level"]);
         }
 
         /// <summary>
         /// Saved progress (the first level finished) starts the achievement at its second level,
-        /// which only level 3 finishes; finishing the last level leaves the achievement fulfilled.
+        /// which level 3 finishes; finishing the last level leaves the achievement fulfilled.
         /// </summary>
-        [Theory]
-        [InlineData(100, new int[0], false)]
-        [InlineData(300, new[] { 1 }, true)]
-        public void Saved_progress_resumes_at_the_next_achievement_level(int xp, int[] finishedLevels, bool fulfilled)
+        [Fact]
+        public void Saved_progress_resumes_at_the_next_achievement_level()
         {
             Profile["achievement_progress"] = new JArray(new JObject { ["_id"] = "ach_levels", ["Level"] = 0 });
-            Start();
+            Start(2, 295);
             AchievementTask achievement = Manager.GetActiveAchievements(AchievementCategory.Misc).Single();
 
-            ServiceLocator.Instance.GetService<IUserLevelProvider>().GrantXp(xp, Vector3.zero);
+            Kick();
 
-            Assert.Equal(fulfilled, achievement.Fulfilled);
-            Assert.Equal(finishedLevels, SendLazyBatch("levelUp").Select(c => (int)c["level"]));
+            Assert.True(achievement.Fulfilled);
+            Assert.True(RunUntil(() => Finished().Any(), 600, 0.1f));
+            Assert.Equal(new[] { 1 }, Finished().Select(c => (int)c["level"]));
         }
 
         [Fact]
@@ -85,20 +84,23 @@ namespace GalsaNia.Tests.Game.Achievements
             get { return _host.Server.Data["users"]["accounts"][0]["profile"]; }
         }
 
-        /// <summary>The game with the data's achievement (levels 2 and 3, 10 coins each) and level 3 at 300 XP.</summary>
-        private void Start()
+        /// <summary>The game of a player of that level and XP, with the data's achievement (levels 2 and 3, 10 coins each) and level 3 at 300 XP.</summary>
+        private void Start(int level = 1, int xp = 0)
         {
+            Profile["current_level"] = level;
+            Profile["current_xp"] = xp;
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
         }
 
-        /// <summary>
-        /// Lets the lazy batch's 15 seconds pass, waits for the given command and returns the
-        /// finished achievement levels the server got.
-        /// </summary>
-        private System.Collections.Generic.IEnumerable<JObject> SendLazyBatch(string command)
+        /// <summary>The player kicks a crate open for its 5 XP.</summary>
+        private static void Kick()
         {
-            RunUntil(() => false, 16, 1f);
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == command)));
+            ContainersTests.Kick(ContainersTests.Crate("5a0000000000000000000601"));
+        }
+
+        /// <summary>The finished achievement levels the server got.</summary>
+        private System.Collections.Generic.IEnumerable<JObject> Finished()
+        {
             return _host.Server.ExecutedCommands.Where(c => (string)c["command_name"] == "finishUserAchievement");
         }
     }

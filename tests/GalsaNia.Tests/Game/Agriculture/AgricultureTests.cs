@@ -49,8 +49,7 @@ namespace GalsaNia.Tests.Game.Agriculture
             Assert.Null(Object.FindObjectOfType<ProductInPark>());
             var slot = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(v => v.Slot.Item != null && v.Slot.Item.ProductId == "carrot");
             Assert.Equal("2x", slot.CountLabel.text);
-            RunUntil(() => false, 16, 1f);
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "collectProductInPark")));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "collectProductInPark"), 600, 0.1f));
             Assert.Equal(new[] { "createPlant", "waterPlant", "harvestPlant", "removePlant", "collectProductInPark" },
                 _host.Server.ExecutedCommands.Select(c => (string)c["command_name"]).Where(n => n != "updateParkSimulation" && n != "getNotifications" && n != "setTriggerExecuted"));
         }

@@ -15,21 +15,22 @@ using Xunit;
 namespace GalsaNia.Tests.Game.Animals
 {
     /// <summary>
-    /// A chicken in the park's enclosure: fed one corn it produces for two seconds, then its
-    /// production (3 XP and a roll on its loot table of 5 eggs, dropping 2) is collected.
+    /// A chicken in the park's enclosure: fed one corn by its menu's feed button it produces for
+    /// two seconds, then its production (3 XP and a roll on its loot table of 5 eggs, dropping 2)
+    /// is collected by a tap.
     /// </summary>
     [Collection("UnityHost")]
     public class AnimalsTests : GameRun
     {
         [Fact]
-        public void A_fed_animals_finished_production_is_collected()
+        public void The_chicken_fed_by_its_menus_feed_button_produces_and_its_production_is_collected()
         {
             AnimalDataProvider chicken = Start();
-            IInventorySlot corn = ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("corn");
 
-            chicken.Owner.GetModule<AnimalFeedModule>().HandleDrop(corn);
-            Assert.Equal(2, corn.Item.Count);
-            Assert.False(chicken.Owner.GetModule<AnimalProductionModule>().EntityClicked(true));
+            var menu = Tap.On(chicken.Owner);
+            Assert.IsType<AnimalContextMenu>(menu);
+            Tap.Press(menu);
+            Assert.Equal(2, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("corn"));
 
             Assert.True(RunUntil(() => chicken.Data.CompletionTime.GetRemainingSeconds() <= 0, 2000));
             Tap.On(chicken.Owner);
@@ -39,24 +40,9 @@ namespace GalsaNia.Tests.Game.Animals
             var eggs = ServiceLocator.Instance.GetService<IInstanceManager>().Current.ParkManager.ParkData.ProductsInPark.Single();
             Assert.Equal(new object[] { "egg", 2, 28, 24 }, new object[] { eggs.ProductId, eggs.Amount, eggs.CellX, eggs.CellY });
             Assert.Equal(4, ((LootManager)ServiceLocator.Instance.GetService<ILootManager>()).CurrentLootTables.Single(t => t.LootTableId == "lt_chicken").Loot["egg"]);
-            RunUntil(() => false, 16, 1f);
-            Assert.True(RunUntil(() => Sent("collectAnimal").Any()));
+            Assert.True(RunUntil(() => Sent("collectAnimal").Any(), 600, 0.1f));
             Assert.Equal("5a0000000000000000000401", (string)Sent("feedAnimal").Single()["animal_id"]);
             Assert.Equal("egg", (string)Sent("collectAnimal").Single()["loot"][0]["loot_id"]);
-        }
-
-        [Fact]
-        public void The_feed_button_of_the_chickens_context_menu_feeds_it_a_corn()
-        {
-            AnimalDataProvider chicken = Start();
-
-            var menu = Tap.On(chicken.Owner);
-            Assert.IsType<AnimalContextMenu>(menu);
-            Tap.Press(menu);
-
-            Assert.Equal(2, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("corn"));
-            Assert.NotNull(chicken.Data.CompletionTime);
-            Assert.True(RunUntil(() => Sent("feedAnimal").Any(), 60, 1f));
         }
 
         /// <summary>The game with the data's chicken in its park, its loot table and three corn in the inventory.</summary>

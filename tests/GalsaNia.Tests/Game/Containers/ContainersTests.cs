@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products.ProductsInPark;
 using GalsaNia.Quatatia.Modules.Loot;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -28,16 +27,12 @@ namespace GalsaNia.Tests.Game.Containers
         [Fact]
         public void A_tapped_crate_is_kicked_open_and_its_loot_picked_up_then_the_player_walks_on_to_the_next()
         {
-            Assert.True(RunUntil(() => Sent("updateParkSimulation") != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null
-                && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
-            var crates = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.CONTAINERS)
-                .Select(e => e.GetModule<ContainerDataProvider>()).OrderBy(c => c.Id).ToArray();
+            Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
 
-            Kick(crates[0]);
+            Kick(Crate("5a0000000000000000000601"));
             var loot = ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().Single();
             ProductsInParkManager.Instance.OnPointerClick(new PointerEventData(null) { pointerEnter = loot.gameObject });
-            Flush();
-            Assert.True(RunUntil(() => Sent("collectProductInPark") != null));
+            Assert.True(RunUntil(() => Sent("collectProductInPark") != null, 600, 0.1f));
 
             var opened = Sent("openContainer");
             Assert.Equal(new object[] { "5a0000000000000000000601", "stone", 2 },
@@ -45,23 +40,36 @@ namespace GalsaNia.Tests.Game.Containers
             Assert.Equal((string)opened["dropped_random_loot"][0]["_id"], (string)Sent("collectProductInPark")["dropped_product_ids"][0]);
             Assert.Equal(7, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
 
-            Kick(crates[1]);
+            Kick(Crate("5a0000000000000000000602"));
             Assert.Empty(ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>());
             var lootTables = (LootManager)ServiceLocator.Instance.GetService<ILootManager>();
             Assert.Equal(0, lootTables.CurrentLootTables.Single(t => t.LootTableId == "crate_loot").Loot["stone"]);
         }
 
-        /// <summary>Taps the crate's view and runs until the player has walked there and kicked it open.</summary>
-        private void Kick(ContainerDataProvider crate)
+        /// <summary>
+        /// Taps the crate's view once it and the player show, and runs until the player has walked
+        /// there and kicked it open.
+        /// </summary>
+        internal static void Kick(ContainerDataProvider crate)
         {
-            var view = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == crate.Owner);
-            view.OnClicked(view.transform.position, Vector3.up);
-            Assert.True(RunUntil(() => crate.Data.open, 600, 0.05f));
+            GameEntityComponent view = null;
+            for (int frame = 0; frame < 2000 && !crate.Data.open; frame++)
+            {
+                var dude = Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>();
+                if (view == null && dude != null && dude.Initialized && (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == crate.Owner)) != null)
+                {
+                    view.OnClicked(view.transform.position, Vector3.up);
+                }
+                UnityHost.Step(0.05f);
+            }
+            Assert.True(crate.Data.open);
         }
 
-        private static void Flush()
+        /// <summary>The park's crate of that id.</summary>
+        internal static ContainerDataProvider Crate(string id)
         {
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.CONTAINERS)
+                .Select(e => e.GetModule<ContainerDataProvider>()).Single(c => (string)c.Id == id);
         }
 
         private JObject Sent(string command)

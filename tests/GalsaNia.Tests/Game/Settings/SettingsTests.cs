@@ -29,8 +29,7 @@ namespace GalsaNia.Tests.Game.Settings
 
             Assert.Null(Shown<SettingsWindow>());
             Assert.False(Of<SettingsChangedMessage>().Last().Settings.MusicEnabled);
-            RunUntil(() => false, 16, 1f);
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "saveSettings")));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "saveSettings"), 600, 0.1f));
             Assert.False((bool)_host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "saveSettings")["settings"]["music_enabled"]);
             string userId = ServiceLocator.Instance.GetService<IUserManager>().User.Id;
             JToken account = ((JArray)_host.Server.Data["users"]["accounts"]).Single(a => (string)a["user_id"] == userId);

@@ -18,7 +18,7 @@ namespace GalsaNia.Tests.Game.Triggers
         [Fact]
         public void A_trigger_whose_condition_is_met_runs_its_action_and_reports_it_to_the_server()
         {
-            Assert.True(StartAndSendLazyBatch(() => Sent("setTriggerExecuted").Any(), true));
+            Assert.True(Start(true));
 
             Assert.Contains("trg_welcome", Sent("setTriggerExecuted").Select(c => (string)c["trigger_id"]));
             Assert.Single(Of<TriggerExecutedMessage>(), m => (string)m.Trigger.Id == "trg_welcome");
@@ -29,7 +29,7 @@ namespace GalsaNia.Tests.Game.Triggers
         [Fact]
         public void A_blocked_trigger_stays_active_and_never_runs()
         {
-            StartAndSendLazyBatch(() => Sent("setTriggerExecuted").Any(), false);
+            Start(false);
 
             Assert.Empty(Of<TriggerExecutedMessage>());
             Assert.Equal(500u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
@@ -38,18 +38,17 @@ namespace GalsaNia.Tests.Game.Triggers
 
         /// <summary>
         /// Starts the game with the data's triggers (trg_welcome grants 25 coins once a field is
-        /// planted, trg_blocked the same on the game's start), plants a field if asked, lets the
-        /// lazy batch's 15 seconds pass and waits for the server.
+        /// planted, trg_blocked the same on the game's start), plants a field if asked and waits in
+        /// game time for the lazy batch to bring the server an executed trigger.
         /// </summary>
-        private bool StartAndSendLazyBatch(System.Func<bool> received, bool plant)
+        private bool Start(bool plant)
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             if (plant)
             {
                 GalsaNia.Tests.Game.Agriculture.CarrotField.Plant(21, 22);
             }
-            RunUntil(() => false, 16, 1f);
-            return RunUntil(received);
+            return RunUntil(() => Sent("setTriggerExecuted").Any(), 600, 0.1f);
         }
 
         private System.Collections.Generic.IEnumerable<JObject> Sent(string command)

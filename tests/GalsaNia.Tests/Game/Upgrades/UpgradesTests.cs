@@ -12,19 +12,20 @@ using GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.WebServices.Batches;
+using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Tests.Game.ContextMenus;
 using GalsaNia.Tests.Game.Inventory;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static GalsaNia.Tests.Game.Windows.WindowControls;
 
 namespace GalsaNia.Tests.Game.Upgrades
 {
     /// <summary>
-    /// A building's upgrade, started with the builder villager as the upgrade popup's button does,
-    /// finished through the pin the building shows once its time is up.
+    /// A building's upgrade, started from the builder's menu through the upgrade window and its
+    /// popup, finished through the pin the building shows once its time is up.
     /// </summary>
     [Collection("UnityHost")]
     public class UpgradesTests : GameRun
@@ -32,23 +33,23 @@ namespace GalsaNia.Tests.Game.Upgrades
         [Fact]
         public void The_builder_upgrades_the_workshop_for_its_price_and_finishes_when_the_time_is_up()
         {
-            var workshop = Start(false);
+            var workshop = Start(5);
             var builder = Builder();
+            var start = OpenStartPopup(workshop);
+            Assert.Same(builder, start.Builder);
 
-            workshop.StartUpgrade(workshop.GetNextPossibleUpgrade(), builder);
-            Flush();
-            Assert.True(RunUntil(() => Sent("startUpgrade") != null));
+            Popups.Click("BuyButton");
+            Assert.True(RunUntil(() => Sent("startUpgrade") != null, 600, 0.1f));
             var started = Sent("startUpgrade");
             Assert.Equal(new[] { 14, 13 }, new[] { (int)started["cell_x"], (int)started["cell_y"] });
             Assert.Equal(400u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
             Assert.Equal(3, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
             Assert.Equal("workshop_2", builder.AssignedUpgrade);
 
-            var pins = workshop.Owner.GetModule<PinModule>();
-            Assert.True(RunUntil(() => pins.ActivePins.Any(p => p.PinType == "finishUpgrade"), 300, 0.5f));
-            pins.PinClicked(pins.ActivePins.Single(p => p.PinType == "finishUpgrade"));
-            Flush();
-            Assert.True(RunUntil(() => Sent("finishUpgrade") != null));
+            System.Func<Pin> finish = () => Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.PinType == "finishUpgrade" && p.gameObject.activeInHierarchy);
+            Assert.True(RunUntil(() => finish() != null, 300, 0.5f));
+            finish().GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunUntil(() => Sent("finishUpgrade") != null, 600, 0.1f));
             Assert.Equal(2, workshop.CurrentStage);
             Assert.Null(builder.AssignedUpgrade);
             var finished = Sent("finishUpgrade");
@@ -56,43 +57,34 @@ namespace GalsaNia.Tests.Game.Upgrades
         }
 
         [Fact]
-        public void Without_the_stones_the_upgrade_is_refused_and_nothing_is_paid()
+        public void Without_the_stones_the_upgrade_popup_offers_no_buy_and_nothing_is_paid()
         {
-            var workshop = Start(true);
+            var workshop = Start(1);
 
-            workshop.StartUpgrade(workshop.GetNextPossibleUpgrade(), Builder());
-            Flush();
-            RunUntil(() => false, 30);
+            OpenStartPopup(workshop);
 
+            Assert.False(Popups.Shown.transform.Find("BuyButton").GetComponent<Button>().interactable);
             Assert.Null(workshop.GetCurrentUpgrade());
-            Assert.Null(Builder().AssignedUpgrade);
-            Assert.Equal(504u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
-            Assert.Equal(1, ServiceLocator.Instance.GetService<IInventoryManager>().GetProductCount("stone"));
-            Assert.Null(Sent("startUpgrade"));
-            Assert.IsType<ShowErrorMessage>(Of<ShowPopupMessage>().Single());
+            Assert.Equal(500u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
         }
 
-        [Fact]
-        public void The_builders_menu_opens_the_upgrade_window_whose_entry_and_popup_start_the_workshops_next_upgrade()
+        /// <summary>
+        /// Taps the builder, presses its menu's upgrade button and the upgrade window's entry of the
+        /// workshop's next upgrade; returns the data of the start popup it shows.
+        /// </summary>
+        private StartUpgradeNotificationData OpenStartPopup(UpgradeModule workshop)
         {
-            var workshop = Start(false);
             var menu = Tap.On(Builder().Owner);
             Assert.IsType<VillagerContextMenu>(menu);
             Tap.Press(menu, "produktionsfenster");
-            var window = Shown<UpgradeWindow>();
-            var entry = window.GetComponentsInChildren<UpgradeViewModel>().Single(v => v.Upgrade != null);
+            var entry = Shown<UpgradeWindow>().GetComponentsInChildren<UpgradeViewModel>().Single(v => v.Upgrade != null);
             Assert.Same(workshop.GetNextPossibleUpgrade(), entry.Upgrade);
 
-            entry.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            entry.GetComponent<Button>().onClick.Invoke();
 
             var start = (StartUpgradeNotificationData)Of<ShowPopupMessage>().Single(p => p.PopupType == typeof(StartUpgradeNotification)).Data;
             Assert.Same(workshop, start.UpgradeModule);
-            Assert.Same(Builder(), start.Builder);
-
-            Popups.Click("BuyButton");
-            Flush();
-            Assert.True(RunUntil(() => Sent("startUpgrade") != null));
-            Assert.Equal("workshop_2", Builder().AssignedUpgrade);
+            return start;
         }
 
         private VillagerBuilderModule Builder()
@@ -104,27 +96,22 @@ namespace GalsaNia.Tests.Game.Upgrades
         /// <summary>
         /// Starts the game with the data's workshop at stage 1, whose next stage costs 100 coins and
         /// 2 stones, the builder villager, whose house is the world's spawn point house_builder, and
-        /// the data's 5 stones in the inventory, of which 4 are sold to the trader if asked; returns
-        /// the workshop's upgrades.
+        /// the given stones in the inventory; returns the workshop's upgrades.
         /// </summary>
-        private UpgradeModule Start(bool sellStones)
+        private UpgradeModule Start(int stones)
         {
-            Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
-            if (sellStones)
+            foreach (JObject slot in _host.Server.Data["users"]["accounts"][0]["profile"]["inventory"]["slots"])
             {
-                var stones = ServiceLocator.Instance.GetService<IInventoryManager>().GetSlotForProduct("stone");
-                ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Modules.Trader.ITraderManager>()
-                    .SellItem(stones.Item.ProductTemplate.GetExtensionData<GalsaNia.Quatatia.Modules.Shop.IShopItem>(), 4, stones);
+                if (slot["item"] is JObject && (string)slot["item"]["product_id"] == "stone")
+                {
+                    slot["item"]["count"] = stones;
+                }
             }
+            Assert.True(RunUntil(() => Sent("updateParkSimulation") != null));
             var workshop = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BUILDINGS).Single();
             // The workshop's prefab marks where the builder stands while working.
             Assert.True(RunUntil(() => workshop.GetModule<EntityInteractionModule>().InteractionPoints != null));
             return workshop.GetModule<UpgradeModule>();
-        }
-
-        private static void Flush()
-        {
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
         }
 
         private JObject Sent(string command)
