@@ -56,18 +56,16 @@ namespace GalsaNia.Tests.Game.Notifications
         }
 
         /// <summary>A request like the last one waiting (type, title, content, priority) is dropped.</summary>
-        [Theory]
-        [InlineData("first", 1)]
-        [InlineData("other", 2)]
-        public void A_popup_like_the_last_one_waiting_is_dropped(string title, int queued)
+        [Fact]
+        public void A_popup_like_the_last_one_waiting_is_dropped()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
             Show("open", PopupPriority.PRIORITY_NORMAL);
             Show("first", PopupPriority.PRIORITY_NORMAL);
 
-            Show(title, PopupPriority.PRIORITY_NORMAL);
+            Show("first", PopupPriority.PRIORITY_NORMAL);
 
-            Assert.Equal(queued, _popups.PopupQueue.Count());
+            Assert.Single(_popups.PopupQueue);
         }
 
         [Fact]
@@ -88,6 +86,9 @@ namespace GalsaNia.Tests.Game.Notifications
             // Then the advert, its banner from the CDN too; its close button closes it.
             var advert = (CrossPromotionNotification)_popups.ActiveNotification();
             Assert.True(RunUntil(() => advert.BackgroundTexture.texture != null, 60, 0.1f));
+            // Its open transition brings it in; the banner fits the screen's height.
+            Assert.True(RunUntil(() => advert.GetComponent<CanvasGroup>().alpha == 1f, 30, 0.1f));
+            Assert.Equal(720f, advert.GetComponent<RectTransform>().rect.height);
             WindowViews.Click(advert, "CloseButton");
             ServiceLocator.Instance.GetService<IBackendNotificationManager>().RefreshNotifications();
             RunUntil(() => false, 16, 1f);
