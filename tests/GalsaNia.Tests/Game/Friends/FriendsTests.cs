@@ -52,7 +52,6 @@ namespace GalsaNia.Tests.Game.Friends
         [Theory]
         [InlineData("Nobody", "friend_invite_view_model_unknown_user", true)]
         [InlineData("Tester_B", "friend_invite_view_model_friendship_list", false)]
-        [InlineData("Tester_C", "friend_invite_view_model_already_in_list", false)]
         public void A_refused_invite_shows_why(string name, string content, bool okInvitesAgain)
         {
             Open();

@@ -44,5 +44,14 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
                 button.interactable = Input.text.Trim().Length > 0;
             }
 	    }
+
+        /// <summary>
+        /// The manager adds the buttons after ProcessData, so the confirm is checked again once they are there.
+        /// </summary>
+        public override void Open()
+        {
+            base.Open();
+            OnInputChanged();
+        }
 	}
 }
