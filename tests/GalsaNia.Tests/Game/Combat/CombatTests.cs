@@ -20,6 +20,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Modules.News;
+using GalsaNia.Tests.Game.World;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Combat
@@ -41,10 +42,9 @@ namespace GalsaNia.Tests.Game.Combat
             // The player walks by taps to the park's dark eastern edge, where the boar, which shuns the light, comes to
             // him; the encounter popup's fight button starts the fight.
             var dude = Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>();
-            var terrain = (GalsaNia.Quatatia.Terrain.Terrain)ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Terrain.ITerrain>();
-            terrain.OnClicked(new Vector3(30.5f, 0f, -20.5f), Vector3.up);
+            Ground.Tap(new Vector3(30.5f, 0f, -20.5f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
-            terrain.OnClicked(new Vector3(36.5f, 0f, -20.5f), Vector3.up);
+            Ground.Tap(new Vector3(36.5f, 0f, -20.5f));
             Assert.True(RunUntil(() =>
             {
                 // The start's news and advert, when they show on the way, are closed by their buttons (an open popup keeps enemies off).

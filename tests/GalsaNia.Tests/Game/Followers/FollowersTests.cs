@@ -9,9 +9,8 @@ using GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using GalsaNia.Tests.Game.ContextMenus;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Quatatia.Terrain;
+using GalsaNia.Tests.Game.World;
 using UnityEngine;
-using Terrain = GalsaNia.Quatatia.Terrain.Terrain;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Followers
@@ -40,10 +39,10 @@ namespace GalsaNia.Tests.Game.Followers
             Assert.True(RunUntil(() => Command("selectFollower") != null));
             Assert.Equal("5a0000000000000000000901", (string)Command("selectFollower")["follower_instance_id"]);
 
-            // The player walks to a tapped node six cells away; the dog walks after him.
+            // The player walks to a tapped node six cells east and two south, clear of the benches; the dog walks after him.
             GalsaNia.Quatatia.Dude.Dude dude = null;
             Assert.True(RunUntil(() => (dude = UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>()) != null && dude.Initialized));
-            ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(dude.ActualNavigationNode.Center + new Vector3(6f, 0f, 0f), Vector3.up);
+            Ground.Tap(dude.ActualNavigationNode.Center + new Vector3(6f, 0f, -2f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 26 && !dude.Moving
                 && dog.Owner.Spatial.Cell.Distance(PlayerModule.Instance.Owner.Spatial.Cell) <= 2, 600, 0.05f));
 
@@ -58,18 +57,17 @@ namespace GalsaNia.Tests.Game.Followers
             Assert.True(RunUntil(() => Command("dropTreasure") != null));
         }
 
-        /// <summary>A dog that is not following, or whose cooldown still runs, digs up nothing.</summary>
+        /// <summary>A dog that is not following, or whose hunt's cooldown (started as it was chosen) still runs, digs up nothing.</summary>
         [Theory]
-        [InlineData(false, 0)]
-        [InlineData(true, 60)]
-        public void A_follower_at_home_or_cooling_down_digs_up_nothing(bool follows, int cooldownLeft)
+        [InlineData(false)]
+        [InlineData(true)]
+        public void A_follower_at_home_or_cooling_down_digs_up_nothing(bool follows)
         {
             var dog = Start();
             if (follows)
             {
-                dog.GetButtonConfig().First().ClickDelegate(null);
+                Tap.Press(Tap.On(dog.Owner), "follow_me");
             }
-            dog.Data.TreasureData.CompletionTime = EpochTime.FromDelta(cooldownLeft);
 
             dog.Owner.GetModule<TreasureHuntModule>().DropLoot();
 

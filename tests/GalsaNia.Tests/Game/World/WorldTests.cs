@@ -1,12 +1,10 @@
 using System.Linq;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Dude;
-using GalsaNia.Quatatia.Terrain;
 using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Terrain = GalsaNia.Quatatia.Terrain.Terrain;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Extension.Scripts;
@@ -36,9 +34,7 @@ namespace GalsaNia.Tests.Game.World
             TapThroughDialogue();
             var start = dude.ActualNavigationNode;
 
-            var tap = Pointer(Camera.main.WorldToScreenPoint(start.Center + new Vector3(4f, 0f, 0f)));
-            Object.FindObjectOfType<DPad>().OnPointerDown(tap);
-            Object.FindObjectOfType<DPad>().OnPointerUp(tap);
+            Ground.Tap(start.Center + new Vector3(4f, 0f, 0f));
 
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == start.X + 4 && !dude.Moving, 600, 0.05f));
             Assert.Equal(4, _published.Count(m => m.GetType().Name == "DudeMovedMessage"));
@@ -53,7 +49,7 @@ namespace GalsaNia.Tests.Game.World
             TapThroughDialogue();
             Vector3 start = dude.transform.position;
 
-            var drag = Pointer(new Vector2(512f, 384f));
+            var drag = new PointerEventData(EventSystem.current) { position = new Vector2(512f, 384f) };
             Object.FindObjectOfType<DPad>().OnPointerDown(drag);
             drag.position += new Vector2(0f, 100f);
             RunUntil(() => false, 30, 0.05f);
@@ -61,11 +57,6 @@ namespace GalsaNia.Tests.Game.World
 
             Assert.True(dude.transform.position.z > start.z + 1f);
             Assert.Equal(start.y, dude.transform.position.y, 1);
-        }
-
-        private static PointerEventData Pointer(Vector2 position)
-        {
-            return new PointerEventData(EventSystem.current) { position = position };
         }
 
         /// <summary>The player's taps on the dialogue bubble (the welcome dialogue, a farewell) until it closes.</summary>
@@ -98,7 +89,7 @@ namespace GalsaNia.Tests.Game.World
             Assert.True(RunUntil(() => Object.FindObjectOfType<ContextMenuBase>() != null, 600, 0.05f));
             Assert.Equal(1, dude.Entity.Spatial.Cell.Distance(merchant.Spatial.Cell));
 
-            ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(new Vector3(30.5f, 0f, -20.5f), Vector3.up);
+            Ground.Tap(new Vector3(30.5f, 0f, -20.5f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
             TapThroughDialogue(); // the merchant's farewell, said as the walk closed his menu
             var point = Object.FindObjectsOfType<ExtensionPoint>().Single(p => p.Extension.id == "ext_east");
@@ -134,7 +125,7 @@ namespace GalsaNia.Tests.Game.World
             var barricade = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BARRICADES).Single();
             var view = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == barricade);
 
-            ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(new Vector3(30.5f, 0f, -26.5f), Vector3.up);
+            Ground.Tap(new Vector3(30.5f, 0f, -26.5f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
             view.OnClicked(view.transform.position, Vector3.up);
             Assert.True(RunUntil(() =>
@@ -163,7 +154,7 @@ namespace GalsaNia.Tests.Game.World
             var gate = views.Single(c => c.GameEntity.HasModule<TriggerableDataProvider>()).GameEntity.GetModule<TriggerableDataProvider>();
             Assert.True(gate.HasVisualState("default"));
 
-            ((Terrain)ServiceLocator.Instance.GetService<ITerrain>()).OnClicked(new Vector3(12.5f, 0f, -26.5f), Vector3.up);
+            Ground.Tap(new Vector3(12.5f, 0f, -26.5f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 12 && !dude.Moving, 600, 0.05f));
             lever.OnClicked(lever.transform.position, Vector3.up);
 
