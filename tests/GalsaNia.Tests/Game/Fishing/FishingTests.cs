@@ -22,7 +22,7 @@ namespace GalsaNia.Tests.Game.Fishing
         [Fact]
         public void A_tapped_spot_is_walked_to_and_a_fish_stopped_at_its_icon_is_caught_and_dropped_at_the_player()
         {
-            var spot = Start(2);
+            var spot = Start();
 
             Fish(spot, true);
 
@@ -38,21 +38,23 @@ namespace GalsaNia.Tests.Game.Fishing
             Assert.Equal(new[] { "5a0000000000000000000801", "fish_trout", "True" }, new[] { (string)command["fishing_spot_id"], (string)command["product_id"], (string)command["catched_fish"] });
         }
 
-        /// <summary>A miss (Stop at once, the pointer on the bar's first cell, a gap) still costs the spot a fish; the last one sends the spot into its cooldown.</summary>
-        [Theory]
-        [InlineData(2, false)]
-        [InlineData(1, true)]
-        public void A_missed_fish_is_gone_too_and_the_last_one_empties_the_spot(int fish, bool coolsDown)
+        /// <summary>A miss (Stop at once, the pointer on the bar's first cell, a gap) still costs the spot a fish; the last of the pond's two sends the spot into its cooldown.</summary>
+        [Fact]
+        public void A_missed_fish_is_gone_too_and_the_last_one_empties_the_spot()
         {
-            var spot = Start(fish);
+            var spot = Start();
 
+            Fish(spot, false);
+            // The player taps the spot again once the catch popup has closed.
+            Assert.True(RunUntil(() => Of<PopupClosedMessage>().Any(p => p.PopupType == typeof(CatchFishNotification)), 600, 0.05f));
+            Assert.Equal(new long[] { 1, 0 }, new[] { spot.Data.Catchables.Sum(c => c.Amount), spot.Data.CooldownTime.GetRemainingSeconds() });
             Fish(spot, false);
 
             Assert.True(RunUntil(() => Of<FishingDoneMessage>().Any(), 600, 0.05f));
             Assert.False(Of<FishingDoneMessage>().Single().Success);
             Assert.Empty(ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark);
-            Assert.Equal(fish - 1, spot.Data.Catchables.Sum(c => c.Amount));
-            Assert.Equal(coolsDown, spot.Data.CooldownTime.GetRemainingSeconds() > 0);
+            Assert.Equal(0, spot.Data.Catchables.Sum(c => c.Amount));
+            Assert.True(spot.Data.CooldownTime.GetRemainingSeconds() > 0);
         }
 
         private static GalsaNia.Animations.AutoAnimationController PlayerAAC()
@@ -60,14 +62,19 @@ namespace GalsaNia.Tests.Game.Fishing
             return UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().GetComponent<GalsaNia.Animations.AutoAnimationController>();
         }
 
-        /// <summary>Taps the spot, waits for the catch popup, presses Start and presses Stop with the pointer on the first fish's icon, or at once.</summary>
+        /// <summary>Clears the messages so far, taps the spot, waits for the catch popup (closing the start's news on the way), presses Start and presses Stop with the pointer on the first fish's icon, or at once.</summary>
         private void Fish(FishingSpotDataProvider spot, bool atFish)
         {
+            _published.Clear();
             GameEntityComponent view = null;
             Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == spot.Owner)) != null
                 && UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
             view.OnClicked(view.transform.position, UnityEngine.Vector3.up);
-            Assert.True(RunUntil(() => Of<PopupOpenedMessage>().Any(p => p.PopupType == typeof(CatchFishNotification)), 600, 0.05f));
+            Assert.True(RunUntil(() =>
+            {
+                Popups.CloseNews();
+                return Of<PopupOpenedMessage>().Any(p => p.PopupType == typeof(CatchFishNotification));
+            }, 600, 0.05f));
             var popup = (CatchFishNotification)Popups.Shown;
 
             Popups.Click("StartFishingButton");
@@ -79,12 +86,10 @@ namespace GalsaNia.Tests.Game.Fishing
             Popups.Click("StopFishingButton");
         }
 
-        /// <summary>Starts the game with the data's pond holding the given number of trouts (it holds 2) and the data's rod in the inventory.</summary>
-        private FishingSpotDataProvider Start(int trouts)
+        /// <summary>Starts the game with the data's pond of two trouts and the data's rod in the inventory.</summary>
+        private FishingSpotDataProvider Start()
         {
-            _host.Server.Data["parks"]["5a0000000000000000000001"]["fishing_spots"][0]["catchables"][0]["amount"] = trouts;
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            _published.Clear();
             return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.FISHING_SPOTS).Single().GetModule<FishingSpotDataProvider>();
         }
     }
