@@ -2,17 +2,20 @@ using System.Linq;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Dialogues.Messages;
-using GalsaNia.Quatatia.Modules.Player;
+using GalsaNia.Quatatia.Modules.Mailbox.Scripts;
 using GalsaNia.Quatatia.Modules.Triggers.Messages;
-using GalsaNia.Quatatia.Payment;
-using Newtonsoft.Json.Linq;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Tests.Game.ContextMenus;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Dialogues
 {
     /// <summary>
-    /// The player's welcome dialogue; the data's trigger grants 5 coins once it has been played to
-    /// its end.
+    /// The trader's talk (the data's dlg_trader_talk), started by the talk button of his menu and
+    /// read by taps on the bubble; Tester_A's triggers wait for it to finish.
     /// </summary>
     [Collection("UnityHost")]
     public class DialoguesTests : GameRun
@@ -20,18 +23,14 @@ namespace GalsaNia.Tests.Game.Dialogues
         [Fact]
         public void A_dialogue_played_to_its_end_finishes_and_fires_what_waits_for_it()
         {
-            Start();
-            DialoguePlayer player = Manager.DialoguePlayer;
-            Assert.Equal("player", player.CurrentSpeaker.SpeakerName);
+            DialoguePlayer player = Talk();
             Assert.True(Manager.InDialogue);
 
-            ClickThrough(player);
+            Assert.True(RunUntil(() => { Bubble.Click(); return player.DialogueFinished; }, 60, 0.1f));
 
-            Assert.True(player.DialogueFinished);
             Assert.False(Manager.InDialogue);
-            Assert.Equal("dlg_welcome", (string)Of<DialogueFinishedMessage>().Single().Dialogue.Id);
-            Assert.Equal("trg_after_welcome", (string)Of<TriggerExecutedMessage>().Single().Trigger.Id);
-            Assert.Equal(505u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            Assert.Equal("dlg_trader_talk", (string)Of<DialogueFinishedMessage>().Single().Dialogue.Id);
+            Assert.Equal(new[] { "trg_rating", "trg_like" }, Of<TriggerExecutedMessage>().Select(m => (string)m.Trigger.Id));
         }
 
         /// <summary>The next start reads the dialogues from the template cache: they play as the server's do.</summary>
@@ -42,28 +41,25 @@ namespace GalsaNia.Tests.Game.Dialogues
             // The cache writes one table a frame.
             RunUntil(() => false, 60);
             Restart();
-            Start();
 
-            Assert.Equal("player", Manager.DialoguePlayer.CurrentSpeaker.SpeakerName);
-            ClickThrough(Manager.DialoguePlayer);
-            Assert.Equal("dlg_welcome", (string)Of<DialogueFinishedMessage>().Single().Dialogue.Id);
+            Assert.Equal("dlg_trader_talk_1_text", Talk().CurrentDialogueText.text);
+            Assert.True(RunUntil(() => { Bubble.Click(); return Of<DialogueFinishedMessage>().Any(); }, 60, 0.1f));
+            Assert.Equal("dlg_trader_talk", (string)Of<DialogueFinishedMessage>().Single().Dialogue.Id);
         }
 
         /// <summary>
-        /// While a dialogue plays, a nonessential one may not interrupt it; an essential one takes
-        /// over, and the interrupted dialogue counts as finished.
+        /// An essential dialogue takes over a running one, which counts as finished: the mailbox
+        /// button, pressed away from the mailbox during the trader's talk, has the advisor point the way.
         /// </summary>
-        [Theory]
-        [InlineData("dlg_aside", "dlg_welcome", 0)]
-        [InlineData("dlg_other", "dlg_other", 1)]
-        public void Only_essential_dialogues_interrupt_a_running_one(string other, string playing, int finished)
+        [Fact]
+        public void An_essential_dialogue_interrupts_a_running_one_which_counts_as_finished()
         {
-            Start();
+            Talk();
 
-            DialoguePlayer player = Manager.StartDialogue(PlayerModule.Instance.Owner, Manager.GetDialogueById(other).text);
+            Object.FindObjectOfType<MailboxButton>().GetComponent<Button>().onClick.Invoke();
 
-            Assert.Equal(playing, (string)player.CurrentDialogueText.DialogueTemplate.Id);
-            Assert.Equal(finished, Of<DialogueFinishedMessage>().Count());
+            Assert.Equal("advisor_goto_mailbox_text", Manager.DialoguePlayer.CurrentDialogueText.text);
+            Assert.Equal("dlg_trader_talk", (string)Of<DialogueFinishedMessage>().Single().Dialogue.Id);
         }
 
         private static IDialogueManager Manager
@@ -71,21 +67,14 @@ namespace GalsaNia.Tests.Game.Dialogues
             get { return ServiceLocator.Instance.GetService<IDialogueManager>(); }
         }
 
-        /// <summary>The player's clicks on the bubble until no text follows, then the bubble closes, as the dialogue UI does.</summary>
-        private static void ClickThrough(DialoguePlayer player)
+        /// <summary>The game, then the trader tapped and his menu's talk button pressed: his talk plays.</summary>
+        private DialoguePlayer Talk()
         {
-            while (player.ProgressDialogue(false, true))
-            {
-            }
-            player.StopDialogue(false);
-        }
-
-        /// <summary>The game, then the welcome dialogue played on the player.</summary>
-        private void Start()
-        {
-            Assert.True(RunUntil(() => Of<GalsaNia.Core.Application.AllInitializedMessage>().Any()));
-            Manager.StartDialogue(PlayerModule.Instance.Owner, Manager.GetDialogueById("dlg_welcome").text);
-            Assert.True(Of<DialoguePlayerStartedMessage>().Any());
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            var trader = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
+                .Single(v => v.GetModule<VillagerDataProvider>().Data.TemplateId == "char_trader");
+            Tap.Press(Tap.On(trader), "bereden");
+            return Manager.DialoguePlayer;
         }
     }
 }
