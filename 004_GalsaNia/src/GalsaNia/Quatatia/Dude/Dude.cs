@@ -234,10 +234,10 @@ namespace GalsaNia.Quatatia.Dude
             _spawnNode = _terrain.GetSpawnPoint(SpawnPointType.Player);
 
             // A node set before Start, for example by MoveToCell, is kept; only an unplaced
-            // character goes to the spawn point.
+            // character goes to the spawn point, its body with its node.
             if (ActualNavigationNode == null)
             {
-                ActualNavigationNode = _spawnNode;
+                MoveToCell(_spawnNode.FromNavigationNode(), false);
             }
                 
 
