@@ -39,10 +39,10 @@ namespace GalsaNia.Tests.Game.Followers
             Assert.True(RunUntil(() => Command("selectFollower") != null));
             Assert.Equal("5a0000000000000000000901", (string)Command("selectFollower")["follower_instance_id"]);
 
-            // The player walks to a tapped node six cells east and two south, clear of the benches; the dog walks after him.
+            // The player walks from the dog to a tapped node six cells east and two south of his spawn point, clear of the benches; the dog walks after him.
             GalsaNia.Quatatia.Dude.Dude dude = null;
             Assert.True(RunUntil(() => (dude = UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>()) != null && dude.Initialized));
-            Ground.Tap(dude.ActualNavigationNode.Center + new Vector3(6f, 0f, -2f));
+            Ground.Tap(dude.SpawnNode.Center + new Vector3(6f, 0f, -2f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 26 && !dude.Moving
                 && dog.Owner.Spatial.Cell.Distance(PlayerModule.Instance.Owner.Spatial.Cell) <= 2, 600, 0.05f));
 

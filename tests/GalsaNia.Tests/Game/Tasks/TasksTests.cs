@@ -54,8 +54,8 @@ namespace GalsaNia.Tests.Game.Tasks
                 && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
             view.OnClicked(view.transform.position, Vector3.up);
             Assert.True(RunUntil(() => task.MayFulfill(), 600, 0.05f));
-            // The level-up popup closes by itself.
-            Assert.True(RunUntil(() => Popups.Shown == null, 100, 0.1f));
+            // The level-up popup closes by itself; the start's news, when it shows after the walk, by its button.
+            Assert.True(RunUntil(() => { Popups.CloseNews(); return Popups.Shown == null; }, 300, 0.1f));
 
             Talk(builder, "quest_abgeben");
             Popups.Click(0);
