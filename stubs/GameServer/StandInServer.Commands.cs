@@ -1,4 +1,4 @@
-// Stands in for the game's JSON-RPC server: the batch commands (commands/executeBatch), answered as the client's commands read them and kept in the logged-in account.
+// Stands in for the game's JSON-RPC server: the batch commands (commands/executeBatch); those with a handler here are computed and kept in the logged-in account, the others taken with success and commands.json's answer, changing nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
