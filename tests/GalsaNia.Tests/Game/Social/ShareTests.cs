@@ -13,7 +13,7 @@ namespace GalsaNia.Tests.Game.Social
     /// <summary>
     /// The Facebook share from the HUD's camera: the shutter takes the picture, the share popup
     /// shows it, and its Share asks Facebook, whose sign-in the stand-in refuses; the next picture
-    /// is offered again.
+    /// is offered again, and its close button closes it.
     /// </summary>
     [Collection("UnityHost")]
     public class ShareTests : GameRun
@@ -41,6 +41,8 @@ namespace GalsaNia.Tests.Game.Social
             WindowViews.Click(camera, "Open");
             WindowViews.Click(camera, "Overlay/Shutter");
             Assert.True(RunUntil(() => Popups.Shown is FacebookShareNotification, 60, 0.1f));
+            Popups.Click("CloseButton");
+            Assert.True(RunUntil(() => Popups.Shown == null, 60, 0.1f));
         }
     }
 }
