@@ -4,7 +4,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Premium;
-using GalsaNia.Quatatia.WebServices.Batches;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static GalsaNia.Tests.Game.WindowViews;
@@ -30,8 +29,7 @@ namespace GalsaNia.Tests.Game.Bank
             Assert.Equal("500", Text(bank, "GoldValue"));
             Click(bank, "ExchangeButton");
             Popups.Click(0);
-            ServiceLocator.Instance.GetService<IBatchManager>().LazyBatch.Execute();
-            Assert.True(RunUntil(() => Sent("exchangeDiamonds") != null));
+            Assert.True(RunUntil(() => Sent("exchangeDiamonds") != null, 600, 0.1f));
 
             var balance = ServiceLocator.Instance.GetService<IBalanceProvider>().Balance;
             Assert.Equal(new uint[] { 1000, 15 }, new[] { balance.GetBalance(Currency.Default), balance.GetBalance(Currency.Premium) });
