@@ -4,6 +4,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Combat.Equipment;
 using GalsaNia.Quatatia.Modules.Energy;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Park.MaterialSupplier;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Scripts;
 using UnityEngine;
@@ -21,20 +22,25 @@ namespace GalsaNia.Tests.Game.Character
         public void The_portrait_opens_the_character_window_whose_refill_button_offers_the_energy_spent()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
+            // A tree chopped costs one energy.
+            var tree = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity.HasModule<MaterialSupplierDataProvider>()
+                && c.GameEntity.GetModule<MaterialSupplierDataProvider>().Template.Id == "supplier_tree");
+            tree.OnClicked(tree.transform.position, Vector3.up);
+            Assert.True(RunUntil(() => ServiceLocator.Instance.GetService<IEnergyManager>().EnergyData.CurrentEnergy == 19f, 600, 0.05f));
 
             GameObject.Find("PlayerPortrait").GetComponent<Button>().onClick.Invoke();
 
             var window = Shown<CharacterWindow>();
             IUser user = ServiceLocator.Instance.GetService<IUserManager>().User;
             Assert.Equal(user.Username, window.Title.text);
-            Assert.Equal("20/20", window.LifeProgressBar.FillText.text);
+            Assert.Equal("19/20", window.LifeProgressBar.FillText.text);
             Assert.Equal(user.CombatData.Stats.Count(), window.CombatantView.StatsConfig.LayoutGroup.transform.childCount);
             _published.Clear();
             Click(window, "RefillEnergy");
-            Assert.Empty(Of<ShowPopupMessage>());
+            Assert.Single(Of<ShowPopupMessage>());
 
-            ServiceLocator.Instance.GetService<IEnergyManager>().ConsumeEnergy(15);
-            Assert.Equal("5/20", window.LifeProgressBar.FillText.text);
+            Popups.Click(0);
+            Assert.True(RunUntil(() => window.LifeProgressBar.FillText.text == "20/20", 600, 0.1f));
             Click(window, "RefillEnergy");
             Assert.Single(Of<ShowPopupMessage>());
         }
