@@ -27,8 +27,7 @@ namespace GalsaNia.Tests.Game.Inventory
         public void Wood_dragged_from_the_warehouse_onto_an_inventory_slot_moves_there_and_is_sent_as_moveItem()
         {
             Start();
-            WindowViews.ClickMenu("Warehouse");
-            var from = WindowViews.Shown<WarehouseWindow>().GetComponentsInChildren<WarehouseSlotViewModel>().First(s => s.Slot != null && s.Slot.Item != null);
+            var from = Warehouse();
             var warehouse = from.Slot;
             var to = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().First(s => s.Slot.Item == null && !s.Slot.Categories.Any());
             var slot = to.Slot;
@@ -55,23 +54,24 @@ namespace GalsaNia.Tests.Game.Inventory
             string targetAfter, int targetCountAfter, string sourceAfter, int sourceCountAfter)
         {
             Start();
-            var to = Inventory.GetSlotForProduct(target);
-            var from = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().GetSlots().First();
+            var from = Warehouse();
+            var to = Bar(Inventory.GetSlotForProduct(target));
 
-            Inventory.MoveItem(from, to);
+            Drag.Onto(from, to);
 
             Assert.Equal(new object[] { targetAfter, targetCountAfter, sourceAfter, sourceCountAfter },
-                new object[] { to.Item.ProductId, to.Item.Count, from.Item.ProductId, from.Item.Count });
+                new object[] { to.Slot.Item.ProductId, to.Slot.Item.Count, from.Slot.Item.ProductId, from.Slot.Item.Count });
         }
 
         [Fact]
         public void A_slot_for_other_categories_refuses_the_item()
         {
             Start();
-            var warehouse = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().GetSlots().First();
+            var from = Warehouse();
+            var warehouse = from.Slot;
             var slot = Inventory.Inventory.Slots.Single(s => s.Categories.Any());
 
-            Inventory.MoveItem(warehouse, slot);
+            Drag.Onto(from, Bar(slot));
             Assert.Single(Of<ShowPopupMessage>());
             RunUntil(() => false, 200, 0.1f);
 
@@ -139,6 +139,19 @@ namespace GalsaNia.Tests.Game.Inventory
         private IInventoryManager Inventory
         {
             get { return ServiceLocator.Instance.GetService<IInventoryManager>(); }
+        }
+
+        /// <summary>Opens the warehouse from the menu; returns its view of the slot with the 5 wood.</summary>
+        private static WarehouseSlotViewModel Warehouse()
+        {
+            WindowViews.ClickMenu("Warehouse");
+            return WindowViews.Shown<WarehouseWindow>().GetComponentsInChildren<WarehouseSlotViewModel>().First(s => s.Slot != null && s.Slot.Item != null);
+        }
+
+        /// <summary>The inventory bar's view of the slot.</summary>
+        private static InventorySlotViewModel Bar(IInventorySlot slot)
+        {
+            return InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().Single(s => s.Slot == slot);
         }
 
         private void Start()
