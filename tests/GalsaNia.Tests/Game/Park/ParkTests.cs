@@ -10,6 +10,8 @@ using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Decoration.Scripts;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
@@ -104,8 +106,8 @@ namespace GalsaNia.Tests.Game.Park
 
         /// <summary>
         /// Starts the game with the data's inventory (a full stack of 10 benches, one free slot
-        /// and a slot for tools); filled up, the warehouse's wood takes the free slot. Returns
-        /// the benches' slot.
+        /// and a slot for tools); filled up, the warehouse's wood dragged from its window takes the
+        /// free slot. Returns the benches' slot.
         /// </summary>
         private IInventorySlot Start(bool filledUp)
         {
@@ -113,8 +115,11 @@ namespace GalsaNia.Tests.Game.Park
             var inventory = ServiceLocator.Instance.GetService<IInventoryManager>();
             if (filledUp)
             {
-                inventory.MoveItem(ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Modules.Items.Products.IProductManager>().GetWarehouse().GetSlots().First(),
-                    inventory.Inventory.Slots.First(s => s.Item == null && !s.Categories.Any()));
+                WindowViews.ClickMenu("Warehouse");
+                var warehouse = WindowViews.Shown<WarehouseWindow>();
+                Drag.Onto(warehouse.GetComponentsInChildren<WarehouseSlotViewModel>().First(s => s.Slot != null && s.Slot.Item != null),
+                    InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().First(s => s.Slot.Item == null && !s.Slot.Categories.Any()));
+                WindowViews.Click(warehouse, "CloseButton");
             }
             return inventory.GetSlotForProduct("bench");
         }
