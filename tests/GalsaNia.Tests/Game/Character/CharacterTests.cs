@@ -72,9 +72,11 @@ namespace GalsaNia.Tests.Game.Character
             var from = skill.Slot;
 
             Drag.Onto(skill, socket);
+            // The confirmation, of a higher priority, puts the sockets' popup back into the queue, which shows it again once the confirmation closes.
+            Assert.Equal(new[] { typeof(EquipmentSocketNotification) }, Object.FindObjectOfType<PopupManager>().PopupQueue.Select(p => p.Type));
             Popups.Click(0);
 
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "socketEquipment"), 600, 0.1f));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "socketEquipment") && Popups.Shown is EquipmentSocketNotification, 600, 0.1f));
 
             Assert.Equal("skill_strike", socket.Socket.Item.ProductId);
             Assert.Null(from.Item);

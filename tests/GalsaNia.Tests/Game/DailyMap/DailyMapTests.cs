@@ -11,6 +11,7 @@ using GalsaNia.Quatatia.Modules.Fishing.Notifications;
 using GalsaNia.Quatatia.Modules.LevelGeneration;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Statistics;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using Newtonsoft.Json.Linq;
@@ -50,9 +51,12 @@ namespace GalsaNia.Tests.Game.DailyMap
             Assert.Equal(1, ServiceLocator.Instance.GetService<IStatistics>().GetStatValue("daily_maps_entered"));
             Assert.Single(_host.Server.ExecutedCommands, c => (string)c["command_name"] == "getDailyPark");
 
-            Click(Portal(Instances.Current), 1);
-            Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Count() == 2));
-            Assert.True(Instances.IsMain);
+            // Closed there, the portal leads back; its result, asked for while the loading screen shows, shows once it hides.
+            Click(Portal(Instances.Current), 0);
+            Assert.True(RunUntil(() => Of<ShowPopupMessage>().Any(p => p.PopupType == typeof(DailyMapResultNotification))));
+            Assert.False(Popups.Shown is DailyMapResultNotification);
+            Assert.True(RunUntil(() => Popups.Shown is DailyMapResultNotification));
+            Assert.True(Instances.IsMain && Of<LoadingScreenHiddenMessage>().Count() == 2);
         }
 
         [Fact]

@@ -6,8 +6,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.News;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Modules.Windows.Scripts;
-using GalsaNia.Quatatia.User.Messages;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,34 +23,6 @@ namespace GalsaNia.Tests.Game.Notifications
         private PopupManager _popups
         {
             get { return Object.FindObjectOfType<PopupManager>(); }
-        }
-
-        [Fact]
-        public void Popups_wait_in_the_queue_by_priority_and_show_in_turn_as_each_closes()
-        {
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-
-            Show("first", PopupPriority.PRIORITY_NORMAL);
-            Show("second", PopupPriority.PRIORITY_NORMAL);
-            Show("urgent", PopupPriority.PRIORITY_HIGH);
-            // The higher priority closes the open popup and puts it back behind the waiting one.
-            Assert.Equal("urgent", _popups.ActivePopup.Data.Title);
-            Assert.Equal(new[] { "second", "first" }, _popups.PopupQueue.Select(p => p.Data.Title));
-
-            Assert.Equal(new[] { "second", "first", null }, new[] { ClickOk(), ClickOk(), ClickOk() });
-            Assert.Equal(4, Of<PopupClosedMessage>().Count());
-        }
-
-        [Fact]
-        public void A_popup_asked_for_during_the_loading_screen_shows_once_it_hides()
-        {
-            Assert.True(RunUntil(() => Of<UserLoggedInMessage>().Any()));
-
-            Show("welcome", PopupPriority.PRIORITY_NORMAL);
-            Assert.Null(_popups.ActivePopup);
-
-            Assert.True(RunUntil(() => Of<LoadingScreenHiddenMessage>().Any()));
-            Assert.Equal("welcome", _popups.ActivePopup.Data.Title);
         }
 
         /// <summary>A request like the last one waiting (type, title, content, priority) is dropped.</summary>
@@ -90,8 +60,10 @@ namespace GalsaNia.Tests.Game.Notifications
             Assert.True(RunUntil(() => advert.GetComponent<CanvasGroup>().alpha == 1f, 30, 0.1f));
             Assert.Equal(720f, advert.GetComponent<RectTransform>().rect.height);
             WindowViews.Click(advert, "CloseButton");
-            ServiceLocator.Instance.GetService<IBackendNotificationManager>().RefreshNotifications();
-            RunUntil(() => false, 16, 1f);
+            // The next simulation tick, a minute on, polls the server again.
+            int polled = Sent("getNotifications").Count();
+            Assert.True(RunUntil(() => Sent("getNotifications").Count() > polled, 70, 1f));
+            RunUntil(() => false, 10, 0.1f);
             Assert.True(RunUntil(() => Sent("setNotificationFetched").Select(c => (string)c["notification_id"]).Distinct().Count() == 2));
 
             Assert.Equal(2, Of<ShowPopupMessage>().Count());
