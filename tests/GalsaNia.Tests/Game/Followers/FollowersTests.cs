@@ -1,9 +1,7 @@
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Follower;
-using GalsaNia.Quatatia.Modules.Follower.Abilities;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Modules.Villagers.Scripts;
 using GalsaNia.Tests.Game.ContextMenus;
@@ -17,16 +15,15 @@ namespace GalsaNia.Tests.Game.Followers
 {
     /// <summary>
     /// The player's treasure-hunting dog, chosen through the follow button of its context menu,
-    /// walks after the walking player.
-    /// Walking to the treasure and digging needs the dog's animated prefab (its agent controller
-    /// is art); the dig ends in the treasure module's DropLoot, which runs here as the behaviour
-    /// calls it.
+    /// walks after the walking player. Once the player has moved 100 cells and the hunt's
+    /// cooldown (started as the dog is chosen) has run out, the following dog points, walks to a
+    /// node near the player and digs up loot from its table.
     /// </summary>
     [Collection("UnityHost")]
     public class FollowersTests : GameRun
     {
         [Fact]
-        public void A_chosen_follower_follows_and_digs_up_loot_from_its_table()
+        public void A_chosen_follower_follows_and_digs_up_nothing_while_its_hunt_cools_down()
         {
             var dog = Start();
 
@@ -40,40 +37,58 @@ namespace GalsaNia.Tests.Game.Followers
             Assert.Equal("5a0000000000000000000901", (string)Command("selectFollower")["follower_instance_id"]);
 
             // The player walks to a tapped node six cells east and two south, clear of the benches; the dog walks after him.
-            GalsaNia.Quatatia.Dude.Dude dude = null;
-            Assert.True(RunUntil(() => (dude = UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>()) != null && dude.Initialized));
-            Ground.Tap(dude.ActualNavigationNode.Center + new Vector3(6f, 0f, -2f));
-            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 26 && !dude.Moving
-                && dog.Owner.Spatial.Cell.Distance(PlayerModule.Instance.Owner.Spatial.Cell) <= 2, 600, 0.05f));
+            Walk(1);
+            Assert.True(RunUntil(() => dog.Owner.Spatial.Cell.Distance(PlayerModule.Instance.Owner.Spatial.Cell) <= 2, 600, 0.05f));
 
-            // Choosing it starts the hunt's cooldown; once it has run out the dog digs.
             Assert.InRange(dog.Data.TreasureData.CompletionTime.GetRemainingSeconds(), 3590, 3600);
-            dog.Data.TreasureData.CompletionTime = EpochTime.NOW();
-            dog.Owner.GetModule<TreasureHuntModule>().DropLoot();
-
-            var loot = ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark.Single();
-            Assert.Equal(new object[] { "stone", 2, dog.Owner.Spatial.Cell.X }, new object[] { loot.ProductId, loot.Amount, loot.CellX });
-            Assert.InRange(dog.Data.TreasureData.CompletionTime.GetRemainingSeconds(), 3590, 3600);
-            Assert.True(RunUntil(() => Command("dropTreasure") != null));
+            Walk(100);
+            Assert.Empty(ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark);
+            Assert.Null(Command("dropTreasure"));
         }
 
-        /// <summary>A dog that is not following, or whose hunt's cooldown (started as it was chosen) still runs, digs up nothing.</summary>
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void A_follower_at_home_or_cooling_down_digs_up_nothing(bool follows)
+        /// <summary>The dog following the player (his own state at the start) with its hunt ready digs once he has walked, and its cooldown starts again.</summary>
+        [Fact]
+        public void A_following_dog_whose_hunt_is_ready_digs_up_loot_from_its_table_after_the_players_walk()
         {
+            var data = _host.Server.Data["users"]["accounts"][0]["profile"]["followers"][0];
+            data["active"] = true;
+            data["treasure_data"]["completion_time"] = 1700000000;
             var dog = Start();
-            if (follows)
-            {
-                Tap.Press(Tap.On(dog.Owner), "follow_me");
-            }
 
-            dog.Owner.GetModule<TreasureHuntModule>().DropLoot();
+            Walk(100);
+
+            Assert.True(RunUntil(() => Command("dropTreasure") != null, 600, 0.05f));
+            var loot = ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark.Single();
+            Assert.Equal(new object[] { "stone", 2 }, new object[] { loot.ProductId, loot.Amount });
+            Assert.InRange(dog.Data.TreasureData.CompletionTime.GetRemainingSeconds(), 3590, 3600);
+        }
+
+        [Fact]
+        public void A_follower_at_home_digs_up_nothing()
+        {
+            Start();
+
+            Walk(100);
 
             Assert.Empty(ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark);
-            RunUntil(() => false, 30);
             Assert.Null(Command("dropTreasure"));
+        }
+
+        /// <summary>
+        /// Taps the ground six cells east and two south of the player, then four west and two
+        /// south, in turn, each walked to its end, until he has moved the given number of cells.
+        /// </summary>
+        private void Walk(int cells)
+        {
+            GalsaNia.Quatatia.Dude.Dude dude = null;
+            Assert.True(RunUntil(() => (dude = UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>()) != null && dude.Initialized));
+            var start = dude.ActualNavigationNode;
+            for (int i = 0; _published.Count(m => m.GetType().Name == "DudeMovedMessage") < cells; i++)
+            {
+                int x = start.X + (i % 2 == 0 ? 6 : -4);
+                Ground.Tap(start.Center + new Vector3(x - start.X, 0f, -2f));
+                Assert.True(RunUntil(() => dude.ActualNavigationNode.X == x && !dude.Moving, 600, 0.05f));
+            }
         }
 
         /// <summary>Starts the game with the data's dog at home and its loot table of five stones.</summary>
