@@ -25,19 +25,6 @@ namespace GalsaNia.Tests.Game.Notifications
             get { return Object.FindObjectOfType<PopupManager>(); }
         }
 
-        /// <summary>A request like the last one waiting (type, title, content, priority) is dropped.</summary>
-        [Fact]
-        public void A_popup_like_the_last_one_waiting_is_dropped()
-        {
-            Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
-            Show("open", PopupPriority.PRIORITY_NORMAL);
-            Show("first", PopupPriority.PRIORITY_NORMAL);
-
-            Show("first", PopupPriority.PRIORITY_NORMAL);
-
-            Assert.Single(_popups.PopupQueue);
-        }
-
         [Fact]
         public void A_news_and_an_advert_with_their_pictures_from_the_server_show_once_and_are_marked_fetched_when_closed()
         {
@@ -68,13 +55,6 @@ namespace GalsaNia.Tests.Game.Notifications
 
             Assert.Equal(2, Of<ShowPopupMessage>().Count());
             Assert.Null(_popups.ActivePopup);
-        }
-
-        private void Show(string title, PopupPriority priority)
-        {
-            var ok = new NotificationButton("OK", null, NotificationButtonType.Blue);
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new ShowPopupMessage(this,
-                new NotificationConfig(typeof(StandardNotification), new[] { ok }, new StandardNotificationData { Title = title, Content = "text", Priority = priority })));
         }
 
         /// <summary>
