@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Input.Scripts;
+using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Modules.Friends.Messages;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
@@ -117,15 +119,17 @@ namespace GalsaNia.Tests.Game.Friends
             Assert.Null(WindowViews.Shown<FriendsWindow>());
 
             // The friend's 2 employees give 2 jobs at the park's one decoration; a tap on it does
-            // them, and the popup's OK goes back.
+            // them and shows its menu, and the popup's OK goes back with the menu open.
             var visit = ServiceLocator.Instance.GetService<IFriendsManager>().Visits.GetVisitingFriend();
             Assert.Equal(2, visit.TotalJobs);
-            ContextMenus.Tap.On(instances.Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.DECORATIONS).Single());
+            Assert.NotNull(ContextMenus.Tap.On(instances.Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.DECORATIONS).Single()));
             Assert.Equal(2, visit.JobsDone);
             Press(0);
 
             Assert.True(RunUntil(() => Of<ParkSwitchedMessage>().Count() == 2 && WindowViews.Shown<FriendsWindow>() != null, 600, 0.1f));
             Assert.True(instances.IsMain);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ContextMenuBase>());
+            Assert.DoesNotContain(Of<ShowPopupMessage>(), p => p.PopupType == typeof(ErrorNotification));
             Assert.Null(instances.Friend);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "fetchCollectedPoints")));
             Assert.Equal(2, (int)_host.Server.ExecutedCommands.Last(c => (string)c["command_name"] == "fetchCollectedPoints")["amount"]);
