@@ -233,7 +233,7 @@ namespace UnityEngine
             _pendingStart.Add(mb);
         }
 
-        /// <summary>Sends activation or deactivation to the object and its children that follow it.</summary>
+        /// <summary>Sends activation or deactivation to the object and its children that follow it; a deactivated Animator goes back to its states' start.</summary>
         internal static void HierarchyActiveChanged(GameObject go, bool active)
         {
             foreach (var c in go._components.ToList())
@@ -241,6 +241,7 @@ namespace UnityEngine
                 if (go._destroyed || (active && !go.activeInHierarchy)) return;
                 var mb = c as MonoBehaviour;
                 if (active) Activate(c);
+                else if (c is Animator) ((Animator)c).Rebind();
                 else if (mb != null && mb._awoken)
                 {
                     if (mb.enabled) Messages.Call(mb, "OnDisable");
