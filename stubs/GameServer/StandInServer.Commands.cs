@@ -53,10 +53,11 @@ namespace GameServer
             var results = new JArray();
             foreach (JObject command in commands)
             {
-                ExecutedCommands.Enqueue(command);
                 string name = (string)(command["command_name"] ?? command["action"]);
                 Func<JObject, JToken> answer;
                 JToken data = _commands.TryGetValue(name, out answer) ? answer(command) : Data["commands"][name];
+                // Recorded once kept, so that a reader who sees it sees its change too.
+                ExecutedCommands.Enqueue(command);
                 if (data == null && command["price_payed"] != null)
                 {
                     data = Paid(null);
