@@ -1,4 +1,7 @@
-// Stands in for the Unity engine: physics holders; a raycast hits the live colliders (a mesh collider's triangles, with the texture coordinate there, a box collider's box), no other physics runs.
+// Stands in for the Unity engine: physics holders; a raycast hits the live colliders (a mesh collider's triangles, with the texture coordinate there, a box collider's box), a Rigidbody's box collider entering or leaving a trigger box sends the trigger messages; no other physics runs.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
     public struct Ray
@@ -25,6 +28,14 @@ namespace UnityEngine
         private bool _enabled = true;
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
+
+        /// <summary>A trigger tells of a Rigidbody's collider entering and leaving it (OnTriggerEnter, OnTriggerExit).</summary>
+        public bool isTrigger { get; set; }
+    }
+
+    /// <summary>Makes the colliders of its object and its children a body that triggers take note of; nothing is simulated.</summary>
+    public class Rigidbody : Component
+    {
     }
 
     public class BoxCollider : Collider
@@ -38,10 +49,11 @@ namespace UnityEngine
             get
             {
                 Vector3 min = Vector3.zero, max = Vector3.zero;
+                var toWorld = transform.localToWorldMatrix;
                 for (int i = 0; i < 8; i++)
                 {
                     var corner = center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-                    var w = transform.TransformPoint(corner);
+                    var w = toWorld.MultiplyPoint3x4(corner);
                     min = i == 0 ? w : Vector3.Min(min, w);
                     max = i == 0 ? w : Vector3.Max(max, w);
                 }
@@ -57,6 +69,45 @@ namespace UnityEngine
 
     public static class Physics
     {
+        private static HashSet<KeyValuePair<BoxCollider, BoxCollider>> _inside = new HashSet<KeyValuePair<BoxCollider, BoxCollider>>();
+
+        /// <summary>
+        /// The frame's trigger messages, as the engine sends them after its physics step: where a
+        /// Rigidbody's live box collider has come to overlap a live trigger box, both objects get
+        /// OnTriggerEnter (each with the other's collider), where it has left it OnTriggerExit; a
+        /// collider that is switched off, taken away or destroyed leaves without a message.
+        /// </summary>
+        internal static void SendTriggerMessages()
+        {
+            var live = UnityHost.Colliders.OfType<BoxCollider>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToDictionary(c => c, c => c.bounds);
+            var bodies = live.Keys.Where(c => c.GetComponentInParent<Rigidbody>() != null).ToList();
+            var now = new HashSet<KeyValuePair<BoxCollider, BoxCollider>>();
+            foreach (var trigger in live.Keys.Where(c => c.isTrigger))
+            {
+                foreach (var body in bodies.Where(c => c != trigger))
+                {
+                    Bounds a = live[trigger], b = live[body];
+                    if (a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z)
+                    {
+                        now.Add(new KeyValuePair<BoxCollider, BoxCollider>(trigger, body));
+                    }
+                }
+            }
+            var entered = now.Where(pair => !_inside.Contains(pair)).ToList();
+            var left = _inside.Where(pair => !now.Contains(pair) && live.ContainsKey(pair.Key) && live.ContainsKey(pair.Value)).ToList();
+            _inside = now;
+            foreach (var pair in left) Send(pair, "OnTriggerExit");
+            foreach (var pair in entered) Send(pair, "OnTriggerEnter");
+        }
+
+        private static void Send(KeyValuePair<BoxCollider, BoxCollider> pair, string message)
+        {
+            Messages.Send(pair.Key.gameObject, message, pair.Value);
+            Messages.Send(pair.Value.gameObject, message, pair.Key);
+        }
+
+        internal static void Reset() { _inside.Clear(); }
+
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, -1); }
 
         /// <summary>The nearest hit within maxDistance among the live, enabled colliders on the layers of layerMask.</summary>

@@ -25,7 +25,7 @@ namespace UnityEngine
     ///     &lt;Field name="Properties"&gt;&lt;Item key="type"&gt;..&lt;/Item&gt;&lt;/Field&gt;     (a dictionary keyed by strings)
     ///     &lt;Field name="Config"&gt;&lt;Field name="Prefab" ref="Row"/&gt;&lt;/Field&gt; (the fields of a plain class value)
     ///   &lt;/Component&gt;
-    ///   &lt;GameObject name="Exchange"&gt;
+    ///   &lt;GameObject name="Exchange" layer="UI"&gt;         (a layer by its number or its name)
     ///     &lt;Component type="Button"&gt;
     ///       &lt;Field name="onClick"&gt;&lt;Listener ref="." component="BankWindow" method="Exchange"/&gt;&lt;/Field&gt;
     ///       (argref="Tab" hands an object of this prefab, or its component of the parameter's type, as the argument)
@@ -57,7 +57,8 @@ namespace UnityEngine
 
         private static void Build(GameObject go, XElement element, GameObject root, List<Action> pending)
         {
-            if (element.Attribute("layer") != null) go.layer = int.Parse((string)element.Attribute("layer"));
+            int layer;
+            if (element.Attribute("layer") != null) go.layer = int.TryParse((string)element.Attribute("layer"), out layer) ? layer : LayerMask.NameToLayer((string)element.Attribute("layer"));
             if (element.Attribute("position") != null) go.transform.localPosition = (Vector3)Parse((string)element.Attribute("position"), typeof(Vector3));
             foreach (var child in element.Elements())
             {

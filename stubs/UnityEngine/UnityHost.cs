@@ -8,7 +8,7 @@ using System.Threading;
 namespace UnityEngine
 {
     /// <summary>
-    /// Runs frames as the engine's player loop does: pending Start, WaitForFixedUpdate coroutines,
+    /// Runs frames as the engine's player loop does: pending Start, trigger messages, WaitForFixedUpdate coroutines,
     /// Update, animators, Invoke, coroutines, LateUpdate, UI layout rebuilds, OnGUI, WaitForEndOfFrame coroutines, then queued destroys.
     /// </summary>
     public static class UnityHost
@@ -25,6 +25,7 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> _pendingStart = new List<MonoBehaviour>();
         private static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
         internal static readonly List<Object> Assets = new List<Object>();
+        internal static readonly List<Collider> Colliders = new List<Collider>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> Invocations = new List<Invocation>();
         internal static Stopwatch Clock = Stopwatch.StartNew();
@@ -70,6 +71,7 @@ namespace UnityEngine
                 mb._startQueued = false;
                 Messages.Call(mb, "Start");
             }
+            Physics.SendTriggerMessages();
             ResumeCoroutines(Coroutine.Phase.Fixed);
             CallAll("Update");
             Animator.StepAll(Time.deltaTime);
@@ -145,6 +147,7 @@ namespace UnityEngine
             _pendingStart.Clear();
             _destroyQueue.Clear();
             Assets.Clear();
+            Colliders.Clear();
             Coroutines.Clear();
             Invocations.Clear();
             Clock = Stopwatch.StartNew();
@@ -160,6 +163,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             UI.CanvasUpdateRegistry.Reset();
             Animator.Reset();
+            Physics.Reset();
             Input.Reset();
             GUI.Reset();
             Random.InitState(Environment.TickCount);
@@ -188,6 +192,7 @@ namespace UnityEngine
         {
             _gameObjects.Remove(go);
             foreach (var mb in go._components.OfType<MonoBehaviour>()) _behaviours.Remove(mb);
+            foreach (var collider in go._components.OfType<Collider>()) Colliders.Remove(collider);
             foreach (Transform child in go.transform) Unregister(child.gameObject);
         }
 
@@ -195,6 +200,7 @@ namespace UnityEngine
         {
             var mb = c as MonoBehaviour;
             if (mb != null) _behaviours.Add(mb);
+            if (c is Collider) Colliders.Add((Collider)c);
         }
 
         internal static IEnumerable<GameObject> GameObjects() { return _gameObjects.Where(go => !go._destroyed).ToList(); }
@@ -303,6 +309,7 @@ namespace UnityEngine
                 Invocations.RemoveAll(i => i.Owner == mb);
                 _behaviours.Remove(mb);
             }
+            if (c is Collider) Colliders.Remove((Collider)c);
             c._destroyed = true;
         }
     }

@@ -19,11 +19,12 @@ namespace GalsaNia.Tests.Game
         }
 
         /// <summary>
-        /// Drags the view (an inventory slot, or the park's DPad) to the park's point; the mouse
-        /// position follows the pointer there, as Unity's does.
+        /// Drags the view (an inventory slot, or the park's DPad) to the park's point, once the camera
+        /// rests; the mouse position follows the pointer there, as Unity's does.
         /// </summary>
         public static void ToPark(Component from, Vector3 point)
         {
+            World.Ground.Rest();
             UnityHost.Mouse(Camera.main.WorldToScreenPoint(point));
             UnityHost.Step();
             Run(from.gameObject, GameObject.Find("DPad"), Camera.main.WorldToScreenPoint(point));

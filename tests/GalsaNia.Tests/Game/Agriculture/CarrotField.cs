@@ -41,13 +41,9 @@ namespace GalsaNia.Tests.Game.Agriculture
             var bus = ServiceLocator.Instance.GetService<IMessageBus>();
             bool hit = false;
             var token = bus.Subscribe<HitEventMessage>(m => hit = true);
-            GameEntityComponent view = null;
+            ContextMenus.Tap.On(field.Owner);
             for (int frame = 0; frame < 600 && !hit; frame++)
             {
-                if (view == null && (view = Object.FindObjectsOfType<GameEntityComponent>().FirstOrDefault(c => c.GameEntity == field.Owner)) != null)
-                {
-                    view.OnClicked(view.transform.position, Vector3.up);
-                }
                 UnityHost.Step(0.05f);
             }
             bus.Unsubscribe(token);

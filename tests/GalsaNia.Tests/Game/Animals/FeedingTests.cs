@@ -32,9 +32,9 @@ namespace GalsaNia.Tests.Game.Animals
             var chicken = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntitiesOfType(GameEntityTypeStone.ANIMALS).Single();
 
             Tap.Press(Tap.On(chicken));
-            RunUntil(() => false, 10);
 
-            var pin = Object.FindObjectsOfType<Pin>().Single(p => p.Config.PinBaseType == PinBaseType.Notification);
+            Pin pin = null;
+            Assert.True(RunUntil(() => (pin = Object.FindObjectsOfType<Pin>().SingleOrDefault(p => p.Config.PinBaseType == PinBaseType.Notification)) != null, 100, 0.05f));
             Assert.Equal("corn", pin.Config.IconName);
             Assert.Null(chicken.GetModule<AnimalDataProvider>().Data.CompletionTime);
             Assert.True(RunUntil(() => !Object.FindObjectsOfType<Pin>().Contains(pin), 10, 1f));

@@ -25,7 +25,7 @@ namespace GalsaNia.Tests.Game.Character
             // A tree chopped costs one energy.
             var tree = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity.HasModule<MaterialSupplierDataProvider>()
                 && c.GameEntity.GetModule<MaterialSupplierDataProvider>().Template.Id == "supplier_tree");
-            tree.OnClicked(tree.transform.position, Vector3.up);
+            ContextMenus.Tap.On(tree.GameEntity);
             Assert.True(RunUntil(() => ServiceLocator.Instance.GetService<IEnergyManager>().EnergyData.CurrentEnergy == 19f, 600, 0.05f));
 
             GameObject.Find("PlayerPortrait").GetComponent<Button>().onClick.Invoke();

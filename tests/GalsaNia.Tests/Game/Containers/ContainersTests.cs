@@ -52,14 +52,9 @@ namespace GalsaNia.Tests.Game.Containers
         /// </summary>
         internal static void Kick(ContainerDataProvider crate)
         {
-            GameEntityComponent view = null;
-            for (int frame = 0; frame < 2000 && !crate.Data.open; frame++)
+            ContextMenus.Tap.On(crate.Owner);
+            for (int frame = 0; frame < 800 && !crate.Data.open; frame++)
             {
-                var dude = Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>();
-                if (view == null && dude != null && dude.Initialized && (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == crate.Owner)) != null)
-                {
-                    view.OnClicked(view.transform.position, Vector3.up);
-                }
                 UnityHost.Step(0.05f);
             }
             Assert.True(crate.Data.open);

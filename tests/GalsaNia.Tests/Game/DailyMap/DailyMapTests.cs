@@ -51,12 +51,13 @@ namespace GalsaNia.Tests.Game.DailyMap
             Assert.Equal(1, ServiceLocator.Instance.GetService<IStatistics>().GetStatValue("daily_maps_entered"));
             Assert.Single(_host.Server.ExecutedCommands, c => (string)c["command_name"] == "getDailyPark");
 
-            // Closed there, the portal leads back; its result, asked for while the loading screen shows, shows once it hides.
+            // Closed there, the portal leads back; its result, asked for while the loading screen shows, shows once it hides
+            // (after the start's news, when that shows on the way).
             Click(Portal(Instances.Current), 0);
             Assert.True(RunUntil(() => Of<ShowPopupMessage>().Any(p => p.PopupType == typeof(DailyMapResultNotification))));
             Assert.False(Popups.Shown is DailyMapResultNotification);
-            Assert.True(RunUntil(() => Popups.Shown is DailyMapResultNotification));
-            Assert.True(Instances.IsMain && Of<LoadingScreenHiddenMessage>().Count() == 2);
+            Assert.True(RunUntil(() => { Popups.CloseNews(); return Popups.Shown is DailyMapResultNotification; }));
+            Assert.True(Instances.IsMain && Of<LoadingScreenHiddenMessage>().Count() == 2, Instances.IsMain + " " + Of<LoadingScreenHiddenMessage>().Count());
         }
 
         [Fact]
@@ -77,7 +78,7 @@ namespace GalsaNia.Tests.Game.DailyMap
             Object.FindObjectOfType<DPad>().OnPointerDown(tap);
             Object.FindObjectOfType<DPad>().OnPointerUp(tap);
             Assert.True(RunUntil(() => d.ActualNavigationNode.X == x + 8 && !d.Moving, 600, 0.05f));
-            view.OnClicked(view.transform.position, Vector3.up);
+            ContextMenus.Tap.On(spot.Owner);
             Assert.True(RunUntil(() => Popups.Shown is CatchFishNotification, 600, 0.05f));
             Popups.Click("StartFishingButton");
             Popups.Click("StopFishingButton");
@@ -145,9 +146,7 @@ namespace GalsaNia.Tests.Game.DailyMap
         /// </summary>
         private bool Tap<T>(PortalModule portal)
         {
-            GameEntityComponent view = null;
-            Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == portal.Owner)) != null));
-            view.OnClicked(view.transform.position, Vector3.up);
+            ContextMenus.Tap.On(portal.Owner);
             return RunUntil(() =>
             {
                 Popups.CloseNews();

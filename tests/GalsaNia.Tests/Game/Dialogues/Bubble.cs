@@ -11,11 +11,16 @@ namespace GalsaNia.Tests.Game.Dialogues
         /// <summary>Taps the shown bubble's click area; nothing while none shows.</summary>
         public static void Click()
         {
-            var area = Object.FindObjectsOfType<DialogueViewModel>().Select(b => b.ClickArea).FirstOrDefault(a => a != null && a.activeInHierarchy);
-            if (area != null)
+            if (Area != null)
             {
-                area.GetComponent<Button>().onClick.Invoke();
+                Area.GetComponent<Button>().onClick.Invoke();
             }
+        }
+
+        /// <summary>The shown bubble's click area, or null: while it shows, a tap on the park goes to the bubble.</summary>
+        public static GameObject Area
+        {
+            get { return Object.FindObjectsOfType<DialogueViewModel>().Select(b => b.ClickArea).FirstOrDefault(a => a != null && a.activeInHierarchy); }
         }
     }
 }

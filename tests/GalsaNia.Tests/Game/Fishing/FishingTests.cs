@@ -5,6 +5,7 @@ using GalsaNia.Quatatia.Modules.Fishing;
 using GalsaNia.Quatatia.Modules.Fishing.Messages;
 using GalsaNia.Quatatia.Modules.Fishing.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Park;
 using Xunit;
 
@@ -45,10 +46,10 @@ namespace GalsaNia.Tests.Game.Fishing
             var spot = Start();
 
             Fish(spot, false);
-            // The player taps the spot again once the catch popup has closed.
+            // The player, still next to the spot, taps its fishing pin, which shows again once the catch popup has closed.
             Assert.True(RunUntil(() => Of<PopupClosedMessage>().Any(p => p.PopupType == typeof(CatchFishNotification)), 600, 0.05f));
             Assert.Equal(new long[] { 1, 0 }, new[] { spot.Data.Catchables.Sum(c => c.Amount), spot.Data.CooldownTime.GetRemainingSeconds() });
-            Fish(spot, false);
+            Fish(spot, false, true);
 
             Assert.True(RunUntil(() => Of<FishingDoneMessage>().Any(), 600, 0.05f));
             Assert.False(Of<FishingDoneMessage>().Single().Success);
@@ -62,14 +63,20 @@ namespace GalsaNia.Tests.Game.Fishing
             return UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().GetComponent<GalsaNia.Animations.AutoAnimationController>();
         }
 
-        /// <summary>Clears the messages so far, taps the spot, waits for the catch popup (closing the start's news on the way), presses Start and presses Stop with the pointer on the first fish's icon, or at once.</summary>
-        private void Fish(FishingSpotDataProvider spot, bool atFish)
+        /// <summary>Clears the messages so far, taps the spot (or its fishing pin), waits for the catch popup (closing the start's news on the way), presses Start and presses Stop with the pointer on the first fish's icon, or at once.</summary>
+        private void Fish(FishingSpotDataProvider spot, bool atFish, bool byPin = false)
         {
             _published.Clear();
-            GameEntityComponent view = null;
-            Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == spot.Owner)) != null
-                && UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
-            view.OnClicked(view.transform.position, UnityEngine.Vector3.up);
+            Pin pin = null;
+            if (!byPin)
+            {
+                ContextMenus.Tap.On(spot.Owner);
+            }
+            else
+            {
+                Assert.True(RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.PinType == "fishing_pin" && p.gameObject.activeInHierarchy)) != null, 600, 0.05f));
+                pin.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            }
             Assert.True(RunUntil(() =>
             {
                 Popups.CloseNews();

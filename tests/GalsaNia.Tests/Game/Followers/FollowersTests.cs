@@ -44,6 +44,14 @@ namespace GalsaNia.Tests.Game.Followers
             Walk(100);
             Assert.Empty(ServiceLocator.Instance.GetService<IInstanceManager>().Main.ParkManager.ParkData.ProductsInPark);
             Assert.Null(Command("dropTreasure"));
+            // A tap where the dog has followed the player to reaches it there; the player taps again
+            // while the advisor, who follows him too, stands in front of it.
+            var body = ((MeshRenderModule)dog.Owner.Renderer).PrefabInstance.transform;
+            Assert.True(RunUntil(() =>
+            {
+                Ground.Tap(body.position + Vector3.up * 0.5f);
+                return RunUntil(() => Object.FindObjectOfType<VillagerContextMenu>() != null, 100, 0.05f);
+            }, 10));
         }
 
         /// <summary>The dog following the player (his own state at the start) with its hunt ready digs once he has walked, and its cooldown starts again.</summary>
@@ -86,8 +94,12 @@ namespace GalsaNia.Tests.Game.Followers
             for (int i = 0; _published.Count(m => m.GetType().Name == "DudeMovedMessage") < cells; i++)
             {
                 int x = start.X + (i % 2 == 0 ? 6 : -4);
-                Ground.Tap(start.Center + new Vector3(x - start.X, 0f, -2f));
-                Assert.True(RunUntil(() => dude.ActualNavigationNode.X == x && !dude.Moving, 600, 0.05f));
+                // A tap that the dog or the advisor, standing on the spot, takes is given again.
+                Assert.True(RunUntil(() =>
+                {
+                    Ground.Tap(start.Center + new Vector3(x - start.X, 0f, -2f));
+                    return RunUntil(() => dude.ActualNavigationNode.X == x && !dude.Moving, 300, 0.05f);
+                }, 5));
             }
         }
 

@@ -37,7 +37,7 @@ namespace GalsaNia.Tests.Game.Mailbox
             Start();
             var mail = Mail("5a0000000000000000000b01");
             // A tap on the mailbox in the park (an atmo object of the Village world).
-            UnityEngine.Object.FindObjectOfType<Quatatia.Modules.Mailbox.Scripts.Mailbox>().OnClicked(UnityEngine.Vector3.zero, UnityEngine.Vector3.zero);
+            ContextMenus.Tap.At(UnityEngine.Object.FindObjectOfType<Quatatia.Modules.Mailbox.Scripts.Mailbox>());
             var window = Shown<MailboxWindow>();
             Assert.Same(mail, window.MailView.Mail);
             Assert.Equal("3x", Text(window, "Mail/Attachments/Attachment(Clone)/Count"));

@@ -43,9 +43,8 @@ namespace GalsaNia.Tests.Game.MaterialSuppliers
         {
             var supplier = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.MATERIAL_SUPPLIER)
                 .Select(e => e.GetModule<MaterialSupplierDataProvider>()).Single(s => s.Template.Id == id);
-            var view = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == supplier.Owner);
             int harvested = Harvested().Count();
-            view.OnClicked(view.transform.position, Vector3.up);
+            ContextMenus.Tap.On(supplier.Owner);
             ProductInPark drop = null;
             Assert.True(RunUntil(() => (drop = ProductsInParkManager.Instance.GetComponentsInChildren<ProductInPark>().FirstOrDefault()) != null, 600, 0.05f));
             ProductsInParkManager.Instance.OnPointerClick(new PointerEventData(null) { pointerEnter = drop.gameObject });

@@ -7,6 +7,7 @@ using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Dialogues.Messages;
 using GalsaNia.Quatatia.Modules.Error;
+using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.MiniGames.Gambling.Scripts;
 using GalsaNia.Tests.Game.ContextMenus;
@@ -71,7 +72,10 @@ namespace GalsaNia.Tests.Game.MiniGames
             Assert.True(RunUntil(() => Of<GambleStateChangedMessage>().Any(m => m.State == GambleModule.GambleState.Selection), 600, 0.05f));
 
             var chest = Object.FindObjectsOfType<SelectorComponent>().Single(c => c.SelectionIndex == 2);
-            chest.OnClicked(chest.transform.position, Vector3.up);
+            // The gambler's farewell is read first; the start's news, when it shows on the way, is closed.
+            Assert.True(RunUntil(() => { Dialogues.Bubble.Click(); return Dialogues.Bubble.Area == null; }, 60, 0.1f));
+            Tap.At(chest);
+            Assert.True(RunUntil(() => { Popups.CloseNews(); return Popups.Shown is StandardNotification; }, 60, 0.1f));
             Popups.Click(0);
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "chooseCrate")));
             Assert.True(RunUntil(() => Of<GambleFinishedMessage>().Any(), 600, 0.05f));

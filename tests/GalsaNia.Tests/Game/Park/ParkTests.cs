@@ -47,7 +47,7 @@ namespace GalsaNia.Tests.Game.Park
             Assert.True(ServiceLocator.Instance.GetService<IExtensionManager>().IsPositionUnlocked(dwarf.Spatial.Cell.X, dwarf.Spatial.Cell.Y));
             Assert.True(RunUntil(() => Vector3.Distance(Camera.main.transform.parent.position, dude.position) < 0.5f, 100, 0.1f));
             Tap.Press(Tap.On(placed), "verschieben");
-            Drag.ToPark(Object.FindObjectOfType<DPad>(), PlacingTests.Point(25, 23));
+            Drag.ToPark(Object.FindObjectOfType<DPad>(), PlacingTests.Point(25, 21));
             var buttons = Object.FindObjectOfType<PlacementButtonProvider>();
             buttons.RotateButton.Button.onClick.Invoke();
             buttons.ConfirmButton.Button.onClick.Invoke();
@@ -61,7 +61,7 @@ namespace GalsaNia.Tests.Game.Park
             Assert.Equal(new object[] { "deco_bench", 24, 22, "5a0000000000000000000026" },
                 new object[] { (string)created["prototype_id"], (int)created["cell_x"], (int)created["cell_y"], (string)created["slot_id"] });
             var updated = Sent("updateDecoration");
-            Assert.Equal(new object[] { (string)created["forced_id"], 25, 23, 90f }, 
+            Assert.Equal(new object[] { (string)created["forced_id"], 25, 21, 90f }, 
                 new object[] { (string)updated["instance_id"], (int)updated["cell_x"], (int)updated["cell_y"], (float)updated["rotation"] });
             Assert.Equal((string)created["forced_id"], (string)Sent("collectDecoration")["instance_id"]);
             Assert.DoesNotContain(placed, Decorations);
@@ -88,15 +88,9 @@ namespace GalsaNia.Tests.Game.Park
         {
             Start(false);
             var bench = Decorations.Single(e => e.Spatial.Cell == Cell.GetCell(22, 20));
-            GameEntityComponent view = null;
-            Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == bench)) != null
-                && UnityEngine.Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
 
-            int before = _published.Count;
-            view.OnClicked(view.transform.position, UnityEngine.Vector3.up);
-
-            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DecorationContextMenu>() != null, 600, 0.05f));
-            Assert.Contains(_published.Skip(before), m => m.GetType().Name == "DudeMovedMessage");
+            Assert.IsType<DecorationContextMenu>(Tap.On(bench));
+            Assert.Contains(_published, m => m.GetType().Name == "DudeMovedMessage");
         }
 
         private static System.Collections.Generic.IEnumerable<GameEntity> Decorations

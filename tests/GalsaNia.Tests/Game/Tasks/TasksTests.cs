@@ -2,6 +2,9 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Containers;
+using GalsaNia.Quatatia.Modules.News;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using Alvario.Stonies.Tracking.CrossPromotion;
 using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Payment;
@@ -49,13 +52,12 @@ namespace GalsaNia.Tests.Game.Tasks
             Click(Shown<TaskWindow>(), "Close");
 
             var crate = entities.GetEntitiesOfType(GameEntityTypeStone.CONTAINERS).Single(c => (string)c.GetModule<ContainerDataProvider>().Id == "5a0000000000000000000601");
-            GameEntityComponent view = null;
-            Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == crate)) != null
-                && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
-            view.OnClicked(view.transform.position, Vector3.up);
+            // The start's news and advert are closed by their buttons before the crate brings the level-up.
+            Assert.True(RunUntil(() => { Popups.CloseNews(); return Of<PopupClosedMessage>().Count(p => p.PopupType == typeof(NewsNotification) || p.PopupType == typeof(CrossPromotionNotification)) == 2; }, 600, 0.1f));
+            Tap.On(crate);
             Assert.True(RunUntil(() => task.MayFulfill(), 600, 0.05f));
-            // The level-up popup closes by itself; the start's news, when it shows after the walk, by its button.
-            Assert.True(RunUntil(() => { Popups.CloseNews(); return Popups.Shown == null; }, 300, 0.1f));
+            // The level-up popup closes by itself.
+            Assert.True(RunUntil(() => Popups.Shown == null, 300, 0.1f));
 
             Talk(builder, "quest_abgeben");
             Popups.Click(0);

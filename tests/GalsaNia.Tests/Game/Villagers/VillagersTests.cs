@@ -27,13 +27,9 @@ namespace GalsaNia.Tests.Game.Villagers
         public void A_tapped_villager_is_walked_to_and_talked_to_in_its_context_menu()
         {
             var villager = Start();
-            GameEntityComponent view = null;
-            Assert.True(RunUntil(() => (view = Object.FindObjectsOfType<GameEntityComponent>().SingleOrDefault(c => c.GameEntity == villager)) != null
-                && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>() != null && Object.FindObjectOfType<GalsaNia.Quatatia.Dude.Dude>().Initialized));
 
-            view.OnClicked(view.transform.position, Vector3.up);
+            Tap.On(villager);
 
-            Assert.True(RunUntil(() => Of<ShowContextMenuMessage>().Any(), 600, 0.05f));
             Assert.Equal(typeof(VillagerContextMenu), Of<ShowContextMenuMessage>().Single().ContextMenu);
         }
 

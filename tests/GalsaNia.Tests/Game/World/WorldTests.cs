@@ -15,6 +15,9 @@ using GalsaNia.Quatatia.Modules.Barricades;
 using GalsaNia.Quatatia.Modules.Combat.Notifications;
 using GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Modules;
 using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Mailbox.Scripts;
+using GalsaNia.Quatatia.Modules.Pins;
+using GalsaNia.Tests.Game.ContextMenus;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.World
@@ -83,17 +86,15 @@ namespace GalsaNia.Tests.Game.World
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             var merchant = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.VILLAGERS)
                 .Single(e => e.GetModule<VillagerDataProvider>().Template.Id == "char_merchant");
-            var view = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == merchant);
 
-            view.OnClicked(view.transform.position, Vector3.up);
-            Assert.True(RunUntil(() => Object.FindObjectOfType<ContextMenuBase>() != null, 600, 0.05f));
+            Assert.NotNull(Tap.On(merchant));
             Assert.Equal(1, dude.Entity.Spatial.Cell.Distance(merchant.Spatial.Cell));
 
             Ground.Tap(new Vector3(30.5f, 0f, -20.5f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
             TapThroughDialogue(); // the merchant's farewell, said as the walk closed his menu
             var point = Object.FindObjectsOfType<ExtensionPoint>().Single(p => p.Extension.id == "ext_east");
-            point.OnClicked(Vector3.zero, Vector3.up);
+            Tap.At(point);
             // The start's news and advert, when they show on the way, are closed by their buttons; the
             // boar that meets the player at the dark edge is fled from, and the point tapped again.
             Assert.True(RunUntil(() =>
@@ -103,7 +104,7 @@ namespace GalsaNia.Tests.Game.World
                 {
                     Popups.Click("Flee");
                     RunUntil(() => Popups.Shown == null, 60, 0.05f);
-                    point.OnClicked(Vector3.zero, Vector3.up);
+                    Tap.At(point);
                 }
                 return Popups.Shown is StandardNotification;
             }, 1200, 0.05f));
@@ -123,11 +124,10 @@ namespace GalsaNia.Tests.Game.World
             var dude = StartDude();
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             var barricade = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BARRICADES).Single();
-            var view = Object.FindObjectsOfType<GameEntityComponent>().Single(c => c.GameEntity == barricade);
 
             Ground.Tap(new Vector3(30.5f, 0f, -26.5f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));
-            view.OnClicked(view.transform.position, Vector3.up);
+            Tap.On(barricade);
             Assert.True(RunUntil(() =>
             {
                 Popups.CloseNews();
@@ -154,14 +154,35 @@ namespace GalsaNia.Tests.Game.World
             var gate = views.Single(c => c.GameEntity.HasModule<TriggerableDataProvider>()).GameEntity.GetModule<TriggerableDataProvider>();
             Assert.True(gate.HasVisualState("default"));
 
-            Ground.Tap(new Vector3(12.5f, 0f, -26.5f));
+            Ground.Tap(new Vector3(12.5f, 0f, -27.5f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 12 && !dude.Moving, 600, 0.05f));
-            lever.OnClicked(lever.transform.position, Vector3.up);
+            Tap.On(lever.GameEntity);
 
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updatePuzzlePart"), 600, 0.05f));
             Assert.True(lever.GameEntity.GetModule<SwitchDataProvider>().IsActivated());
             Assert.True(gate.HasVisualState("triggered"));
             Assert.Equal(1, dude.Entity.Spatial.Cell.Distance(lever.GameEntity.Spatial.Cell));
+        }
+
+        /// <summary>
+        /// The mailbox (with the data's mail) north-west of the spawn point: walked next to, its
+        /// trigger shows the mail pin, whose tap opens the mailbox window; walked away from, it hides.
+        /// </summary>
+        [Fact]
+        public void The_mailboxs_pin_shows_next_to_it_opens_the_mailbox_by_a_tap_and_hides_away_from_it()
+        {
+            var dude = StartDude();
+            System.Func<Pin> mailPin = () => Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.PinType == "mail_pin" && p.gameObject.activeInHierarchy);
+            Assert.Null(mailPin());
+
+            Ground.Tap(new Vector3(18.5f, 0f, -19.5f));
+            Assert.True(RunUntil(() => mailPin() != null, 600, 0.05f));
+            mailPin().GetComponent<Button>().onClick.Invoke();
+            Windows.WindowControls.Click(Windows.WindowControls.Shown<MailboxWindow>(), "Close");
+
+            Ground.Tap(new Vector3(16.5f, 0f, -22.5f));
+            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 16 && !dude.Moving, 600, 0.05f));
+            Assert.Null(mailPin());
         }
 
         /// <summary>Starts the game and runs until the player's Dude has started at its spawn point.</summary>
