@@ -3,10 +3,11 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Inventory.Notifications;
+using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Mailbox;
 using GalsaNia.Quatatia.Modules.Mailbox.Messages;
 using GalsaNia.Quatatia.Modules.Mailbox.Scripts;
-using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static GalsaNia.Tests.Game.Windows.WindowControls;
@@ -67,17 +68,48 @@ namespace GalsaNia.Tests.Game.Mailbox
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Count(c => (string)c["command_name"] == "collectAttachedProducts") == 2));
         }
 
+        /// <summary>
+        /// With every slot full (the warehouse's wood dragged onto the free one), what no slot takes
+        /// waits in the mail behind the inventory full popup. Its incoming product dragged onto its
+        /// trash lets Confirm close it; next time a bar slot dragged onto the slot trash makes room.
+        /// </summary>
         [Fact]
-        public void What_no_slot_takes_waits_in_the_mail_behind_the_inventory_full_popup()
+        public void What_no_slot_takes_waits_in_the_mail_behind_the_inventory_full_popup_until_its_trash_makes_room()
         {
             Start();
-            var mail = Mail("5a0000000000000000000b03");
-
-            Mailbox.CollectAttachedProducts(mail);
-
-            Assert.IsType<InventoryFullNotificationData>(Of<ShowPopupMessage>().Single().Data);
+            var free = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().First(s => s.Slot.Item == null && !s.Slot.Categories.Any());
+            WindowViews.ClickMenu("Warehouse");
+            var warehouse = WindowViews.Shown<WarehouseWindow>();
+            Drag.Onto(warehouse.GetComponentsInChildren<WarehouseSlotViewModel>().First(s => s.Slot != null && s.Slot.Item != null), free);
+            WindowViews.Click(warehouse, "CloseButton");
+            UnityEngine.Object.FindObjectOfType<Quatatia.Modules.Mailbox.Scripts.Mailbox>().OnClicked(UnityEngine.Vector3.zero, UnityEngine.Vector3.zero);
+            var popup = Collect("5a0000000000000000000b03");
             Assert.Equal(99, Inventory.GetProductCount("stone"));
-            Assert.Contains(mail, Mailbox.GetMails());
+            Assert.False(popup.ConfirmSelectionButton.interactable);
+
+            Drag.Onto(popup.GetComponentInChildren<ProductToAddViewModel>(), popup.transform.Find("ProductTrash"));
+            Assert.True(popup.ConfirmSelectionButton.interactable);
+            Popups.Click("ConfirmSelectionButton");
+            Assert.True(RunUntil(() => Popups.Shown == null && Shown<MailboxWindow>() != null, 60, 0.1f));
+            Assert.Equal(797, Mail("5a0000000000000000000b03").AttachedProducts.Single().Amount);
+
+            popup = Collect("5a0000000000000000000b01");
+            Drag.Onto(free, popup.transform.Find("SlotTrash"));
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "removeFromInventorySlot")));
+            Assert.True(popup.ConfirmSelectionButton.interactable);
+            Popups.Click("ConfirmSelectionButton");
+            Assert.Equal(new object[] { "stone", 3 }, new object[] { (string)free.Slot.Item.ProductId, free.Slot.Item.Count });
+            Assert.DoesNotContain(Mailbox.GetMails(), m => (string)m.Id == "5a0000000000000000000b01");
+        }
+
+        /// <summary>Selects the mail in the shown mailbox window and presses its collect button; returns the inventory full popup once it shows.</summary>
+        private InventoryFullNotification Collect(string id)
+        {
+            var window = Shown<MailboxWindow>();
+            window.GetComponentsInChildren<MailSelectionViewModel>().Single(m => m.Mail == Mail(id)).Toggle.isOn = true;
+            Click(window, "Mail/Collect");
+            Assert.True(RunUntil(() => { Popups.CloseNews(); return Popups.Shown is InventoryFullNotification; }, 60, 0.1f));
+            return (InventoryFullNotification)Popups.Shown;
         }
 
         private IMail Mail(string id)
