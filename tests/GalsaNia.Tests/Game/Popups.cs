@@ -17,7 +17,7 @@ namespace GalsaNia.Tests.Game
             Shown.transform.Find(name).GetComponent<Button>().onClick.Invoke();
         }
 
-        /// <summary>Closes the start's news or advert, where one has opened (with its picture), by its own button.</summary>
+        /// <summary>Closes the start's news or advert, where one has opened, by its own button.</summary>
         public static void CloseNews()
         {
             if (Shown == null || !Shown.GetComponent<Animator>().GetBool("IsOpen"))

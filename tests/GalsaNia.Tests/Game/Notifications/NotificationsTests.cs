@@ -26,7 +26,7 @@ namespace GalsaNia.Tests.Game.Notifications
         }
 
         [Fact]
-        public void A_news_and_an_advert_with_their_pictures_from_the_server_show_once_and_are_marked_fetched_when_closed()
+        public void A_news_and_an_advert_with_their_pictures_and_a_plain_news_from_the_server_show_once_and_are_marked_fetched_when_closed()
         {
             Assert.True(RunUntil(() => Of<AllInitializedMessage>().Any()));
 
@@ -47,13 +47,19 @@ namespace GalsaNia.Tests.Game.Notifications
             Assert.True(RunUntil(() => advert.GetComponent<CanvasGroup>().alpha == 1f, 30, 0.1f));
             Assert.Equal(720f, advert.GetComponent<RectTransform>().rect.height);
             WindowViews.Click(advert, "CloseButton");
+            // Then the plain news, in the first news' popup: its default background, not the first one's picture.
+            Assert.True(RunUntil(() => _popups.ActiveNotification() == (INotification)shown, 30, 0.1f));
+            Assert.Equal("Market day", _popups.ActivePopup.Data.Title);
+            Assert.True(shown.DefaultBackground.gameObject.activeInHierarchy);
+            Assert.False(shown.BackgroundTexture.gameObject.activeInHierarchy);
+            ClickOk();
             // The next simulation tick, a minute on, polls the server again.
             int polled = Sent("getNotifications").Count();
             Assert.True(RunUntil(() => Sent("getNotifications").Count() > polled, 70, 1f));
             RunUntil(() => false, 10, 0.1f);
-            Assert.True(RunUntil(() => Sent("setNotificationFetched").Select(c => (string)c["notification_id"]).Distinct().Count() == 2));
+            Assert.True(RunUntil(() => Sent("setNotificationFetched").Select(c => (string)c["notification_id"]).Distinct().Count() == 3));
 
-            Assert.Equal(2, Of<ShowPopupMessage>().Count());
+            Assert.Equal(3, Of<ShowPopupMessage>().Count());
             Assert.Null(_popups.ActivePopup);
         }
 
