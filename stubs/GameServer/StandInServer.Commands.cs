@@ -133,10 +133,11 @@ namespace GameServer
             return null;
         }
 
-        /// <summary>A caught fish leaves the spot; the answer is what the spot still holds.</summary>
+        /// <summary>A caught fish leaves the spot, in the player's park or the daily park; the answer is what the spot still holds.</summary>
         private JToken CatchFish(JObject command)
         {
-            JToken spot = Park((string)LoggedIn()["user_id"])["fishing_spots"].FirstOrDefault(each => (string)each["_id"] == (string)command["fishing_spot_id"]);
+            JToken spot = Park((string)LoggedIn()["user_id"])["fishing_spots"].Concat(Data["commands"]["getDailyPark"]["park"]["fishing_spots"])
+                .FirstOrDefault(each => (string)each["_id"] == (string)command["fishing_spot_id"]);
             var catchables = spot != null ? (JArray)spot["catchables"] : new JArray();
             JToken fish = catchables.FirstOrDefault(each => (string)each["product_id"] == (string)command["product_id"]);
             if ((bool)command["catched_fish"] && fish != null)

@@ -60,7 +60,7 @@ namespace GalsaNia.Tests.Game.DailyMap
         }
 
         [Fact]
-        public void The_daily_maps_fishing_spot_is_walked_to_by_a_tap_and_fished()
+        public void The_daily_maps_fishing_spot_is_walked_to_by_a_tap_and_its_trout_caught_is_kept_by_the_server()
         {
             Start();
             Click(Portal(Instances.Main), 1);
@@ -78,12 +78,17 @@ namespace GalsaNia.Tests.Game.DailyMap
             Object.FindObjectOfType<DPad>().OnPointerUp(tap);
             Assert.True(RunUntil(() => d.ActualNavigationNode.X == x + 8 && !d.Moving, 600, 0.05f));
             view.OnClicked(view.transform.position, Vector3.up);
-            Assert.True(RunUntil(() => Popups.Shown is CatchFishNotification, 600, 0.05f));
+            Assert.True(RunUntil(() => Of<PopupOpenedMessage>().Any(p => p.PopupType == typeof(CatchFishNotification)), 600, 0.05f));
+            var popup = (CatchFishNotification)Popups.Shown;
             Popups.Click("StartFishingButton");
+            // Stopped with the pointer on the trout's icon.
+            float icon = popup.ProductImageContainer.transform.Cast<Transform>().Min(i => ((RectTransform)i).anchoredPosition.x);
+            Assert.True(RunUntil(() => popup.CatchPointer.rectTransform.anchoredPosition.x == icon, 200, 1f / 32f));
             Popups.Click("StopFishingButton");
 
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "catchFish"), 600, 0.05f));
             Assert.Equal(1, spot.Data.Catchables.Single().Amount);
+            Assert.Equal(1, (int)_host.Server.Data["users"]["accounts"].Last()["profile"].SelectToken("inventory.slots[?(@.item.product_id == 'fish_trout')].item.count"));
         }
 
         /// <summary>The open portal closed from its popup: the result popup waits for the server's result; the closed portal's countdown follows and closes by its button.</summary>
