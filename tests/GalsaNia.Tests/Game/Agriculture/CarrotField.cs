@@ -34,7 +34,8 @@ namespace GalsaNia.Tests.Game.Agriculture
 
         /// <summary>
         /// The player's tap on the field's view, once it shows: the player walks to it and takes up
-        /// the watering can, whose clip's hit event waters the field (or is refused without energy).
+        /// the watering can; runs frames until its clip's hit event, which waters the field (at most
+        /// 30 game seconds).
         /// </summary>
         public static void Water(PlantDataProvider field)
         {
