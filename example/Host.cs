@@ -119,7 +119,12 @@ namespace GalsaNia.Example
             var sound = Child(scene, "Sound", typeof(SoundConfig), typeof(SoundEnabler)).GetComponent<SoundConfig>();
             sound.MusicAudioSource = Child(sound.gameObject, "Music", typeof(FadingAudioSource)).GetComponent<FadingAudioSource>();
             sound.AmbientLoopAudioSource = Child(sound.gameObject, "Ambient", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>();
-            sound.DefaultAudioSources = new[] { Child(sound.gameObject, "Effects", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>() };
+            // As many effect sources as sounds play together on the game's steps: a collect effect's four plops.
+            sound.DefaultAudioSources = new SimpleAudioSource[4];
+            for (int i = 0; i < sound.DefaultAudioSources.Length; i++)
+            {
+                sound.DefaultAudioSources[i] = Child(sound.gameObject, "Effects", typeof(SimpleAudioSource)).GetComponent<SimpleAudioSource>();
+            }
             sound.MasterMixer = new AudioMixer();
             Widget(scene, "UI");
             Widget(scene, "Menu");

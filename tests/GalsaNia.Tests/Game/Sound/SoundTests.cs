@@ -1,6 +1,7 @@
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
@@ -8,6 +9,8 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.User.Messages;
 using GalsaNia.Tests.Game.ContextMenus;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace GalsaNia.Tests.Game.Sound
@@ -37,7 +40,7 @@ namespace GalsaNia.Tests.Game.Sound
             Assert.True(music.Volume > started);
         }
 
-        /// <summary>A villager's context menu plays its greeting as it opens and its farewell as it closes.</summary>
+        /// <summary>A villager's context menu plays its greeting as it opens and, clicked, its farewell button plays the click's sound and the farewell.</summary>
         [Fact]
         public void A_tapped_villager_greets_and_bids_farewell()
         {
@@ -47,8 +50,9 @@ namespace GalsaNia.Tests.Game.Sound
 
             var menu = Tap.On(merchant);
             Assert.True(RunUntil(() => Played("char_merchant_hi")));
-            Tap.Press(menu, "verabschieden");
-            Assert.True(RunUntil(() => Played("char_merchant_bye")));
+            var bye = menu.GetComponentsInChildren<ContextMenuButton>().First(b => b.Config.Icon == "verabschieden");
+            ((Button)bye.Button).OnPointerClick(new PointerEventData(EventSystem.current));
+            Assert.True(RunUntil(() => Played("button") && Played("char_merchant_bye")));
         }
 
         private static bool Played(string clip)
