@@ -6,6 +6,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.News;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Park.Messages;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,13 +37,13 @@ namespace GalsaNia.Tests.Game.Notifications
             Assert.Equal(new[] { "Harvest festival", "Double carrots today" }, new[] { news.Title, news.Content });
             // Its picture comes from the CDN through the scene's TextureLoader.
             var shown = (NewsNotification)_popups.ActiveNotification();
-            Assert.True(RunUntil(() => shown.BackgroundTexture.texture != null, 60, 0.1f));
+            Assert.True(RunUntil(() => shown.BackgroundTexture.texture != null));
             Assert.Equal(512, shown.BackgroundTexture.texture.width);
 
             ClickOk();
             // Then the advert, its banner from the CDN too; its close button closes it.
             var advert = (CrossPromotionNotification)_popups.ActiveNotification();
-            Assert.True(RunUntil(() => advert.BackgroundTexture.texture != null, 60, 0.1f));
+            Assert.True(RunUntil(() => advert.BackgroundTexture.texture != null));
             // Its open transition brings it in; the banner fits the screen's height.
             Assert.True(RunUntil(() => advert.GetComponent<CanvasGroup>().alpha == 1f, 30, 0.1f));
             Assert.Equal(720f, advert.GetComponent<RectTransform>().rect.height);
@@ -53,11 +54,14 @@ namespace GalsaNia.Tests.Game.Notifications
             Assert.True(shown.DefaultBackground.gameObject.activeInHierarchy);
             Assert.False(shown.BackgroundTexture.gameObject.activeInHierarchy);
             ClickOk();
-            // The next simulation tick, a minute on, polls the server again.
-            int polled = Sent("getNotifications").Count();
-            Assert.True(RunUntil(() => Sent("getNotifications").Count() > polled, 70, 1f));
-            RunUntil(() => false, 10, 0.1f);
+            // The lazy batch marks the three fetched; the next simulation tick, a minute on, polls the
+            // server again and shows none of them again. Requests and pictures are awaited in frames of
+            // real time: game seconds running on while a request is on its way would time it out.
             Assert.True(RunUntil(() => Sent("setNotificationFetched").Select(c => (string)c["notification_id"]).Distinct().Count() == 3));
+            int polled = Sent("getNotifications").Count(), ticks = Of<SimTickMessage>().Count();
+            Assert.True(RunUntil(() => Of<SimTickMessage>().Count() > ticks, 70, 1f));
+            Assert.True(RunUntil(() => Sent("getNotifications").Count() > polled));
+            RunUntil(() => false, 10, 0.1f);
 
             Assert.Equal(3, Of<ShowPopupMessage>().Count());
             Assert.Null(_popups.ActivePopup);
