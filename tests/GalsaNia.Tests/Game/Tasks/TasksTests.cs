@@ -52,8 +52,8 @@ namespace GalsaNia.Tests.Game.Tasks
             Click(Shown<TaskWindow>(), "Close");
 
             var crate = entities.GetEntitiesOfType(GameEntityTypeStone.CONTAINERS).Single(c => (string)c.GetModule<ContainerDataProvider>().Id == "5a0000000000000000000601");
-            // The start's news and advert are closed by their buttons before the crate brings the level-up.
-            Assert.True(RunUntil(() => { Popups.CloseNews(); return Of<PopupClosedMessage>().Count(p => p.PopupType == typeof(NewsNotification) || p.PopupType == typeof(CrossPromotionNotification)) == 2; }, 600, 0.1f));
+            // The start's news, advert and plain news are closed by their buttons before the crate brings the level-up.
+            Assert.True(RunUntil(() => { Popups.CloseNews(); return Of<PopupClosedMessage>().Count(p => p.PopupType == typeof(NewsNotification) || p.PopupType == typeof(CrossPromotionNotification)) == 3; }, 600, 0.1f));
             Tap.On(crate);
             Assert.True(RunUntil(() => task.MayFulfill(), 600, 0.05f));
             // The level-up popup closes by itself.
