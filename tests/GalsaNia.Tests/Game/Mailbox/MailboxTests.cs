@@ -58,8 +58,11 @@ namespace GalsaNia.Tests.Game.Mailbox
             Start();
             var woodSlot = Inventory.GetSlotForProduct("wood");
             var mail = Mail("5a0000000000000000000b02");
+            ContextMenus.Tap.At(UnityEngine.Object.FindObjectOfType<Quatatia.Modules.Mailbox.Scripts.Mailbox>());
+            var window = Shown<MailboxWindow>();
+            window.GetComponentsInChildren<MailSelectionViewModel>().Single(m => m.Mail == mail).Toggle.isOn = true;
 
-            Mailbox.CollectAttachedProducts(mail);
+            Click(window, "Mail/Collect");
 
             Assert.Equal(99, woodSlot.Item.Count);
             Assert.Equal(1, Inventory.Inventory.Slots.Single(s => s.Item != null && s.Item.ProductId == "wood" && s != woodSlot).Item.Count);
