@@ -9,6 +9,7 @@ using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.User;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static GalsaNia.Tests.Game.Windows.WindowControls;
 
@@ -35,6 +36,29 @@ namespace GalsaNia.Tests.Game.Settings
             JToken account = ((JArray)_host.Server.Data["users"]["accounts"]).Single(a => (string)a["user_id"] == userId);
             Assert.False((bool)account["profile"]["settings"]["music_enabled"]);
             Assert.True((bool)account["profile"]["settings"]["sound_enabled"]);
+        }
+
+        [Fact]
+        public void The_avatar_chosen_in_the_settings_window_is_marked_saved_and_kept_by_the_server()
+        {
+            var settings = Open();
+            Assert.Equal(new[] { "avatar_1", "avatar_2", "avatar_3", "avatar_4" }, Avatars(settings).Select(a => a.Avatar));
+            Assert.True(RunUntil(() => Marked(settings).SequenceEqual(new[] { "avatar_1" }), 10));
+
+            Avatars(settings)[1].GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(new[] { "avatar_2" }, Marked(settings));
+            Click(settings, "Close");
+
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "saveSettings"), 600, 0.1f));
+            Assert.Equal("avatar_2", (string)_host.Server.ExecutedCommands.Single(c => (string)c["command_name"] == "saveSettings")["settings"]["avatar_id"]);
+            string userId = ServiceLocator.Instance.GetService<IUserManager>().User.Id;
+            JToken account = ((JArray)_host.Server.Data["users"]["accounts"]).Single(a => (string)a["user_id"] == userId);
+            Assert.Equal("avatar_2", (string)account["profile"]["settings"]["avatar_id"]);
+
+            settings = Open();
+            Assert.True(RunUntil(() => Marked(settings).SequenceEqual(new[] { "avatar_2" }), 10));
+            Avatars(settings)[1].GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(new[] { "avatar_2" }, Marked(settings));
         }
 
         [Fact]
@@ -69,6 +93,17 @@ namespace GalsaNia.Tests.Game.Settings
             Popups.Click("Close");
 
             Assert.True(RunUntil(() => Popups.Shown == null, 60, 0.1f));
+        }
+
+        /// <summary>The avatars on the list's shown page.</summary>
+        private static AvatarViewModel[] Avatars(SettingsWindow settings)
+        {
+            return settings.transform.Find("Avatars/Current").GetComponentsInChildren<AvatarViewModel>();
+        }
+
+        private static string[] Marked(SettingsWindow settings)
+        {
+            return Avatars(settings).Where(a => a.Selection.gameObject.activeSelf).Select(a => a.Avatar).ToArray();
         }
 
         /// <summary>The settings window, from the menu of the task window that the main menu opens.</summary>

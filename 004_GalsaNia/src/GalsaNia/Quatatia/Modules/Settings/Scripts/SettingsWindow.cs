@@ -41,7 +41,14 @@ namespace GalsaNia.Quatatia.Modules.Settings.Scripts
 		public override void OnAwake ()
 		{
 			base.OnAwake ();
-
+			if(_pageContentProvider == null)
+			{
+				_pageContentProvider = new SwipeListContentProvider<AvatarViewModel, string>(SwipeListConfig)
+				{
+					UpdateDelegate = UpdateAvatar,
+					ResetDelegate = ResetAvatar
+				};
+			}
 		}
 
 		protected override void Init ()
@@ -63,7 +70,8 @@ namespace GalsaNia.Quatatia.Modules.Settings.Scripts
 			MusicSlider.maxValue = 0;
 			
 			RefreshSettings ();
-
+			LoadAvatars ();
+			StartCoroutine (SelectAvatar ());
 		}
 
 		/// <summary>
