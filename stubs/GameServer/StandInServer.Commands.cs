@@ -33,7 +33,7 @@ namespace GameServer
             _commands["getNotifications"] = c => new JArray(ListOf(LoggedIn(), "notifications").Where(each => each["fetched"] == null));
             _commands["setNotificationFetched"] = c => Keep((JObject)ListOf(LoggedIn(), "notifications").FirstOrDefault(each => (string)each["_id"] == (string)c["notification_id"]), "fetched", true);
             _commands["catchFish"] = CatchFish;
-            _commands["chooseCrate"] = c => ChooseCrate();
+            _commands["chooseCrate"] = ChooseCrate;
             _commands["closePortal"] = c => ClosePortal();
             _commands["accelerateOpenPortal"] = c => Paid(Keep(MyProfile, "next_portal_opens", DateTimeOffset.UtcNow.ToUnixTimeSeconds()));
             _commands["buySpecialOffer"] = c => new JObject { ["payment_response"] = Paid(RemoveFrom((JArray)MyProfile["special_offers"], "_id", (string)c["id"])), ["new_offers"] = new JArray() };
@@ -148,14 +148,18 @@ namespace GameServer
             return new JObject { ["catchables"] = catchables };
         }
 
-        /// <summary>The chest pays the next level's reward in coins and a small sunstone part; the next round opens in an hour.</summary>
-        private JToken ChooseCrate()
+        /// <summary>The round's price_payed is taken in diamonds while the premium round is on offer (as the client's GambleManager picks it: a premium balance of 1 to 100, or one that its locked price fits, and the premium cooldown over), else in coins; the chest pays the next level's reward in coins and a small sunstone part; the next round opens in an hour.</summary>
+        private JToken ChooseCrate(JObject command)
         {
+            var gamble = (JObject)MyProfile["gamble_data"];
+            int premium = (int)MyProfile["balance"]["balance_premium"], locked = (int)gamble["current_premium_price"];
+            bool premiumRound = (premium > 0 && premium < 101 || locked > 0 && locked <= premium) && ((long?)gamble["next_premium_gamble"] ?? 0) <= DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            string paidFrom = premiumRound ? "balance_premium" : "balance_default";
+            MyProfile["balance"][paidFrom] = (int)MyProfile["balance"][paidFrom] - (int)command["price_payed"];
             JToken next = Data["templates"]["user/getLevels"].FirstOrDefault(each => (int)each["level"] == (int)MyProfile["current_level"] + 1);
             int coins = next != null ? (int)next["granted_default"] : 0;
             MyProfile["balance"]["balance_default"] = (int)MyProfile["balance"]["balance_default"] + coins;
             AddProduct("product_sunstone_parts_small", 1);
-            var gamble = (JObject)MyProfile["gamble_data"];
             gamble["next_gamble"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
             JObject paid = Paid(null);
             paid["rewards"] = new JObject

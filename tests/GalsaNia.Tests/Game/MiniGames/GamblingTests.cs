@@ -56,7 +56,7 @@ namespace GalsaNia.Tests.Game.MiniGames
         /// <summary>
         /// The gambler's talk (the data's dlg_gambler, whose trigger's StartGamblingAction starts a
         /// round) shuffles the chests of the building; a tapped chest is confirmed, paid (100 coins)
-        /// and opened, and its reward (the server's 50 coins) is paid.
+        /// and opened, and its reward (the server's 50 coins) is paid; the server's balance then equals the client's.
         /// </summary>
         [Fact]
         public void The_gamblers_talk_starts_a_round_and_a_tapped_chest_pays_its_reward()
@@ -80,6 +80,7 @@ namespace GalsaNia.Tests.Game.MiniGames
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "chooseCrate")));
             Assert.True(RunUntil(() => Of<GambleFinishedMessage>().Any(), 600, 0.05f));
             Assert.Equal(450u, ServiceLocator.Instance.GetService<IBalanceProvider>().Balance.GetBalance(Currency.Default));
+            Assert.Equal(450, (int)_host.Server.Data["users"]["accounts"].Last()["profile"]["balance"]["balance_default"]);
             Assert.DoesNotContain(Of<ShowPopupMessage>(), p => p.PopupType == typeof(ErrorNotification));
         }
 
