@@ -47,7 +47,7 @@ namespace GalsaNia.Tests.Game.Combat
             Ground.Tap(new Vector3(36.5f, 0f, -20.5f));
             Assert.True(RunUntil(() =>
             {
-                // The start's news and advert, when they show on the way, are closed by their buttons (an open popup keeps enemies off).
+                // The start's news, advert and plain news, when they show on the way, are closed by their buttons (an open popup keeps enemies off).
                 Popups.CloseNews();
                 return Of<ShowPopupMessage>().Any(p => p.PopupType == typeof(CombatEncounterNotification));
             }, 1200, 0.05f));

@@ -144,7 +144,7 @@ namespace GalsaNia.Tests.Game.DailyMap
         }
 
         /// <summary>
-        /// Taps the portal's view; true once the popup T shows. The start's news and advert, which
+        /// Taps the portal's view; true once the popup T shows. The start's news, advert and plain news, which
         /// come with the park's notifications, are closed by their buttons when they show on the way.
         /// </summary>
         private bool Tap<T>(PortalModule portal)

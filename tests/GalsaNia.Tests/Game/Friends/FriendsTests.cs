@@ -151,7 +151,7 @@ namespace GalsaNia.Tests.Game.Friends
             }));
             ((ChangeUserNameNotification)Popups.Shown).Input.text = "Gardener_Ann";
             Popups.Click(0);
-            // The name goes with the next batch; the news and advert the game shows meanwhile are closed by their buttons.
+            // The name goes with the next batch; the news, advert and plain news the game shows meanwhile are closed by their buttons.
             Assert.True(RunUntil(() =>
             {
                 Popups.CloseNews();

@@ -60,7 +60,7 @@ namespace GalsaNia.Tests.Game.User
         }
 
         /// <summary>
-        /// Waits for the server's answer, the popup of that title (the command goes with the next batch; the news and advert
+        /// Waits for the server's answer, the popup of that title (the command goes with the next batch; the news, advert and plain news
         /// the game shows meanwhile are closed by their buttons), and returns the name the client keeps, which the server
         /// keeps too for the start's device, an account of its own, the last one.
         /// </summary>

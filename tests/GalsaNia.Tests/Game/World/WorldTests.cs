@@ -95,7 +95,7 @@ namespace GalsaNia.Tests.Game.World
             TapThroughDialogue(); // the merchant's farewell, said as the walk closed his menu
             var point = Object.FindObjectsOfType<ExtensionPoint>().Single(p => p.Extension.id == "ext_east");
             Tap.At(point);
-            // The start's news and advert, when they show on the way, are closed by their buttons; the
+            // The start's news, advert and plain news, when they show on the way, are closed by their buttons; the
             // boar that meets the player at the dark edge is fled from, and the point tapped again.
             Assert.True(RunUntil(() =>
             {
