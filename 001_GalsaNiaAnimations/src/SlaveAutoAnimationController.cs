@@ -19,6 +19,15 @@ namespace GalsaNia.Animations
         private AutoAnimationAnimConfig _currentSlaveAnimation;
         private string _syncWithAnimation;
 
+        private void OnDestroy()
+        {
+            if(_master != null)
+            {
+                _master.AnimationStarted -= OnAnimationStarted;
+                _master.AnimationCompleted -= OnAnimationCompleted;
+            }
+        }
+
         ~SlaveAutoAnimationController()
         {
             if(_master != null)
