@@ -35,11 +35,17 @@ namespace GalsaNia.Core.DataBinding
             if (isSetting)
                 return;
             isSetting = true;
-            this.value = value;
+            try
+            {
+                this.value = value;
 
-            if (ValueChangedInvoker != null)
-                ValueChangedInvoker();
-            isSetting = false;
+                if (ValueChangedInvoker != null)
+                    ValueChangedInvoker();
+            }
+            finally
+            {
+                isSetting = false;
+            }
         }}
 
         /// <summary>
