@@ -48,7 +48,7 @@ namespace GalsaNia.Core.Game {
 			return (type % 16 == 0 && type != 0);
 		}
 		public bool isCorner() {
-			return (type % 3 == 0);
+			return ( type == CORNER_N || type == CORNER_E || type == CORNER_S || type == CORNER_W );
 		}
 	}	
 	
@@ -144,8 +144,8 @@ namespace GalsaNia.Core.Game {
 			// With no tiles these values remain, and the size comes out negative.
 			int minX = 16777215;
 			int minY = 16777215;
-			int maxX = 0;
-			int maxY = 0;
+			int maxX = -16777215;
+			int maxY = -16777215;
 		    foreach( Tile tile in tiles )  {
 			    if ( tile.x < minX )  minX = tile.x;
 			    if ( tile.y < minY )  minY = tile.y;
@@ -154,6 +154,7 @@ namespace GalsaNia.Core.Game {
 		    }
 	        // Width and height are max minus min, so tiles spanning x 3..5 give X 3 and Width 2,
 	        // and a single tile gives 0.
+	        if ( bounds == null )  bounds = new Rectangle2D();
 	        bounds.Reset( minX, minY, maxX-minX, maxY-minY );
 	    }
 
