@@ -273,13 +273,24 @@ namespace GalsaNia.Core.Game.Entities.Modules
         {
             var bounds = OccupiedCells.Bounds;
             var otherBounds = other.OccupiedCells.Bounds;
-            if ((bounds.X >= otherBounds.X2 && bounds.Y2 > otherBounds.Y) ||
-                (bounds.Y >= otherBounds.Y2 && bounds.X2 > otherBounds.X))
+            var otherSimple = other as SimpleSpatialModule;
+            var otherCellX = otherSimple != null ? otherSimple.Cell.X : 0;
+            var otherCellY = otherSimple != null ? otherSimple.Cell.Y : 0;
+            var bx = bounds.X + Cell.X;
+            var by = bounds.Y + Cell.Y;
+            var bx2 = bounds.X2 + Cell.X;
+            var by2 = bounds.Y2 + Cell.Y;
+            var ox = otherBounds.X + otherCellX;
+            var oy = otherBounds.Y + otherCellY;
+            var ox2 = otherBounds.X2 + otherCellX;
+            var oy2 = otherBounds.Y2 + otherCellY;
+            if ((bx >= ox2 && by2 > oy) ||
+                (by >= oy2 && bx2 > ox))
                 return 1;
-            if ((otherBounds.X >= bounds.X2 && otherBounds.Y2 > bounds.Y) ||
-                (otherBounds.Y >= bounds.Y2 && otherBounds.X2 > bounds.X))
+            if ((ox >= bx2 && oy2 > by) ||
+                (oy >= by2 && ox2 > bx))
                 return -1;
-            return (Math.Pow(bounds.X2, 2) + Math.Pow(bounds.Y2, 2)).CompareTo(Math.Pow(otherBounds.X2, 2) + Math.Pow(otherBounds.Y2, 2));
+            return (Math.Pow(bx2, 2) + Math.Pow(by2, 2)).CompareTo(Math.Pow(ox2, 2) + Math.Pow(oy2, 2));
         }
     }
 }
