@@ -384,9 +384,8 @@ namespace GalsaNia.LevelGenerator
 
         public bool IsSpace(ILevelContent content, Cuboid target)
         {
-            // Content is blocked only where an existing entry both intersects and contains the
-            // target.
-            return !_content.Any(cont => cont.Value.Intersects(target) && cont.Value.Contains(target, false));
+            // Content is blocked where an existing entry intersects or contains the target.
+            return !_content.Any(cont => cont.Value.Intersects(target) || cont.Value.Contains(target, false));
         }
 
         public IEnumerable<Cuboid> GetSpaces(ILevelContent content)
