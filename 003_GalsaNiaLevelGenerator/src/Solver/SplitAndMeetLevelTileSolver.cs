@@ -177,7 +177,7 @@ namespace GalsaNia.LevelGenerator.Solver
 			if (_round < MAX_ROUNDS && depth <= _meet && openEnds.Count () == 2 && pool.Count > 0 && level.Tiles.Count () < maxTiles) {
 				var localPool = pool;
 				var localLevelContent = levelContent;
-				var localLevel = level;
+				var localLevel = depth == _meet ? new Level (level) : level;
 				var localOpenends = openEnds;
 
 				/// If Meet, find a connectable tile
