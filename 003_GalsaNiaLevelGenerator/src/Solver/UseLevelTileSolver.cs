@@ -82,14 +82,14 @@ namespace GalsaNia.LevelGenerator.Solver
         public override IEnumerable<TileSolution> Solve(TilePool pool, LevelContentPool levelContent, Level level, IEnumerable<Tile.Connector> openends, int maxTiles)
         {
             _solutions.Clear();
-            var candidate = _useTile.FirstOrDefault(useTileInfo => !level.ContainsTileWithId(useTileInfo.Tile.Id) && openends.Any((openend) => useTileInfo.Tile.GetCompatibleConnector(openend, useTileInfo.ForceEntance) != null && level.IsSpace(useTileInfo.Tile, openend) && level.GetHopsToOrigin(openend) >= useTileInfo.GetMinHops(maxTiles) && !(level.GetHopsToOrigin(openend) > useTileInfo.GetMaxHops(maxTiles))));
+            var candidate = _useTile.FirstOrDefault(useTileInfo => !level.ContainsTileWithId(useTileInfo.Tile.Id) && openends.Any((openend) => (useTileInfo.ForbiddenPredecessors == null || !useTileInfo.ForbiddenPredecessors.Any(each => each.Id == openend.Owner.Id)) && useTileInfo.Tile.GetCompatibleConnector(openend, useTileInfo.ForceEntance) != null && level.IsSpace(useTileInfo.Tile, openend) && level.GetHopsToOrigin(openend) >= useTileInfo.GetMinHops(maxTiles) && !(level.GetHopsToOrigin(openend) > useTileInfo.GetMaxHops(maxTiles))));
 
             if (candidate != null)
             {
-                // Open ends owned by a forbidden predecessor are skipped. This filter is not
-                // applied in the candidate search above, so the candidate may still yield no
-                // connector and no solution.
+                // Open ends owned by a forbidden predecessor are skipped. This filter is also
+                // applied in the candidate search above, so the candidate yields a connector.
                 var compatibleConnector = openends.Where((open) => candidate.ForbiddenPredecessors == null || !candidate.ForbiddenPredecessors.Any(each => each.Id == open.Owner.Id)).Where((open) =>
+                    level.GetHopsToOrigin(open) >= candidate.GetMinHops(maxTiles) && !(level.GetHopsToOrigin(open) > candidate.GetMaxHops(maxTiles))).Where((open) =>
                     candidate.Tile.GetCompatibleConnector(open, candidate.ForceEntance) != null).OrderByDescending((open) => level.GetHopsToOrigin(open)).Where((open) =>
                     level.IsSpace(candidate.Tile, open)).FirstOrDefault();
 
