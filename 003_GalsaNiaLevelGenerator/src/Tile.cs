@@ -5,8 +5,8 @@ namespace GalsaNia.LevelGenerator
     using System.Linq;
     
     /// <summary>
-    /// Equality rests on a guid shared by copies, so a clone equals its source while GetHashCode
-    /// stays reference-based; hashed collections will not match a clone with its source.
+    /// Equality rests on a guid shared by copies, so a clone equals its source and GetHashCode
+    /// follows the guid; hashed collections match a clone with its source.
     /// </summary>
     public class Tile
     {
@@ -32,6 +32,7 @@ namespace GalsaNia.LevelGenerator
 
         public Tile()
         {
+            _guid = Guid.NewGuid();
         }
 
         /// <summary>
@@ -206,7 +207,7 @@ namespace GalsaNia.LevelGenerator
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return _guid.GetHashCode();
         }
 
         public override bool Equals(object obj)
