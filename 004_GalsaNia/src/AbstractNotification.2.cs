@@ -27,7 +27,7 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
 
   // Fields
   protected NotificationDelegate _onClose;
-  protected List<NotificationButton> _buttons;
+  protected List<NotificationButton> _buttons = new List<NotificationButton>();
   protected INotificationData _data;
 
   /// <summary>
@@ -82,7 +82,6 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
   public override void OnAwake()
   {
     base.OnAwake();
-    _buttons = new List<NotificationButton>();
     _bus.Subscribe<CloseCurrentPopupMessage>(OnCloseMessage);
     _animator = GetComponent<Animator>();
   }
@@ -274,6 +273,7 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
       buttonInfo.Register(butt);
       buttonInfo.Notification = this;
     }
+    _buttons.Add(buttonInfo);
 
     // The false argument keeps the button's local layout values and lets the layout group position
     // it.
