@@ -311,7 +311,7 @@ namespace Alvario.Cache
 
         protected override IEnumerator DownloadAndCache(string url, string expireDate = null)
         {
-            UnityWebRequest www = UnityWebRequest.GetTexture(url, true);
+            UnityWebRequest www = UnityWebRequest.GetTexture(url, false);
             yield return www.Send();
 
             if (www.isError)
