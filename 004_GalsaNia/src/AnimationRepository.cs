@@ -175,9 +175,9 @@ public class AnimationRepository : Definitions<string, AnimationResourceProvider
             // ToArray takes a copy so entries can be removed from the set inside the loop.
             foreach (var resource in _resourcesToLoad.ToArray())
             {
-                // Only names recorded as requested bundles are retried. Handle removes a bundle
+                // Single clips and names recorded as requested bundles are retried. Handle removes a bundle
                 // from that map once it arrives, so a delivered bundle stops being retried here.
-                if (_requestedBundlesAndAnimations.ContainsKey(resource))
+                if (_requestedBundlesAndAnimations.ContainsKey(resource) || !_animationDefs.Any(e => e.Bundle == resource))
                 {
                     var loaded = _resources.LoadResource(resource);
                     if (loaded)
