@@ -37,6 +37,7 @@ public class BalanceWidget : MonoBehaviour
 
     private IMessageBus _eventBus;
     private IBalance _balance;
+    private MessageSubscriptionToken _balanceChangedToken;
 
     public static BalanceWidget Instance;
 
@@ -51,7 +52,7 @@ public class BalanceWidget : MonoBehaviour
 
         _eventBus = services.GetService<IMessageBus>();       
 
-        _eventBus.Subscribe<BalanceChanged>(OnBalanceChanged);
+        _balanceChangedToken = _eventBus.Subscribe<BalanceChanged>(OnBalanceChanged);
 
         // Starts both labels at 0, matching the 0 that UpdateFromTo assumes while no balance has
         // been received.
@@ -59,6 +60,14 @@ public class BalanceWidget : MonoBehaviour
         CurrencyPremium.text = "0";
     }
     
+    private void OnDestroy()
+    {
+        if (_eventBus != null)
+        {
+            _eventBus.Unsubscribe(_balanceChangedToken);
+        }
+    }
+
     void OnBalanceChanged(BalanceChanged changedBalance)
     {
         IBalance oldBalance = _balance;
