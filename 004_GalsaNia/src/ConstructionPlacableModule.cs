@@ -29,6 +29,8 @@ internal class ConstructionPlacableModule : GenericEntityPlacableModule {
     /// </summary>
     public override bool PlacementCanceled() {
         var result = base.PlacementCanceled();
+        if (result)
+            return result;
         foreach (Cell cell in _entity.Spatial.OccupiedCells) {
             var groundEntitiesBelow = _entity.EntityManager.GetNonGroundEntitiesAtOfTypes(cell, _groundEntities);
             foreach (var groundEntity in groundEntitiesBelow) {
