@@ -293,7 +293,7 @@ public class DPadUsedMessage : GalsaNia.Core.Messages.IMessage, IDudeMover
         if (_path != null && _path.Count > 0 && _path.Count > 0)
         {
             UnityEngine.Vector3 forward = _path.Peek().Center - this.Dude.transform.position;
-            this._deltaTransformed = new UnityEngine.Vector3(forward.x, 0.0f, forward.z).normalized * 1.0f;
+            this._deltaTransformed = UnityEngine.Quaternion.Inverse(DudeCam.Instance.transform.localRotation) * new UnityEngine.Vector3(forward.x, 0.0f, forward.z).normalized * 1.0f;
             // Arrived at position
             if (Equals(this.Dude.ActualNavigationNode, this._path.Peek()))
             {
