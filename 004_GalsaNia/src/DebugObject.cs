@@ -16,7 +16,7 @@ public class DebugObject : MonoBehaviour {
         }
         else
         {
-            foreach (var terra in FindObjectsOfType<Terrain>())
+            foreach (var terra in FindObjectsOfType<Terrain>(true))
             {
                 terra.gameObject.SetActive(!terra.gameObject.activeSelf);
             }

@@ -68,6 +68,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type) { return UnityHost.LiveObjects(type, false).FirstOrDefault(); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return UnityHost.LiveObjects(typeof(T), false).Cast<T>().ToArray(); }
+        public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType<T>(false); }
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return UnityHost.LiveObjects(typeof(T), includeInactive).Cast<T>().ToArray(); }
     }
 }
