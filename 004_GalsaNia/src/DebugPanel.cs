@@ -338,7 +338,7 @@ public class DebugPanel : MonoBehaviour
         var i = 0;
         // The text is split into chunks of DetailSplitLenght characters, each in its own panel,
         // with at most four chunks plus a "[...]" marker.
-        while (detail.Length >= i * DetailSplitLenght)
+        while (detail.Length > i * DetailSplitLenght)
         {
             details.Add(detail.Substring(i * DetailSplitLenght, (i * DetailSplitLenght) + DetailSplitLenght < detail.Length ? DetailSplitLenght : detail.Length - i * DetailSplitLenght - 1));
             i++;
