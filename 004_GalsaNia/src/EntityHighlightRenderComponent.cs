@@ -49,6 +49,7 @@ public class EntityHighlightRenderComponent : MonoBehaviour {
 	public bool ShowYellowArrows = true;
 	
 	private float _yVelocity = YStartVelocity;
+	private MessageSubscriptionToken _showMessageToken;
 
 	/// <summary>
 	/// initializes the render component and subscribes to reacts to the inventory message
@@ -56,7 +57,15 @@ public class EntityHighlightRenderComponent : MonoBehaviour {
 	public void Awake()
 	{
 		var bus = ServiceLocator.Instance.GetService<IMessageBus>();
-		bus.Subscribe<ShowEntityHighlightArrowsMessage>(OnShowMessage);
+		_showMessageToken = bus.Subscribe<ShowEntityHighlightArrowsMessage>(OnShowMessage);
+	}
+
+	/// <summary>
+	/// removes the arrows message subscription when the component is destroyed
+	/// </summary>
+	public void OnDestroy()
+	{
+		_showMessageToken.Dispose();
 	}
 
 	private void OnShowMessage(ShowEntityHighlightArrowsMessage m)
