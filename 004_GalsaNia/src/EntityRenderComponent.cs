@@ -335,7 +335,7 @@ internal class EntityRenderComponent : MonoBehaviour, IUpdatable
                 _gameObjectPool.ReturnPrefabInstanceToPool(child.gameObject);
             }
         }
-        else // destroying visuals for agents
+        else if (baseModule.PrefabInstance != null) // destroying visuals for agents
         {
             _gameObjectPool.DestroyPrefabPool(baseModule.PrefabInstance.name);
             Destroy(baseModule.PrefabInstance);
@@ -414,7 +414,8 @@ internal class EntityRenderComponent : MonoBehaviour, IUpdatable
         {
             _gameObjectsWaitingForPrefab[resourceName] = new List<GameObject>();
         }
-        _gameObjectsWaitingForPrefab[resourceName].Add(gameObject);
+        if (!_gameObjectsWaitingForPrefab[resourceName].Contains(gameObject))
+            _gameObjectsWaitingForPrefab[resourceName].Add(gameObject);
 
         _resourceManager.LoadResource(resourcePack);
     }
@@ -427,6 +428,8 @@ internal class EntityRenderComponent : MonoBehaviour, IUpdatable
             var prefab = _prefabRepo.GetEntry(resourceName);
             foreach (var go in _gameObjectsWaitingForPrefab[resourceName])
             {
+                if (go == null)
+                    continue;
                 // The entity is taken from the parent GameEntityComponent, not from the message,
                 // because each waiting object may belong to a different entity.
                 ApplyPrefab(go, prefab, go.GetComponentInParent<GameEntityComponent>().GameEntity);
