@@ -10,6 +10,7 @@ using UnityEngine;
 class ExtendedDebugInfo : MonoBehaviour
 {
     private Coroutine _batchSendFadeRoutine;
+    private IBatchManager _batchManager;
     List<string> batchSend = new List<string>();
     // Use this for initialization
     public void Awake()
@@ -47,6 +48,16 @@ class ExtendedDebugInfo : MonoBehaviour
 
         IBatchManager batch = ServiceLocator.Instance.GetService<IBatchManager>();
         batch.LazyBatch.ExecutionDelegate += OnBatchExecuted;
+        _batchManager = batch;
+    }
+
+    private void OnDestroy()
+    {
+        if (_batchManager != null)
+        {
+            _batchManager.LazyBatch.ExecutionDelegate -= OnBatchExecuted;
+            _batchManager = null;
+        }
     }
 
     public void Update()
