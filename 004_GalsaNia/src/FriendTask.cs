@@ -78,8 +78,8 @@ public class FriendTask : IFriendTask, IPinProvider
     }
 
     /// <summary>
-    /// Only real changes act: becoming done runs the click callback, and only going back to not
-    /// done raises DoneChanged.
+    /// Only real changes act: becoming done runs the click callback, and every change raises
+    /// DoneChanged.
     /// </summary>
     public bool Done
     {
@@ -96,6 +96,7 @@ public class FriendTask : IFriendTask, IPinProvider
             {
                 if (_onClick != null)
                     _onClick();
+                OnDoneChanged();
             }
             else
             {
