@@ -102,9 +102,11 @@ namespace GalsaNia.Code.Scripts.DebugView
         public override void Show()
         {
             base.Show();
-            // Refreshes the source list each time the mode is shown, but _filtered is not reset
-            // here, so the cached filter result is only rebuilt when the filter text changes.
+            // Refreshes the source list each time the mode is shown and marks the cached filter
+            // result and the filter stale, so both are applied again to the new list.
             UpdateList();
+            _filtered = null;
+            _oldFilter = null;
         }
 
         protected virtual bool Filter(T filterObj)
