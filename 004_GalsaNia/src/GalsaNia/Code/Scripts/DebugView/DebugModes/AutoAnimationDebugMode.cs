@@ -64,6 +64,8 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes
         {
             base.Show();
             UpdateControllers();
+            _filteredControllers = null;
+            _oldFilter = null;
         }
 
         private void UpdateControllers()
@@ -125,7 +127,7 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes
                 if (_filteredControllers == null)
                 {
                     // Matches the GameObject name case-sensitively; Show refills _controllers
-                    // without clearing this cache.
+                    // and clears this cache.
                     _filteredControllers = _controllers.Where(each => each.name.Contains(_filter)).ToList();
                 }
 
