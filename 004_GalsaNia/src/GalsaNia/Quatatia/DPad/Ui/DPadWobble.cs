@@ -52,11 +52,11 @@ namespace GalsaNia.Quatatia.DPad.Ui
                 _time = Time.deltaTime / AnimationTime;
                 _triggered = false;
             }
-            // A finished cycle is reset here, so the last frame of a wobble may leave a scale
-            // other than 1.
+            // A finished cycle is reset here, and the scale is put back to 1.
             if (_time >= 1)
             {
                 _time = 0;
+                _transform.localScale = new Vector3(1, 1);
             }
             if (_time > 0)
             {
