@@ -451,7 +451,7 @@ namespace GalsaNia.Quatatia.Dude
             {
                 toolUseState = stateLocal;
             }
-            else
+            else if (_equipmentManager.EquippedSlot.Item != null)
             {
                 toolUseState = _products.GetModelForTemplate(_equipmentManager.EquippedSlot.Item.ProductTemplate.Id);
             }
@@ -550,7 +550,7 @@ namespace GalsaNia.Quatatia.Dude
                     Mover.OnCanceled();
                 }
 
-                Mover = null;
+                _mover = null;
             }
         }
 
@@ -871,12 +871,11 @@ namespace GalsaNia.Quatatia.Dude
             {
                 // finished
                 AccelerateDamped(0);
-                if (Mover.OnFinished != null)
-                    Mover.OnFinished();
-
-                // Cleared after OnFinished; an active mover set inside OnFinished would be
-                // cancelled here.
+                var onFinished = Mover.OnFinished;
                 Mover = null;
+
+                if (onFinished != null)
+                    onFinished();
             }
             else if (Mover.Active)
             {
@@ -1035,8 +1034,9 @@ namespace GalsaNia.Quatatia.Dude
                     _messageBus.Publish(new UnequipAcceptedMessage(this, _requestUnequipMsg.Slot, _requestUnequipMsg.SlotToEquip));
                     _requestUnequipMsg = null;
                 }
-                else if (_currentControllerState.StateName == MOVEMENT_TWOHANDED && _waitingForEquipFinish)
+                else if ((_currentControllerState.StateName == MOVEMENT_TWOHANDED || _currentControllerState.StateName == MOVEMENT_ONEHANDED) && _waitingForEquipFinish)
                 {
+                    _waitingForEquipFinish = false;
                     _messageBus.Publish(new EquippingFinishedMessage(this));
                 }
                 if (_currentControllerState.TriggerAnimatorState)
