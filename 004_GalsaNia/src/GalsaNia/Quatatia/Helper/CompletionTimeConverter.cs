@@ -6,11 +6,11 @@ namespace GalsaNia.Quatatia.Helper
 	public class CompletionTimeConverter : JsonConverter
 	{
 		/// <summary>
-		/// Written as the number returned by ToLong, without undoing the server offset that
-		/// ReadJson adds.
+		/// Written as the number returned by ToLong, with the server offset that ReadJson
+		/// adds taken off again.
 		/// </summary>
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
-			writer.WriteValue(((EpochTime)value).ToLong());
+			writer.WriteValue(((EpochTime)value).ToLong() - (long)DateUtils.ClientServerTimeDiff.TotalSeconds);
 		}
 
 		public override object ReadJson(JsonReader reader, Type objectType,
