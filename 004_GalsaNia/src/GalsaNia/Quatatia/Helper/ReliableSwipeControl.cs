@@ -195,8 +195,8 @@ namespace GalsaNia.Quatatia.Helper
 					}
 				}
 				
-				// Polls once per fixed step, so a frame may be polled zero times or several times.
-				yield return new WaitForFixedUpdate();	
+				// Polls once per rendered frame.
+				yield return null;
 			}
 		}
 	}
