@@ -177,8 +177,8 @@ namespace GalsaNia.Quatatia.Modules.Achievements
 
         void DeactivateConditions()
         {
-            // Deregisters only levels below NextAchievementLevel.
-            for (int iLevel = 0; iLevel < NextAchievementLevel; iLevel++)
+            // Deregisters conditions of every level, matching ActivateConditions.
+            for (int iLevel = 0; iLevel < _conditionsByLevel.Count; iLevel++)
             {
                 foreach (var condition in _conditionsByLevel[iLevel])
                 {
