@@ -132,6 +132,7 @@ namespace GalsaNia.Quatatia.Modules.Agents
                 Material material = smr.sharedMaterial;
                 material = new Material(material);
                 material.shader = Shader.Find("KA Base/Dude");
+                smr.material = material;
 
                 if (entity.HasModule<ColorSchemeModule>())
                     entity.GetModule<ColorSchemeModule>().ColorableMaterial = material;
