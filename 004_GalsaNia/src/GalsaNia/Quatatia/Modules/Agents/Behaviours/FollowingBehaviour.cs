@@ -95,9 +95,9 @@ namespace GalsaNia.Quatatia.Modules.Agents.Behaviours
 
                             // x is subtracted from X while y is added to Y, so the chosen cell
                             // lies behind or beside the leader rather than in front.
-                            _lastLeaderPosition = Cell.GetCell(_lastLeaderPosition.X - (int)x, _lastLeaderPosition.Y + (int)y, _lastLeaderPosition.Z);
+                            Cell targetCell = Cell.GetCell(_lastLeaderPosition.X - (int)x, _lastLeaderPosition.Y + (int)y, _lastLeaderPosition.Z);
 
-                            var navigationNode = _terrain.GetNavigationNode(_lastLeaderPosition);
+                            var navigationNode = _terrain.GetNavigationNode(targetCell);
                             if (navigationNode != null)
                                 AnimationJobs.Enqueue(new MoveToJob(navigationNode, MoveSpeed.Run));
                         }
