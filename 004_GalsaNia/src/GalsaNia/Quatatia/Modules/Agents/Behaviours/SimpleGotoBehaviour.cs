@@ -120,6 +120,7 @@ namespace GalsaNia.Quatatia.Modules.Agents.Behaviours
 
         void OnTargetReached()
         {
+            TargetReached = true;
             if (TargetReachedEvent != null){
                 TargetReachedEvent.Invoke ();
             }
