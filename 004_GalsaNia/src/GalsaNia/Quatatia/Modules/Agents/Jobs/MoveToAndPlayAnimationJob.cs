@@ -21,13 +21,14 @@ namespace GalsaNia.Quatatia.Modules.Agents.Jobs
         }
 
         /// <summary>
-        /// With no animation name the job never sets DoneForced on arrival, since the base handler
-        /// is not called.
+        /// With no animation name the job hands arrival over to the base handler.
         /// </summary>
         protected override void OnTargetReached(IAgentController animator)
         {
             if(!string.IsNullOrEmpty(_animationName))
                 animator.PlaySpecialAnimation(_animationName, OnAnimDone);
+            else
+                base.OnTargetReached(animator);
         }
 
         /// <summary>
