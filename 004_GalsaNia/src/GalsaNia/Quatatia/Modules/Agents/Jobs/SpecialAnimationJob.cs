@@ -123,7 +123,7 @@ namespace GalsaNia.Quatatia.Modules.Agents.Jobs
 		{
 
 			//Force end of job, when state is changed e.g. when player interacts with NPC directly in the middle ot the animation
-			if (JobStarted && _isVisualState && _animator.AAC.CurrentStateName != _animationName)
+			if (JobStarted && _directionReached && _isVisualState && _animator.AAC.CurrentStateName != _animationName)
 			{
 				DoneForced = true;
 			}
@@ -149,7 +149,15 @@ namespace GalsaNia.Quatatia.Modules.Agents.Jobs
 		private void OnRotationComplete()
 		{
 			//Play Animation when Target rotation is reached
-			_animator.PlaySpecialAnimation(_animationName, OnAnimationComplete, false);
+			_directionReached = true;
+			if (_isVisualState)
+			{
+				_animator.SetVisualState(_animationName, OnAnimationComplete);
+			}
+			else
+			{
+				_animator.PlaySpecialAnimation(_animationName, OnAnimationComplete, false);
+			}
 		}
     }
 }
