@@ -33,7 +33,8 @@ namespace GalsaNia.Quatatia.Modules.Animals.Production
 			Name.text = _dataProvider.Template.Translation;
 			Icon.sprite = _dataProvider.Template.ProductId.GetProductImageSprite();
 
-			AnimalInEnclosureBehaviour animalInEnclosureBehaviour = _entity.GetModule<AgentModule>().GetBehaviour<AnimalInEnclosureBehaviour>();
+			AgentModule agentModule = _entity.GetModule<AgentModule>();
+			AnimalInEnclosureBehaviour animalInEnclosureBehaviour = agentModule != null ? agentModule.GetBehaviour<AnimalInEnclosureBehaviour>() : null;
 			if (animalInEnclosureBehaviour != null)
 				animalInEnclosureBehaviour.Lock(Dude.MovementLockType.ContextMenu);
 
@@ -49,7 +50,8 @@ namespace GalsaNia.Quatatia.Modules.Animals.Production
 			// is skipped then.
 			if (!_entity.Disposed)
 			{
-				AnimalInEnclosureBehaviour animalInEnclosureBehaviour = _entity.GetModule<AgentModule> ().GetBehaviour<AnimalInEnclosureBehaviour> ();
+				AgentModule agentModule = _entity.GetModule<AgentModule> ();
+				AnimalInEnclosureBehaviour animalInEnclosureBehaviour = agentModule != null ? agentModule.GetBehaviour<AnimalInEnclosureBehaviour> () : null;
 				if (animalInEnclosureBehaviour != null)
 					animalInEnclosureBehaviour.Unlock (Dude.MovementLockType.ContextMenu);
 			}
