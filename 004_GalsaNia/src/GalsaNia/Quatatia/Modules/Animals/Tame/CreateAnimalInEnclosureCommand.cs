@@ -30,6 +30,15 @@ namespace GalsaNia.Quatatia.Modules.Animals.Tame
             _enclosure = enclosure;
         }
 
+        protected override void ValidateExecution()
+        {
+            // Without an enclosure the command is never validated, so nothing runs or is sent.
+            if (_enclosure != null)
+            {
+                base.ValidateExecution();
+            }
+        }
+
         protected override void ExecuteCommand()
         {
             // The enclosure link is written before the base command runs, so the created entity
