@@ -95,9 +95,9 @@ namespace GalsaNia.Quatatia.Modules.Attachment.Scripts
 					definedTransformPosition = target.transform;
 				}
 
-				// A null targetId with no AttachmentTarget in the asset makes this key lookup
-				// throw.
-				if (_attachmentControllers.ContainsKey(targetId))
+				// A null targetId with no AttachmentTarget in the asset cannot be looked up, so the
+				// instance goes back to the pool.
+				if (!string.IsNullOrEmpty(targetId) && _attachmentControllers.ContainsKey(targetId))
 				{
 					var ctl = _attachmentControllers[targetId];
 
@@ -118,6 +118,10 @@ namespace GalsaNia.Quatatia.Modules.Attachment.Scripts
 					{
 						ctl.Attach(assetId, definedTransformPosition);
 					}
+				}
+				else
+				{
+					_gameObjectPool.ReturnPrefabInstanceToPool(assetInstance);
 				}
 			}
 		}
