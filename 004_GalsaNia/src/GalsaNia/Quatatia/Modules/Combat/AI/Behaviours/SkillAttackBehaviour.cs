@@ -59,11 +59,15 @@ namespace GalsaNia.Quatatia.Modules.Combat.AI.Behaviours
 
                     // Attack just based on damage
                     ICombatant target = validTargets.FirstOrDefault(t => t.Data.CurrentHealth <= damage);
-                    // When no target can be finished off, a random one is picked. If every valid
-                    // target is already at zero health, First() throws here.
+                    // When no target can be finished off, a random one is picked. If there is no
+                    // valid target, the skill is skipped.
                     if (target == null)
                     {
-                        target = validTargets.OrderBy(t =>  _random.Next(0, 100)).First();
+                        target = validTargets.OrderBy(t =>  _random.Next(0, 100)).FirstOrDefault();
+                    }
+                    if (target == null)
+                    {
+                        continue;
                     }
 
                     // Create Decision.
