@@ -57,8 +57,7 @@ namespace GalsaNia.Quatatia.Modules.Combat
 					UpdateDelegate = this.UpdateEquipmentType
 				};
 			}
-			// Non-equipment items leave socket and stat lists as they were, so a previous item's
-			// entries can remain on screen.
+			// Non-equipment items get empty socket, stat and equipment type lists.
 			if (this._item.HasExtensionData<IEquipment>())
 			{
 				IEquipment equipment = this._item.GetExtensionData<IEquipment>();
@@ -67,6 +66,15 @@ namespace GalsaNia.Quatatia.Modules.Combat
 				if (this._equipmentTypesProvider != null)
 				{
 					this._equipmentTypesProvider.UpdateData(equipment.UserProduct.ProductTemplate.GetExtensionData<IEquipmentTemplate>().EquipmentTypes);
+				}
+			}
+			else
+			{
+				this._socketProvider.UpdateData(new IEquipmentSocket[0]);
+				this._statsProvider.UpdateData(new CombatStat[0]);
+				if (this._equipmentTypesProvider != null)
+				{
+					this._equipmentTypesProvider.UpdateData(new EquipmentType[0]);
 				}
 			}
 			if (this._item.ProductTemplate.HasExtensionData<ICombatSkill>())
