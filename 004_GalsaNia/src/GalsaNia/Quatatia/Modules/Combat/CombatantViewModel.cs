@@ -149,9 +149,9 @@ namespace GalsaNia.Quatatia.Modules.Combat {
 		}
 
 		void OnSlotChanged(InventorySlotChangedMessage msg) {
-			// Only changes to this combatant's own slots trigger a rebuild. _combatant must be set
-			// before any slot change arrives.
-			if (_combatant.EquipmentSlots.Any(s => s.Id == msg.Slot.Id)) {
+			// Only changes to this combatant's own slots trigger a rebuild. Slot changes that arrive
+			// before SetData has supplied a combatant are ignored.
+			if (_combatant != null && _combatant.EquipmentSlots.Any(s => s.Id == msg.Slot.Id)) {
 				Refresh();
 			}
 		}
