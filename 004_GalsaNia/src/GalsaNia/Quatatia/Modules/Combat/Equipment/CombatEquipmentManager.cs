@@ -157,7 +157,10 @@ namespace GalsaNia.Quatatia.Modules.Combat.Equipment
 						// Each socket is filled from its JSON and linked back to the owning
 						// equipment, so drop handlers can reach the parent template.
 						RemoteServices.Converter.PopulateObject(vOEquipmentSocket, item2.ToString(Formatting.None), true);
-						_productManager.InitUserProduct(vOEquipmentSocket.Item);
+						if (vOEquipmentSocket.Item != null)
+						{
+							_productManager.InitUserProduct(vOEquipmentSocket.Item);
+						}
 						vOEquipmentSocket.Equipment = vOEquipment;
 						list2.Add(vOEquipmentSocket);
 					}
