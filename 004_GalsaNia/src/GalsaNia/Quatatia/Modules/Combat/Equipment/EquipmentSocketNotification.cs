@@ -73,7 +73,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Equipment {
 
         public void AssignSkillToSocket(SlotDroppedOnSocket dropInfo) {
             // Drops onto an occupied socket are ignored without any message.
-            if(dropInfo.Socket.Item == null) {
+            if(dropInfo.Socket.Item == null && !dropInfo.Socket.Locked) {
                 // A skill may sit in only one socket of the same item; matching is by skill Id,
                 // not by product.
                 if(_equipment.Sockets.Any(s => s.Item != null && s.Item.ProductTemplate.GetExtensionData<ICombatSkill>().Id == dropInfo.SlotFrom.Item.ProductTemplate.GetExtensionData<ICombatSkill>().Id)) {
