@@ -102,6 +102,7 @@ namespace GalsaNia.Quatatia.Modules.Combat.Scripts
 			if (this._combatant.CurrentEnergy < skill.Costs)
 			{
 				this._bus.Publish<ShowPopupMessage>(new ShowTextMessage(this, Loca.Get("popup_skill_insufficient_energy_text"), Loca.Get("popup_skill_insufficient_energy_title"), skill.GetIcon(), null, false, null));
+				this._selectedItem = null;
 
 				return;
 			}
