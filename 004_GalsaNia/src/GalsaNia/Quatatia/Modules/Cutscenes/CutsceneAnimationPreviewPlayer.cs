@@ -45,6 +45,11 @@ namespace GalsaNia.Quatatia.Modules.Cutscenes
 
         public void Enqueue(AutoAnimationPlaybackItem anim)
         {
+            if (_queue == null)
+            {
+                Awake();
+            }
+
             _queue.Enqueue(anim);
         }
 
@@ -162,7 +167,7 @@ namespace GalsaNia.Quatatia.Modules.Cutscenes
             {
                 // Fades over a share of the current clip's length: fadeTime 0.5 on a 2 s clip
                 // gives 1 s, ending at normalized time 1.
-                _animator.CrossFade(currentInfo.nameHash, currentInfo.length * fadeTime, BASE_LAYER, 1.0f);
+                _animator.CrossFade(currentInfo.nameHash, fadeTime, BASE_LAYER, 1.0f);
             }
             else
             {
