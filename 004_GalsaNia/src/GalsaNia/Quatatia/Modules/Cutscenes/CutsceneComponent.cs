@@ -21,9 +21,9 @@ namespace GalsaNia.Quatatia.Modules.Cutscenes
         private string _currentCutsceneId;
         private List<CutsceneActorReference> _currentActorReferences;
         /// <summary>
-        /// A stack, so waiting requests play newest first, not in the order they arrived.
+        /// A queue, so waiting requests play in the order they arrived.
         /// </summary>
-        private Stack<StartCutsceneMessage> _cutsceneQueue = new Stack<StartCutsceneMessage>();
+        private Queue<StartCutsceneMessage> _cutsceneQueue = new Queue<StartCutsceneMessage>();
 
         protected override void registerServices()
         {
@@ -33,7 +33,7 @@ namespace GalsaNia.Quatatia.Modules.Cutscenes
 
         void OnStartCutscene(StartCutsceneMessage msg)
         {
-            // The listed objects are hidden even when the request only waits in the stack.
+            // The listed objects are hidden even when the request only waits in the queue.
             foreach (var go in DeactivateComponents)
             {
                 go.SetActive(false);
@@ -41,7 +41,7 @@ namespace GalsaNia.Quatatia.Modules.Cutscenes
 
             if (_currentCutscene != null)
             {
-                _cutsceneQueue.Push(msg);
+                _cutsceneQueue.Enqueue(msg);
                 return;
             }
             GameObject go2 = LoadCutscene(msg.CutsceneId, msg.Position);
@@ -121,7 +121,7 @@ namespace GalsaNia.Quatatia.Modules.Cutscenes
             {
                 // The next waiting request starts only after this scene's finish message is
                 // published.
-                OnStartCutscene(_cutsceneQueue.Pop());
+                OnStartCutscene(_cutsceneQueue.Dequeue());
             }
         }
 
