@@ -34,7 +34,7 @@ namespace GalsaNia.Quatatia.Modules.DailyMap.Portal.Commands
 
         /// <summary>
         /// The simulation is paused until the server result arrives, and ActionDone resumes it.
-        /// ActionFailed does not resume it.
+        /// ActionFailed also resumes it.
         /// </summary>
         protected override void ExecuteCommand()
         {
@@ -67,6 +67,8 @@ namespace GalsaNia.Quatatia.Modules.DailyMap.Portal.Commands
         public override void ActionFailed(ExecutionBatchResult result)
         {
             base.ActionFailed(result);
+
+            _parkSimulator.SimTickPaused = false;
         }
 
         protected override void AddTransferData(Dictionary<string, object> data)
