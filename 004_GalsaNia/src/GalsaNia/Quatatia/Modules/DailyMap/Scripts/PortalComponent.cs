@@ -4,6 +4,7 @@ using GalsaNia.Quatatia.Modules.DailyMap.Portal.Messages;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using UnityEngine;
+using System.Collections.Generic;
 
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.DailyMap.Portal;
@@ -18,18 +19,24 @@ namespace GalsaNia.Quatatia.Modules.DailyMap.Scripts
 	public class PortalComponent : MonoBehaviour
 	{
 		private Animator _animator;
+		private List<MessageSubscriptionToken> _tokens = new List<MessageSubscriptionToken>();
 
 		private void Awake()
 		{
 			_animator = gameObject.GetComponent<Animator> ();
 
-			// These subscriptions are never removed, so they stay active beyond this component's
-			// lifetime.
-			ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<CompleteParkHandledMessage>(OnParkReceived);
-			ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<PortalClosedMessage>(OnPortalClosed);
-			ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<PortalOpenedMessage>(OnPortalOpened);
+			// These subscriptions are removed in OnDestroy.
+			_tokens.Add(ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<CompleteParkHandledMessage>(OnParkReceived));
+			_tokens.Add(ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<PortalClosedMessage>(OnPortalClosed));
+			_tokens.Add(ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<PortalOpenedMessage>(OnPortalOpened));
 			
-			ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ParkSwitchedMessage>(OnParkSwitched);
+			_tokens.Add(ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ParkSwitchedMessage>(OnParkSwitched));
+		}
+
+		private void OnDestroy()
+		{
+			foreach (MessageSubscriptionToken token in _tokens)
+				token.Dispose();
 		}
 
 		private void OnPortalOpened(PortalOpenedMessage msg)
