@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using UnityEngine.UI;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
@@ -23,6 +24,7 @@ namespace GalsaNia.Quatatia.Modules.Decoration {
         public Text LivingSpaceText;
 
         private IMessageBus _eventBus;
+        private List<MessageSubscriptionToken> _tokens = new List<MessageSubscriptionToken>();
         private IInstanceManager _instanceManager;
         private GalsaNia.Quatatia.Modules.Inhabitants.IInhabitantsManager _inhabitantsManager;
         private GalsaNia.Quatatia.Modules.Decoration.IDecorationManager _decoManager;
@@ -31,13 +33,19 @@ namespace GalsaNia.Quatatia.Modules.Decoration {
             IServiceLocator locator = ServiceLocator.Instance;
             _eventBus = locator.GetService<IMessageBus>();
             // Every subscribed message leads to the same full refresh.
-            _eventBus.Subscribe<DecorationValueChangedMessage>(OnDecorationValueChanged);
-            _eventBus.Subscribe<LivingSpaceIncreasedMessage>(OnLivingSpaceIncreased);
-            _eventBus.Subscribe<CompleteParkHandledMessage>(OnParkHandled);
-            _eventBus.Subscribe<ParkSwitchedMessage>(OnParkSwitched);
+            _tokens.Add(_eventBus.Subscribe<DecorationValueChangedMessage>(OnDecorationValueChanged));
+            _tokens.Add(_eventBus.Subscribe<LivingSpaceIncreasedMessage>(OnLivingSpaceIncreased));
+            _tokens.Add(_eventBus.Subscribe<CompleteParkHandledMessage>(OnParkHandled));
+            _tokens.Add(_eventBus.Subscribe<ParkSwitchedMessage>(OnParkSwitched));
             _instanceManager = locator.GetService<IInstanceManager>();
             _inhabitantsManager = locator.GetService<IInhabitantsManager>();
             _decoManager = locator.GetService<IDecorationManager>();
+        }
+
+        private void OnDestroy() {
+            foreach (MessageSubscriptionToken token in _tokens) {
+                token.Dispose();
+            }
         }
 
         public void OnClick() {
