@@ -402,6 +402,7 @@ namespace GalsaNia.Quatatia.Modules.Dialogues.EntityModules
             {
                 _dialogueManager.StartDialogue(Owner, _dialogueProvider, _farewellText);
             }
+            ShowFarewell = true;
         }
 
         public void OnContextMenuOpened()
@@ -418,12 +419,11 @@ namespace GalsaNia.Quatatia.Modules.Dialogues.EntityModules
             {                
                 if (template.type == DialogueType.Greeting)
                 {
-                    greetingTemplate = template;
-                    // An unread, non-repeating greeting is taken at once; otherwise the last
+                    // An unread, non-repeating greeting is kept once found; otherwise the last
                     // greeting found is used.
-                    if (!template.repeating && !template.text.read)
+                    if (greetingTemplate == null || greetingTemplate.repeating || greetingTemplate.text.read)
                     {
-                        break;
+                        greetingTemplate = template;
                     }
                 }
                 else if(template.type == DialogueType.GreetingQuestAvailable)
