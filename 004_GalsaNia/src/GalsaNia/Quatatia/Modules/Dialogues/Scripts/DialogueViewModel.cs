@@ -122,6 +122,13 @@ namespace GalsaNia.Quatatia.Modules.Dialogues.Scripts
         /// </summary>
         public void Init(DialoguePlayer player)
         {
+            if (_player != null)
+            {
+                _player.OnNewTextStarted -= OnNewDialogueStarted;
+                _player.OnTextFinished -= OnTextFinished;
+                _player.OnSpeakerChanged -= OnSpeakerChanged;
+                _player.OnDialogueStopped -= OnDialogueStopped;
+            }
             _player = player;
             _player.OnNewTextStarted+= OnNewDialogueStarted;
             _player.OnTextFinished += OnTextFinished;
@@ -245,6 +252,7 @@ namespace GalsaNia.Quatatia.Modules.Dialogues.Scripts
             {
                 return;
             }
+            StopCoroutine("EndDialogueTimer");
             SetBubbleEnabled(true);
             if (ContinueIcon != null)
             {
