@@ -163,8 +163,8 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Notifications
 				select each).ToList();
 			int a = 0;
 			// Cells left as gaps between zones: 10 per zone. With 3 zones, b = 100 - 30 = 70 gap
-			// cells and 30 zone cells. With 10 or more zones, b is zero or below.
-			int b = catchables.Length / 100 * (100 - list.Count * 10);
+			// cells and 30 zone cells. With 10 or more zones, b is zero.
+			int b = Math.Max(0, catchables.Length / 100 * (100 - list.Count * 10));
 			int num = b;
 			// Sum of chance times Amount, used to split the zone cells among fish in proportion to
 			// their chance.
