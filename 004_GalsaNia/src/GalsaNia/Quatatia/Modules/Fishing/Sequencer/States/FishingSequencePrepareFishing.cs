@@ -52,8 +52,9 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Sequencer.States
 			{
 				StopTimer();
 				Abort();
+				return;
 			}
-			// The locks are set even after an abort just above.
+			// The locks are set only when a tool slot was found.
 			_messageBus.Service.Publish(new SetEquipmentLockMessage(this, true));
 			_messageBus.Service.Publish(new SetMovementLockMessage(this, MovementLockType.Fishing));
 			PlayerModule.Instance.SetMayBeAttacked(false, MayNotBeAttackedReason.Fishing);
