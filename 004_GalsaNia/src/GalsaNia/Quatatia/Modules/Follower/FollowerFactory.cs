@@ -67,11 +67,13 @@ namespace GalsaNia.Quatatia.Modules.Follower
         {
             base.ModifyData(template, data);
 
-            // This loop has no null check, unlike the one in AddModules, so a template with null
-            // Abilities throws here.
-            foreach (var ability in template.Abilities)
+            // Like the loop in AddModules, this skips a template with null Abilities.
+            if (template.Abilities != null)
             {
-                ability.ExtendData(data);
+                foreach (var ability in template.Abilities)
+                {
+                    ability.ExtendData(data);
+                }
             }
 
             data.FollowerId = (string) template.Id;
