@@ -70,7 +70,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.ManagerHelper
                 _manager.RefreshFriends();
                 return new NotificationConfig(typeof(StandardBackendNotification), new NotificationButton[]
                 {
-                    new NotificationButton(_loca.GetString("alert_button_yes"), OnFriendInviteAccept, NotificationButtonType.Blue),
+                    new NotificationButton(_loca.GetString("alert_button_yes"), OnBackendFriendInviteAccept, NotificationButtonType.Blue),
                     new NotificationButton(_loca.GetString("alert_button_no"), OnFriendInviteDecline, NotificationButtonType.Blue)
                 }, new FriendInviteNotificationData
                 {
@@ -364,6 +364,11 @@ namespace GalsaNia.Quatatia.Modules.Friends.ManagerHelper
         private void createInvite_OnError(Core.WebServices.WebError obj)
         {
             Logger.Log("[Friends]Create Invite failed: " + obj.message);
+        }
+
+        private void OnBackendFriendInviteAccept(INotification notification)
+        {
+            _service.AcceptInvite((string) ((FriendInviteNotificationData) notification.GetData()).InviteId);
         }
 
         private void OnFriendInviteDecline(INotification notification)
