@@ -34,6 +34,8 @@ namespace GalsaNia.Quatatia.Modules.Friends.Visit
 
         void Start()
         {
+            if (_logEntry != null)
+                return;
             DateLabel.text = string.Empty;
             StarSprite.sprite = null;
             Background.gameObject.SetActive(false);
