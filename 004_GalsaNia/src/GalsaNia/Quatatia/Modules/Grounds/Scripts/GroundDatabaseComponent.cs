@@ -69,7 +69,7 @@ namespace GalsaNia.Quatatia.Modules.Grounds.Scripts
                 _localScale = transform.localScale;
                 transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
             }
-            else if ((transform.position.x < X || transform.position.x > X) && (transform.position.z < Y || transform.position.z > Y))
+            else if ((transform.position.x < X || transform.position.x > X) || (transform.position.z < Y || transform.position.z > Y))
             {
                 SnapToGrid();
             }
