@@ -201,9 +201,9 @@ namespace GalsaNia.Quatatia.Modules.InfoBulletin.Scripts
         {
             List<KeyValuePair<BulletinType, List<IBulletinProvider>>> toShow = new List<KeyValuePair<BulletinType, List<IBulletinProvider>>>();
             int i = 0;
-            // The first three types in dictionary enumeration order are taken before sorting, so a
-            // higher-priority fourth type can be left off; the sort orders only the chosen three.
-            foreach (var each in _allActiveBulletins)
+            // The three highest-priority types are taken, ordered by BulletinPriority before the
+            // cut; the sort below keeps the chosen three in that order.
+            foreach (var each in _allActiveBulletins.OrderBy(e => BulletinPriority[e.Key]))
             {
                 toShow.Add(each);
                 i++;
