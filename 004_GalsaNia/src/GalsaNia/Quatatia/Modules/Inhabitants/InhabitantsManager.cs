@@ -126,10 +126,19 @@ namespace GalsaNia.Quatatia.Modules.Inhabitants
         {
 
             int limit = _instanceManager.Current.ParkManager.ParkData.MaxDwarfInhabitants;
-            float currentDecoValue = GetDecoValueForNextDwarf();
+            float currentDecoValue = _decoManager.CurrentDecoValue;
 
             // Total Deco Value requiered for n dwarfes in the village is sum of all the dwarves prices
-            int shouldBeInVillage = (int)Math.Floor(DwarfCountAdjustedCurrentDeco / currentDecoValue);
+            float basePrice = _gameConstants.GetNumber("decoration_value_per_inhabitant_base");
+            float factor = _gameConstants.GetNumber("decoration_value_per_inhabitant_factor");
+            int shouldBeInVillage = 0;
+            float price = basePrice;
+            while (shouldBeInVillage < limit && price <= currentDecoValue)
+            {
+                currentDecoValue -= price;
+                shouldBeInVillage++;
+                price = basePrice + shouldBeInVillage * factor;
+            }
             // The result is capped at the housing limit, so extra decoration never adds dwarfs
             // past it.
             int dwarfCountFromDeco = Math.Min(shouldBeInVillage, limit);
