@@ -135,6 +135,7 @@ namespace GalsaNia.Quatatia.Modules.Intro
 			if (_currentSequence.Count == 0)
 			{
 				_messageBus.Publish(new IntroFinishedMessage(this, _selectedGender, _enteredPlayerName));
+				_currentPart = null;
 				return;
 			}
 			
@@ -246,7 +247,7 @@ namespace GalsaNia.Quatatia.Modules.Intro
 		{
 			// Dialogues advance the sequence only when no counted animation is left and selection
 			// is not underway.
-			if (_currentPart.Phase != IntroPhase.CharacterSelection && _animsLeft == 0)
+			if (_currentPart != null && _currentPart.Phase != IntroPhase.CharacterSelection && _animsLeft == 0)
 				PlayNext();
 		}
 
