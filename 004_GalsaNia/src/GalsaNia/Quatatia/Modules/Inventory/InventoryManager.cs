@@ -513,7 +513,7 @@ namespace GalsaNia.Quatatia.Modules.Inventory
             // Moving Bag to Warehouse or a follower inventory is destructive, so we check if it is empty before moving
             if (toType == MoveItemCommand.SlotType.Warehouse || toType == MoveItemCommand.SlotType.Follower)
             {
-                if (fromSlot.Item.ProductTemplate.IsBag)
+                if (fromSlot.Item != null && fromSlot.Item.ProductTemplate.IsBag)
                 {
                     var slots = fromSlot.Item.GetExtensionData<SubInventoryProductData>().SubInventory.Slots;
                     var isBagEmpty = !slots.Any(s => s.Item != null);
