@@ -136,8 +136,8 @@ namespace GalsaNia.Quatatia.Modules.Inventory.Notifications
 
         /// <summary>
         /// Each incoming product takes one slot per MaxStack-sized chunk. Example: 25 items with
-        /// MaxStack 10 split into 10, 10 and 5, needing 3 slots. A MaxStack of zero or less would
-        /// never end the loop.
+        /// MaxStack 10 split into 10, 10 and 5, needing 3 slots. A MaxStack of zero or less is
+        /// treated as unlimited and gives a single chunk.
         /// </summary>
         private void RefreshConfirmButton()
         {
@@ -149,8 +149,8 @@ namespace GalsaNia.Quatatia.Modules.Inventory.Notifications
             {
                 var countOfItemToSplit = product.Count;
                 while (countOfItemToSplit > 0) {
-                    var _currentCountOfItemsToAdd =
-                        Math.Min(countOfItemToSplit, product.Product.MaxStack);
+                    var _currentCountOfItemsToAdd = product.Product.MaxStack > 0 ?
+                        Math.Min(countOfItemToSplit, product.Product.MaxStack) : countOfItemToSplit;
                     countOfItemToSplit -= _currentCountOfItemsToAdd;
                     var splittedProductToAdd = new ProductToAdd
                     {
