@@ -120,9 +120,11 @@ namespace GalsaNia.Quatatia.Modules.Items.Production {
         /// </summary>
         public void CommitPinAction(PinConfig pinConfig) {
             if (pinConfig.PinType == PIN_FINISH.PinType) {
-                // Collects from the first finished slot in list order, which is not necessarily
-                // the current slot.
-                var finishedSlot = _productionSlots.FirstOrDefault(e => e.CompletionTime != null && e.CompletionTime.GetRemainingSeconds() <= 0);
+                // Collects from the current slot when it has finished, otherwise from the first
+                // finished slot in list order.
+                var finishedSlot = _productionSlot != null && _productionSlot.CompletionTime != null && _productionSlot.CompletionTime.GetRemainingSeconds() <= 0
+                        ? _productionSlot
+                        : _productionSlots.FirstOrDefault(e => e.CompletionTime != null && e.CompletionTime.GetRemainingSeconds() <= 0);
                 Owner.GetModule<SoundModule>().PlaySound("haemmern_sound");
                 // The sound plays and the pin is hidden even when no finished slot is found.
                 _pinModule.HidePin(PIN_FINISH);
