@@ -70,6 +70,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
             {
                 _templates.ForEach(a => AddProductInfoData(a));
             }
+            SetTemplatesInWarehouse();
         }
 
         protected override void DeInitializeSelf()
