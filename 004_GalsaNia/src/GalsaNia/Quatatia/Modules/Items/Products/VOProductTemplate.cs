@@ -37,8 +37,8 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
         [JsonProperty("may_discard")]
         public bool MayDiscard { get; set; }
         /// <summary>
-        /// The converter has no branch for "min_level", so that value ends up in ExtensionInfoToken
-        /// and MinLevel keeps its default.
+        /// The converter reads "min_level" into MinLevel; it keeps its default when the JSON has
+        /// no such property.
         /// </summary>
         [JsonProperty("min_level")]
         public int MinLevel { get; set; }
@@ -124,6 +124,8 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
                     template.MaxStack = int.Parse(jProp.Value.ToString());
                 else if (jProp.Name == "may_discard")
                     template.MayDiscard = bool.Parse(jProp.Value.ToString());
+                else if (jProp.Name == "min_level")
+                    template.MinLevel = int.Parse(jProp.Value.ToString());
                 else
                     template.ExtensionInfoToken.Add(jProp);
             }
