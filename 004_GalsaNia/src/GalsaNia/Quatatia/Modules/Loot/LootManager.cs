@@ -282,8 +282,8 @@ namespace GalsaNia.Quatatia.Modules.Loot
                 }
             }
 
-            // Returns null when the template has no entries.
-            return closest != null ? closest.LootInfos : null;
+            // Returns an empty sequence when the template has no entries.
+            return closest != null ? closest.LootInfos : Enumerable.Empty<VOLootTemplate>();
         }
 
         private VOLootTemplate GetLootTemplateForLevel(string tableId, int level, string lootId)
