@@ -22,6 +22,7 @@ namespace GalsaNia.Quatatia.Modules.Mailbox {
 			Id = MongoId.CreateNew();
 			Date = EpochTime.NOW();
 			Sender = sender;
+			AttachedProducts = new List<VOProductEntry>();
 		}
 
 		[JsonProperty("_id")]
