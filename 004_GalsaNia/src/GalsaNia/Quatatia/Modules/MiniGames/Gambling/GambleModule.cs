@@ -408,13 +408,13 @@ namespace GalsaNia.Quatatia.Modules.MiniGames.Gambling
 
         private string _lastState;
         /// <summary>
-        /// "gambling" is reported while the gambler is not Inactive. "disappeared" is reported
-        /// once, after a gambling report, when it turns Inactive. Both record the last reported
+        /// "gambling" is reported while the gambler is neither Inactive nor Finished. "disappeared" is reported
+        /// once, after a gambling report, when it turns Inactive or Finished. Both record the last reported
         /// state.
         /// </summary>
         public bool HasVisualState(string state)
         {
-            var hasState = currentState != GambleState.Inactive;
+            var hasState = currentState != GambleState.Inactive && currentState != GambleState.Finished;
 
             switch (state)
             {
@@ -422,7 +422,7 @@ namespace GalsaNia.Quatatia.Modules.MiniGames.Gambling
                     if (hasState) {_lastState = state;}
                     return hasState;                  
                 case STATE_DISAPPEAR:
-                    if (_lastState != null && !hasState)
+                    if (_lastState == STATE_GAMBLING && !hasState)
                     {
                         _lastState = state;
                         return true;
@@ -462,9 +462,9 @@ namespace GalsaNia.Quatatia.Modules.MiniGames.Gambling
             // Acts only while the owner belongs to the current park's entity manager.
             if (Owner != null && Owner.EntityManager == instanceManager.Current.EntityManager && _gambleManager != null)
             {
-                // Leaves Inactive once the cooldown ends, and leaves Locked or First once the
+                // Leaves Inactive or Finished once the cooldown ends, and leaves Locked or First once the
                 // first meeting no longer applies.
-                if (_gambleManager.GambleActive() && _currentState == GambleState.Inactive ||
+                if (_gambleManager.GambleActive() && (_currentState == GambleState.Inactive || _currentState == GambleState.Finished) ||
                     (currentState == GambleState.Locked || currentState == GambleState.First) && !_gambleManager.FirstGamble())
                 {
                     currentState = GambleState.PrePlay;
