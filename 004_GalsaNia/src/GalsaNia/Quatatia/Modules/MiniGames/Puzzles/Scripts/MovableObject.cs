@@ -157,10 +157,10 @@ namespace GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Scripts
                         // both cover identical nodes.
                         NavigationNode node = Terrain.GetNavigationNode((short)(offsetX + x), offsetY, (short)(offsetZ + z - 1));
 
-                        // The block's own nodes count as Blocked, so moving back onto part of its
-                        // current footprint is refused.
+                        // The block's own nodes count as Blocked, so nodes of its current
+                        // footprint are not treated as obstacles.
                         if ( node == null ||
-                        node.Blocked ||
+                        (node.Blocked && !_blockedNodes.Contains(node)) ||
                         node.Type != _dataProvider.Data.AllowedGroundType)
                         {
                             mayPush = false;
