@@ -17,10 +17,16 @@ namespace GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Scripts
         public Button ResetButton;
 
         PuzzleDataProvider _currentPuzzle;
+        MessageSubscriptionToken _toggleToken;
 
         void Awake()
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<TogglePuzzleResetButtonMessage>(OnTogglebutton);    
+            _toggleToken = ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<TogglePuzzleResetButtonMessage>(OnTogglebutton);    
+        }
+
+        void OnDestroy()
+        {
+            _toggleToken.Dispose();
         }
 
         /// <summary>
