@@ -137,9 +137,9 @@ namespace GalsaNia.Quatatia.Modules.Minimap.Scripts
             if (ItemBonusText != null)
             {
                 // Collected amount over maximum amount, summed over the shown items only; 30 of
-                // 120 shows "25%". With no items this is 0/0, which FloorToInt does not turn into
-                // a number.
-                var percent = (float)items.Sum(each => each.CurrentAmount) / (float)items.Sum(each => each.MaxAmount);
+                // 120 shows "25%". With no items this would be 0/0, so it shows "0%".
+                var maxAmount = (float)items.Sum(each => each.MaxAmount);
+                var percent = maxAmount > 0f ? (float)items.Sum(each => each.CurrentAmount) / maxAmount : 0f;
                 ItemBonusText.text = Loca.Get("daily_map_result_xp") + " " + Mathf.FloorToInt(percent * 100) + "%";
             }
         }
