@@ -47,6 +47,8 @@ namespace UnityEngine.UI
         private string _text = string.Empty;
 
         public virtual string text { get { return _text; } set { _text = value ?? string.Empty; } }
+        public Font font { get; set; }
+        public bool supportRichText { get; set; } = true;
 
         /// <summary>Lines as laid out; without font metrics a line ends only at a line break.</summary>
         public TextGenerator cachedTextGeneratorForLayout { get { return new TextGenerator(text); } }

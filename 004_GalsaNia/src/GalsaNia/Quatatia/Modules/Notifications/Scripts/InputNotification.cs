@@ -25,7 +25,17 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Scripts
     protected override void Init()
     {
       base.Init();
+      Text existingText = GetComponentInChildren<Text>();
       Input = gameObject.AddComponent<InputField>();
+      GameObject textObject = new GameObject("Text", typeof(RectTransform));
+      textObject.transform.SetParent(transform, false);
+      Text inputText = textObject.AddComponent<Text>();
+      inputText.supportRichText = false;
+      if (existingText != null)
+      {
+        inputText.font = existingText.font;
+      }
+      Input.textComponent = inputText;
     }
   }
 
