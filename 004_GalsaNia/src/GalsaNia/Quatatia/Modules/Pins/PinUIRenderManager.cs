@@ -103,10 +103,13 @@ namespace GalsaNia.Quatatia.Modules.Pins
                         if (_providers[provider].Count > 0)
                         {
                             // Das FlyingPinIndicator-Object kümmert sich selbst um die contained PinUi
-                            GameObject parent = _providers[provider][0].gameObject.transform.parent.gameObject;
-                            // The parent is the indicator instantiated in ShowPin, so all pins of
-                            // this provider are assumed to share it.
-                            Destroy(parent);
+                            foreach (var providerPin in _providers[provider])
+                            {
+                                GameObject parent = providerPin.gameObject.transform.parent.gameObject;
+                                // The parent is the indicator instantiated in ShowPin, one per
+                                // base type of this provider.
+                                Destroy(parent);
+                            }
 
                             _providers.Remove(provider);
                             _visiblePins.Remove(provider);
@@ -150,8 +153,8 @@ namespace GalsaNia.Quatatia.Modules.Pins
             {// change highest depth pin, if this new one has a new depth higher than the allready displaying ones
                 var pinsOfSubType = _visiblePins[Config.PinProvider].Count(e => e.PinSubType == Config.PinSubType);
                 // Per sub type only one config is shown; a new one replaces it when its depth is
-                // equal or higher. With a shown depth of 2, a new depth 1 is dropped and not
-                // queued, while depth 2 or 3 takes over.
+                // equal or higher. With a shown depth of 2, a new depth 1 is queued, while
+                // depth 2 or 3 takes over.
                 if (pinsOfSubType == 0 || _visiblePins[Config.PinProvider].Where(e => e.PinSubType == Config.PinSubType).First().Depth <= Config.Depth)
                 {
                     if (_visiblePins[Config.PinProvider].Any(e => e.PinSubType == Config.PinSubType))
@@ -272,6 +275,10 @@ namespace GalsaNia.Quatatia.Modules.Pins
                     {
                         appearingEffects.PopIn();
                     }
+                }
+                else if (!_queuedPins[Config.PinProvider].Contains(Config))
+                {
+                    _queuedPins[Config.PinProvider].Add(Config);
                 }
             }
         }
