@@ -111,14 +111,17 @@ namespace GalsaNia.Quatatia.Modules.Player {
 				var controller = Owner.GetModule<AgentModule>().Controller.AAC;
 				if (msg.PlayerVisible) {
 					_animationToWaitFor = msg.StartAnimation;
-					// The handler is added on every show and never removed here, so later
-					// animation starts also re-show the player.
+					// The handler is kept registered once and removes itself when the awaited
+					// animation starts.
+					controller.AnimationStarted -= AnimationStarted;
 					controller.AnimationStarted += AnimationStarted;
 					Owner.GetModule<AgentModule>().Controller.PlaySpecialAnimation(msg.StartAnimation, null, false);
 				} else {
+					_animationToWaitFor = null;
 					SetPlayerVisibility(msg.PlayerVisible);
 				}
 			} else {
+				_animationToWaitFor = null;
 				SetPlayerVisibility(msg.PlayerVisible);
 			}
 		}
@@ -133,6 +136,14 @@ namespace GalsaNia.Quatatia.Modules.Player {
 		}
 
 		private void AnimationStarted(object sender, AutoAnimationEventArgs e) {
+			if (_animationToWaitFor != null && e.Item.Config.Name != _animationToWaitFor) {
+				return;
+			}
+			Owner.GetModule<AgentModule>().Controller.AAC.AnimationStarted -= AnimationStarted;
+			if (_animationToWaitFor == null) {
+				return;
+			}
+			_animationToWaitFor = null;
 			SetPlayerVisibility(true);
 		}
 
