@@ -23,6 +23,7 @@ namespace GalsaNia.Quatatia.Modules.Settings
 			changeEmail = new UpJsonCall<ChangeEmailResponse>(this, "changeEmail");
 			changePassword = new UpJsonCall<bool>(this, "changePassword");
 			deleteAccount = new UpJsonCall<bool>(this, "deleteAccount");
+			resendVerificationEmail = new UpJsonCall<Object>(this, "resendVerificationEmail");
 		}
 
 
