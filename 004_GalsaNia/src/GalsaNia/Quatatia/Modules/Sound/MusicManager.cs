@@ -139,13 +139,12 @@ namespace GalsaNia.Quatatia.Modules.Sound
 
         private IEnumerator UpdateFade(float fadeTo, float seconds)
         {
-            // The step divides by the frame rate, not by the frame count. For any duration other
-            // than one second the loop overshoots or falls short, and the final line snaps the
-            // volume to the target.
-            float volumeFadePerFrame = (fadeTo - MusicVolume)/Application.targetFrameRate;
             // A target frame rate of 0 or less makes this zero or negative, so the loop is skipped
             // and the volume jumps straight to the target.
             int frames = Mathf.FloorToInt(seconds * Application.targetFrameRate);
+            // The step divides by the frame count, so the loop reaches the target over the
+            // whole duration.
+            float volumeFadePerFrame = (fadeTo - MusicVolume)/frames;
             for (int i = 0; i < frames; ++i)
             {
                 MusicVolume += volumeFadePerFrame;
