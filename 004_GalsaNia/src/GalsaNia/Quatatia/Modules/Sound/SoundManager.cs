@@ -224,7 +224,7 @@ namespace GalsaNia.Quatatia.Modules.Sound {
 			}
 
 			while (_playQueue.Count > 0) {
-				var request = _playQueue.Dequeue();
+				var request = _playQueue.Peek();
 
 				if (!_soundRepository.Contains(request.Name)) {
 					Logger.Log("[Sound] Audioclip not found - \"" + request.Name + '"', LogLevel.WARNING);
@@ -245,6 +245,7 @@ namespace GalsaNia.Quatatia.Modules.Sound {
 					return true;
 				}
 
+				_playQueue.Dequeue();
 				source.PlaySound(_soundRepository.GetEntry(request.Name));
 			}
 
