@@ -228,7 +228,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 			while (true) {
 				yield return new WaitForSeconds(1);
 				_toDelete.Clear();
-				foreach (ITask task in GetTasks().Where(t => t.State == TaskState.Started && t.TaskType == TaskType.Challenge)) {
+				foreach (ITask task in GetTasks().OfType<Task>().Where(t => t.State == TaskState.Started && t.TaskType == TaskType.Challenge && HasTimeLimit(t))) {
 					if (task.ChallengeExpirationTime.GetRemainingSeconds() <= 0) {
 						_toDelete.Add(task);
 					}
@@ -241,6 +241,11 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 			}
 		}
 		
+		private bool HasTimeLimit(Task task) {
+			ITaskTemplate template = GetTemplate(task.TaskTemplateId);
+			return template != null && template.TimeSpanMinutes > 0;
+		}
+
 		public ITemplateRequest GetRequest() {
 			return new TemplateRequest<GetTaskDataResponse>(OnGetTasksResponse, "tasks", "getTaskData", DBCache.Table.Tasks);
 		}
