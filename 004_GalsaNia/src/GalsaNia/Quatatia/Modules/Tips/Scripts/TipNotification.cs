@@ -67,9 +67,9 @@ namespace GalsaNia.Quatatia.Modules.Tips.Scripts
             var currentView = _pageContentProvider.GetComponentsForCurrentPage().FirstOrDefault();
             if (currentView != null)
             {
-                // Only the final character of the step id is parsed as the step number, so this
-                // works only for up to nine steps whose ids end in that digit.
-                if (int.Parse(currentView.Tip.StepId.Last().ToString()) == currentView.Tip.Parent.Steps.Count)
+                // The trailing digits of the step id are parsed as the step number, so this
+                // works only for step ids that end in that number.
+                if (int.Parse(new string(currentView.Tip.StepId.Reverse().TakeWhile(char.IsDigit).Reverse().ToArray())) == currentView.Tip.Parent.Steps.Count)
                 {
                     CloseButton.interactable = true;
                 }
