@@ -73,11 +73,11 @@ namespace GalsaNia.Quatatia.Modules.ToolTips
 		{
 			if (!_dragging)
 			{
-				_eventData = null;
 				if (HideOnMouseExit == false && _displayed)
 				{
 					return;
 				}
+				_eventData = null;
 
 				if (!_displayed)
 				{
@@ -195,10 +195,8 @@ namespace GalsaNia.Quatatia.Modules.ToolTips
 			{
 				return;
 			}
-			if (_eventData != null)
-			{
-				_currentPosition = _eventData.position;
-			}
+			_eventData = eventData;
+			_currentPosition = eventData.position;
 			DelayedShow();
 		}
 
