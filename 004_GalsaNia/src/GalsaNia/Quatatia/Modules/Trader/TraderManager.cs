@@ -95,6 +95,10 @@ namespace GalsaNia.Quatatia.Modules.Trader
 
         private void getTradesAndoffers_OnError(GalsaNia.Core.WebServices.WebError error)
         {
+            if (!IsInitialized)
+            {
+                _service.GetTradesAndOffers();
+            }
         }
 
         /// <summary>
