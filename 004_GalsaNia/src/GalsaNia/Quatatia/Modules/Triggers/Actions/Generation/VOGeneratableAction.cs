@@ -82,9 +82,10 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions.Generation
     {
         protected override VOGeneratableAction Create(Type objectType, JObject jObject)
         {
-            // The id must be a class name within the trigger actions namespace; any other value
-            // throws instead of returning null.
-            Type type = Type.GetType("GalsaNia.Quatatia.Modules.Triggers.Actions." + jObject["_id"]);
+            // The id must be a class name within the trigger actions namespace or its generation
+            // namespace; any other value throws instead of returning null.
+            Type type = Type.GetType("GalsaNia.Quatatia.Modules.Triggers.Actions." + jObject["_id"])
+                ?? Type.GetType("GalsaNia.Quatatia.Modules.Triggers.Actions.Generation." + jObject["_id"]);
             if (type == null)
             {
                 throw new NotImplementedException("GalsaNia.Quatatia.Modules.Triggers.Actions." + jObject["_id"] + " is not implemented");
