@@ -30,7 +30,11 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
             {
                 // One harvest click is counted, not a full harvest, and no tool is used; a premium
                 // supplier has no such module, so GetModule may give null.
-                supplier.GetModule<HarvestMaterialSupplierModule>().Harvest(null);
+                var harvestModule = supplier.GetModule<HarvestMaterialSupplierModule>();
+                if (harvestModule != null)
+                {
+                    harvestModule.Harvest(null);
+                }
             }
         }
     }
