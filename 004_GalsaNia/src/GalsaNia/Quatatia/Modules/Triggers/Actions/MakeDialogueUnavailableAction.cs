@@ -65,6 +65,10 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 			base.AddParams (backendParams);
 			var dialogManager = ServiceLocator.Instance.GetService<IDialogueManager> ();
 			var provider = dialogManager.GetDialogueProviderByName (provider_name);
+			if (provider == null)
+			{
+				return;
+			}
 			backendParams.Add ("provider_type", provider.DialogueProviderType.ToString ());
 			backendParams.Add ("provider_id", provider.DialogueProviderId);
 		}
