@@ -86,13 +86,13 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 					var entities = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntities();
 
 					// Rotation targets other than player or advisor are looked up only among park
-					// objects by template id; a miss leaves the target null and makes
-					// RotateAgentToEntity throw.
+					// objects by template id; a miss leaves the target null and the animation
+					// plays without rotation.
 					targetEntity = entities.FirstOrDefault(each =>
 						each.HasModule<ParkObjectDataProvider>() && each.GetModule<ParkObjectDataProvider>().Template.Id == RotationTargetId);
 				}
 
-				if (_entity != null)
+				if (_entity != null && targetEntity != null)
 				{
 					
 					// AnimationName takes precedence; AnimationState is used only when no
@@ -104,6 +104,17 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 					else
 					{
 						_entity.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob(AnimationState, true, RotateAgentToEntity(_entity, targetEntity), RemoveAfterPlay), false);
+					}
+				}
+				else if (_entity != null)
+				{
+					if (!string.IsNullOrEmpty(AnimationName))
+					{
+						_entity.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob(AnimationName, false, RemoveAfterPlay), false);
+					}
+					else
+					{
+						_entity.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob(AnimationState, true, RemoveAfterPlay), false);
 					}
 				}
 			}
@@ -150,7 +161,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 			
 			// Requires Execute to have run first; for a player or advisor without villager data,
 			// no villager id is sent.
-			if (_entity.HasModule<VillagerDataProvider>())
+			if (_entity != null && _entity.HasModule<VillagerDataProvider>())
 			{
 				backendParams.Add("villager_instance_id", _entity.GetModule<VillagerDataProvider>().Data.Id);
 			}
