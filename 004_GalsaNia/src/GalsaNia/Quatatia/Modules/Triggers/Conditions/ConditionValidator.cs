@@ -54,6 +54,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 		public void ResetConditions()
 		{
 			foreach (ICondition condition in GetConditions()) {
+				condition.OnFullfilled -= OnConditionFulfilled;
 				condition.DeRegister ();
 				condition.Register ();
 				//progress reset after register, if antother condition is in the same frame, the register lable before would call OnFullfilled etc...
