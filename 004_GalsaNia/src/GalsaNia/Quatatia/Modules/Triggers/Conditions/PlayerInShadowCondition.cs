@@ -23,10 +23,10 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions {
 		}
 
 		/// <summary>
-		/// Progress mirrors the latest message only; the in_shadow setting is not consulted here.
+		/// Progress mirrors whether the latest message matches the in_shadow setting.
 		/// </summary>
 		private void OnPlayerInShadowChanged(PlayerInShadowChangedMessage msg) {
-			if (msg.InShadow) {
+			if (msg.InShadow == InShadow) {
 				Progress = 1;
 			} else {
 				Progress = 0;
