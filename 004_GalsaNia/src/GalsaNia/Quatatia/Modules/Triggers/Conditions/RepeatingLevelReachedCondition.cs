@@ -73,9 +73,9 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 				// A MaxLevel of zero or less means no upper limit.
 				if(this.MaxLevel <= 0 || msg.NewLevel.Level <= this.MaxLevel)
 				{
-					// RepeatSteps of 0 throws DivideByZeroException. Example: start 5, step 3
+					// RepeatSteps of 0 matches StartLevel only. Example: start 5, step 3
 					// matches 5, 8, 11.
-					if((msg.NewLevel.Level - StartLevel)  % RepeatSteps == 0)
+					if(RepeatSteps == 0 ? msg.NewLevel.Level == StartLevel : (msg.NewLevel.Level - StartLevel)  % RepeatSteps == 0)
 					{
 						Progress = 1;
 					}
