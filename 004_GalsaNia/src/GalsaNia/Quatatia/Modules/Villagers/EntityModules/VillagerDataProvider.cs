@@ -91,6 +91,9 @@ namespace GalsaNia.Quatatia.Modules.Villagers.EntityModules {
         }
 
         private void CheckIfEnabled() {            
+            if (!RendererInitialized) {
+                return;
+            }
             // PinModule and the renderer must both be present; OnRendererInit calls this again
             // once the renderer is ready.
             Owner.GetModule<PinModule>().PinsAllowed = Data.Enabled;
