@@ -114,9 +114,9 @@ namespace GalsaNia.Quatatia.Modules.Villagers.Scripts
 				{ 
 					if ( _rotateWhenFinished )
 					{
-						float d = Vector3.Distance( _npcController.gameObject.transform.rotation.eulerAngles, _targetRotation );
-						// The distance between Euler triples is never negative, so in effect this
-						// checks d <= 5. Angles near the 0/360 wrap may read as far apart.
+						float d = Quaternion.Angle( _npcController.gameObject.transform.rotation, Quaternion.Euler( _targetRotation ) );
+						// The angle between the two rotations is never negative, so in effect this
+						// checks d <= 5.
 						return d >= -5.0f && d <= 5.0f;
 					}
 					else
@@ -349,9 +349,9 @@ namespace GalsaNia.Quatatia.Modules.Villagers.Scripts
 		public void MoveToCell( Core.Game.Cell cell )
 		{
 			StopAgent();
-			// Cell to world: x+0.5, height Z/2 (integer division), z = -Y-0.5. Example: cell
+			// Cell to world: x+0.5, height Z/2, z = -Y-0.5. Example: cell
 			// (3,4,6) gives (3.5, 3, -4.5).
-			transform.position = new Vector3( cell.X + 0.5f, cell.Z / 2 , -cell.Y - 0.5f);
+			transform.position = new Vector3( cell.X + 0.5f, cell.Z / 2.0f , -cell.Y - 0.5f);
 			var lastCell = _entity.Spatial.Cell;
 			_entity.Spatial.MoveTo( cell );
 			
@@ -362,8 +362,8 @@ namespace GalsaNia.Quatatia.Modules.Villagers.Scripts
 				SetAnimatorDefaultState( _aac.CurrentStateName == "default" );
 				_terrain = ServiceLocator.Instance.GetService<ITerrain>();
 
-				// Unlike Start, this lookup uses Z without the -1.
-				_actualNavigationNode = _terrain.GetNavigationNode(X, Y, Z, true);
+				// As in Start, this lookup uses Z - 1.
+				_actualNavigationNode = _terrain.GetNavigationNode(X, Y, (short)(Z - 1), true);
 				UpdateAgent();
 
 				_messageBus.Publish( new GameEntityMovedMessage( this, Entity, lastCell, _entity.Spatial.Cell, _actualNavigationNode ) );
@@ -444,11 +444,10 @@ namespace GalsaNia.Quatatia.Modules.Villagers.Scripts
 		{
 			if ( Mover != null )
 			{
-				// The cancel callback runs even if the path is already complete, and the setter
-				// can fire it a second time while the path is unfinished.
+				// The cancel callback runs once, even if the path is already complete.
 				if ( Mover.OnCanceled != null )
 					Mover.OnCanceled();
-				Mover = null;
+				_mover = null;
 			}
 		}
 
@@ -499,10 +498,11 @@ namespace GalsaNia.Quatatia.Modules.Villagers.Scripts
 			{
 				AccelerateDamped( 0.0f );
 
-				if (Mover.OnFinished != null)
-					Mover.OnFinished();
-
+				var onFinished = Mover.OnFinished;
 				Mover = null;
+
+				if (onFinished != null)
+					onFinished();
 			}
 			else if (Mover.Active)
 			{
