@@ -94,11 +94,11 @@ namespace GalsaNia.Quatatia.Park
         }
 	    public static bool operator ==(BuildingType a, BuildingType b)
 	    {
-            // Null never equals anything here, not even null, so a == null is false even when a is
+            // Null equals only null, so a == null is true exactly when a is
             // null.
             if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
 	        {
-	            return false;
+	            return ReferenceEquals(a, b);
 	        }
 
 	        return a.Equals(b);
