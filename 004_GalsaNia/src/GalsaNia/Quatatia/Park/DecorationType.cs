@@ -66,9 +66,9 @@ namespace GalsaNia.Quatatia.Park
 
         public static bool operator ==(DecorationType a, DecorationType b)
         {
-            // Any null operand gives false, so null == null is false and != is true.
+            // Two null operands are equal; a single null operand gives false.
             if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
-                return false;
+                return ReferenceEquals(a, b);
 
             return a.Equals(b);
         }
