@@ -79,10 +79,12 @@ namespace GalsaNia.Quatatia.Park
         }
 
         /// <summary>
-        /// A null on either side gives false, so even two nulls compare unequal here.
+        /// A null on one side only gives false; two nulls compare equal.
         /// </summary>
         public static bool operator ==(EnclosureObjectType a, EnclosureObjectType b)
         {
+            if ((object)a == null && (object)b == null)
+                return true;
             if ((object)a == null || (object)b == null)
                 return false;
 
@@ -95,6 +97,8 @@ namespace GalsaNia.Quatatia.Park
         /// </summary>
         public static bool operator ==(EnclosureObjectType a, string b)
         {
+            if ((object)a == null && b == null)
+                return true;
             if ((object)a == null || b == null)
                 return false;
 
