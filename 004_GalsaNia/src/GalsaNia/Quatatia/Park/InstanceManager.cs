@@ -192,13 +192,13 @@ namespace GalsaNia.Quatatia.Park
                     // the main park.
                     Instance friend = _friend;
                     _friend = null;
+                    Instance previous = _current;
 
                     _current = _own;
                     ServiceLocator.Instance.GetService<IExtensionManager>().SetPark(_current.ParkManager.ParkData);
 
-                    // The daily park is passed as the old park here, even when the switch comes
-                    // from a friend park.
-                    _current.ParkManager.Load(() => ParkSwitchedCallback(_dailyMap, _own, m.Callback));
+                    // The park that was current before the switch is passed as the old park.
+                    _current.ParkManager.Load(() => ParkSwitchedCallback(previous, _own, m.Callback));
 
                     if (friend != null)
                     {
@@ -243,7 +243,8 @@ namespace GalsaNia.Quatatia.Park
             StartSwitching(InstanceType.Friend, () =>
                     {
                         // A new friend instance is created on every switch; an earlier _friend is
-                        // overwritten without being disposed.
+                        // disposed once _current points at the new one.
+                        Instance previousFriend = _friend;
                         Instance friend = CreateInstance(InstanceType.Friend, _messageBus, _parkService, _userManager, m.UserId, _followerManager);
 
                         _friend = friend;
@@ -251,6 +252,9 @@ namespace GalsaNia.Quatatia.Park
                         _current = _friend;
 
                         _friend.ParkManager.Load(() => ParkSwitchedCallback(_own, _friend, m.Callback));
+
+                        if (previousFriend != null)
+                            previousFriend.Dispose();
                     });
         }
 
