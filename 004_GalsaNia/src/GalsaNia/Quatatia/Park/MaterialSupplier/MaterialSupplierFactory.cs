@@ -52,12 +52,12 @@ namespace GalsaNia.Quatatia.Park.MaterialSupplier
 		}
 
 		/// <summary>
-		/// forcedId is not passed on; every supplier made here is flagged as user placed, which is
+		/// forcedId is passed on; every supplier made here is flagged as user placed, which is
 		/// what allows collecting it later.
 		/// </summary>
 		public override GameEntity CreateNewEntityByTemplateId(string templateId, MongoId forcedId = null)
 		{
-            GameEntity materialSupplier = base.CreateNewEntityByTemplateId(templateId);
+            GameEntity materialSupplier = base.CreateNewEntityByTemplateId(templateId, forcedId);
             MaterialSupplierDataProvider dataProvider = materialSupplier.GetModule<MaterialSupplierDataProvider>();
             dataProvider.Data.UserPlaced = true;
             return materialSupplier;
