@@ -90,7 +90,7 @@ namespace GalsaNia.Quatatia.Park.MaterialSupplier{
 					}
 
 					// A number is routed by its token type, so "rotation": 0 arrives as Integer
-					// and is skipped, leaving Rotation at its default.
+					// and is read in the Integer branch.
 					if (reader.TokenType == JsonToken.Integer) {
 						if (lastPropertyName == "cell_x") {
 							vo.cell_x = CastToInt(itemValue);
@@ -98,6 +98,10 @@ namespace GalsaNia.Quatatia.Park.MaterialSupplier{
 							vo.cell_y = CastToInt(itemValue);
 						} else if (lastPropertyName == "quarries_left") {
 							vo.QuarriesLeft = CastToInt(itemValue);
+						} else if (lastPropertyName == "scale") {
+							vo.Scale = CastToFloat(itemValue);
+						} else if (lastPropertyName == "rotation") {
+							vo.Rotation = CastToFloat(itemValue);
 						}
 					} else if (reader.TokenType == JsonToken.Float) {
 						if (lastPropertyName == "scale") {
