@@ -49,6 +49,8 @@ namespace GalsaNia.Quatatia.Sequencer
 			for (int i = 0; i < states.Length; i++)
 			{
 				AbstractSequencerState abstractSequencerState = states[i];
+				abstractSequencerState.OnFinished = null;
+				abstractSequencerState.OnAbort = null;
 				abstractSequencerState.DeInit();
 			}
 			this._currentState = null;
