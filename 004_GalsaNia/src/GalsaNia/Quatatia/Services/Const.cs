@@ -20,7 +20,11 @@ namespace GalsaNia.Quatatia.Services
 
 		public static bool Has(string key)
 		{
-			// Returns false until Get has run once, even if the constant exists.
+			// The service is fetched on first use and cached, as in Get.
+			if (Const._gameConstants == null)
+			{
+				Const._gameConstants = ServiceLocator.Instance.GetService<IGameConstants>();
+			}
 			return Const._gameConstants != null && Const._gameConstants.HasNumber(key);
 		}
 	}
