@@ -96,16 +96,20 @@ namespace GalsaNia.Quatatia.Services
 			{
 				tokens = new Dictionary<string, string>();
 			}
+			else
+			{
+				tokens = new Dictionary<string, string>(tokens, tokens.Comparer);
+			}
 			string pattern = null;
-			// A caller's dictionary is changed here, and it throws if it already holds "username"
-			// or "brotherSisterName".
+			// A copy of the caller's dictionary is used here; "username" and "brotherSisterName"
+			// are set on it.
 			if (Loca.UserManager != null && Loca.UserManager.User != null)
 			{
-				tokens.Add("username", Loca.UserManager.User.Username);
+				tokens["username"] = Loca.UserManager.User.Username;
 			}
 			if (Loca.InstanceManager != null && Loca.InstanceManager.Main.ParkManager.ParkData != null)
 			{
-				tokens.Add("brotherSisterName", (Loca.InstanceManager.Main.ParkManager.ParkData.Player.Gender != Modules.Player.Gender.Female) ? Loca._Loca.GetString("default_name_boy") : Loca._Loca.GetString("default_name_girl"));
+				tokens["brotherSisterName"] = (Loca.InstanceManager.Main.ParkManager.ParkData.Player.Gender != Modules.Player.Gender.Female) ? Loca._Loca.GetString("default_name_boy") : Loca._Loca.GetString("default_name_girl");
 				if (Loca.InstanceManager.Main.ParkManager.ParkData.Player.Gender == Modules.Player.Gender.Female)
 				{
 					// Text holds variants as {male|female}; for female, "{...|" and "}" are
