@@ -121,7 +121,9 @@ namespace GalsaNia.Quatatia.Services
         public void ResetLocaCache()
         {
             DBCache.Instance.ClearCacheTable(DBCache.Table.LocaParts);
-            // The server download restarts from the current _nextChunk, which is not reset here.
+            // The server download restarts from the first chunk.
+            _nextChunk = 0;
+            _entries = 0;
             LoadTablePart();
         }
 
