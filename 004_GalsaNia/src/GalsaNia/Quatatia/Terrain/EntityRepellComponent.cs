@@ -148,7 +148,7 @@ namespace GalsaNia.Quatatia.Terrain
         public void OnEnable()
         {
             Init();
-            BlockPath();
+            _positionDirty = !BlockPath();
         }
 
         public void OnDisable()
@@ -197,9 +197,9 @@ namespace GalsaNia.Quatatia.Terrain
                     }
                 }
             }
-            // This also returns true when the terrain is not ready yet, and the dirty flag is
-            // cleared anyway.
-            return true;
+            // Returns false while the terrain is not ready yet, so the dirty flag stays set and
+            // blocking is retried.
+            return _myTerrain.Ensured;
         }
 
         public void UnblockPath()
