@@ -61,6 +61,10 @@ namespace GalsaNia.Quatatia.Terrain.Navigation
 
         private PathData GetPathData(NavigationNode node, float f, float g, PathData predecessor = null)
         {
+            if (_pathDataPool == null)
+            {
+                _pathDataPool = new Queue<PathData>(_initialPathDataCount);
+            }
             if (_pathDataPool.Count > 0)
             {
                 var pathData = _pathDataPool.Dequeue();
