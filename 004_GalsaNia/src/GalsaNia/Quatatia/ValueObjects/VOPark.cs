@@ -133,6 +133,7 @@ namespace GalsaNia.Quatatia.ValueObjects
 		{
 			var parkObject = new VOPark();
 			var propName = String.Empty;
+			var startDepth = reader.Depth;
 
 			while (reader.Read())
 			{
@@ -212,7 +213,7 @@ namespace GalsaNia.Quatatia.ValueObjects
 					}
 
 					//If JSON structure changes, program will loop here, so we have to bail out when we are finished
-					if (reader.TokenType == JsonToken.EndObject && propName == string.Empty)
+					if (reader.TokenType == JsonToken.EndObject && reader.Depth == startDepth)
 					{
 						break;
 					}
