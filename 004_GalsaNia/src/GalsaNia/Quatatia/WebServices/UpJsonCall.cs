@@ -110,7 +110,7 @@ namespace GalsaNia.Quatatia.WebServices
             if (resultText.Contains("exception"))
             {
                 var exceptionResponse = (RemoteServices.Converter.DeserializeObject<JsonRpcResponse<JToken>>(resultText));
-                if (exceptionResponse.result["exception"] != null)
+                if (exceptionResponse != null && exceptionResponse.result is JObject && exceptionResponse.result["exception"] != null)
                 {
                     if (exceptionResponse.result["exception"]["forceRestart"] != null && exceptionResponse.result["exception"]["forceRestart"].Value<bool>())
                     {
