@@ -184,7 +184,7 @@ namespace GalsaNia.Scripts.Animations  {
 				case "equippedItem":
 					
 					IEquipmentManager equipmentManager = ServiceLocator.Instance.GetService<IEquipmentManager>();
-					if (equipmentManager.EquippedSlot != null)
+					if (Entity != null && equipmentManager.EquippedSlot != null)
 					{
 						// Passing true lets an emptied slot still name the model it last held, so
 						// that model can be removed.
