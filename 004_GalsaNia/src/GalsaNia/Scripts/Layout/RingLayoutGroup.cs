@@ -107,7 +107,7 @@ namespace GalsaNia.Scripts.Layout
 			}
 			else
 			{
-				step = (Mathf.Deg2Rad * Fill) / (rectChildren.Count - 1);
+				step = (Mathf.Deg2Rad * Fill) / Mathf.Max(1, rectChildren.Count - 1);
 			}
 
 			for(int i = 0; i < rectChildren.Count; i++) 
