@@ -13,10 +13,21 @@ namespace GalsaNia.Scripts.Services
     {
         public Image Icon;
 
+        private MessageSubscriptionToken _waitingToken;
+
         void Awake()
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<WaitingForServerCommunicationMessage>(OnWaitingChanged);
+            _waitingToken = ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<WaitingForServerCommunicationMessage>(OnWaitingChanged);
             Icon.gameObject.SetActive(false);
+        }
+
+        void OnDestroy()
+        {
+            if (_waitingToken != null)
+            {
+                _waitingToken.Dispose();
+                _waitingToken = null;
+            }
         }
 
         void OnWaitingChanged(WaitingForServerCommunicationMessage obj)
