@@ -291,12 +291,14 @@ namespace GalsaNia.Scripts.UI
           float distance = child.localPosition.y - viewRectCenter.y;
 
           // Y grows upward while pages are laid out downward, so the direction mapping is the
-          // reverse of the horizontal case. Vertical wraps never clear _waitForNextPage.
+          // reverse of the horizontal case. Vertical wraps also clear _waitForNextPage.
           if (distance < -extents) {
+            _waitForNextPage = false;
             child.localPosition = new Vector3(0f, child.localPosition.y + extents * 2f, 0f);
             distance = child.localPosition.y - viewRectCenter.y;
             UpdateItem(child, i, ScrollDirection.PREV);
           } else if (distance > extents) {
+            _waitForNextPage = false;
             child.localPosition = new Vector3(0f, child.localPosition.y - extents * 2f, 0f);
             distance = child.localPosition.y - viewRectCenter.y;
             UpdateItem(child, i, ScrollDirection.NEXT);
@@ -410,7 +412,7 @@ namespace GalsaNia.Scripts.UI
     private void OnSwipe(SwipeTrigger trigger)
     {
       // Only one swipe evaluation can run at a time. _waitForNextPage blocks new drags until a
-      // horizontal wrap clears it.
+      // wrap clears it.
       if (this._swipingCoroutine == null) {
         _waitForNextPage = true;
         _swipingCoroutine = StartCoroutine(this.SwipingCoroutine(trigger));
