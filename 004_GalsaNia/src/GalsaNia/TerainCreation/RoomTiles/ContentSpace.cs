@@ -143,7 +143,7 @@ namespace GalsaNia.TerainCreation.RoomTiles
                 }
             }
 
-            return foundRoomTile;
+            return foundRoomTile && foundWater;
         }
     }
 }
