@@ -189,9 +189,9 @@ namespace GalsaNia.TerrainCreation.LevelEditor.Editor.Tiles
                 foreach (var ChildTransform in ChildTransforms) {
                     // Positions are compared after rounding, relative to each direct child; a
                     // descendant fails when its x offset is negative or above Width, or its z
-                    // offset is above Height or above the negated local z of the child.
+                    // offset is below negative Height or above the negated local z of the child.
                     if (Math.Round(ChildTransform.position.x) - Math.Round(child.transform.position.x) > Width || Math.Round(ChildTransform.position.x) - Math.Round(child.transform.position.x) < 0
-                        || Math.Round(ChildTransform.position.z) - Math.Round(child.transform.position.z) > Height || Math.Round(ChildTransform.position.z) - Math.Round(child.transform.position.z) > Math.Round(child.transform.localPosition.z) * -1) 
+                        || Math.Round(ChildTransform.position.z) - Math.Round(child.transform.position.z) < -Height || Math.Round(ChildTransform.position.z) - Math.Round(child.transform.position.z) > Math.Round(child.transform.localPosition.z) * -1) 
                     {
 
                         outofBounds.Add(ChildTransform.gameObject);
