@@ -62,7 +62,7 @@ public class PagerViewModel : MonoBehaviour
 
 		if (keepPage)
 		{
-			SelectedIndex = index < _data.PageItemCount ? index : _data.PageItemCount;
+			SelectedIndex = index < _data.PageItemCount ? index : _data.PageItemCount - 1;
 		}
 	}
 
@@ -92,9 +92,9 @@ public class PagerViewModel : MonoBehaviour
 	/// </summary>
 	private void refresh()
 	{
+		PageLabel = createPageString();
 		if (Label != null)
 		{
-			PageLabel = createPageString();
 			Label.text = PageLabel;
 		}
 
