@@ -276,7 +276,7 @@ public class PopupManager : MonoBehaviour
   /// </summary>
   private void ShowNextFromQueue() 
   {
-    if (this._popupQueue.Count > 0)
+    if (_activePopup == null && this._popupQueue.Count > 0)
     {
       // OrderByDescending is stable, so popups of equal priority keep their arrival order.
       var sortedPopups = _popupQueue.OrderByDescending(x => x.Data.Priority);
