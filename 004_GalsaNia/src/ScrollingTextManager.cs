@@ -63,9 +63,20 @@ public class ScrollingTextManager : MonoBehaviour
 
     private void OnParkSwitched(ParkSwitchedMessage m)
     {
-        // Only texts already spawned are changed; later spawns follow _hideSpawnedTexts.
+        // Texts already spawned are changed here; later spawns follow _hideSpawnedTexts and the group alpha.
         SetAlpha(m.IsOwn ? 1.0f : 0.0f);
+        SetGroupAlpha(m.IsOwn ? 1.0f : 0.0f);
         _hideSpawnedTexts = !m.IsOwn;
+    }
+
+    private void SetGroupAlpha(float alpha)
+    {
+        var group = GetComponent<CanvasGroup>();
+        if (group == null)
+        {
+            group = gameObject.AddComponent<CanvasGroup>();
+        }
+        group.alpha = alpha;
     }
     private void OnShowScrollingMessage(ShowScrollingMessageMessage obj)
     {
@@ -90,7 +101,7 @@ public class ScrollingTextManager : MonoBehaviour
         {
             var oldColor = instance.GetComponent<UnityEngine.UI.Text>().color;
             // Only the spawn colour is set; the behaviour rewrites the label colour every frame,
-            // so this hold can be lost.
+            // so the parent's group alpha keeps the text hidden.
             instance.GetComponent<UnityEngine.UI.Text>().color = new Color(oldColor.r, oldColor.g, oldColor.b, 0);
         }
     }
