@@ -80,7 +80,7 @@ public class StaticInvalidCellsEditorComponent : MonoBehaviour
 		private void LoadCells()
 		{
 			var raw = Resources.Load<TextAsset>("BlockedCells");
-			if (raw == null)
+			if (raw == null || raw.text.Trim().Length == 0)
 				return;
 
 			var nums = raw.text.Split(',')
@@ -111,7 +111,8 @@ public class StaticInvalidCellsEditorComponent : MonoBehaviour
 				{
 					sw.WriteLine("{0},{1},", cell.X, cell.Y);
 				}
-				sw.Write("{0},{1}", _cells.Last().X, _cells.Last().Y);
+				if (_cells.Count > 0)
+					sw.Write("{0},{1}", _cells.Last().X, _cells.Last().Y);
 			}
 		}
 
