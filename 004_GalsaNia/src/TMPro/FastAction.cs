@@ -31,9 +31,11 @@ namespace TMPro
 		public void Call()
 		{
 			// A callback added during Call is appended and runs in the same pass.
-			for (LinkedListNode<Action> current = delegates.First; current != null; current = current.Next)
+			for (LinkedListNode<Action> current = delegates.First; current != null; )
 			{
+				LinkedListNode<Action> next = current.Next;
 				current.Value();
+				current = current.List != null ? current.Next : next;
 			}
 		}
 	}
@@ -63,9 +65,11 @@ namespace TMPro
 		}
 		public void Call(A a)
 		{
-			for (LinkedListNode<Action<A>> current = delegates.First; current != null; current = current.Next)
+			for (LinkedListNode<Action<A>> current = delegates.First; current != null; )
 			{
+				LinkedListNode<Action<A>> next = current.Next;
 				current.Value(a);
+				current = current.List != null ? current.Next : next;
 			}
 		}
 	}
@@ -96,9 +100,11 @@ namespace TMPro
 		}
 		public void Call(A a, B b)
 		{
-			for (LinkedListNode<Action<A, B>> current = delegates.First; current != null; current = current.Next)
+			for (LinkedListNode<Action<A, B>> current = delegates.First; current != null; )
 			{
+				LinkedListNode<Action<A, B>> next = current.Next;
 				current.Value(a, b);
+				current = current.List != null ? current.Next : next;
 			}
 		}
 	}
@@ -129,9 +135,11 @@ namespace TMPro
 		}
 		public void Call(A a, B b, C c)
 		{
-			for (LinkedListNode<Action<A, B, C>> current = delegates.First; current != null; current = current.Next)
+			for (LinkedListNode<Action<A, B, C>> current = delegates.First; current != null; )
 			{
+				LinkedListNode<Action<A, B, C>> next = current.Next;
 				current.Value(a, b, c);
+				current = current.List != null ? current.Next : next;
 			}
 		}
 	}
