@@ -6,7 +6,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Equality compares the vertex array and the cached normal.
+/// Equality compares the vertices in order.
 /// </summary>
 public class Triangle : IEquatable< Triangle > {
     private Vector3 _normal;
@@ -29,9 +29,9 @@ public class Triangle : IEquatable< Triangle > {
     }
 
     public bool Equals(Triangle other) {
-        // Equals here on arrays compares references, so triangles equal only when they share the
-        // same array.
-        return _normal.Equals( other._normal ) && Equals( _verts, other._verts );
+        // The vertices are compared element by element; the normal is derived from them and is
+        // cached lazily, so it is left out.
+        return _verts.SequenceEqual( other._verts );
     }
 
     public override bool Equals(object obj) {
@@ -43,7 +43,7 @@ public class Triangle : IEquatable< Triangle > {
     }
 
     public override int GetHashCode() {
-        int hashCode = _normal.GetHashCode();
+        int hashCode = 0;
         hashCode = _verts.Aggregate( hashCode, (current, each) => (current*397) ^ each.GetHashCode() );
         return hashCode;
     }
