@@ -122,6 +122,6 @@ public struct Vertex : IEquatable<Vertex> {
 		var ab = edge[1] - edge[0];
 		var ap = Position - edge[0];
 
-		return  Vector3.Dot(ab, ap) < float.Epsilon && ap.sqrMagnitude < ab.sqrMagnitude;
+		return  Vector3.Dot(ab, ap) > float.Epsilon && ap.sqrMagnitude < ab.sqrMagnitude;
 	}	
 }
