@@ -301,7 +301,7 @@ namespace GalsaNia.Quatatia.Dude
 			var info = _animator.GetCurrentAnimatorStateInfo(BASE_LAYER);
 			if (fadeTime > 0)
 			{
-				_animator.CrossFade(info.shortNameHash, (info.length / 1) * fadeTime, BASE_LAYER, 1);
+				_animator.CrossFade(info.shortNameHash, fadeTime, BASE_LAYER, 1);
 			}
 			else
 			{
