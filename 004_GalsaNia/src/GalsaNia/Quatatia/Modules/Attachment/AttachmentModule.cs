@@ -166,7 +166,7 @@ namespace GalsaNia.Quatatia.Modules.Attachment
 
                 // An unknown or still-empty target id ends here with nothing attached, while the
                 // instance stays taken from the pool and listed in AttachedAssets.
-                if (_attachmentControllers.ContainsKey(targetId))
+                if (targetId != null && _attachmentControllers.ContainsKey(targetId))
                 {
                     var ctl = _attachmentControllers[targetId];
 
