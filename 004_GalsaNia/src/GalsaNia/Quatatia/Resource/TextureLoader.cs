@@ -54,8 +54,8 @@ namespace GalsaNia.Quatatia.Resource
 
             if (output == null)
             {
-                // The second argument requests a non-readable texture.
-                var www = UnityWebRequest.GetTexture(url, true);
+                // The second argument requests a readable texture, so it can be encoded for the cache.
+                var www = UnityWebRequest.GetTexture(url, false);
 
 	            while (!www.isDone)
 	            {
