@@ -143,6 +143,24 @@ namespace GalsaNia.Tests.LevelGenerator
         }
 
         [Fact]
+        public void Content_is_refused_where_it_overlaps_placed_content()
+        {
+            var level = new Level(MakeTile("start", "S", true));
+
+            Assert.True(level.AddContent(Tree(), new Cuboid(0, 0, 0, 2, 0, 2)));
+            Assert.False(level.AddContent(Tree(), new Cuboid(1, 0, 1, 2, 0, 2)));
+        }
+
+        [Fact]
+        public void A_tile_equals_its_copy_only_also_as_a_key()
+        {
+            var tile = MakeTile("room", "N");
+
+            Assert.NotEqual(new Tile(), new Tile());
+            Assert.Contains(new Tile(tile), new System.Collections.Generic.HashSet<Tile> { tile });
+        }
+
+        [Fact]
         public void Use_tile_solver_attaches_a_required_tile_within_its_hop_window()
         {
             var level = new Level(MakeTile("start", "S", true));

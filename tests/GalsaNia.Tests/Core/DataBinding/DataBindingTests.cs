@@ -67,6 +67,26 @@ namespace GalsaNia.Tests.Core.DataBinding
         }
 
         [Fact]
+        public void A_change_handler_that_throws_does_not_block_later_writes()
+        {
+            var coins = new Observable<int>(1);
+            var failing = true;
+            coins.ValueChanged += () =>
+            {
+                if (failing)
+                {
+                    failing = false;
+                    throw new InvalidOperationException();
+                }
+            };
+
+            Assert.Throws<InvalidOperationException>(() => coins.Value = 2);
+            coins.Value = 3;
+
+            Assert.Equal(3, coins.Value);
+        }
+
+        [Fact]
         public void A_value_of_the_wrong_type_is_refused_and_the_value_kept()
         {
             var coins = new Observable<int>(3);

@@ -96,11 +96,13 @@ namespace GalsaNia.Tests.Core.Game
             Assert.Equal(12, chunk.getSpotCells(true).Count);
             Assert.Equal(new[] { "0,0" }, Cells(chunk.getCellsByType(Tile.CORNER_N)));
 
+            chunk.clearBounds();
             chunk.updateBounds();
             Assert.Equal(new[] { 0, 0, 2, 2 }, new[] { chunk.bounds.X, chunk.bounds.Y, chunk.bounds.Width, chunk.bounds.Height });
         }
 
         [Theory]
+        [InlineData(Tile.CENTRAL, false, false, false)]
         [InlineData(Tile.EDGE_NW, true, false, false)]
         [InlineData(Tile.EDGE_SW, true, false, false)]
         [InlineData(Tile.CORNER_E, false, false, true)]
