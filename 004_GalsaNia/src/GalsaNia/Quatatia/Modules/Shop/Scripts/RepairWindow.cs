@@ -195,7 +195,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.Scripts
             BalancePrice.Price = new VOPrice(price.Amount, price.Currency);
 
             
-            // The balance check counts as failed when it returns the default value of its type.
+            // The balance check counts as failed unless it returns the default value, PaymentFailure.None.
             if (!IsDefaultValue(_balance.HasSufficientBalance(price, 1)))
             {
                 afford = false;
