@@ -139,10 +139,10 @@ namespace GalsaNia.Quatatia.Modules.Interaction
 			// player's own is passed along.
 			var clickModule = Owner.GetModules<IEntityClickedModule >().ToList ().FirstOrDefault (e => e.EntityClicked (_instanceManager.Current.IsOwn));
 			
-			bool bla = false;
+			bool contextMenuShown = false;
 			if (Owner != null)
 			{
-				bla = ShowContextMenu ();
+				contextMenuShown = ShowContextMenu ();
 
 				var hittableEntity = clickModule as IHittableEntity;
 				// The tool animation plays only for hittable entities that need a tool and do not
@@ -158,7 +158,7 @@ namespace GalsaNia.Quatatia.Modules.Interaction
 				_messageBus.Publish (new GameEntityClickedMessage (this, Owner));
 			}
 			// True if a click module took the tap or a context menu opened.
-			return clickModule != null || bla;
+			return clickModule != null || contextMenuShown;
 		}
 
 		public bool ShowContextMenu ()
