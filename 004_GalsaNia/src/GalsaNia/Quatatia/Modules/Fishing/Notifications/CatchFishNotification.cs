@@ -51,15 +51,15 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Notifications
 			/// </summary>
 			public float GetCatchChance(float offsettedPosition)
 			{
-				float num = offsettedPosition - (float)Position;
-				float num2 = Chance / 2f;
-				if (num > num2)
+				float distanceFromEdge = offsettedPosition - (float)Position;
+				float halfWidth = Chance / 2f;
+				if (distanceFromEdge > halfWidth)
 				{
 					// Past the midpoint the distance is mirrored from the far edge; the extra 1
 					// makes the last cell score about 0.
-					num = Chance - num - 1f;
+					distanceFromEdge = Chance - distanceFromEdge - 1f;
 				}
-				return num / (num2 / 100f);
+				return distanceFromEdge / (halfWidth / 100f);
 			}
 		}
 
