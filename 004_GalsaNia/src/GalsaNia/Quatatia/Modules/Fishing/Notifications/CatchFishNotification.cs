@@ -146,53 +146,53 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Notifications
 			// One pixel per bar cell, so cell index and pixel index are the same.
 			Texture2D texture2D = new Texture2D(100, 1, TextureFormat.ARGB32, false, true);
 			texture2D.filterMode = FilterMode.Trilinear;
-			Color[] array = new Color[100];
+			Color[] cellColors = new Color[100];
 			catchables = new CatchableChance[100];
-			List<string> list = new List<string>();
+			List<string> zoneProductIds = new List<string>();
 			foreach (VOCatchable catchable in data.DataProvider.Data.Catchables)
 			{
 				// A catchable with Amount n gets n zones on the bar.
 				for (int i = 0; i < catchable.Amount; i++)
 				{
-					list.Add(catchable.ProductId);
+					zoneProductIds.Add(catchable.ProductId);
 				}
 			}
 			// Shuffles the zone order so fish sit in a different order each time the popup opens.
-			list = (from each in list
+			zoneProductIds = (from each in zoneProductIds
 				orderby _rand.Next()
 				select each).ToList();
-			int a = 0;
-			// Cells left as gaps between zones: 10 per zone. With 3 zones, b = 100 - 30 = 70 gap
-			// cells and 30 zone cells. With 10 or more zones, b is zero.
-			int b = Math.Max(0, catchables.Length / 100 * (100 - list.Count * 10));
-			int num = b;
+			int zoneStart = 0;
+			// Cells left as gaps between zones: 10 per zone. With 3 zones, gapCells = 100 - 30 = 70 gap
+			// cells and 30 zone cells. With 10 or more zones, gapCells is zero.
+			int gapCells = Math.Max(0, catchables.Length / 100 * (100 - zoneProductIds.Count * 10));
+			int gapCellsLeft = gapCells;
 			// Sum of chance times Amount, used to split the zone cells among fish in proportion to
 			// their chance.
 			totalChance = _dataProvider.Data.Catchables.Sum(delegate(VOCatchable each)
 			{
 				return ((IExtensionDataProvider)_products.GetTemplate(each.ProductId)).GetExtensionData<ICatchableTemplate>().chance * (float)each.Amount;
 			});
-			foreach (string productId in list)
+			foreach (string productId in zoneProductIds)
 			{
 				string catchableId = productId;
-				ICatchableTemplate catchable2 = ((IExtensionDataProvider)_products.GetTemplate(catchableId)).GetExtensionData<ICatchableTemplate>();
+				ICatchableTemplate catchableTemplate = ((IExtensionDataProvider)_products.GetTemplate(catchableId)).GetExtensionData<ICatchableTemplate>();
 				// Zone width. Example: chance 2 of total 6 with 30 zone cells gives Floor(10) = 10
 				// cells. Flooring can leave a few cells unused.
-				float num2 = Mathf.Floor(catchable2.chance / totalChance * (float)(catchables.Length - b));
+				float zoneWidth = Mathf.Floor(catchableTemplate.chance / totalChance * (float)(catchables.Length - gapCells));
 				// Random gap before this zone, taken from the gap budget left, so the gaps
-				// together never go past b.
-				int num3 = (num > 0) ? _rand.Next(1, num) : 0;
-				num -= num3;
-				a += num3;
-				int num4 = (int)((float)a + num2);
-				CatchableChance catchableChance = new CatchableChance(catchable2, a, num2);
+				// together never go past gapCells.
+				int gap = (gapCellsLeft > 0) ? _rand.Next(1, gapCellsLeft) : 0;
+				gapCellsLeft -= gap;
+				zoneStart += gap;
+				int zoneEnd = (int)((float)zoneStart + zoneWidth);
+				CatchableChance catchableChance = new CatchableChance(catchableTemplate, zoneStart, zoneWidth);
 				GameObject gameObject;
 				// FirstOrDefault finds the first entry with this product id, so a duplicate id
 				// uses the first entry's Hidden flag.
 				if (!data.DataProvider.Data.Catchables.FirstOrDefault((VOCatchable each) => each.ProductId == catchableId).Hidden)
 				{
 					gameObject = UnityEngine.Object.Instantiate(ProductImagePrefab);
-					gameObject.GetComponent<ProductImage>().Product = catchable2.ProductTemplate;
+					gameObject.GetComponent<ProductImage>().Product = catchableTemplate.ProductTemplate;
 				}
 				else
 				{
@@ -200,14 +200,14 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Notifications
 				}
 				gameObject.transform.SetParent(ProductImageContainer.transform, false);
 				(gameObject.transform as RectTransform).localScale = new Vector3(1f, 1f, 1f);
-				(gameObject.transform as RectTransform).anchoredPosition = new Vector2(FishGradient.rectTransform.rect.width / 100f * (float)(int)((float)a + num2 / 2f), 0f);
+				(gameObject.transform as RectTransform).anchoredPosition = new Vector2(FishGradient.rectTransform.rect.width / 100f * (float)(int)((float)zoneStart + zoneWidth / 2f), 0f);
 				int j;
-				for (j = a; j < num4; j++)
+				for (j = zoneStart; j < zoneEnd; j++)
 				{
 					catchables[j] = catchableChance;
 				}
 				// The next zone's gap is counted from the end of this one, so zones never overlap.
-				a = j;
+				zoneStart = j;
 			}
 			for (int k = 0; k < catchables.Length; k++)
 			{
@@ -217,19 +217,19 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Notifications
 					// nothing.
 					if (catchables[k].GetCatchChance(k) < 50f)
 					{
-						array[k] = Color.yellow;
+						cellColors[k] = Color.yellow;
 					}
 					else
 					{
-						array[k] = Color.green;
+						cellColors[k] = Color.green;
 					}
 				}
 				else
 				{
-					array[k] = Color.red;
+					cellColors[k] = Color.red;
 				}
 			}
-			texture2D.SetPixels(array);
+			texture2D.SetPixels(cellColors);
 			texture2D.Apply();
 			// The 100x1 texture is stretched over the bar image.
 			FishGradient.sprite = Sprite.Create(texture2D, new Rect(0f, 0f, 100f, 1f), new Vector2(0f, 0f));
