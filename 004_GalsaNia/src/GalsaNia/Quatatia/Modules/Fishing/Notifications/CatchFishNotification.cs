@@ -255,9 +255,9 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Notifications
 		{
 			CatchAnimator.speed = 0f;
 			IInventorySlot equippedSlot = ServiceLocator.Instance.GetService<IEquipmentManager>().EquippedSlot;
-			string arg = FishingModule.TOOL_NAME.ToString();
+			string rodToolName = FishingModule.TOOL_NAME.ToString();
 			// Throws when the equipped item's id does not contain the rod tool name.
-			if (equippedSlot.Item == null || !equippedSlot.Item.ProductId.Contains(arg))
+			if (equippedSlot.Item == null || !equippedSlot.Item.ProductId.Contains(rodToolName))
 			{
 				throw new Exception("Fishing failed, no/wrong tool equipped");
 			}
@@ -276,20 +276,20 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Notifications
 				PercentageText.gameObject.SetActive(true);
 				// Pointer x in bar pixels turned into a fractional cell index, the same units as
 				// the zones.
-				float num = CatchPointer.rectTransform.anchoredPosition.x / (FishGradient.rectTransform.rect.width / 100f);
-				int num2 = Mathf.FloorToInt(num);
+				float pointerPosition = CatchPointer.rectTransform.anchoredPosition.x / (FishGradient.rectTransform.rect.width / 100f);
+				int cellIndex = Mathf.FloorToInt(pointerPosition);
 				// Past the last cell or on a gap, this counts as a miss with 0%.
-				if (num2 < catchables.Length && catchables[num2] != null)
+				if (cellIndex < catchables.Length && catchables[cellIndex] != null)
 				{
-					catchableChance = catchables[num2];
-					float catchChance = catchableChance.GetCatchChance(num);
+					catchableChance = catchables[cellIndex];
+					float catchChance = catchableChance.GetCatchChance(pointerPosition);
 					PercentageText.text = ((catchChance > 0f) ? catchChance.ToString("0.00") : "0") + "%";
-					double num3 = _rand.NextDouble() * 100.0;
+					double roll = _rand.NextDouble() * 100.0;
 					// Rolls 0 to 100 against the shown percentage. A miss still runs the command,
 					// with no catch.
-					if (num3 <= (double)catchChance)
+					if (roll <= (double)catchChance)
 					{
-						ICatchableTemplate catchable = catchables[num2].Catchable;
+						ICatchableTemplate catchable = catchables[cellIndex].Catchable;
 						CatchFishCommand catchFishCommand = new CatchFishCommand(_dataProvider, catchable, equippedSlot);
 						catchFishCommand.Execute();
 					}
