@@ -290,20 +290,17 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Notifications
 					if (roll <= (double)catchChance)
 					{
 						ICatchableTemplate catchable = catchables[cellIndex].Catchable;
-						CatchFishCommand catchFishCommand = new CatchFishCommand(_dataProvider, catchable, equippedSlot);
-						catchFishCommand.Execute();
+						new CatchFishCommand(_dataProvider, catchable, equippedSlot).Execute();
 					}
 					else
 					{
-						CatchFishCommand catchFishCommand = new CatchFishCommand(_dataProvider, null, equippedSlot);
-						catchFishCommand.Execute();
+						new CatchFishCommand(_dataProvider, null, equippedSlot).Execute();
 					}
 				}
 				else
 				{
 					PercentageText.text = 0 + "%";
-					CatchFishCommand catchFishCommand2 = new CatchFishCommand(_dataProvider, null, equippedSlot);
-					catchFishCommand2.Execute();
+					new CatchFishCommand(_dataProvider, null, equippedSlot).Execute();
 				}
 			}
 		}
