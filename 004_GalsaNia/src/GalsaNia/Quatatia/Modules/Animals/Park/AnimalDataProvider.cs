@@ -123,11 +123,11 @@ namespace GalsaNia.Quatatia.Modules.Animals.Park
 
 				if (_enclosureEntity != null)
 				{
-					var tmp = _enclosureEntity;
+					var oldEnclosure = _enclosureEntity;
 					// The field is cleared before unregistering so any callback during
 					// unregistration already sees no enclosure.
 					_enclosureEntity = null;
-					var container = tmp.GetModule<EnclosureContainerModule> ();
+					var container = oldEnclosure.GetModule<EnclosureContainerModule> ();
 					if (container != null)
 					{
 						container.UnregisterContainedEntity (Owner);
