@@ -81,10 +81,10 @@ namespace GalsaNia.Quatatia.Modules.MiniGames.Puzzles.Modules
 			var val = true;
 			foreach (var dependency in _dependencies)
 			{
-				var del = GetDependencyById(dependency.Data.Id);
+				var requirement = GetDependencyById(dependency.Data.Id);
 				// A dependency whose required state is off is met only while its part is not
 				// activated.
-				if(dependency.IsActivated() != del.MustBeActivated)
+				if(dependency.IsActivated() != requirement.MustBeActivated)
 				{
 					val = false;
 					break;
