@@ -37,11 +37,11 @@ namespace GalsaNia.Quatatia.Modules.Upgrades.Scripts
 
         private void UpdateTime()
         {
-            var dif = _upgrade.CompletionTime.GetRemainingSeconds();
-            Time.text = DateUtils.timeSpanString(dif, false);
+            var remainingSeconds = _upgrade.CompletionTime.GetRemainingSeconds();
+            Time.text = DateUtils.timeSpanString(remainingSeconds, false);
 
             // At zero or below the menu closes itself.
-            if (dif <= 0) // Finished
+            if (remainingSeconds <= 0) // Finished
             {
                 Close();
             }
