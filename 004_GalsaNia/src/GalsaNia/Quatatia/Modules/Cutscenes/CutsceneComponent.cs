@@ -44,9 +44,9 @@ namespace GalsaNia.Quatatia.Modules.Cutscenes
                 _cutsceneQueue.Enqueue(msg);
                 return;
             }
-            GameObject go2 = LoadCutscene(msg.CutsceneId, msg.Position);
-            _currentCutscene = go2.GetComponent<Cutscene>();
-            CutscenePlaceHolder[] placeHolders = go2.GetComponentsInChildren<CutscenePlaceHolder>();
+            GameObject cutsceneObject = LoadCutscene(msg.CutsceneId, msg.Position);
+            _currentCutscene = cutsceneObject.GetComponent<Cutscene>();
+            CutscenePlaceHolder[] placeHolders = cutsceneObject.GetComponentsInChildren<CutscenePlaceHolder>();
             _currentActorReferences = msg.Actors;
             if (msg.Actors != null)
             {
