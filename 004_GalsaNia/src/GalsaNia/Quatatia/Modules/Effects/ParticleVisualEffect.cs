@@ -26,10 +26,10 @@ namespace GalsaNia.Quatatia.Modules.Effects {
 		
 		public override void Start() 
 		{
-            GameObject temp = Resources.Load<GameObject>(string.Format("Prefabs/Effects/{0}", _effectName));
+            GameObject prefab = Resources.Load<GameObject>(string.Format("Prefabs/Effects/{0}", _effectName));
             // A missing prefab leaves _particleEffect null, so Remove, SetPosition and IsDestroyed
             // treat the effect as already gone.
-            if(temp != null)
+            if(prefab != null)
             {
                 _particleEffect = Instantiate<GameObject>(_effectName);
 
