@@ -100,8 +100,8 @@ namespace GalsaNia.Quatatia.Modules.Agents.Behaviours
                     _passedTime = 0;
                     _nextIdle = UnityEngine.Random.Range(MIN_IDLE_DELAY, MAX_IDLE_DELAY);
 
-                    var irandomNode = GetRandomNodeInRadius();
-                    if (irandomNode != null)
+                    var randomNode = GetRandomNodeInRadius();
+                    if (randomNode != null)
                     {
                         // Roughly half the time the villager animates in place rather than
                         // walking; with moveAround false that half does nothing.
@@ -119,7 +119,7 @@ namespace GalsaNia.Quatatia.Modules.Agents.Behaviours
                             }
                         }else if (_moveAround)
                         {
-                            AnimationJobs.Enqueue(new MoveToJob(irandomNode, MoveSpeed.Walk));
+                            AnimationJobs.Enqueue(new MoveToJob(randomNode, MoveSpeed.Walk));
                         }
                     }
                 }
