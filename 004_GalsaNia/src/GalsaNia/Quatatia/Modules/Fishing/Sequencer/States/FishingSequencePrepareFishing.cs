@@ -45,10 +45,9 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Sequencer.States
 			IToolsManager service = ServiceLocator.Instance.GetService<IToolsManager>();
 			_equipToken = _messageBus.Service.Subscribe<EquippedMessage>(OnEquippedMessage);
 			StartTimer(MAX_RUNTIME);
-			bool flag;
-			// flag reports whether a fitting tool is already equipped. If it is, no equip messages
-			// are waited for.
-			if (service.GetAndSelectSlotForActivityTypes(FishingModule.FishingActivity, out flag) == null)
+			bool isAlreadyEquipped;
+			// If a fitting tool is already equipped, no equip messages are waited for.
+			if (service.GetAndSelectSlotForActivityTypes(FishingModule.FishingActivity, out isAlreadyEquipped) == null)
 			{
 				StopTimer();
 				Abort();
@@ -58,7 +57,7 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Sequencer.States
 			_messageBus.Service.Publish(new SetEquipmentLockMessage(this, true));
 			_messageBus.Service.Publish(new SetMovementLockMessage(this, MovementLockType.Fishing));
 			PlayerModule.Instance.SetMayBeAttacked(false, MayNotBeAttackedReason.Fishing);
-			if (flag)
+			if (isAlreadyEquipped)
 			{
 				_equipToken.Dispose();
 				Finish();
