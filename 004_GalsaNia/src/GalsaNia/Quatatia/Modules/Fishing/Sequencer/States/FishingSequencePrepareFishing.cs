@@ -42,12 +42,12 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Sequencer.States
 
 		public override void Process()
 		{
-			IToolsManager service = ServiceLocator.Instance.GetService<IToolsManager>();
+			IToolsManager toolsManager = ServiceLocator.Instance.GetService<IToolsManager>();
 			_equipToken = _messageBus.Service.Subscribe<EquippedMessage>(OnEquippedMessage);
 			StartTimer(MAX_RUNTIME);
 			bool isAlreadyEquipped;
 			// If a fitting tool is already equipped, no equip messages are waited for.
-			if (service.GetAndSelectSlotForActivityTypes(FishingModule.FishingActivity, out isAlreadyEquipped) == null)
+			if (toolsManager.GetAndSelectSlotForActivityTypes(FishingModule.FishingActivity, out isAlreadyEquipped) == null)
 			{
 				StopTimer();
 				Abort();
@@ -75,10 +75,10 @@ namespace GalsaNia.Quatatia.Modules.Fishing.Sequencer.States
 
 		private void OnEquippedMessage(EquippedMessage msg)
 		{
-			string arg = FishingModule.TOOL_NAME.ToString();
+			string rodToolName = FishingModule.TOOL_NAME.ToString();
 			// Only an equip of an item whose id holds the rod tool name moves the step on. Other
 			// equips are ignored.
-			if (msg.Slot.Item != null && msg.Slot.Item.ProductId.ToString().Contains(arg))
+			if (msg.Slot.Item != null && msg.Slot.Item.ProductId.ToString().Contains(rodToolName))
 			{
 				_equipToken.Dispose();
 				_equipToken = null;
