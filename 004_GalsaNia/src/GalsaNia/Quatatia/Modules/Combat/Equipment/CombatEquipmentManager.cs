@@ -95,33 +95,33 @@ namespace GalsaNia.Quatatia.Modules.Combat.Equipment
 					}
 					basePrice = vOCompositePrice;
 				}
-				List<CombatStat> list = new List<CombatStat>();
+				List<CombatStat> baseStats = new List<CombatStat>();
 				// Missing or non-array lists leave empty stats and types rather than null.
 				if (jToken["base_stats"] != null && jToken["base_stats"] is JArray)
 				{
 					foreach (JToken item2 in (IEnumerable<JToken>)jToken["base_stats"])
 					{
-						list.Add(new CombatStat
+						baseStats.Add(new CombatStat
 						{
 							Type = EnumConverter<StatType>.Convert(item2["type"].ToString(), true),
 							Value = item2.Value<int>("value")
 						});
 					}
 				}
-				List<EquipmentType> list2 = new List<EquipmentType>();
+				List<EquipmentType> equipmentTypes = new List<EquipmentType>();
 				if (jToken["equipment_types"] != null && jToken["equipment_types"] is JArray)
 				{
 					foreach (JToken item3 in (IEnumerable<JToken>)jToken["equipment_types"])
 					{
-						list2.Add(EnumConverter<EquipmentType>.Convert(item3.ToString(), true));
+						equipmentTypes.Add(EnumConverter<EquipmentType>.Convert(item3.ToString(), true));
 					}
 				}
 				VOEquipmentTemplate vOEquipmentTemplate = new VOEquipmentTemplate();
 				vOEquipmentTemplate.RepairCost = basePrice;
 				vOEquipmentTemplate.Durability = jToken.Value<int>("durability");
 				vOEquipmentTemplate.SocketsAmount = jToken.Value<int>("sockets");
-				vOEquipmentTemplate.BaseStats = list;
-				vOEquipmentTemplate.EquipmentTypes = list2;
+				vOEquipmentTemplate.BaseStats = baseStats;
+				vOEquipmentTemplate.EquipmentTypes = equipmentTypes;
 				vOEquipmentTemplate.CarryType = jToken.Value<string>("carry_type");
 				return vOEquipmentTemplate;
 			}
@@ -135,19 +135,19 @@ namespace GalsaNia.Quatatia.Modules.Combat.Equipment
 			if (product.ProductTemplate.Categories.Contains(ProductCategory.combatEquipment))
 			{
 				JToken jToken = data["combat_info"];
-				List<CombatStat> list = new List<CombatStat>();
+				List<CombatStat> stats = new List<CombatStat>();
 				if (jToken["stats"] != null && jToken["stats"] is JArray)
 				{
 					foreach (JToken item in (IEnumerable<JToken>)jToken["stats"])
 					{
-						list.Add(new CombatStat
+						stats.Add(new CombatStat
 						{
 							Type = EnumConverter<StatType>.Convert(item["type"].ToString(), true),
 							Value = item.Value<int>("value")
 						});
 					}
 				}
-				List<IEquipmentSocket> list2 = new List<IEquipmentSocket>();
+				List<IEquipmentSocket> sockets = new List<IEquipmentSocket>();
 				VOEquipment vOEquipment = new VOEquipment();
 				if (jToken["sockets"] != null && jToken["sockets"] is JArray)
 				{
@@ -162,13 +162,13 @@ namespace GalsaNia.Quatatia.Modules.Combat.Equipment
 							_productManager.InitUserProduct(vOEquipmentSocket.Item);
 						}
 						vOEquipmentSocket.Equipment = vOEquipment;
-						list2.Add(vOEquipmentSocket);
+						sockets.Add(vOEquipmentSocket);
 					}
 				}
 				// Durability is read from the product root, not from "combat_info".
 				vOEquipment.Durability = data.Value<int>("durability");
-				vOEquipment.Sockets = list2;
-				vOEquipment.Stats = list;
+				vOEquipment.Sockets = sockets;
+				vOEquipment.Stats = stats;
 				return vOEquipment;
 			}
 			return null;
@@ -187,12 +187,12 @@ namespace GalsaNia.Quatatia.Modules.Combat.Equipment
 				IEquipmentTemplate equipmentTemplate = template.GetExtensionData<IEquipmentTemplate>();
 				VOEquipment vOEquipment = new VOEquipment();
 				vOEquipment.Durability = equipmentTemplate.Durability;
-				List<CombatStat> list = new List<CombatStat>();
+				List<CombatStat> stats = new List<CombatStat>();
 				if (token != null && token["stats"] != null)
 				{
 					foreach (JToken item in (IEnumerable<JToken>)token["stats"])
 					{
-						list.Add(new CombatStat
+						stats.Add(new CombatStat
 						{
 							Type = EnumConverter<StatType>.Convert(item["type"].ToString(), true),
 							Value = item.Value<int>("value")
@@ -205,37 +205,37 @@ namespace GalsaNia.Quatatia.Modules.Combat.Equipment
 					// not alter the template's list.
 					foreach (CombatStat baseStat in equipmentTemplate.BaseStats)
 					{
-						list.Add(new CombatStat
+						stats.Add(new CombatStat
 						{
 							Type = baseStat.Type,
 							Value = baseStat.Value
 						});
 					}
 				}
-				vOEquipment.Stats = list;
-				List<IEquipmentSocket> list2 = new List<IEquipmentSocket>();
+				vOEquipment.Stats = stats;
+				List<IEquipmentSocket> sockets = new List<IEquipmentSocket>();
 				// A count of zero or less creates no sockets. Each socket gets a new Mongo id.
 				for (int i = ((token != null) ? token.Value<int>("socket_amount") : equipmentTemplate.SocketsAmount); i > 0; i--)
 				{
-					list2.Add(new VOEquipmentSocket
+					sockets.Add(new VOEquipmentSocket
 					{
 						Id = MongoId.CreateNew(),
 						Equipment = vOEquipment
 					});
 				}
-				vOEquipment.Sockets = list2;
+				vOEquipment.Sockets = sockets;
 				if (token != null && token["skills"] != null)
 				{
-					int num = 0;
+					int socketIndex = 0;
 					// Skills fill sockets in order, and extra skills beyond the socket count are
 					// dropped. For example, 3 skills with 2 sockets fill only sockets 0 and 1.
 					foreach (JToken item2 in (IEnumerable<JToken>)token["skills"])
 					{
-						if (num < list2.Count)
+						if (socketIndex < sockets.Count)
 						{
-							list2[num].Item = _productManager.CreateUserProduct(item2.ToString(), null);
+							sockets[socketIndex].Item = _productManager.CreateUserProduct(item2.ToString(), null);
 						}
-						num++;
+						socketIndex++;
 					}
 				}
 				return vOEquipment;
