@@ -35,12 +35,12 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Commands
 
             if(result.data != null)
             {
-                GetNotificationsResponse list = new GetNotificationsResponse();
+                GetNotificationsResponse response = new GetNotificationsResponse();
                 // The response JSON is a plain array, which is why the target type is itself a
                 // list.
-                GalsaNia.Core.WebServices.RemoteServices.Converter.PopulateObject(list, result.data.ToString(Formatting.None, new JsonConverter[0]), false);
+                GalsaNia.Core.WebServices.RemoteServices.Converter.PopulateObject(response, result.data.ToString(Formatting.None, new JsonConverter[0]), false);
 
-                _messageBus.Publish(new NotificationsReceivedMessage(this, list));
+                _messageBus.Publish(new NotificationsReceivedMessage(this, response));
             }
         }
     }
