@@ -73,9 +73,9 @@ namespace GalsaNia.Quatatia.Modules.Combat.Entities
 		public override int GetStat(StatType stat)
 		{
 			CombatStat combatStat = Data.Stats.FirstOrDefault((CombatStat e) => e.Type == stat);
-			int num = _data.EquipmentSlots.Where((VOEquipmentSlot e) => e.Item != null && e.Item.GetExtensionData<IEquipment>().Durability > 0f).SelectMany((VOEquipmentSlot e) => e.Item.GetExtensionData<IEquipment>().Stats).Where((CombatStat s) => s.Type == stat)
+			int equipmentBonus = _data.EquipmentSlots.Where((VOEquipmentSlot e) => e.Item != null && e.Item.GetExtensionData<IEquipment>().Durability > 0f).SelectMany((VOEquipmentSlot e) => e.Item.GetExtensionData<IEquipment>().Stats).Where((CombatStat s) => s.Type == stat)
 				.Sum((CombatStat s) => s.Value);
-			return ((combatStat == null) ? 0 : combatStat.Value) + num;
+			return ((combatStat == null) ? 0 : combatStat.Value) + equipmentBonus;
 		}
 	}
 }
