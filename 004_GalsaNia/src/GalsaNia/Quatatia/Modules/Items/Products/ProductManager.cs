@@ -143,10 +143,10 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
         {
             // Adds only the missing slots. For example, MaxSpace 40 with 32 slots adds 8. Zero or
             // a negative difference changes nothing.
-            int num = _warehouseData.MaxSpace - _warehouseData.Slots.Count();
-            if(num > 0)
+            int missingSlots = _warehouseData.MaxSpace - _warehouseData.Slots.Count();
+            if(missingSlots > 0)
             {
-                _inventory.IncreaseInventory(num, MoveItemCommand.SlotType.Warehouse);
+                _inventory.IncreaseInventory(missingSlots, MoveItemCommand.SlotType.Warehouse);
             }
         }
 
@@ -224,21 +224,21 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
         // Return the number of items missing in label to produce something.
         public IEnumerable<ProductCount> GetMissingProducts(IEnumerable<ProductCount> neededProducts)
         {
-            List<ProductCount> list = new List<ProductCount>();
+            List<ProductCount> missingProducts = new List<ProductCount>();
             foreach (ProductCount item in neededProducts)
             {
                 int productCount = GetProductCount(item.Product.Id);
                 if (productCount < item.Count)
                 {
                     // Difference betwin desire and actual count in storage.
-                    list.Add(new ProductCount
+                    missingProducts.Add(new ProductCount
                     {
                         Product = item.Product,
                         Count = item.Count - productCount
                     });
                 }
             }
-            return list;
+            return missingProducts;
         }
 
         public IUserProduct CreateUserProduct(string productId, JObject token = null)
