@@ -183,9 +183,9 @@ namespace GalsaNia.Quatatia.Modules.Minimap.Scripts
                 {
                     // Chests that have already been opened are dimmed.
                     var isActive = !container.Data.open;
-                    var matSupGO = CreateMarker("oeffnen", entity, MarkerNode, isActive);
+                    var containerGO = CreateMarker("oeffnen", entity, MarkerNode, isActive);
 
-                    PlaceEntity(entity, matSupGO.GetComponent<MiniMapMarker>());
+                    PlaceEntity(entity, containerGO.GetComponent<MiniMapMarker>());
                 }
             }
         }
