@@ -79,8 +79,8 @@ namespace GalsaNia.Quatatia.Modules.Follower
         {
             // The title key is the template id plus "_inventory_title". The window shows the live
             // slot array, not a copy.
-            var onyWarehouseWindowAction = new WarehouseWindowAction( _follower.Data.Inventory.Slots, false, (string)_follower.Template.Id + "_inventory_title");
-            _messageBus.Publish(new Navigate(this, typeof(WarehouseWindow), NavigateAction.Show, WindowMode.ShowInventory, onyWarehouseWindowAction));
+            var warehouseWindowAction = new WarehouseWindowAction( _follower.Data.Inventory.Slots, false, (string)_follower.Template.Id + "_inventory_title");
+            _messageBus.Publish(new Navigate(this, typeof(WarehouseWindow), NavigateAction.Show, WindowMode.ShowInventory, warehouseWindowAction));
         }
 
 		public void Dispose()
