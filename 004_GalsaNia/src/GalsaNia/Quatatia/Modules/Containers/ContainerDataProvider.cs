@@ -125,8 +125,8 @@ namespace GalsaNia.Quatatia.Modules.Containers
                 }
 
                 Vector3 particlePosition = Owner.Spatial.CenterCell.ToWorldPos() + new Vector3(0.5f, 0f, -0.5f);
-                var ve = new ParticleVisualEffect(particlePosition, Vector3.zero, "PotDust");
-                _bus.Publish(new EffectMessage(this, ve));
+                var dustEffect = new ParticleVisualEffect(particlePosition, Vector3.zero, "PotDust");
+                _bus.Publish(new EffectMessage(this, dustEffect));
 
                 if (Template.SoundDestroyed != null)
                 {
