@@ -11,15 +11,15 @@ namespace GalsaNia.Quatatia.Modules.Maintenance.Debug
     /// </summary>
     public class UnlockUpgradeVariation : AbstractDebugCommandVariation
     {
-        private BuildingDataProvider _b;
-        private string _uId;
+        private BuildingDataProvider _building;
+        private string _upgradeId;
 
         public UnlockUpgradeVariation( BuildingDataProvider building, string upgradeId )
         {
-            _b = building;
-            _uId = upgradeId;
+            _building = building;
+            _upgradeId = upgradeId;
             _data.Add("building_instance_id", building.Id);
-            _data.Add("upgrade_id", _uId);
+            _data.Add("upgrade_id", _upgradeId);
         }
 
         public override string SubCommand
@@ -31,22 +31,22 @@ namespace GalsaNia.Quatatia.Modules.Maintenance.Debug
         {
             // Only the first template whose id matches is applied; if no id matches, nothing
             // happens locally.
-            foreach (var upgradeTempl in _b.Template.upgrades)
+            foreach (var upgradeTempl in _building.Template.upgrades)
             {
-                if (upgradeTempl.Id == _uId)
+                if (upgradeTempl.Id == _upgradeId)
                 {
                     var upgrade = new VOUpgrade();
                     upgrade.Template = upgradeTempl;
                     // The bonuses are applied before the upgrade is registered and before the
                     // finished message goes out.
-                    _b.ApplyBoni(upgrade);
+                    _building.ApplyBoni(upgrade);
                     upgrade.Finished = true;
                     upgrade.UpgradeId = upgradeTempl.Id;
                     // A completion time of 0 puts completion at the epoch, so the upgrade already
                     // counts as done.
                     upgrade.CompletionTime = new EpochTime(0);
 
-                    _b.Owner.GetModule<UpgradeModule>().CurrentUpgrades.Add(upgrade);
+                    _building.Owner.GetModule<UpgradeModule>().CurrentUpgrades.Add(upgrade);
                     ServiceLocator.Instance.GetService<GalsaNia.Core.Messages.IMessageBus>().Publish(new UpgradeFinishedMessage(this, upgrade));
                     break;
                 }
