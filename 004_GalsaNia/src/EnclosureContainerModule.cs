@@ -119,13 +119,13 @@ public class EnclosureContainerModule : IDisposable, IGameEntityModule, IHostsEn
     private void GetInvalidCells(GameEntity entity, List<NotPlacableReason> reasonsList,
         List<Cell> cellList) {
         ITerrain terrain = ServiceLocator.Instance.GetService<ITerrain>();
-        // Despite the name, these are the cells without a navigation node or with a blocked one,
-        // which counts as standing on the fence.
-        Cell[] validCells = entity.Spatial.OccupiedCells
+        // The cells without a navigation node or with a blocked one, which counts as standing on
+        // the fence.
+        Cell[] fenceCells = entity.Spatial.OccupiedCells
             .Where(e => terrain.GetNavigationNode(e) == null || terrain.GetNavigationNode(e).Blocked).ToArray();
-        if (validCells.Any()) {
+        if (fenceCells.Any()) {
             reasonsList.Add(NotPlacableReason.PlacedOnFence);
-            cellList.AddRange(validCells);
+            cellList.AddRange(fenceCells);
         }
     }
 
