@@ -144,19 +144,18 @@ public class ColorUtil
     /// Negative values produce a darker color.</param>
     public static Color ChangeColorBrightness(Color color, float correctionFactor)
     {
-        float red = 0;
-        float green = 0;
-        float blue = 0;
+        float hue = 0;
+        float saturation = 0;
+        float value = 0;
 
-        // Unity returns hue, saturation and value in 0..1; the variable names red, green and blue
-        // actually hold H, S and V.
-        Color.RGBToHSV(color, out red, out green, out blue);
+        // Unity returns hue, saturation and value in 0..1.
+        Color.RGBToHSV(color, out hue, out saturation, out value);
 
         // Only V is shifted, so 0.5 with a factor of -0.3 becomes 0.2; the result is not clamped
         // back into 0..1 here.
-        blue += correctionFactor;
+        value += correctionFactor;
 
-        var newColor = Color.HSVToRGB(red, green, blue);
+        var newColor = Color.HSVToRGB(hue, saturation, value);
 
         return newColor;
     }
