@@ -155,8 +155,6 @@ public class ColorUtil
         // back into 0..1 here.
         value += correctionFactor;
 
-        var newColor = Color.HSVToRGB(hue, saturation, value);
-
-        return newColor;
+        return Color.HSVToRGB(hue, saturation, value);
     }
 }
