@@ -27,16 +27,16 @@ namespace TextureActions
 		{
 			Texture2D texture = new Texture2D(targetWidth, targetHeight, source.format, false);
 			texture.filterMode = FilterMode.Point;
-			// incX holds the height ratio and drives sampleY; incY drives sampleX. Example: a
+			// incY is the height ratio and drives sampleY; incX drives sampleX. Example: a
 			// source 256 wide scaled to 64 steps 4 source columns per target column.
-			float incX = (float)((float)source.height / (float)targetHeight);
-			float incY = (float)((float)source.width / (float)targetWidth);
+			float incY = (float)((float)source.height / (float)targetHeight);
+			float incX = (float)((float)source.width / (float)targetWidth);
 			for (int y = 0; y < texture.height; y++)
 			{
 				for (int x = 0; x < texture.width; x++)
 				{
-					int sampleX = (int)(x * incY);
-					int sampleY = (int)(y * incX);
+					int sampleX = (int)(x * incX);
+					int sampleY = (int)(y * incY);
 					Color color = source.GetPixel(sampleX, sampleY);
 					texture.SetPixel(x, y, color);
 				}
