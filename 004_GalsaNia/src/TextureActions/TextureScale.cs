@@ -29,8 +29,8 @@ namespace TextureActions
 			texture.filterMode = FilterMode.Point;
 			// incY is the height ratio and drives sampleY; incX drives sampleX. Example: a
 			// source 256 wide scaled to 64 steps 4 source columns per target column.
-			float incY = (float)((float)source.height / (float)targetHeight);
-			float incX = (float)((float)source.width / (float)targetWidth);
+			float incY = (float)source.height / (float)targetHeight;
+			float incX = (float)source.width / (float)targetWidth;
 			for (int y = 0; y < texture.height; y++)
 			{
 				for (int x = 0; x < texture.width; x++)
