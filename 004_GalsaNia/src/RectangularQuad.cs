@@ -14,13 +14,13 @@ public partial class RectangularQuad {
     /// </summary>
     public static IEnumerable< RectangularQuad > FromTriangles( IEnumerable< Triangle > tris ) {
         var quads = new List< RectangularQuad >();
-        var triCountsByNormal =
+        var trisByNormal =
             tris.Where((each) => each.IsRightAngled)
                 .GroupBy( (each) => each.Normal )
                 .Select( (each) => each.ToList() )
                 .ToArray();
 
-        foreach( var trisForNormal in triCountsByNormal ){
+        foreach( var trisForNormal in trisByNormal ){
             var triangles = trisForNormal;
             RectangularQuad foundQuad;
             while( ( foundQuad = FindQuadAndRemoveTris( triangles ) ) != null) {
