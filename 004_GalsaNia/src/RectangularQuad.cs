@@ -21,9 +21,8 @@ public partial class RectangularQuad {
                 .ToArray();
 
         foreach( var trisForNormal in trisByNormal ){
-            var triangles = trisForNormal;
             RectangularQuad foundQuad;
-            while( ( foundQuad = FindQuadAndRemoveTris( triangles ) ) != null) {
+            while( ( foundQuad = FindQuadAndRemoveTris( trisForNormal ) ) != null) {
                 quads.Add( foundQuad );
             }
         }
