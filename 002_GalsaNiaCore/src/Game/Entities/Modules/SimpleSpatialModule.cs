@@ -70,14 +70,14 @@ namespace GalsaNia.Core.Game.Entities.Modules
             Cell = cell;
             // The footprint does not change with position, so the current set is passed as the old
             // occupied cells.
-            OnMoved(old, Cell, _dummyCellSet);
+            OnMoved(old, Cell, _localCells);
         }
 
 
         public void MoveTo(float x, float y, float z = 0.0f)
         {
             // Only a change of whole cell raises the moved event; moves within a cell are silent.
-            Reset(x, y, _dummyCellSet, z);
+            Reset(x, y, _localCells, z);
         }
 
         public void Move(float dx, float dy, float dz = 0.0f)
@@ -89,7 +89,7 @@ namespace GalsaNia.Core.Game.Entities.Modules
 
             if (AdjustCellAndLocalOffset())
             {
-                OnMoved(old, Cell, _dummyCellSet);
+                OnMoved(old, Cell, _localCells);
             }
         }
 
@@ -151,8 +151,8 @@ namespace GalsaNia.Core.Game.Entities.Modules
             _localOffsetX = x - newCellX;
             _localOffsetY = y - newCellY;
             _localOffsetZ = z - newCellZ;
-            _dummyCellSet = localOccupiedCells;
-            OnMoved(old, Cell, _dummyCellSet);
+            _localCells = localOccupiedCells;
+            OnMoved(old, Cell, _localCells);
         }
 
         public void Reset(float x, float y, CellSet localOccupiedCells, float z = 0.0f)
@@ -166,9 +166,9 @@ namespace GalsaNia.Core.Game.Entities.Modules
             _localOffsetX = x - newCellX;
             _localOffsetY = y - newCellY;
             _localOffsetZ = z - newCellZ;
-            _dummyCellSet = localOccupiedCells;
+            _localCells = localOccupiedCells;
             if (isMoved)
-                OnMoved(old, Cell, _dummyCellSet);
+                OnMoved(old, Cell, _localCells);
         }
 
         private void OnDeformed(IEnumerable<Cell> oldOccupiedCells)
@@ -215,25 +215,25 @@ namespace GalsaNia.Core.Game.Entities.Modules
         {
             get
             {
-                return _dummyCellSet;
+                return _localCells;
             }
         }
 
         public bool Occupies(Cell cell)
         {
-            return _dummyCellSet.Contains(cell);
+            return _localCells.Contains(cell);
         }
 
         private float _localOffsetX;
         private float _localOffsetY;
         private float _localOffsetZ;
-        private CellSet _dummyCellSet = new CellSet(0,0,0,0,0,1);
+        private CellSet _localCells = new CellSet(0,0,0,0,0,1);
 
         #region implementation of ISpatialModule
 
         public CellSet OccupiedCells
         {
-            get { return _dummyCellSet;}
+            get { return _localCells;}
         }
 
         #endregion
