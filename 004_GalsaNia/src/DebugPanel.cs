@@ -102,9 +102,9 @@ public class DebugPanel : MonoBehaviour
     private Dictionary<int, DebugPanelDataset> PendingRequests;
 
     /// <summary>
-    /// The last done request id.
+    /// The id of the last created request.
     /// </summary>
-    private int lastDoneRequestId;
+    private int lastCreatedRequestId;
 
     /// <summary>
     /// Initializes static members of the <see cref="DebugPanel"/> class.
@@ -183,7 +183,7 @@ public class DebugPanel : MonoBehaviour
         // Dictionary.Add throws when the same id is created twice before being cleared.
         PendingRequests.Add(id, new DebugPanelDataset(id, request, Stopwatch.ElapsedMilliseconds));
         // Points at the most recently created request, even though it is not finished yet.
-        lastDoneRequestId = id;
+        lastCreatedRequestId = id;
     }
 
     /// <summary>
@@ -371,7 +371,7 @@ public class DebugPanel : MonoBehaviour
     public DebugPanelDataset GetLastRequest()
     {
         // Returns a zero placeholder when the latest request was already cleared.
-        return PendingRequests.ContainsKey(lastDoneRequestId) ? PendingRequests[lastDoneRequestId] : new DebugPanelDataset(0, string.Empty, 0);
+        return PendingRequests.ContainsKey(lastCreatedRequestId) ? PendingRequests[lastCreatedRequestId] : new DebugPanelDataset(0, string.Empty, 0);
     }
     
     /// <summary>
