@@ -44,12 +44,12 @@ public class DebugPanelEntry : MonoBehaviour
         // Reads from DoneRequests, so setup throws for an id not yet finished or already cleared.
         var dataset = DebugPanel.Instance.DoneRequests[requestId];
 
-        string labelString0 = string.Format("{0}/{1}/{2} ms", dataset.WaitTimeSpan, dataset.SendTimeSpan, dataset.ParseTimeSpan);
+        string timesText = string.Format("{0}/{1}/{2} ms", dataset.WaitTimeSpan, dataset.SendTimeSpan, dataset.ParseTimeSpan);
         // Colour is based on ProcessTime, while the panel's details colour uses TotalRequestTime,
         // so they can differ.
-        string labelString1 = dataset.ProcessTime > 1000 ? "<color=red>" : 
+        string colorTag = dataset.ProcessTime > 1000 ? "<color=red>" : 
             dataset.ProcessTime > 250 ? "<color=yellow>" : "<color=green>";
-        TimeLabel.text = string.Format("{0}{1}{2}", labelString1, labelString0, "</color>");
+        TimeLabel.text = string.Format("{0}{1}{2}", colorTag, timesText, "</color>");
         RequestLabel.text = dataset.Id + ": " + dataset.Request;
     }
 
