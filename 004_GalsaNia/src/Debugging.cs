@@ -70,8 +70,8 @@ public class Debugging : MonoBehaviour {
                     continue;
                 }
 
-                var ks = CollectAllGarbageReturnsCollectedKb();
-                var sb = new StringBuilder("[GC]Collected " + ks + " kBytes of Garbage");
+                var collectedKb = CollectAllGarbageReturnsCollectedKb();
+                var sb = new StringBuilder("[GC]Collected " + collectedKb + " kBytes of Garbage");
                 sb.AppendLine();
                 foreach (var each in toObserve) {
                     sb.AppendLine(LogInstances(each));
