@@ -275,13 +275,13 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 
         // showlogin picks the debug login screen. getServerLogins only changes which list that
         // screen shows, and it is ignored when showlogin is off.
-        bool loggin = _config.GetValue("debug/showlogin") == "true";
+        bool showLogin = _config.GetValue("debug/showlogin") == "true";
         bool useServerLogins = false;
         if (_config.HasValue("debug/getServerLogins"))
         {
             useServerLogins = (_config.GetValue("debug/getServerLogins") == "true");
         }
-        if (loggin)
+        if (showLogin)
         {
             _loginType = useServerLogins ? LoginSelectionType.Server : LoginSelectionType.Basic;
         }
