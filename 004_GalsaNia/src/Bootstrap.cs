@@ -105,7 +105,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
     };
     private float _AbsentTime;
 
-    private bool _wbPopupClosed = true;
+    private bool _welcomeBackPopupClosed = true;
     private bool _paused;
     private bool _allInitialized;
     private LoginData _lastLogin = null;
@@ -686,7 +686,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
                 {
                     absentMessageTime = 60;
                 }
-                if (_wbPopupClosed && Time.unscaledTime - _AbsentTime > absentMessageTime)
+                if (_welcomeBackPopupClosed && Time.unscaledTime - _AbsentTime > absentMessageTime)
                 {
                     _eventBus.Publish<ShowPopupMessage>(new ShowTextMessage(
                             this,
@@ -696,7 +696,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
                             null, true, OnWelcomeBackClosed
                         )
                     );
-                    _wbPopupClosed = false;
+                    _welcomeBackPopupClosed = false;
                 }
                 _eventBus.Publish(new GameResumedMessage(this));
             }
@@ -715,7 +715,7 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
 
     void OnWelcomeBackClosed(INotification not)
     {
-        _wbPopupClosed = true;
+        _welcomeBackPopupClosed = true;
     }
 
     public void StartCoroutine(IEnumerator coroutine)
