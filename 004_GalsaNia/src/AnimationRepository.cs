@@ -147,8 +147,8 @@ public class AnimationRepository : Definitions<string, AnimationResourceProvider
             {
                 // The provider name is the bundle name up to its last underscore, e.g.
                 // "hero_combat" gives "hero".
-                int dashIndex = def.name.LastIndexOf("_");
-                return def.name.Substring(0, dashIndex);
+                int underscoreIndex = def.name.LastIndexOf("_");
+                return def.name.Substring(0, underscoreIndex);
             }
         }
         else
