@@ -55,9 +55,9 @@ public class AnimationRepository : Definitions<string, AnimationResourceProvider
         if (Contains(asset))
             return GetEntry(asset);
 
-        var p = new AnimationResourceProvider(asset, this);
-        AddDefinition(asset, p);
-        return p;
+        var provider = new AnimationResourceProvider(asset, this);
+        AddDefinition(asset, provider);
+        return provider;
     }
 
     public void LoadAnimation(string baseName, string name)
@@ -102,10 +102,10 @@ public class AnimationRepository : Definitions<string, AnimationResourceProvider
 
         if (def.isAssetBundle)
         {
-            var ab = data as AssetBundle;
-            if (ab != null)
+            var bundle = data as AssetBundle;
+            if (bundle != null)
             {
-                var clips = ab.LoadAllAssets<AnimationClip>();
+                var clips = bundle.LoadAllAssets<AnimationClip>();
                 foreach (var clip in clips)
                 {
                     provider.AddAnimation(clip);
