@@ -84,9 +84,9 @@ class ExtendedDebugInfo : MonoBehaviour
         {
            
             string send = string.Empty;
-            foreach (var tmp in batchSend)
+            foreach (var line in batchSend)
             {
-                send += tmp + "\n";
+                send += line + "\n";
             }
             txtstyle.alignment = TextAnchor.MiddleCenter;
             txtstyle.normal.textColor = new Color(1, 1, 1, 0.8f);
