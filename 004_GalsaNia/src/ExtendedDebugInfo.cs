@@ -46,9 +46,9 @@ class ExtendedDebugInfo : MonoBehaviour
         while (ServiceLocator.Instance == null)
             yield return null;
 
-        IBatchManager batch = ServiceLocator.Instance.GetService<IBatchManager>();
-        batch.LazyBatch.ExecutionDelegate += OnBatchExecuted;
-        _batchManager = batch;
+        IBatchManager batchManager = ServiceLocator.Instance.GetService<IBatchManager>();
+        batchManager.LazyBatch.ExecutionDelegate += OnBatchExecuted;
+        _batchManager = batchManager;
     }
 
     private void OnDestroy()
