@@ -15,9 +15,9 @@ public class PrefabRepository : Definitions<string, GameObject>
         _messageBus = messageBus;
     }
 
-	internal void Add (string p, GameObject prefab)
+	internal void Add (string key, GameObject prefab)
 	{
-        AddDefinition(p, prefab);
-        _messageBus.Publish(new ResourceMessage(this, p));
+        AddDefinition(key, prefab);
+        _messageBus.Publish(new ResourceMessage(this, key));
 	}
 }
