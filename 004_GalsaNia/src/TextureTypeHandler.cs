@@ -20,8 +20,8 @@ public class TextureTypeHandler : IResourceTypeHandler
 	/// </summary>
 	public IEnumerator Handle (ResourceDefinition def, object data)
 	{
-		var sprite = (Texture2D)data;
-		_textureRepository.Add(def.name,new[]{sprite});
+		var texture = (Texture2D)data;
+		_textureRepository.Add(def.name,new[]{texture});
 		yield return null;
 	}
 	#endregion
