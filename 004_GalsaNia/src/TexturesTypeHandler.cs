@@ -5,11 +5,11 @@ using UnityEngine;
 
 public class TexturesTypeHandler : IResourceTypeHandler
 {
-	private TextureRepository _spriteRepository;
+	private TextureRepository _textureRepository;
 	
-	public TexturesTypeHandler (TextureRepository spriteRepository)
+	public TexturesTypeHandler (TextureRepository textureRepository)
 	{
-		_spriteRepository = spriteRepository;
+		_textureRepository = textureRepository;
 	}
 	
 	#region IResourceTypeHandler implementation
@@ -20,8 +20,8 @@ public class TexturesTypeHandler : IResourceTypeHandler
 	/// </summary>
 	public IEnumerator Handle (ResourceDefinition def, object data)
 	{
-		var sprite = (Texture2D[])data;
-		_spriteRepository.Add(def.name,sprite);
+		var textures = (Texture2D[])data;
+		_textureRepository.Add(def.name,textures);
 		yield return null;
 	}
 	#endregion
