@@ -339,10 +339,10 @@ public class PopupManager : MonoBehaviour
     }
   }
 
-  private void InitializePopup(Component mm, Type type, IEnumerable<NotificationButton> buttons, INotificationData data, bool reinitalize = false)
+  private void InitializePopup(Component notificationComponent, Type type, IEnumerable<NotificationButton> buttons, INotificationData data, bool reinitalize = false)
   {
-    this._activePopupGameObject = mm.gameObject;
-    var popupInterface = mm as INotification;
+    this._activePopupGameObject = notificationComponent.gameObject;
+    var popupInterface = notificationComponent as INotification;
     popupInterface.Manager = this;
     popupInterface.SetData(data);
     if (reinitalize)
