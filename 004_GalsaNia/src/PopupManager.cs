@@ -63,8 +63,7 @@ public class PopupManager : MonoBehaviour
     /// </summary>
     public bool DontReenqueue()
     {
-      bool result = (this.Data.PopupFlags & PopupFlag.DontReEnque) == PopupFlag.DontReEnque;
-      return result;
+      return (this.Data.PopupFlags & PopupFlag.DontReEnque) == PopupFlag.DontReEnque;
     }
   }
 
