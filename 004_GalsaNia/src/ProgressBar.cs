@@ -251,13 +251,13 @@ public class ProgressBar : MonoBehaviour
         // Example: Min 10, Max 30, shown 20 gives 0.5. A MaxAmount of 0 yields 0 rather than
         // dividing.
         float scale = MaxAmount != 0.0 ? (_internalCurrentAmount - MinAmount) / (MaxAmount - MinAmount) : 0f;
-        float num = MaxAmount != 0.0 ? (StaticAmount - MinAmount) / (MaxAmount - MinAmount) : 0f;
+        float staticScale = MaxAmount != 0.0 ? (StaticAmount - MinAmount) / (MaxAmount - MinAmount) : 0f;
         if (FillType == ProgressBarFillType.Scale)
         {
             _barTrans.localScale = Horizontal ? new Vector3(scale, 1f, 1f) : new Vector3(1f, scale, 1f);
             if (_staticBarTrans != null)
             {
-                _staticBarTrans.localScale = Horizontal ? new Vector3(num, 1f, 1f) : new Vector3(1f, num, 1f);
+                _staticBarTrans.localScale = Horizontal ? new Vector3(staticScale, 1f, 1f) : new Vector3(1f, staticScale, 1f);
             }
         }
         else
@@ -265,7 +265,7 @@ public class ProgressBar : MonoBehaviour
             Foreground.fillAmount = scale;
             if (StaticForeground != null)
             {
-                StaticForeground.fillAmount = num;
+                StaticForeground.fillAmount = staticScale;
             }
         }
         if (BoolInterpolateColor)
