@@ -66,7 +66,7 @@ public class Navigator : MonoBehaviour
         WindowLoaded(name);
     }
 
-    private void WindowLoaded(string level)
+    private void WindowLoaded(string windowName)
     {
         if (_toNavigate != null)
         {
