@@ -12,7 +12,7 @@ namespace TextureActions
 		{
 			// Saved because the loop writes blended colours into the overlay itself; they are
 			// restored after copying.
-			Color[] temp = textureOverlay.GetPixels();
+			Color[] originalOverlayPixels = textureOverlay.GetPixels();
 			for (int y = 0; y < textureOverlay.height; y++)
 			{
 				for (int x = 0; x < textureOverlay.width; x++)
@@ -31,7 +31,7 @@ namespace TextureActions
 				}
 			}
 			textureBackground.SetPixels((int)textureOverlayOffset.x, (int)textureOverlayOffset.y, textureOverlay.width, textureOverlay.height, textureOverlay.GetPixels());
-			textureOverlay.SetPixels(temp);
+			textureOverlay.SetPixels(originalOverlayPixels);
 
 			if (applyChanges)
 			{
