@@ -24,9 +24,9 @@ public class DPadArrow : MonoBehaviour
     public void Start()
     {
         _tokens = new List<MessageSubscriptionToken>();
-        IMessageBus _bus = ServiceLocator.Instance.GetService<IMessageBus>();
-        _tokens.Add(_bus.Subscribe<DPadEndedMessage>(OnDPadEnded));
-        _tokens.Add(_bus.Subscribe<DPadUsedMessage>(OnDPadUsed));
+        IMessageBus bus = ServiceLocator.Instance.GetService<IMessageBus>();
+        _tokens.Add(bus.Subscribe<DPadEndedMessage>(OnDPadEnded));
+        _tokens.Add(bus.Subscribe<DPadUsedMessage>(OnDPadUsed));
 
         var m = System.Math.Min(Screen.width, Screen.height);
         ((RectTransform)transform).sizeDelta = new Vector2(m / 1.6f, m / 1.6f);
