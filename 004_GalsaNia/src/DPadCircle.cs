@@ -39,10 +39,10 @@ public class DPadCircle : MonoBehaviour
     public void Start()
     {
         _tokens = new List<MessageSubscriptionToken>();
-        IMessageBus _bus = ServiceLocator.Instance.GetService<IMessageBus>();
-        _tokens.Add(_bus.Subscribe<DPadUsedMessage>(OnDPadStarted));
-        _tokens.Add(_bus.Subscribe<DPadEndedMessage>(OnDPadEnded));
-        _tokens.Add(_bus.Subscribe<DPadClickedMessage>(OnDPadClicked));
+        IMessageBus bus = ServiceLocator.Instance.GetService<IMessageBus>();
+        _tokens.Add(bus.Subscribe<DPadUsedMessage>(OnDPadStarted));
+        _tokens.Add(bus.Subscribe<DPadEndedMessage>(OnDPadEnded));
+        _tokens.Add(bus.Subscribe<DPadClickedMessage>(OnDPadClicked));
 
         var m = System.Math.Min(Screen.width, Screen.height);
         ((RectTransform)transform).sizeDelta = new Vector2(m / 10f, m / 10f);
