@@ -106,11 +106,11 @@ public class UniWebMessageQueue : MonoBehaviour, IWebMessageQueue
 
             byte[] bytes = Encoding.UTF8.GetBytes(msg.postData);
 
-            var r = new WebRequest(uri, bytes);
+            var request = new WebRequest(uri, bytes);
 
-            r.RequestHeaders.Add("Content-Type", "application/json");
-            r.Gzip = true;
-            r.BuildCookie(cookieData);
+            request.RequestHeaders.Add("Content-Type", "application/json");
+            request.Gzip = true;
+            request.BuildCookie(cookieData);
 
             if (Debug.isDebugBuild)
             {
@@ -118,7 +118,7 @@ public class UniWebMessageQueue : MonoBehaviour, IWebMessageQueue
             }
             float startTime = Time.realtimeSinceStartup;
             bool sentMessage = false;
-            var sending = r.Send();
+            var sending = request.Send();
             while (sending.MoveNext())
             {
                 // Only one "waiting" message is published per request, after 5 s of real time,
@@ -142,7 +142,7 @@ public class UniWebMessageQueue : MonoBehaviour, IWebMessageQueue
             // request is still slow.
             _messageBus.Publish(new WaitingForServerCommunicationMessage(this, false));
 
-            if (!string.IsNullOrEmpty(r.Error))
+            if (!string.IsNullOrEmpty(request.Error))
             {
                 if (msg.tries < MaxResends)
                 {
@@ -150,12 +150,12 @@ public class UniWebMessageQueue : MonoBehaviour, IWebMessageQueue
                 }
                 else
                 {
-                    ProcessIncomingError(msg, r.Error, WebExceptionStatus.RequestCanceled);
+                    ProcessIncomingError(msg, request.Error, WebExceptionStatus.RequestCanceled);
                 }
             }
             else
             {
-                if (r.ResponseHeaders.ContainsKey("SET-COOKIE"))
+                if (request.ResponseHeaders.ContainsKey("SET-COOKIE"))
                 {
                     if (cookieData == null)
                     {
@@ -164,7 +164,7 @@ public class UniWebMessageQueue : MonoBehaviour, IWebMessageQueue
 
                     // This parsing is simple: "a=b; path=/" yields a→b and " path"→"/". Values
                     // containing '=' are cut at the first '='.
-                    var split = r.ResponseHeaders["SET-COOKIE"].Split(';');
+                    var split = request.ResponseHeaders["SET-COOKIE"].Split(';');
 
                     for (var i = 0; i < split.Length; i++)
                     {
@@ -184,7 +184,7 @@ public class UniWebMessageQueue : MonoBehaviour, IWebMessageQueue
                     }
                 }
 
-                ProcessIncoming(msg, r.Result);
+                ProcessIncoming(msg, request.Result);
             }
         }
 
