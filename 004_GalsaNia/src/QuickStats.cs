@@ -44,9 +44,9 @@ public class QuickStats : MonoBehaviour
 		
 		// The box is one twentieth of the height tall and one eighth of the width wide, one box
 		// height above the bottom-right corner. Example: a height of 1080 gives 54 px.
-		float scale = h / 20;
+		float boxHeight = h / 20;
 		
-		Rect rect = new Rect(w - w / 8, h - scale * 2, w / 8, scale);
+		Rect rect = new Rect(w - w / 8, h - boxHeight * 2, w / 8, boxHeight);
 		
 		float msec = deltaTime * 1000.0f;
 		float fps = 1.0f / deltaTime;
