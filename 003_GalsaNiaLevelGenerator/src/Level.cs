@@ -270,12 +270,12 @@ namespace GalsaNia.LevelGenerator
             {
                 if (other.Bounds.HasContact(targetBounds))
                 {
-                    var oT = other.Connectors.FirstOrDefault(e => e.GetAbsoluteBounds().HasContact(targetBounds));
+                    var touchingConnector = other.Connectors.FirstOrDefault(e => e.GetAbsoluteBounds().HasContact(targetBounds));
 
-                    if (oT != null && tile.GetCompatibleConnector(oT) == null)
+                    if (touchingConnector != null && tile.GetCompatibleConnector(touchingConnector) == null)
                         return false;
 
-                    if (oT == null && tile.Connectors.Any(e => e.Bounds.Translated(targetBounds.X, targetBounds.Y, targetBounds.Z).HasContact(other.Bounds)))
+                    if (touchingConnector == null && tile.Connectors.Any(e => e.Bounds.Translated(targetBounds.X, targetBounds.Y, targetBounds.Z).HasContact(other.Bounds)))
                         return false;
                 }
             }
