@@ -230,17 +230,17 @@ namespace GalsaNia.LevelGenerator.Solver
 								// Each try works on copies of the level and content, so a failed
 								// branch leaves the caller's state unchanged; the pool is copied
 								// only when tiles are consumed.
-								TilePool next = _removeFromPool ? new TilePool(localPool): localPool ;
+								TilePool nextPool = _removeFromPool ? new TilePool(localPool): localPool ;
 								LevelContentPool nextLevelContent = new LevelContentPool (localLevelContent);
 								var next_level = new Level (localLevel);
 
 								var next_openEnds = next_level.GetOpenEnds ();
 								// The tile is looked up by its index in the original pool, which
 								// the copied pool keeps until the removal below.
-								var tile = next [localPool.IndexOf (nextTile)];
+								var tile = nextPool [localPool.IndexOf (nextTile)];
 
 								if (_removeFromPool)
-									next.Remove (tile);
+									nextPool.Remove (tile);
 								else 
 									tile = new Tile (tile, true);
 
@@ -250,7 +250,7 @@ namespace GalsaNia.LevelGenerator.Solver
 
 								next_level.AddTile (tile, target);
 
-								if (TryFindConnection (levelSolutions, solutions, next, nextLevelContent, next_level, next_level.GetOpenEnds (), maxTiles, depth + 1)) {
+								if (TryFindConnection (levelSolutions, solutions, nextPool, nextLevelContent, next_level, next_level.GetOpenEnds (), maxTiles, depth + 1)) {
 									// Steps are added while unwinding, deepest first; the depth 0
 									// call reverses them into placement order.
 									solutions.Add (new TileSolution (tile, target));
