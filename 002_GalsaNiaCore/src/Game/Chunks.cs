@@ -119,9 +119,9 @@ namespace GalsaNia.Core.Game {
 
         public CellSet getCellsByType( int tileType ) {
 	        CellSet newCells = new CellSet();
-	        foreach( Tile rimTile in tiles ) {
-	            if ( rimTile.type == tileType ) {
-	                newCells.Add( rimTile.x, rimTile.y );
+	        foreach( Tile tile in tiles ) {
+	            if ( tile.type == tileType ) {
+	                newCells.Add( tile.x, tile.y );
 	            }
 	        }
 	        return newCells;
