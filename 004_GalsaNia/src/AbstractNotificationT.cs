@@ -267,10 +267,10 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, INotification
       button = Instantiate(ButtonPrefab);
     }
 
-    var butt = button.GetComponent<Button>();
-    if (butt)
+    var uiButton = button.GetComponent<Button>();
+    if (uiButton)
     {
-      buttonInfo.Register(butt);
+      buttonInfo.Register(uiButton);
       buttonInfo.Notification = this;
     }
     _buttons.Add(buttonInfo);
