@@ -63,8 +63,7 @@ public class CellOverlayRenderComponent : MonoBehaviour
 		ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ShowValidCellsMessage>(OnShowValidCells);
 		ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ShowMoveArrowsMessage>(OnShowMoveArrows);
 
-		var gameEditor = Application.isEditor;
-		if (gameEditor)
+		if (Application.isEditor)
 		{
 			// The blocked-cell editing tool is attached only when running in the editor.
 			var editorComponent = gameObject.gameObject.AddComponent<StaticInvalidCellsEditorComponent>();
