@@ -21,8 +21,7 @@ namespace GalsaNia.Animations
         {
             // The first clip with that name wins; null entries are skipped. Returns null if none
             // is found.
-            AnimationClip clip = clips.Find(anim => anim != null && anim.name == animation.Name);
-            return clip;
+            return clips.Find(anim => anim != null && anim.name == animation.Name);
         }
 
         /// <summary>
