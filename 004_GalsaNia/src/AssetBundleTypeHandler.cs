@@ -13,8 +13,7 @@ public abstract class AssetBundleTypeHandler : IResourceTypeHandler
 
     public IEnumerator Handle(ResourceDefinition def, object data)
     {
-        var receivedData = (AssetBundle)data;
-        return ProcessAssetBundle(def, receivedData);
+        return ProcessAssetBundle(def, (AssetBundle)data);
     }
 
     protected abstract IEnumerator ProcessAssetBundle(ResourceDefinition def, AssetBundle ab);
