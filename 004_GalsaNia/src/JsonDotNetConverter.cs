@@ -41,8 +41,7 @@ public class JsonDotNetConverter : IJsonConverter
 
 	public T DeserializeObject<T> (string text)
 	{
-		var data = JsonConvert.DeserializeObject<T>(text, _customConverters.ToArray());
-		return data;
+		return JsonConvert.DeserializeObject<T>(text, _customConverters.ToArray());
 	}
 
 	/// <summary>
