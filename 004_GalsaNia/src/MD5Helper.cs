@@ -9,7 +9,6 @@ public static class MD5Helper
 		// Non-ASCII characters become '?' before hashing, unlike CryptoHelper.CreateMD5.
 		byte[] ascii = Encoding.ASCII.GetBytes(input);
 		byte[] bytes = MD5.Create().ComputeHash(ascii);
-		string result = BitConverter.ToString(bytes).Replace("-", String.Empty).ToLower();
-		return result;
+		return BitConverter.ToString(bytes).Replace("-", String.Empty).ToLower();
 	}
 }
