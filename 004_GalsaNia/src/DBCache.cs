@@ -258,9 +258,7 @@ public class DBCache : MonoBehaviour
         var md5 = new MD5CryptoServiceProvider();
         var fromData = Encoding.Default.GetBytes(identifier);
         var targetData = md5.ComputeHash(fromData);
-        var byte2String = BitConverter.ToString(targetData).Replace("-", string.Empty);
-
-        return byte2String;
+        return BitConverter.ToString(targetData).Replace("-", string.Empty);
     }
 
     //================================================================================
