@@ -170,7 +170,7 @@ public class DBCache : MonoBehaviour
 
             var path = "*.*";
             if (!string.IsNullOrEmpty(identifier))
-                path = EncryptIdentifier(identifier);
+                path = HashIdentifier(identifier);
             var files = Directory.GetFiles(GetPath(table), path);
             foreach (var filename in files)
             {
@@ -253,7 +253,7 @@ public class DBCache : MonoBehaviour
     /// </summary>
     /// <param name="identifier">cache key</param>
     /// <returns>hashed cache key</returns>
-    private static string EncryptIdentifier(string identifier)
+    private static string HashIdentifier(string identifier)
     {
         var md5 = new MD5CryptoServiceProvider();
         var fromData = Encoding.Default.GetBytes(identifier);
@@ -325,7 +325,7 @@ public class DBCache : MonoBehaviour
             {
                 Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
 
-                var filename = EncryptIdentifier(entriesToWrite.ElementAt(0).Identifier);
+                var filename = HashIdentifier(entriesToWrite.ElementAt(0).Identifier);
 
                 using (
                     var stream = File.Open(Path.Combine(GetPath(entriesToWrite.ElementAt(0).Table), filename),
