@@ -110,7 +110,7 @@ namespace GalsaNia.LevelGenerator.Solver
 
                 // The offset is random within the slack, so the item stays inside the space. For
                 // example, a space 5 wide and an item 2 wide give an X offset of 0 to 3.
-                var targetBounds = new Cuboid(
+                return new Cuboid(
                     tile.Bounds.X + spaceBounds.X + _random.Next(0, spaceBounds.XExpand - content.Size.XExpand + 1),
                     tile.Bounds.Y + spaceBounds.Y,
                     tile.Bounds.Z + spaceBounds.Z + _random.Next(0, spaceBounds.ZExpand - content.Size.ZExpand + 1),
@@ -118,8 +118,6 @@ namespace GalsaNia.LevelGenerator.Solver
                     0,
                     content.Size.ZExpand
                     );
-
-                return targetBounds;
             }
 
             return null;
