@@ -54,8 +54,7 @@ public class LocalizedLabel : MonoBehaviour
             parameters = new Dictionary<string, string>();
             foreach (var keyValuePair in Parameters)
             {
-                    string defVal = keyValuePair.defaultValue;
-                    parameters.Add(keyValuePair.key, defVal);
+                    parameters.Add(keyValuePair.key, keyValuePair.defaultValue);
 
             }
         }
