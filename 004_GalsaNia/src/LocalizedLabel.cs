@@ -52,9 +52,9 @@ public class LocalizedLabel : MonoBehaviour
         if (Parameters != null && Parameters.Count > 0)
         {
             parameters = new Dictionary<string, string>();
-            foreach (var keyValuePair in Parameters)
+            foreach (var locaParameter in Parameters)
             {
-                    parameters.Add(keyValuePair.key, keyValuePair.defaultValue);
+                    parameters.Add(locaParameter.key, locaParameter.defaultValue);
 
             }
         }
