@@ -206,7 +206,7 @@ namespace Alvario.Modules.CrossPromotion
 
         public GameObject SpawnContainer()
         {
-            var newContainer = Instantiate(ContainerPrefab, GridGO.transform) as GameObject;
+            var newContainer = Instantiate(ContainerPrefab, GridGO.transform);
             newContainer.transform.localScale = Vector3.one;
             return newContainer;
         }

@@ -59,13 +59,13 @@ namespace Alvario.Modules.CrossPromotion
             // Adds an EventSystem only when none exists, since UI input needs exactly one.
             if (eventSystems == null || eventSystems.Length == 0)
             {
-                var newEventSystem = Instantiate(EventSystemPrefab, transform) as GameObject;
+                var newEventSystem = Instantiate(EventSystemPrefab, transform);
                 newEventSystem.transform.localScale = Vector3.one;
             }
 
             if (PopUpGO == null)
             {
-                PopUpGO = Instantiate(PopUpPrefab, transform) as GameObject;
+                PopUpGO = Instantiate(PopUpPrefab, transform);
                 PopUpGO.transform.localScale = Vector3.one;
 
                 PopUp.CrossPromotionModule = this;

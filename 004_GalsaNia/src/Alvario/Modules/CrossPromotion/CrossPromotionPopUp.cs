@@ -49,7 +49,7 @@ namespace Alvario.Modules.CrossPromotion
         {
             foreach (GameObject menuButtonPrefab in MenuButtonPrefabList)
             {
-                var menuButton = Instantiate(menuButtonPrefab, menuButtonsPanel.transform) as GameObject;
+                var menuButton = Instantiate(menuButtonPrefab, menuButtonsPanel.transform);
                 menuButton.transform.localScale = Vector3.one;
                 var menuGO = menuButton.GetComponentInChildren<CrossPromotionMenu>().gameObject;
                 // The menu is moved out of its button into the menus panel, so showing or hiding a

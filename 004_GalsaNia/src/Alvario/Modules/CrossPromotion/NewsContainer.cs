@@ -69,7 +69,7 @@ namespace Alvario.Modules.CrossPromotion {
 		}
 
 		public void CreateText(){
-			GameObject go = Instantiate(TextPrefab, BodyPanelGO.transform) as GameObject;
+			GameObject go = Instantiate(TextPrefab, BodyPanelGO.transform);
 			go.transform.localScale = Vector3.one;
 			CurrentTextGO = go;
 		}
@@ -92,7 +92,7 @@ namespace Alvario.Modules.CrossPromotion {
 		}
 
 		public void CreateImage(NewsMenu newsMenu, string imageURL, string url, bool showOverlay){
-			GameObject go  = Instantiate(ImagePrefab, BodyPanelGO.transform) as GameObject;
+			GameObject go  = Instantiate(ImagePrefab, BodyPanelGO.transform);
 			go.transform.localScale = Vector3.one;
 			go.GetComponent<NewsImage>().NewsMenu = newsMenu;
 			go.GetComponent<NewsImage>().ImageUrl = imageURL;

@@ -46,7 +46,7 @@ namespace Alvario.Modules.CrossPromotion {
 		public bool ShowOverlay {
 			set {
 				if(value){
-					GameObject go  = Instantiate(OverlayPrefab, LayoutEleCom.transform) as GameObject;
+					GameObject go  = Instantiate(OverlayPrefab, LayoutEleCom.transform);
 					go.transform.localScale = Vector3.one;
 				}
 			}
