@@ -98,7 +98,7 @@ public class EntityHighlightRenderComponent : MonoBehaviour {
 	{
 		foreach (var entity in entities)
 		{
-			var newObj = (GameObject)Instantiate(prefab);
+			var newObj = Instantiate(prefab);
 			newObj.name = name;
 			var component = newObj.GetComponent<EntityHighlightArrow>();
 			component.RootCanvasRect = UIRoot;
