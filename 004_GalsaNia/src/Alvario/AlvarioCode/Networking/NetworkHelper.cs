@@ -14,7 +14,7 @@ namespace Alvario.AlvarioCode.Networking
 				if (!Uri.IsWellFormedUriString(url, UriKind.RelativeOrAbsolute)) return false;
 				//Creating the HttpWebRequest
 				HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.Create(new Uri(url));
-				//Setting the Request method HEAD
+				//Setting the request timeout, in milliseconds
 				request.Timeout = 15000;
 				// HEAD fetches headers only; the timeout is 15 seconds.
 				request.Method = "HEAD";
