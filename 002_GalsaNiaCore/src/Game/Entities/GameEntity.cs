@@ -118,9 +118,9 @@ namespace GalsaNia.Core.Game.Entities
 
         public T GetModule<T>()
         {
-            for (int count = 0; count < _modules.Count; count++)
+            for (int i = 0; i < _modules.Count; i++)
             {
-                var m = _modules[count];
+                var m = _modules[i];
                 if (typeof(T).IsInstanceOfType(m))
                     return (T)m;
             }
