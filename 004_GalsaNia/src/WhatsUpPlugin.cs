@@ -9,7 +9,7 @@ public class WhatsUpPlugin : MonoBehaviour
 	/// </summary>
 	public bool IsAppInstalled( string identifier ){
 		
-		bool ret = false;
+		bool installed = false;
 		
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"); 
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"); 
@@ -27,9 +27,9 @@ public class WhatsUpPlugin : MonoBehaviour
 		    AndroidJNI.ExceptionClear();
 		}
 		else{
-			 ret = true;
+			 installed = true;
 		}
-		return ret;
+		return installed;
 		
 	}
 	
