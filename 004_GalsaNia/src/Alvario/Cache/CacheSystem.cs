@@ -206,8 +206,8 @@ namespace Alvario.Cache
                 Debug.Log("[Cache] - File is cached: " + url);
 
             // check hash
-            var c = File.ReadAllBytes(urlEntity.Obj.PathToFile);
-            return string.Equals(hash, HashData(c));
+            var cachedBytes = File.ReadAllBytes(urlEntity.Obj.PathToFile);
+            return string.Equals(hash, HashData(cachedBytes));
         }
 
         public virtual bool HasCached(string url)
