@@ -122,16 +122,16 @@ namespace GalsaNia.LevelGenerator
 
 		public override bool Equals(object obj)
 		{
-			Cuboid a = obj as Cuboid;
-			if (a == null)
+			Cuboid other = obj as Cuboid;
+			if (other == null)
 				return false;
 
-			return this.X == a.X &&
-				this.Y == a.Y &&
-				this.Z == a.Z &&
-				this.XExpand == a.XExpand &&
-				this.YExpand == a.YExpand &&
-				this.ZExpand == a.ZExpand;
+			return this.X == other.X &&
+				this.Y == other.Y &&
+				this.Z == other.Z &&
+				this.XExpand == other.XExpand &&
+				this.YExpand == other.YExpand &&
+				this.ZExpand == other.ZExpand;
 		}
 
 		public override int GetHashCode()
