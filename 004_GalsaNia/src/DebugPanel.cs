@@ -477,18 +477,18 @@ public class DebugPanel : MonoBehaviour
 
             // Valid only because done requests remain in PendingRequests, so the difference counts
             // unfinished requests.
-            var rq = PendingRequests.Count - DoneRequests.Count;
-            if (rq < 2)
+            var pendingCount = PendingRequests.Count - DoneRequests.Count;
+            if (pendingCount < 2)
             {
-                RequestQueueLabel.text = "<color=green>" + "Pending Requests: " + rq + "</color>";
+                RequestQueueLabel.text = "<color=green>" + "Pending Requests: " + pendingCount + "</color>";
             }
-            else if (rq < 5)
+            else if (pendingCount < 5)
             {
-                RequestQueueLabel.text = "<color=yellow>" + "Pending Requests: " + rq + "</color>";
+                RequestQueueLabel.text = "<color=yellow>" + "Pending Requests: " + pendingCount + "</color>";
             }
             else
             {
-                RequestQueueLabel.text = "<color=red>" + "Pending Requests: " + rq + "</color>";
+                RequestQueueLabel.text = "<color=red>" + "Pending Requests: " + pendingCount + "</color>";
             }
         }
     }
