@@ -322,9 +322,9 @@ public class ProgressBar : MonoBehaviour
                     module.limitX = new ParticleSystem.MinMaxCurve(Foreground.fillAmount);
                     module.limitY = new ParticleSystem.MinMaxCurve(Foreground.fillAmount);
                 }
-                ParticleSystem.VelocityOverLifetimeModule module2 = particleSystem.velocityOverLifetime;
+                ParticleSystem.VelocityOverLifetimeModule velocityModule = particleSystem.velocityOverLifetime;
                 // Velocity over lifetime runs only once the bar is at least 80% full.
-                module2.enabled = Foreground.fillAmount >= 0.8f;
+                velocityModule.enabled = Foreground.fillAmount >= 0.8f;
             }
         }
         if (Horizontal)
