@@ -243,12 +243,12 @@ namespace GalsaNia.Quatatia.Dude
 		{
 			if (_currentAnimation != null)
 			{
-				var ccc = _currentAnimation.Config.Properties.GetProperty<string>("layer", null);
-				if (ccc != null)
+				var layer = _currentAnimation.Config.Properties.GetProperty<string>("layer", null);
+				if (layer != null)
 				{
-					if (ccc == "upperBody")
+					if (layer == "upperBody")
 						return 1;
-					else if (ccc == "fullBody")
+					else if (layer == "fullBody")
 						return 0;
 				}
 			}
@@ -263,12 +263,12 @@ namespace GalsaNia.Quatatia.Dude
 		{
 			if (_currentAnimation != null)
 			{
-				var ccc = _currentAnimation.Config.Properties.GetProperty<string>("layer", null);
-				if (ccc != null)
+				var layer = _currentAnimation.Config.Properties.GetProperty<string>("layer", null);
+				if (layer != null)
 				{
-					if (ccc == "upperBody")
+					if (layer == "upperBody")
 						return "SpecialB";
-					else if (ccc == "fullBody")
+					else if (layer == "fullBody")
 						return "SpecialA";
 				}
 			}
