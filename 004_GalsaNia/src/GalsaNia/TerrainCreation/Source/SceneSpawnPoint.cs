@@ -241,7 +241,7 @@ namespace GalsaNia.TerrainCreation.Source
             _spawnType = typeof(TData);
             _gameEntityType = gameEntityType;
 
-            var identos = new List<string>();
+            var templateIds = new List<string>();
             // The service locator may be missing in edit mode, which leaves the list empty.
             if (ServiceLocator.Instance != null &&
                 ServiceLocator.Instance.HasService<IFactoryManager>())
@@ -254,15 +254,15 @@ namespace GalsaNia.TerrainCreation.Source
                 {
                     foreach (VOParkObjectTemplate template in factory.Templates.GetTemplates())
                     {
-                        identos.Add(template.Id);
+                        templateIds.Add(template.Id);
                     }
                 }
             }
 
-            Identifiers = identos.ToArray();
+            Identifiers = templateIds.ToArray();
 
             // False means no template ids were found, and the caller substitutes a fallback list.
-            return identos.Count > 0;
+            return templateIds.Count > 0;
         }
 
         private void OnDrawGizmos()
