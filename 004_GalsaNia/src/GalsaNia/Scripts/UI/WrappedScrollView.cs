@@ -608,7 +608,7 @@ namespace GalsaNia.Scripts.UI
       // Unscaled time lets the carousel keep coasting while Time.timeScale is 0, for example in a
       // paused game.
       float deltaTime = Time.unscaledDeltaTime;
-      Vector2 offset = CalculateOffset((Vector2)Vector2.zero);
+      Vector2 offset = CalculateOffset(Vector2.zero);
       // More than 50 units/s on x counts as moving. SwipingCoroutine and the drag handlers use
       // this to reject direction reversals.
       _moving = m_Velocity.x > 50f || m_Velocity.x < -50f;
