@@ -102,8 +102,7 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes
 			IRepearable rep = null;
 			if (slot.Item != null)
 			{
-				// The item is cast to IExtensionDataProvider whenever the slot holds one.
-				rep = ((IExtensionDataProvider) slot.Item).GetExtensionData<IRepearable>();
+				rep = slot.Item.GetExtensionData<IRepearable>();
 			}
 
 			return rep;
