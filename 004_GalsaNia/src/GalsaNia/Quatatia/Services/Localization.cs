@@ -333,8 +333,8 @@ namespace GalsaNia.Quatatia.Services
             // The expression must be a direct property access such as r => r.Plaintext. Other
             // shapes make these casts throw.
             var memberExpression = (MemberExpression)outExpr.Body;
-            var outprop = (PropertyInfo)memberExpression.Member;
-            var reference = new TranslationPropertyReference<T>(outObj, outprop, key, tokens);
+            var property = (PropertyInfo)memberExpression.Member;
+            var reference = new TranslationPropertyReference<T>(outObj, property, key, tokens);
             // Before loading ends, the reference is queued and written when the table is complete.
             if (IsInitialized)
             {
