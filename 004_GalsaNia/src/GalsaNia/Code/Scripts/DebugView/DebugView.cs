@@ -336,11 +336,11 @@ namespace GalsaNia.Code.Scripts.DebugView {
             }
 
             if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.JoystickButton0)) {
-                var prevG = _currentGroup;
+                var previousGroup = _currentGroup;
                 _options[_currentIndex].Activate();
                 // Only a group change resets the selection, so a plain action keeps the cursor in
                 // place.
-                if (prevG != _currentGroup) {
+                if (previousGroup != _currentGroup) {
                     _currentIndex = FirstInGroup();
                 }
             }
