@@ -265,8 +265,7 @@ namespace GalsaNia.Code.Scripts.DebugView {
             if (_bgTexture == null) {
                 // A 1x1 semi-transparent grey texture stretched as the panel background.
                 _bgTexture = new Texture2D(1, 1);
-                var C = new Color(0.7f, 0.7f, 0.7f, 0.7f);
-                _bgTexture.SetPixel(0, 0, C);
+                _bgTexture.SetPixel(0, 0, new Color(0.7f, 0.7f, 0.7f, 0.7f));
                 _bgTexture.Apply();
             }
 
