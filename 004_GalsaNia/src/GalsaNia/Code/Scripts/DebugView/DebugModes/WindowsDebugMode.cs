@@ -68,7 +68,7 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes {
                 // This is the shared static style, not a copy, so every font change is restored
                 // after each label.
                 var lStyle = DebugView.LABEL_STYLE;
-                var fstyle = DebugView.LABEL_STYLE.fontStyle;
+                var originalFontStyle = DebugView.LABEL_STYLE.fontStyle;
                 foreach (var window in windows) {
                     if (window.gameObject.activeSelf) {
                         // Active windows are shown in bold italic, inactive ones in normal text.
@@ -77,7 +77,7 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes {
                         lStyle.fontStyle = FontStyle.Normal;
                     }
                     GUILayout.Label(window.GetType().Name, lStyle);
-                    lStyle.fontStyle = fstyle;
+                    lStyle.fontStyle = originalFontStyle;
                 }
             }
         }
