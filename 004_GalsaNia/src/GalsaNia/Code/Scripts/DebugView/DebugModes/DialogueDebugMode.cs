@@ -158,18 +158,18 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes
                 return;
             }
 
-            var myList = new List<DialogueModule>();
+            var dialogueModules = new List<DialogueModule>();
             foreach (var each in
                 _instanceManager.Service
                     .Current.EntityManager.GetEntities())
             {
                 if (each.HasModule<DialogueModule>())
                 {
-                    myList.Add(each.GetModule<DialogueModule>());
+                    dialogueModules.Add(each.GetModule<DialogueModule>());
                 }
             }
 
-            _myList = myList;
+            _myList = dialogueModules;
         }
         #endregion
 
