@@ -128,8 +128,7 @@ namespace GalsaNia.Quatatia.Park
             IEntityManager entityManager = type == InstanceType.Friend ? new SilentEntityManager(messageBus) : new EntityManager(messageBus);
             IParkManager parkManager = CreateParkManager(type, messageBus, parkService, userManager, userId, entityManager, followerManager);
 
-            Instance instance = new Instance(entityManager, parkManager, type);
-            return instance;
+            return new Instance(entityManager, parkManager, type);
         }
 
         private IParkManager CreateParkManager(InstanceType type, IMessageBus messageBus, ParkService parkService, IUserManager userManager, string userId, IEntityManager entityManager, IFollowerManager followerManager)
