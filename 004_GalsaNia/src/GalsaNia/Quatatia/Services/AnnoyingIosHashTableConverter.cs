@@ -23,8 +23,7 @@ namespace GalsaNia.Quatatia.Services
 				return new AnnoyingIosHashtable();
 			}
 			JObject jObject = JObject.Load(reader);
-			AnnoyingIosHashtable target = this.Create(objectType, jObject);
-			return target;
+			return this.Create(objectType, jObject);
 		}
 
 		protected override AnnoyingIosHashtable Create(Type objectType, JObject jObject)
