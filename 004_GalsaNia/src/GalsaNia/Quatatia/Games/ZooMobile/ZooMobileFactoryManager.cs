@@ -314,8 +314,7 @@ namespace GalsaNia.Quatatia.Games.ZooMobile
 		public GameEntity CreateNewEntity (string templateId, Type dataType)
 		{
 			var factory = _factoriesByDataType[dataType];
-			var entity = factory.CreateNewEntityByTemplateId(templateId, null);
-			return entity;
+			return factory.CreateNewEntityByTemplateId(templateId, null);
 		}
 
 		#region ITemplateRequester implementation
