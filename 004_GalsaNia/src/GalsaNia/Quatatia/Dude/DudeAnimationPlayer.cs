@@ -249,7 +249,7 @@ namespace GalsaNia.Quatatia.Dude
 					if (layer == "upperBody")
 						return 1;
 					else if (layer == "fullBody")
-						return 0;
+						return BASE_LAYER;
 				}
 			}
 			return BASE_LAYER;
