@@ -88,13 +88,13 @@ namespace GalsaNia.Quatatia.Helper
                 seconds = (float) Math.Floor(seconds) + 1;
             }
 
-            // Despite the names, s is seconds, h is minutes and d is hours. Example: 3725 s gives
-            // s=5, m=62, h=2, d=1, printed as "01:02:05".
-            var s = seconds % 60;
-            var m = (seconds - s) / 60;
-            var h = m % 60;
-            var d = (m - h) / 60;
-            return twoDigits(d) + ":" + twoDigits(h) + ":" + twoDigits(s);
+            // Example: 3725 s gives secondsPart=5, totalMinutes=62, minutesPart=2, hours=1, printed
+            // as "01:02:05".
+            var secondsPart = seconds % 60;
+            var totalMinutes = (seconds - secondsPart) / 60;
+            var minutesPart = totalMinutes % 60;
+            var hours = (totalMinutes - minutesPart) / 60;
+            return twoDigits(hours) + ":" + twoDigits(minutesPart) + ":" + twoDigits(secondsPart);
         }
 
         /// <summary>
@@ -118,8 +118,6 @@ namespace GalsaNia.Quatatia.Helper
         /// <param name="forceSec"></param>
         public static string timeSpanString(float seconds, bool forceSec = false)
         {
-            // Same naming as timeString: h holds minutes and d holds hours; days are split out
-            // below.
             if (seconds == 0)
             {
                 return "0 s";
@@ -128,51 +126,52 @@ namespace GalsaNia.Quatatia.Helper
             // roundup
             seconds = (float)Math.Ceiling(Convert.ToDouble(seconds));
 
-            // Example: 90061 s gives s=1, m=1501, h=1, d=25, then d0=1 day and d1=1 hour.
-            var s = seconds % 60;
-            var m = (seconds - s) / 60;
-            var h = m % 60;
-            var d = (m - h) / 60;
+            // Example: 90061 s gives secondsPart=1, totalMinutes=1501, minutesPart=1, totalHours=25,
+            // then days=1 and hoursPart=1.
+            var secondsPart = seconds % 60;
+            var totalMinutes = (seconds - secondsPart) / 60;
+            var minutesPart = totalMinutes % 60;
+            var totalHours = (totalMinutes - minutesPart) / 60;
 
-            if (d <= 0)
+            if (totalHours <= 0)
             {
-                // m counts total minutes, so when it is zero the span is under one minute and only
-                // seconds are shown.
-                if (m <= 0)
+                // totalMinutes is zero only when the span is under one minute, so only seconds are
+                // shown.
+                if (totalMinutes <= 0)
                 {
-                    return Loca.Get("time_span_seconds", "seconds", (int)s + string.Empty);
+                    return Loca.Get("time_span_seconds", "seconds", (int)secondsPart + string.Empty);
                 }
 
-                return Loca.Get("time_span_minutes_seconds", "minutes", (int)h + string.Empty, "seconds", twoDigits((int)s) + string.Empty);
+                return Loca.Get("time_span_minutes_seconds", "minutes", (int)minutesPart + string.Empty, "seconds", twoDigits((int)secondsPart) + string.Empty);
             }
 
             // Below one day, seconds are shown only with forceSec; otherwise they are dropped.
-            if (d < 24)
+            if (totalHours < 24)
             {
                 if (forceSec)
                 {
-                    return Loca.Get("time_span_hours_minutes_seconds", "hours", (int)d + string.Empty, "minutes", twoDigits((int)h), "seconds", twoDigits((int)s));
+                    return Loca.Get("time_span_hours_minutes_seconds", "hours", (int)totalHours + string.Empty, "minutes", twoDigits((int)minutesPart), "seconds", twoDigits((int)secondsPart));
                 }
 
-                if (h <= 0)
+                if (minutesPart <= 0)
                 {
-                    return Loca.Get("time_span_hours", "hours", (int)d + string.Empty);
+                    return Loca.Get("time_span_hours", "hours", (int)totalHours + string.Empty);
                 }
 
-                return Loca.Get("time_span_hours_minutes", "hours", (int)d + string.Empty, "minutes", twoDigits((int)h));
+                return Loca.Get("time_span_hours_minutes", "hours", (int)totalHours + string.Empty, "minutes", twoDigits((int)minutesPart));
             }
 
-            // Spans of a day or more: d0 is whole days and d1 the remaining hours. Without
+            // Spans of a day or more: days is whole days and hoursPart the remaining hours. Without
             // forceSec, minutes and seconds are dropped.
-            var d1 = d % 24;
-            var d0 = (d - d1) / 24;
+            var hoursPart = totalHours % 24;
+            var days = (totalHours - hoursPart) / 24;
 
             if (forceSec)
             {
-                return Loca.Get("time_span_days_hours_minutes_seconds", "days", (int)d0 + string.Empty, "hours", (int)d1 + string.Empty, "minutes", (int)h + string.Empty, "seconds", (int)s + string.Empty);
+                return Loca.Get("time_span_days_hours_minutes_seconds", "days", (int)days + string.Empty, "hours", (int)hoursPart + string.Empty, "minutes", (int)minutesPart + string.Empty, "seconds", (int)secondsPart + string.Empty);
             }
 
-            return Loca.Get("time_span_days_hours", "days", (int)d0 + string.Empty, "hours", (int)d1 + string.Empty);
+            return Loca.Get("time_span_days_hours", "days", (int)days + string.Empty, "hours", (int)hoursPart + string.Empty);
         }
 
         public static DateTime FromUnixTime(this long unixTime)
