@@ -116,11 +116,11 @@ namespace GalsaNia.Quatatia.Terrain
             if (level.Cache && _levelCache.ContainsKey(level.Name))
             {
                 world = _levelCache[level.Name].World;
-                GameObject o = _levelCache[level.Name].Geometry;
+                GameObject cachedGeometry = _levelCache[level.Name].Geometry;
                 // Instantiate appends "(Clone)" to the name, so the source name is copied back
                 // onto the clone.
-                GameObject go = Instantiate(o);
-                go.name = o.name;
+                GameObject go = Instantiate(cachedGeometry);
+                go.name = cachedGeometry.name;
                 go.transform.parent = transform;
                 go.transform.position = offsetPos;
             }
