@@ -64,7 +64,7 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes
 
 		protected override void UpdateList()
 		{
-			List<BuildingDataProvider> l = new List<BuildingDataProvider>();
+			List<BuildingDataProvider> dataProviders = new List<BuildingDataProvider>();
 
 			if (_instanceManager.Ensured)
 			{
@@ -73,11 +73,11 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes
 				foreach (GalsaNia.Core.Game.Entities.GameEntity entity in buildings)
 				{
 					// The module is added as returned, even when the entity lacks one.
-					l.Add(entity.GetModule<BuildingDataProvider>());
+					dataProviders.Add(entity.GetModule<BuildingDataProvider>());
 				}
 			}
 			// Assigned even when the manager isn't ensured, which leaves the list empty.
-			this._myList = l;
+			this._myList = dataProviders;
 		}
 
 		public override void PrintStaticContent()
