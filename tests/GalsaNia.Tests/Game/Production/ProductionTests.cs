@@ -3,6 +3,9 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Inventory;
+using GalsaNia.Quatatia.Modules.Inventory.Notifications;
+using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Items.Production;
 using GalsaNia.Quatatia.Modules.Items.Production.Notifications;
 using GalsaNia.Quatatia.Modules.Items.Production.Scripts;
@@ -49,6 +52,44 @@ namespace GalsaNia.Tests.Game.Production
             Assert.True(RunUntil(() => finished() != null, 1500));
             finished().GetComponent<Button>().onClick.Invoke();
             Assert.Equal(11, inventory.GetProductCount("bench"));
+        }
+
+        /// <summary>
+        /// Two benches made at once, finished with every slot full (the warehouse's wood dragged onto
+        /// the free one): the inventory full popup asks room for both, and once a bar slot dragged
+        /// onto its slot trash makes it, Confirm collects both.
+        /// </summary>
+        [Fact]
+        public void Two_benches_finished_into_a_full_inventory_are_both_collected_once_the_popup_makes_room()
+        {
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            var workshop = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BUILDINGS)
+                .Single(b => b.HasModule<ProductionEntityModule>());
+            var inventory = ServiceLocator.Instance.GetService<IInventoryManager>();
+            var free = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().First(s => s.Slot.Item == null && !s.Slot.Categories.Any());
+            WindowViews.ClickMenu("Warehouse");
+            var warehouse = WindowViews.Shown<WarehouseWindow>();
+            Drag.Onto(warehouse.GetComponentsInChildren<WarehouseSlotViewModel>().First(s => s.Slot != null && s.Slot.Item != null), free);
+            WindowViews.Click(warehouse, "CloseButton");
+            Tap.Press(Tap.On(workshop), "produktionsfenster");
+            var window = Shown<ProductionWindow>();
+            Assert.True(RunUntil(() => window.SlotOverview.GetComponentsInChildren<ProductionSlotViewModel>().Any(s => s.Slot != null), 10, 0.1f));
+            Click(window, "Slots/Page1/ProductionSlot(Clone)");
+            window.ProductSelection.GetComponentsInChildren<ProductConversionViewModel>().Single(c => c.ProductConversion != null).GetComponent<Button>().onClick.Invoke();
+            Popups.Click("AmountPager/Increase");
+            Popups.Click("BuyButton");
+            Assert.True(RunUntil(() => Popups.Shown != null && !(Popups.Shown is ChooseProductionNotification), 60, 0.1f));
+            Popups.Click(0);
+
+            System.Func<Pin> finished = () => Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.PinType == "finish_production" && p.gameObject.activeInHierarchy);
+            Assert.True(RunUntil(() => finished() != null, 1500));
+            finished().GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunUntil(() => { Popups.CloseNews(); return Popups.Shown is InventoryFullNotification; }, 60, 0.1f));
+            Drag.Onto(free, Popups.Shown.transform.Find("SlotTrash"));
+            Assert.True(RunUntil(() => ((InventoryFullNotification)Popups.Shown).ConfirmSelectionButton.interactable, 60, 0.1f));
+            Popups.Click("ConfirmSelectionButton");
+
+            Assert.Equal(12, inventory.GetProductCount("bench"));
         }
     }
 }

@@ -164,7 +164,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Production {
 
          /// <summary>
          /// Needs room for the result quantity times the slot quantity. If nothing fits, the popup
-         /// holds a retry command, but that command keeps the empty update list computed here.
+         /// asks room for that many and hands its own slot plan to the retry command.
          /// </summary>
          public void CollectProduction(IProductionSlot slot, GameEntity entity, bool showIngameEffect = false) {
              var productResult = slot.ProductConversion.ProductResults.First();
@@ -175,7 +175,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Production {
                  command.Execute();
              } else {
                  var notification = new InventoryFullNotificationData() {
-                         ProductsToAdd = new ProductToAdd[1] { new ProductToAdd() { Count = productResult.Quantity, Product = productResult.Product, ProductId = productResult.Product.Id } },
+                         ProductsToAdd = new ProductToAdd[1] { new ProductToAdd() { Count = productResult.Quantity * slot.Quantity, Product = productResult.Product, ProductId = productResult.Product.Id } },
                          CommandToExecute = new CollectProductsForSlotCommand(updates, slot, entity, showIngameEffect)
                  };
 
