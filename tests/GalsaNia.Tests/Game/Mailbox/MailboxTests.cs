@@ -1,6 +1,7 @@
 using System.Linq;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Inventory.Notifications;
 using GalsaNia.Quatatia.Modules.Items.Products;
@@ -8,7 +9,11 @@ using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Mailbox;
 using GalsaNia.Quatatia.Modules.Mailbox.Messages;
 using GalsaNia.Quatatia.Modules.Mailbox.Scripts;
+using GalsaNia.Quatatia.Modules.Pins;
+using GalsaNia.Tests.Game.World;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static GalsaNia.Tests.Game.Windows.WindowControls;
 
@@ -103,6 +108,32 @@ namespace GalsaNia.Tests.Game.Mailbox
             Popups.Click("ConfirmSelectionButton");
             Assert.Equal(new object[] { "stone", 3 }, new object[] { (string)free.Slot.Item.ProductId, free.Slot.Item.Count });
             Assert.DoesNotContain(Mailbox.GetMails(), m => (string)m.Id == "5a0000000000000000000b01");
+        }
+
+        /// <summary>
+        /// The one mail collected next to the mailbox, through its pin's window, and the mailbox
+        /// walked away from: its button then has the advisor point the way again.
+        /// </summary>
+        [Fact]
+        public void Away_from_the_mailbox_whose_last_mail_was_collected_there_its_button_has_the_advisor_point_the_way()
+        {
+            var mails = (JArray)_host.Server.Data["users"]["accounts"][0]["profile"]["mails"];
+            mails[2].Remove();
+            mails[1].Remove();
+            Start();
+            System.Func<Pin> mailPin = () => Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.PinType == "mail_pin" && p.gameObject.activeInHierarchy);
+            Ground.Tap(new Vector3(18.5f, 0f, -19.5f));
+            Assert.True(RunUntil(() => mailPin() != null, 600, 0.05f));
+            mailPin().GetComponent<Button>().onClick.Invoke();
+            Click(Shown<MailboxWindow>(), "Mail/Collect");
+            Assert.Empty(Mailbox.GetMails());
+            var dude = Object.FindObjectOfType<Quatatia.Dude.Dude>();
+            Ground.Tap(new Vector3(16.5f, 0f, -22.5f));
+            Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 16 && !dude.Moving, 600, 0.05f));
+
+            Object.FindObjectOfType<MailboxButton>().GetComponent<Button>().onClick.Invoke();
+
+            Assert.Equal("advisor_goto_mailbox_text", ServiceLocator.Instance.GetService<IDialogueManager>().DialoguePlayer.CurrentDialogueText.text);
         }
 
         /// <summary>Selects the mail in the shown mailbox window and presses its collect button; returns the inventory full popup once it shows.</summary>

@@ -75,14 +75,14 @@ namespace GalsaNia.Quatatia.Modules.Mailbox.Scripts {
 	    }
 
 	    /// <summary>
-	    /// Exit only reports when mail exists, matching enter; if the last mail went while inside,
-	    /// the near flag is left as it was.
+	    /// The pin is hidden when mail exists, matching enter; leaving always reports, so the near
+	    /// flag is cleared even if the last mail went while inside.
 	    /// </summary>
 	    public void OnPlayerExitTrigger() {
 		    if (_mailManager.UserHasMails) {
 				HidePin(MAIL_PIN);
-				_messageBus.Publish(new NearMailboxMessage(this, false));
 		    }
+		    _messageBus.Publish(new NearMailboxMessage(this, false));
 	    }
 
 	    private void OnMailRemovedMessage (MailRemovedMessage msg) {
