@@ -30,7 +30,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
             if (ProviderImage != null)
             {
                 // Tasks without a provider show the fallback icon "char_star".
-                ProviderImage.ProviderId = data.Task.HasProvider() ? ("icon_" + data.Task.ProviderId.Value) : "char_star";
+                ProviderImage.ProviderId = data.Task.HasProvider() ? data.Task.ProviderId.Value : "char_star";
             }
         }
 
