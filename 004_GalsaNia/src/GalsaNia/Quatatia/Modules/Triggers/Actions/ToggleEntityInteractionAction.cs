@@ -2,6 +2,7 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Collision;
 using GalsaNia.Quatatia.Modules.Interaction;
+using GalsaNia.Quatatia.Modules.Villagers.EntityModules;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using System.Collections.Generic;
@@ -22,12 +23,14 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 
 		override public void Execute(Dictionary<GlobalActionParam, object> globalActionParams)
 		{
-			// Walks every entity of the current instance, not just entity_id; entities without an
-			// EntityInteractionModule are left untouched.
+			// Only the park objects and villagers whose template id is entity_id; entities without
+			// an EntityInteractionModule are left untouched.
 			var entities = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntities();
 			foreach (var entity in entities)
 			{
-				if (entity != null && entity.HasModule<EntityInteractionModule>())
+				if (entity != null && entity.HasModule<EntityInteractionModule>() &&
+					((entity.HasModule<ParkObjectDataProvider>() && entity.GetModule<ParkObjectDataProvider>().Template.Id == entity_id) ||
+					(entity.HasModule<VillagerDataProvider>() && entity.GetModule<VillagerDataProvider>().Template.Id == entity_id)))
 				{
 					entity.GetModule<EntityInteractionModule>().DisableInteraction = !allow_interaction;
 					if (entity.HasModule<PinModule>())
