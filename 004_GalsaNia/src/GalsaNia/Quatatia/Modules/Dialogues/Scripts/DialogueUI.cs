@@ -12,11 +12,22 @@ namespace GalsaNia.Quatatia.Modules.Dialogues.Scripts
     public class DialogueUI : MonoBehaviour
     {
         public DialogueViewModel BubblePrefab;
+
+        private MessageSubscriptionToken _startedToken;
         
         public void Awake()
         {
             var bus = ServiceLocator.Instance.GetService<IMessageBus>();
-            bus.Subscribe<DialoguePlayerStartedMessage>(OnDialoguePlayerStarted);
+            _startedToken = bus.Subscribe<DialoguePlayerStartedMessage>(OnDialoguePlayerStarted);
+        }
+
+        private void OnDestroy()
+        {
+            if (_startedToken != null)
+            {
+                _startedToken.Dispose();
+                _startedToken = null;
+            }
         }
 
         private void OnDialoguePlayerStarted(DialoguePlayerStartedMessage msg)
