@@ -26,8 +26,8 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
         protected override void Init()
         {
-            _bus.Subscribe<AllInitializedMessage>(OnParkInitialized);
-            _bus.Subscribe<AdvisorUnlockedMessage>(OnAdvisorEnabled);
+            Subscribe(_bus.Subscribe<AllInitializedMessage>(OnParkInitialized));
+            Subscribe(_bus.Subscribe<AdvisorUnlockedMessage>(OnAdvisorEnabled));
         }
 
         private void OnParkInitialized(AllInitializedMessage msg)

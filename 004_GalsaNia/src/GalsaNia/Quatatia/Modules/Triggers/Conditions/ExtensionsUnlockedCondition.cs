@@ -31,7 +31,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
     protected override void Init()
     {
       // Recalculates whenever any extension is bought.
-      _bus.Subscribe<ParkExtendedMessage>(OnParkExtended);
+      Subscribe(_bus.Subscribe<ParkExtendedMessage>(OnParkExtended));
     }
 
     private void OnParkExtended(ParkExtendedMessage obj)

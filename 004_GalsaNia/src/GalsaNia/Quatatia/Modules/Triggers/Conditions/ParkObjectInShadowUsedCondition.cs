@@ -57,7 +57,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions {
 		}
 
 		protected override void Init() {
-			_bus.Subscribe<ParkObjectInShadowUsed>(OnEntityInShadowUsed);
+			Subscribe(_bus.Subscribe<ParkObjectInShadowUsed>(OnEntityInShadowUsed));
 		}
 
 		/// <summary>

@@ -33,7 +33,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
         protected override void Init()
         {
-            _bus.Subscribe<TogglePuzzleResetButtonMessage>(OnTogglePuzzleButton);
+            Subscribe(_bus.Subscribe<TogglePuzzleResetButtonMessage>(OnTogglePuzzleButton));
         }
 
         void OnTogglePuzzleButton(TogglePuzzleResetButtonMessage obj)

@@ -45,7 +45,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
         protected override void Init()
         {
-            _bus.Subscribe<BalanceChanged>(OnBalanceChanged);
+            Subscribe(_bus.Subscribe<BalanceChanged>(OnBalanceChanged));
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions {
 		}
 
 		protected override void Init() {
-			_bus.Subscribe<PlayerInShadowChangedMessage>(OnPlayerInShadowChanged);
+			Subscribe(_bus.Subscribe<PlayerInShadowChangedMessage>(OnPlayerInShadowChanged));
 		}
 
 		/// <summary>

@@ -50,7 +50,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
         protected override void Init()
         {
             _instanceManager = ServiceLocator.Instance.GetService<IInstanceManager>();
-            _bus.Subscribe<ObjectUnlockedMessage>(OnObjectUnlocked);
+            Subscribe(_bus.Subscribe<ObjectUnlockedMessage>(OnObjectUnlocked));
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
 		protected override void Init ()
 		{
-			_bus.Subscribe<UpgradeStartedMessage>(OnUpgradeStarted);
+			Subscribe(_bus.Subscribe<UpgradeStartedMessage>(OnUpgradeStarted));
 		}
 		
 		private void OnUpgradeStarted(UpgradeStartedMessage msg)
