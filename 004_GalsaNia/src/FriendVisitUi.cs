@@ -29,11 +29,13 @@ class FriendVisitUi : ViewModelBehavior
     protected override void registerServices()
     {
         base.registerServices();
+        _friends = _serviceLocator.GetService<IFriendsManager>();
     }
 
     protected override void Init()
     {
         base.Init();
+        AddSubscribtionForCleanup(_bus.Subscribe<ParkSwitchedMessage>(OnParkSwitched));
         Subject = null;
     }
 
