@@ -50,8 +50,8 @@ namespace GalsaNia.Quatatia.Modules.MiniGames.Gambling
         }
 
         /// <summary>
-        /// Setting true suppresses dialogues and then removes the DialogueModule from the owner, so
-        /// a later switch back to false finds no module to re-enable.
+        /// Setting true suppresses the owner's dialogues, and a later switch back to false lets
+        /// them play again.
         /// </summary>
         private bool disappeared
         {
@@ -61,10 +61,6 @@ namespace GalsaNia.Quatatia.Modules.MiniGames.Gambling
                 if (Owner != null && Owner.HasModule<DialogueModule>())
                 {
                     Owner.GetModule<DialogueModule>().DialoguesSupressed = _disappeared;
-                    if (_disappeared)
-                    {
-                        Owner.RemoveModules<DialogueModule>();
-                    }
                 }
                                
             }
