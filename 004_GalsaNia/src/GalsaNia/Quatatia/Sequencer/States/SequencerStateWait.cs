@@ -21,9 +21,6 @@ namespace GalsaNia.Quatatia.Sequencer.States
 
 		public override void DeInit()
 		{
-			// The starter reference is dropped here, so running this state again after DeInit
-			// would fail in Process.
-			this._coroutineStarter = null;
 		}
 
 		public override void Process()
