@@ -124,6 +124,7 @@ namespace GalsaNia.Tests.Game.World
             var dude = StartDude();
             Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
             var barricade = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BARRICADES).Single();
+            Assert.Single(barricade.GetModules<Quatatia.Modules.Interaction.EntityInteractionModule>());
 
             Ground.Tap(new Vector3(30.5f, 0f, -26.5f));
             Assert.True(RunUntil(() => dude.ActualNavigationNode.X == 30 && !dude.Moving, 600, 0.05f));

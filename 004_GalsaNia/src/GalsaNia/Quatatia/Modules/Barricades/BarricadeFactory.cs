@@ -39,7 +39,7 @@ namespace GalsaNia.Quatatia.Modules.Barricades
 			{
 				Logger.Log("[Barricade] data cannot be null", LogLevel.ERROR);
 			}
-			// Base modules are added both before and after the barricade modules.
+			// Base modules are added before the barricade modules.
 			base.AddModules(entity, template, data, gameObjectDefinition);
 
 
@@ -55,7 +55,6 @@ namespace GalsaNia.Quatatia.Modules.Barricades
                 "unlock_barricade_" + template.UnlockType.ToString().ToLower() + "_title",
                 template.UnlockText));
 			entity.AddModule(new PinModule(_messageBus, _instanceManager, PinPosition.Default));
-			base.AddModules(entity, template, data, gameObjectDefinition);
 		}
 	}
 }
