@@ -207,6 +207,18 @@ namespace GalsaNia.Quatatia.ValueObjects
 						// The server key "fields" fills the Plants list.
 						parkObject.Plants = ParseObjectList<VOPlant>(reader);
 					}
+					else if (propName == "containers")
+					{
+						parkObject.Containers = ParseObjectList<VOContainer>(reader);
+					}
+					else if (propName == "grounds")
+					{
+						parkObject.Grounds = ParseObjectList<VOGround>(reader);
+					}
+					else if (propName == "portals")
+					{
+						parkObject.Portals = ParseObjectList<VOPortal>(reader);
+					}
 					else if (propName == "unlocked_extensions")
 					{
 						parkObject.UnlockedExtensions = ParseStringList(reader);
