@@ -71,9 +71,9 @@ public class Triangle : IEquatable< Triangle > {
                 for( int i = 0; i < 3; i++ ) {
                     var lineA = lines[i][1] - lines[i][0];
                     var lineB = lines[( i + 1 ) % 3][1] - lines[( i + 1 ) % 3][0];
-                    // Tests whether consecutive edges are perpendicular. The tolerance is
-                    // float.Epsilon, so only an exactly zero dot product counts.
-                    if( Math.Abs( Vector3.Dot( lineA, lineB ) ) < float.Epsilon ) {
+                    // Tests whether consecutive edges are perpendicular, up to float rounding:
+                    // the cosine of their angle must be below 1e-5.
+                    if( Math.Abs( Vector3.Dot( lineA.normalized, lineB.normalized ) ) < 1e-5f ) {
                         _isRightAngled = true;
                         // The right angle sits at vertex i+1, so the hypotenuse is made of the
                         // other two, vertex i+2 and vertex i.
