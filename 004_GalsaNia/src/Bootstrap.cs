@@ -166,8 +166,8 @@ public class Bootstrap : MonoBehaviour, ICoroutineStarter
         utilService.getLastRecacheDate.OnError += getLastRecacheDate_OnError;
 
         // With caching on, version validation is deferred until the recache key arrives in
-        // getLastRecacheDate_OnComplete. If that request fails, only a log entry is written and
-        // validation is never started.
+        // getLastRecacheDate_OnComplete. If that request fails, its UpJsonCall terminates the game
+        // as a communication fault, whose restart logs in again.
         if (DBCache.Instance.CachingEnabled())
         {
             utilService.GetLastRecacheDate();
