@@ -27,9 +27,7 @@ namespace GalsaNia.Tests.Game.Production
         [Fact]
         public void The_workshop_makes_a_bench_of_two_wood_and_its_finish_pin_collects_it()
         {
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            var workshop = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BUILDINGS)
-                .Single(b => b.HasModule<ProductionEntityModule>());
+            var workshop = StartWorkshop();
             var inventory = ServiceLocator.Instance.GetService<IInventoryManager>();
             int wood = inventory.GetProductCount("wood");
             var menu = Tap.On(workshop);
@@ -48,9 +46,7 @@ namespace GalsaNia.Tests.Game.Production
             Popups.Click(0);
             Assert.Equal(wood - 2, inventory.GetProductCount("wood"));
 
-            System.Func<Pin> finished = () => Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.PinType == "finish_production" && p.gameObject.activeInHierarchy);
-            Assert.True(RunUntil(() => finished() != null, 1500));
-            finished().GetComponent<Button>().onClick.Invoke();
+            CollectByFinishPin();
             Assert.Equal(11, inventory.GetProductCount("bench"));
         }
 
@@ -62,9 +58,7 @@ namespace GalsaNia.Tests.Game.Production
         [Fact]
         public void Two_benches_finished_into_a_full_inventory_are_both_collected_once_the_popup_makes_room()
         {
-            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
-            var workshop = ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BUILDINGS)
-                .Single(b => b.HasModule<ProductionEntityModule>());
+            var workshop = StartWorkshop();
             var inventory = ServiceLocator.Instance.GetService<IInventoryManager>();
             var free = InventoryWidget.Instance.GetComponentsInChildren<InventorySlotViewModel>().First(s => s.Slot.Item == null && !s.Slot.Categories.Any());
             WindowViews.ClickMenu("Warehouse");
@@ -81,15 +75,29 @@ namespace GalsaNia.Tests.Game.Production
             Assert.True(RunUntil(() => Popups.Shown != null && !(Popups.Shown is ChooseProductionNotification), 60, 0.1f));
             Popups.Click(0);
 
-            System.Func<Pin> finished = () => Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.PinType == "finish_production" && p.gameObject.activeInHierarchy);
-            Assert.True(RunUntil(() => finished() != null, 1500));
-            finished().GetComponent<Button>().onClick.Invoke();
+            CollectByFinishPin();
             Assert.True(RunUntil(() => { Popups.CloseNews(); return Popups.Shown is InventoryFullNotification; }, 60, 0.1f));
             Drag.Onto(free, Popups.Shown.transform.Find("SlotTrash"));
             Assert.True(RunUntil(() => ((InventoryFullNotification)Popups.Shown).ConfirmSelectionButton.interactable, 60, 0.1f));
             Popups.Click("ConfirmSelectionButton");
 
             Assert.Equal(12, inventory.GetProductCount("bench"));
+        }
+
+        /// <summary>Starts the game and returns the park's workshop.</summary>
+        private GameEntity StartWorkshop()
+        {
+            Assert.True(RunUntil(() => _host.Server.ExecutedCommands.Any(c => (string)c["command_name"] == "updateParkSimulation")));
+            return ServiceLocator.Instance.GetService<IInstanceManager>().Main.EntityManager.GetEntitiesOfType(GameEntityTypeStone.BUILDINGS)
+                .Single(b => b.HasModule<ProductionEntityModule>());
+        }
+
+        /// <summary>Waits for the finished production's pin and taps it.</summary>
+        private void CollectByFinishPin()
+        {
+            System.Func<Pin> finished = () => Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.PinType == "finish_production" && p.gameObject.activeInHierarchy);
+            Assert.True(RunUntil(() => finished() != null, 1500));
+            finished().GetComponent<Button>().onClick.Invoke();
         }
     }
 }
